@@ -1,0 +1,11 @@
+/*
+ * Declares a pair of untyped values exposed through read-only Read and Write getters.
+ */
+namespace lanleLor.Base.Interfaces
+{
+    public interface IData
+    {
+        object Read { get; }
+        object Write { get; }
+    }
+}

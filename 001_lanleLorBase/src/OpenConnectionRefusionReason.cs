@@ -1,0 +1,14 @@
+/*
+ * Reasons a connection attempt can be refused, with None as the default value.
+ */
+namespace lanleLor.Base
+{
+    public enum OpenConnectionRefusionReason
+    {
+        None,
+        NotSupportedDevice,
+        NotSupportedApplication,
+        ConnectionAttemptCancelled,
+        PropertyInterfaceIsDisabled
+    }
+}

@@ -1,0 +1,13 @@
+using Extension.DALI.Localization;
+using DRAVEVIO.DALI.Model;
+
+namespace Extension.DALI.ExtensionMethods
+{
+    public static class EmergencyTestStatusExtensionMethod
+    {
+        public static string Render(this EmergencyTestStatus emergencyTestStatus)
+        {
+            return LocalizableStrings.Messages[emergencyTestStatus.ToString()].ToString();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Extension.DALI.Model
+{
+    public enum AdditionalFunction
+    {
+        None,
+        Slave,
+        Sequence,
+        LightController,
+        Staircase
+    }
+}

@@ -1,0 +1,12 @@
+namespace Extension.DALI.Model
+{
+    public enum AdditionalFunctionStatus
+    {
+        Inactive,
+        Standby = 2,
+        Active,
+        BasisBrightness,
+        Empty,
+        None
+    }
+}

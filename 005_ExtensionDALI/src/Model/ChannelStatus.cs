@@ -1,0 +1,29 @@
+namespace Extension.DALI.Model
+{
+    public class ChannelStatus
+    {
+        public byte ChannelNumber { get; }
+
+        public bool AutoGroup16Enabled { get; }
+        public bool AutoAddressingEnabled { get; }
+        public bool TestButtonManualOperationLocked { get; }
+        public bool TestModeManualOperationActive { get; }
+        public bool AuxVoltageFail { get; }
+        public bool DaliVoltageFail { get; }
+        public bool MoreThan64EvgsDetected { get; }
+        public bool BurnInStatus { get; }
+
+        public ChannelStatus(byte channelNumber, byte rawValue)
+        {
+            ChannelNumber = channelNumber;
+            AutoGroup16Enabled = (rawValue & 1) == 1;
+            AutoAddressingEnabled = ((rawValue & 2) >> 1) == 1;
+            TestButtonManualOperationLocked = ((rawValue & 4) >> 2) == 1;
+            TestModeManualOperationActive = ((rawValue & 8) >> 3) == 1;
+            AuxVoltageFail = ((rawValue & 16) >> 4) == 1;
+            DaliVoltageFail = ((rawValue & 32) >> 5) == 1;
+            MoreThan64EvgsDetected = ((rawValue & 64) >> 6) == 1;
+            BurnInStatus = ((rawValue & 128) >> 7) == 1;
+        }
+    }
+}

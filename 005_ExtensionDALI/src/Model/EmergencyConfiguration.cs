@@ -1,0 +1,9 @@
+namespace Extension.DALI.Model
+{
+    public enum EmergencyConfiguration
+    {
+        Irrelevant,
+        ConfiguredToBeEmergencyDevice,
+        NotConfiguredToBeEmergencyDevice
+    }
+}

@@ -1,0 +1,11 @@
+namespace Extension.DALI.Model
+{
+    public enum EmergencyTestResult
+    {
+        Ended,
+        Error,
+        Timeout,
+        NotPassed,
+        BatteryOperatingLifeTooShort
+    }
+}

@@ -1,0 +1,12 @@
+using Extension.DALI.Localization;
+
+namespace Extension.DALI.Model
+{
+    public static class EmergencyTestResultExtensionMethods
+    {
+        public static string Render(this EmergencyTestResult result)
+        {
+            return LocalizableStrings.Messages[result.ToString()].ToString();
+        }
+    }
+}

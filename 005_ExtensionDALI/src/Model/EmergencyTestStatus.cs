@@ -1,0 +1,10 @@
+namespace Extension.DALI.Model
+{
+    public enum EmergencyTestStatus
+    {
+        IdleEnded,
+        Pending,
+        Running,
+        Interrupted,
+    }
+}

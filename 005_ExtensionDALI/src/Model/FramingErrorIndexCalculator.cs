@@ -1,0 +1,10 @@
+namespace Extension.DALI.Model
+{
+    public class FramingErrorIndexCalculator
+    {
+        public int GetAddressIndex(int framingErrorIndex)
+        {
+            return (framingErrorIndex/8*8) + 7 - (framingErrorIndex%8);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Extension.DALI.Model
+{
+    public enum LampStatus
+    {
+        None,
+        On,
+        Off,
+        LampFailure,
+        SlaveFailure
+    }
+}

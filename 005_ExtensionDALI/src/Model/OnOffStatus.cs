@@ -1,0 +1,8 @@
+namespace Extension.DALI.Model
+{
+    public enum OnOffStatus
+    {
+        Off,
+        On
+    }
+}

@@ -1,0 +1,9 @@
+namespace Extension.DALI.Model
+{
+    public enum SlaveMode
+    {
+        Irrelevant,
+        SlaveAddressing,
+        GroupAddressing
+    }
+}

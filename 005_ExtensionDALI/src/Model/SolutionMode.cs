@@ -1,0 +1,8 @@
+namespace Extension.DALI.Model
+{
+    public enum SolutionMode
+    {
+        AcceptGatewayValues,
+        AcceptDeviceValues
+    }
+}

@@ -1,0 +1,10 @@
+namespace lanleLor.Fca.Communication
+{
+
+    public enum FanOrOutputChannelDefinition
+    {
+        Unused,
+        Actuator,
+        Fan,
+    }
+}

@@ -1,0 +1,7 @@
+namespace lanleLor.Fca
+{
+    internal static class Consts
+    {
+        public const string ContainerViewDataTemplateKey = "ContainerViewDataTemplate";
+    }
+}

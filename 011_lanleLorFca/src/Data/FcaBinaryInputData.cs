@@ -1,0 +1,19 @@
+using lanleLor.AnalogDevice.Communication.Parsers;
+
+namespace lanleLor.Fca.Data
+{
+    public class FcaBinaryInputData : ChannelData
+    {
+        public FcaBinaryInputState StateOfChannel { get; }
+        public FcaBinaryInputData(byte[] rawData) : base(rawData)
+        {
+
+            if (rawData.Length < 4)
+            {
+                return;
+            }
+            var b = rawData[3] >> Channel;
+            StateOfChannel = (FcaBinaryInputState)b;
+        }
+    }
+}

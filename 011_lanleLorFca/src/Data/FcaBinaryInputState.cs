@@ -1,0 +1,7 @@
+namespace lanleLor.Fca.Data
+{
+    public enum FcaBinaryInputState
+    {
+        Open, Close
+    }
+}

@@ -1,0 +1,8 @@
+namespace lanleLor.Fca.Model.Configuration
+{
+    public enum ReactionOfOutput
+    {
+        NormallyClosed = 0, 
+        NormallyOpened
+    }
+}

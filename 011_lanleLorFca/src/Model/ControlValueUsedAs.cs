@@ -1,0 +1,8 @@
+namespace lanleLor.Fca.Model
+{
+    public enum ControlValueUsedAs
+    {
+        Byte,
+        Bit,
+    }
+}

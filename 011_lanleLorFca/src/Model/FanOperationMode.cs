@@ -1,0 +1,7 @@
+namespace lanleLor.Fca.Model
+{
+    public enum FanOperationMode
+    {
+        Changeover, Step
+    }
+}

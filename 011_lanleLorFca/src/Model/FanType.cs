@@ -1,0 +1,9 @@
+namespace lanleLor.Fca.Model
+{
+    public enum FanType
+    {
+        OneLevel, 
+        MultiLevel, 
+        Continuous
+    }
+}

@@ -1,0 +1,9 @@
+namespace lanleLor.Fca.Model
+{
+    public enum TypeOfPriority
+    {
+        NotActive,
+        Locked,
+        ForcedValue
+    }
+}

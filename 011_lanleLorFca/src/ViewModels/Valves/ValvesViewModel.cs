@@ -1,0 +1,8 @@
+namespace lanleLor.Fca.ViewModels.Valves;
+
+public class ValvesViewModel : ContainerViewModel<ValveViewModel>
+{
+    public ValvesViewModel()
+    {
+    }
+}

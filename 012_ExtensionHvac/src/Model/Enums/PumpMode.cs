@@ -1,0 +1,9 @@
+namespace Extension.Hvac.Model.Enums
+{
+    public enum PumpMode
+    {
+        Master,
+        Slave,
+        Dual
+    }
+}

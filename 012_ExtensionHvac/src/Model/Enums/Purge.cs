@@ -1,0 +1,9 @@
+namespace Extension.Hvac.Model.Enums
+{
+    public enum Purge
+    {
+        Disabled,
+        Auto,
+        Group
+    }
+}

@@ -1,0 +1,8 @@
+namespace Extension.Hvac.Model.Enums
+{
+    public enum SetpointDefinitionAndAdjustment
+    {
+        Absolute,
+        Relative
+    }
+}

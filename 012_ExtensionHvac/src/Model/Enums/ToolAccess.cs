@@ -1,0 +1,9 @@
+namespace Extension.Hvac.Model.Enums
+{
+    public enum ToolAccess
+    {
+        Disabled,
+        ReadOnly,
+        Full
+    }
+}

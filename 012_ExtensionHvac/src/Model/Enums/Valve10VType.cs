@@ -1,0 +1,8 @@
+namespace Extension.Hvac.Model.Enums
+{
+    public enum Valve10VType
+    {
+        Normal,
+        SixWay
+    }
+}

@@ -1,0 +1,10 @@
+namespace Extension.Hvac.Model.Enums
+{
+    public enum ValvePwmType
+    {
+        Thermoelectric,
+        ThreePoint,
+        TwoPoint,
+        Inactive
+    }
+}

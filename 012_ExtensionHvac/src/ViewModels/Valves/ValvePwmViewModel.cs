@@ -1,0 +1,38 @@
+using Extension.Hvac.Interfaces;
+using Extension.Hvac.Localization;
+using Extension.Hvac.Model.Configuration.Outputs;
+using Extension.Hvac.Model.Enums;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+
+namespace Extension.Hvac.ViewModels.Valves
+{
+    /// <summary>
+    /// View Model for valve driven with PWM
+    /// </summary>
+    public class ValvePwmViewModel : ValveViewModelBase
+    {
+        public System.Windows.Visibility LimitsVisibility { get; } = Visibility.Collapsed;
+
+        public ValvePwmType ValvePwmType { get; }
+        
+        public ValvePwmViewModel(byte channel, byte valveIndex, IHvacDevice device, IEnumerable<byte> outputs) : base(device, channel, valveIndex, outputs.ToArray())
+        {
+            var valveConfiguration = device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).ValvesConfigurations.ValvesConfigurations.ElementAt(valveIndex);
+            var valvesPwmConfiguration = (ValvePwmConfiguration)valveConfiguration;
+            ValvePwmType = valvesPwmConfiguration.ValvePwmType;
+        }
+
+        protected override string RenderValveType()
+        {
+            switch (ValvePwmType)
+            {
+                case ValvePwmType.Thermoelectric: return LocalizableStrings.Messages["ThermoelectricValve"].ToString();    
+                case ValvePwmType.ThreePoint: return LocalizableStrings.Messages["ThreePoint"].ToString();
+                case ValvePwmType.TwoPoint: return LocalizableStrings.Messages["TwoPoint"].ToString();
+                default: return string.Empty; 
+            }
+        }
+    }
+}

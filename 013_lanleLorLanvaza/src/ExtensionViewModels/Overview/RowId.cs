@@ -1,0 +1,37 @@
+namespace lanleLor.Lanvaza.ExtensionViewModels.Overview
+{
+    public enum RowId
+    {
+        Irrelevant,
+        OperatingMode,
+        WeatherSafetyAlarm,
+        ManualOperation,
+        AutomaticSunProtection,
+        HeatingCoolingAutomatic,
+        MotorInMotion,
+        MotorError,
+        WindAlarm1,
+        WindAlarm2,
+        WindAlarm3,
+        RainAlarm,
+        FrostAlarm,
+        ForcedOperation,
+        Block,
+        CurrentPositionSlat,
+        CurrentPositionHeight,
+        UpperEndPosition,
+        LowerEndPosition,
+        TotalTravelTimeUp,
+        TotalTravelTimeDown,
+        TotalDurationForTurningSlats,
+        NumberOfStepsToTurnSlat,
+        DirectControlBlocked,
+        AutomaticControlEnabled,
+        Sun,
+        CurrentPossitionHeightForSun,
+        CurrentPositionSlatForSun,
+        Presence,
+        Heating,
+        Cooling
+    }
+}

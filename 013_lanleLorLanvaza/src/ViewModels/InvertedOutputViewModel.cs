@@ -1,0 +1,16 @@
+#region
+
+using lanleLor.Base.ViewModels;
+
+#endregion
+
+namespace lanleLor.Lanvaza.ViewModels
+{
+    public class InvertedOutputViewModel : ViewModelBase
+    {
+        public InvertedOutputViewModel()
+        {
+            
+        }
+    }
+}

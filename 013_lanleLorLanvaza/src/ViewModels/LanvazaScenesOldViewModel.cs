@@ -1,0 +1,14 @@
+using lanleLor.Base;
+using lanleLor.Base.Interfaces;
+
+namespace lanleLor.Lanvaza.ViewModels
+{
+    public class LanvazaScenesOldViewModel : LanvazaScenesViewModelBase
+    {
+        public LanvazaScenesOldViewModel(DataExtension dataExtension, IConnectionController connectionController)
+            : base(dataExtension, connectionController)
+        {
+            IsEnabled = true;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Extension.LightDevices.ViewModels
+{
+    public enum AllViewMode
+    {
+        OnlyGroups,
+        GroupsAndSlaves
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using Epos.Communication.Args;
+
+namespace Extension.Elvotix.Communication.Args
+{
+    public class BlinkingNumberOfImpulsesArgs : BaseEventArgs
+    {
+        public int NumberOfImpulses;
+
+        public BlinkingNumberOfImpulsesArgs(byte[] rawData) : base(rawData)
+        {
+            NumberOfImpulses = Convert.ToInt32(rawData[5]);
+        }
+    }
+}

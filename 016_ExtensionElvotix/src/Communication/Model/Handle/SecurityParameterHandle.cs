@@ -1,0 +1,31 @@
+using System;
+
+namespace Extension.Elvotix.Communication.Model.Handle
+{
+    public enum SecurityParameterHandle : Int32
+    {
+        PID_SAHSECURITY_READ_ALARM_OBJECTS = 1,
+        
+        PID_SAHSECURITY_SECURITY_ACTIVATED_1 = 2,
+        PID_SAHSECURITY_TIME_SECURITY_1 = 3,
+        
+        PID_SAHSECURITY_SECURITY_ACTIVATED_2 = 4,
+        
+        PID_SAHSECURITY_TIME_SECURITY_2 = 5,
+        PID_SAHSECURITY_SECURITY_ACTIVATED_3 = 6,
+        
+        PID_SAHSECURITY_TIME_SECURITY_3 = 7,
+        PID_SAHSECURITY_PRIO_ORDER = 8,
+        
+        PID_SAHSECURITY_WIND_ACTIVATED_1 = 9,
+        PID_SAHSECURITY_WIND_ACTIVATED_2 = 10,
+        PID_SAHSECURITY_WIND_ACTIVATED_3 = 11,
+        PID_SAHSECURITY_TIME_WIND = 12,
+        PID_SAHSECURITY_RAIN_ACTIVATED = 13,
+        
+        PID_SAHSECURITY_TIME_RAIN = 14,
+        PID_SAHSECURITY_FROST_ACTIVATED = 15,
+        PID_SAHSECURITY_TIME_FROST = 16
+        
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+
+namespace Extension.Elvotix.Communication.Model.Handle
+{
+    public enum ShutterInputHandle : Int32
+    {
+        AL_SAHSHUTTER_CHANNEL_TRAVEL_UP_DOWN = 1,
+        
+        AL_SAHSHUTTER_CHANNEL_STOP_TRAVEL = 2,
+        
+        AL_SAHSHUTTER_CHANNEL_STOP_TRAVEL_1 = 3,
+        
+        AL_SAHSHUTTER_CHANNEL_LIMIT_TRAVEL = 4,
+        
+        AL_SAHSHUTTER_CHANNEL_LIMIT_TRAVEL_1 = 5,
+        
+        AL_SAHSHUTTER_CHANNEL_HEIGH = 6,
+        
+        AL_SAHSHUTTER_CHANNEL_SLATPOSTION = 7,
+        
+        AL_SAHSHUTTER_CHANNEL_REFERENCE_TRAVEL = 8,
+        
+        AL_SAHSHUTTER_CHANNEL_BLOCKING = 9,
+        
+        AL_SAHSHUTTER_CHANNEL_FORCE_OPERATION = 10,
+        
+        AL_SAHSHUTTER_CHANNEL_FORCE_OPERATION_1 = 11,
+        
+        AL_SAHSHUTTER_CHANNEL_ACTIVATION_AUTOMATIC = 12,
+        
+        AL_SAHSHUTTER_CHANNEL_SUN = 13,
+        
+        AL_SAHSHUTTER_CHANNEL_SUN_HEIGHT = 14,
+        
+        AL_SAHSHUTTER_CHANNEL_SUN_SLAT = 15,
+        
+        AL_SAHSHUTTER_CHANNEL_AUTOMATIC_DISABLE = 16,
+        
+        AL_SAHSHUTTER_CHANNEL_DIRECT_MODE_DISABLE = 17,
+        
+        AL_SAHSHUTTER_CHANNEL_SCENE_8_BIT = 18,
+        
+        AL_SAHSHUTTER_CHANNEL_SCENE_1 = 19,
+        
+        AL_SAHSHUTTER_CHANNEL_SCENE_2 = 20,
+        
+        AL_SAHSHUTTER_CHANNEL_SCENE_3 = 21,
+        
+        AL_SAHSHUTTER_CHANNEL_SCENE_4 = 22
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Extension.Elvotix.Communication.Model.Handle
+{
+    public enum ShutterOutputHandle : Int32
+    {
+        AL_SAHSHUTTER_CHANNEL_STATUS_HEIGHT = 1,
+        AL_SAHSHUTTER_CHANNEL_STATUS_SLAT = 2,
+        AL_SAHSHUTTER_CHANNEL_STATUS_END_POS_UP = 3,
+        AL_SAHSHUTTER_CHANNEL_STATUS_END_POS_DOWN = 4,
+        AL_SAHSHUTTER_CHANNEL_STATUS_OPERATION = 5,
+        AL_SAHSHUTTER_CHANNEL_STATUS_AUTOMATIC = 6,
+        AL_SAHSHUTTER_CHANNEL_STATUS_INFO = 7,
+        AL_SAHSHUTTER_CHANNEL_STATUS_INFO_1 = 8
+    }
+}

@@ -1,0 +1,82 @@
+using Epos.Communication.Model;
+using Epos.Models;
+using Epos.Utils;
+using Extension.Elvotix.Communication.Model.Handle;
+using Extension.Elvotix.Communication.Model.Parameters;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Extension.Elvotix.Communication.Model
+{
+    public class ManualControl : IParameterModelBase<ManualControlParameter, ManualControlParameterHandle>
+    {
+        private List<ManualControlParameter> _parameters;
+        public ushort ChannelIndex { get; }
+        public byte ManualOperationEnabled => (byte)GetParameter(ManualControlParameterHandle.PID_MANUAL_CONTROL_ENABLE_MANUAL_CONTROL).Value;
+
+        public ManualControl(List<byte[]> allData, Function function)
+        {
+            _parameters = new List<ManualControlParameter>();
+
+            var bytes = allData[0];
+
+            ChannelIndex = BigEndian.Create(bytes[2], bytes[3]);
+
+            var data = allData
+                    .Select(x => x.Skip(4))
+                .SelectMany(x => x)
+                .ToList();
+            var parameters = function.Parameters
+                .All()
+                .OrderBy(x => x.Index)
+                .ToList();
+
+            var length = 0;
+            var dataLength = 0;
+
+            foreach (var parameter in parameters)
+            {
+                length = parameter.ParameterInfo.DatapointTypeInfo.Length / 8;
+
+                var parameterHandle = (ManualControlParameterHandle)Enum.Parse(typeof(ManualControlParameterHandle), parameter.ParameterInfo.Handle);
+
+                if (length == 1)
+                {
+                    _parameters.Add(new ManualControlParameter(parameterHandle, data.Skip(dataLength).First(), parameter.Index));
+                }
+
+                if (length == 2)
+                {
+                    var _data = data.Skip(dataLength).Take(length).ToList();
+
+                    ushort d = BigEndian.Create(_data[0], _data[1]);
+
+                    _parameters.Add(new ManualControlParameter(parameterHandle, d, parameter.Index));
+                }
+
+
+                if (length == 4)
+                {
+                    var _data = data.Skip(dataLength).Take(length).ToList();
+
+                    uint d = BigEndian.Create(_data[0], _data[1], _data[2], _data[3]);
+
+                    _parameters.Add(new ManualControlParameter(parameterHandle, d, parameter.Index));
+                }
+
+                dataLength += length;
+            }
+        }
+
+        public ManualControlParameter GetParameter(ManualControlParameterHandle manualControlParameterHandle)
+        {
+            return _parameters.First(x => x.Handle == manualControlParameterHandle);
+        }
+
+        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        {
+            return _parameters;
+        }
+    }
+}

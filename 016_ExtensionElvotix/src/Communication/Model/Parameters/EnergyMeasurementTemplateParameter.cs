@@ -1,0 +1,20 @@
+using System;
+using Epos.Communication.Model.Parameters;
+using Extension.Elvotix.Communication.Model.Handle;
+
+namespace Extension.Elvotix.Communication.Model.Parameters
+{
+    public class EnergyMeasurementTemplateParameter : IParameter
+    {
+        public EnergyMeasurementTemplateParameterHandle Handle { get; }
+        public object Value { get; }
+        public ushort Index { get; }
+
+        public EnergyMeasurementTemplateParameter(EnergyMeasurementTemplateParameterHandle handle, object value, string index)
+        {
+            Handle = handle;
+            Value = value;
+            Index = Convert.ToUInt16(index, 16);
+        }
+    }
+}

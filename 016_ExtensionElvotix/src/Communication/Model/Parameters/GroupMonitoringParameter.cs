@@ -1,0 +1,20 @@
+using System;
+using Epos.Communication.Model.Parameters;
+using Extension.Elvotix.Communication.Model.Handle;
+
+namespace Extension.Elvotix.Communication.Model.Parameters
+{
+    public class GroupMonitoringParameter : IParameter
+    {
+        public GroupMonitoringParameterHandle Handle { get; }
+        public object Value { get; }
+        public ushort Index { get; }
+
+        public GroupMonitoringParameter(GroupMonitoringParameterHandle handle, object value, string index)
+        {
+            Handle = handle;
+            Value = value;
+            Index = Convert.ToUInt16(index, 16);
+        }
+    }
+}

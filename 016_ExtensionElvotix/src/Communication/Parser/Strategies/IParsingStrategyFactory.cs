@@ -1,0 +1,7 @@
+namespace Extension.Elvotix.Communication.Parser.Strategies
+{
+    public interface IParsingStrategyFactory
+    {
+        IParsingFlexibleFileStrategy Create(BinaryBlockId binaryBlockId);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Extension.Elvotix.Communication.Services.Interfaces
+{
+    public interface IFramesService
+    {
+        byte GetMaxFramesLengthForFpc();
+        byte GetMaxApduLength();
+        bool IsShortFrames { get; }
+    }
+}

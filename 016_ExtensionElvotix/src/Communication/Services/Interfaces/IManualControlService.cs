@@ -1,0 +1,20 @@
+namespace Extension.Elvotix.Communication.Services.Interfaces
+{
+    using System.Collections.Generic;
+
+    using Epos.Communication.Services.Interfaces;
+
+    using Extension.Elvotix.Communication.Model;
+
+    using lanleLor.Base.Interfaces.Communication;
+
+    public interface IManualControlService : IService
+    {
+        ManualControl GetManualControlParameters();
+
+        IEnumerable<IOperationRequest> GetAllManualControlOperation();
+
+        void ReadManualOperationStatus(System.Action<byte[]> responseAction);
+        void EndManualOperation(bool endManualOperation);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Extension.Elvotix.Communication.Services.Interfaces
+{
+    public interface IService
+    {
+        void Clear();
+        bool IsSimulatedDevice();
+    }
+}

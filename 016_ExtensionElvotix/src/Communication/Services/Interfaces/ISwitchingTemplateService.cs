@@ -1,0 +1,17 @@
+namespace Extension.Elvotix.Communication.Services.Interfaces
+{
+    using System.Collections.Generic;
+
+    using Epos.Communication.Services.Interfaces;
+
+    using Extension.Elvotix.Communication.Model;
+
+    using lanleLor.Base.Interfaces.Communication;
+
+    public interface ISwitchingTemplateService : IService
+    {
+        SwitchingTemplate GetSwitchingTemplateChannelParameters();
+
+        IEnumerable<IOperationRequest> GetAllSwitchingTemplateParametersOperation(ushort channelIndex);
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Linq;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Communication.Services.Interfaces;
+using Epos.Binary.Utils;
+using Epos.Communication.Services;
+using Epos.Communication.Services.Interfaces;
+using Epos.Interfaces;
+using lanleLor.Base.Interfaces;
+
+namespace Extension.Elvotix.Communication.Services {
+	public class SahsBackgroundParameterReaderService : BackgroundParameterReaderService, ISahBackgroundParameterReaderService {
+		private const ushort SwitchChannelFunctionId = 0xE004;
+
+		private readonly IDeviceDescriptionProvider _deviceDescriptionProvider;
+		private readonly ICommunicationController _communicationController;
+		
+		public SahsBackgroundParameterReaderService(IDeviceDescriptionProvider deviceDescriptionProvider, ICommunicationController communicationController) : base(communicationController) {
+			_deviceDescriptionProvider = deviceDescriptionProvider;
+			_communicationController = communicationController;
+		}
+		
+		public override void ExecuteOperations(IParameterServices parameterServices){
+			var sahLogicService = parameterServices.GetService<ISahLogicService>();
+			var allSahLogicParameters = sahLogicService.GetAllNecessarySahLogicParameters();
+			var switchChannels = _deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == HexUtils.ConvertToHexString(SwitchChannelFunctionId));
+			foreach (var channel in switchChannels){
+				var channelIndex = Convert.ToUInt16(channel.Index,16);
+				var sahLogicParameters = allSahLogicParameters.First(x => x.ChannelIndex == channelIndex);
+				AllOperationsToExecute.Add(channelIndex,sahLogicService.GetAllSahLogicParametersOperation(channelIndex).ToList());
+			}
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using Epos;
+using Epos.Binary.Utils;
+using Epos.Communication;
+using Epos.Communication.Requests;
+using Epos.Communication.Responses.Parameters;
+using Epos.Communication.Services;
+using Epos.Interfaces;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Communication.Services.Interfaces;
+using Extension.Elvotix.Xml.Interfaces;
+using lanleLor.Base;
+using lanleLor.Base.Interfaces;
+using lanleLor.Base.Interfaces.Communication;
+using System;
+using System.Linq;
+
+namespace Extension.Elvotix.Communication.Services
+{
+    public class ShutterTemplateService : BaseService, IShutterTemplateService
+    {
+        private ShutterTemplate _shutterTemplate;
+
+        public ISahDependencyChecker DependencyChecker { get; set; }
+
+        public ShutterTemplateService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Epos.Communication.Services.Interfaces.IFramesService framesService) : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
+        {
+        }
+
+        public ShutterTemplate GetShutterTemplateChannelParameters()
+        {
+            if(_shutterTemplate == null)
+            {
+                var parameters = ReadAllChannelParameters.Select(x => x.Data).ToList();
+                if (parameters == null || !parameters.Any())
+                    throw new ArgumentNullException("There are no shutter template parameters.");
+
+                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString((ushort)0xE015));
+                _shutterTemplate = new ShutterTemplate(parameters, function);
+            }
+            return _shutterTemplate;
+        }
+
+        public System.Collections.Generic.IEnumerable<IOperationRequest> GetAllShutterTemplateParametersOperation()
+        {
+            return base.GetAllParametersOperations((ushort)29, HexUtils.ConvertToHexString((ushort)0xE015), 2, 0);
+        }
+
+        public override void Clear()
+        {
+            _shutterTemplate = null;
+            ReadAllChannelParameters.Clear();
+        }
+
+        bool Epos.Communication.Services.Interfaces.IService.IsSimulatedDevice()
+        {
+            return base.IsSimulatedDevice();
+        }
+    }
+}

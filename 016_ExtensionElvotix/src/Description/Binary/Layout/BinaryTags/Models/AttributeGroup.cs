@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Extension.Elvotix.Description.Binary.Layout.BinaryTags.Models
+{
+    [System.Serializable]
+	public class AttributeGroup
+    {
+        [XmlAttribute("handle")]
+        public string Handle { get; set; }
+
+        [XmlAttribute("attributeGroup")]
+        public string AttrGroup { get; set; }
+
+        [XmlElement("attributeTag")]
+        public List<AttributeTag> AttributeTags { get; set; }
+    }
+
+}

@@ -1,0 +1,44 @@
+using System.Linq;
+using Extension.Elvotix.Description.Binary.Iterator.Layout.Tokens;
+using Extension.Elvotix.Description.Binary.Iterator.Utils;
+using Extension.Elvotix.Description.Binary.Layout.BinaryTags.Models;
+
+namespace Extension.Elvotix.Description.Binary.Models
+{
+    public class AttributeElement
+    {
+        public AttributeToken Token { get; private set; }
+
+        public AttributeTag AttributeTag { get; private set; }
+
+        public AttributeElement(AttributeToken token, BinaryLayoutElement currentNode, BinaryTagsInfo binaryTagsInfo)
+        {
+            Token = token;
+
+            SetAttributeTagBasingOnBinaryTagsResource(binaryTagsInfo, currentNode.ElementTag);
+        }
+
+        private void SetAttributeTagBasingOnBinaryTagsResource(BinaryTagsInfo binaryTagsInfo, ElementTag elementTag)
+        {
+            if (elementTag == null)
+                return;
+            AttributeTag = elementTag.AttributeTags.FirstOrDefault(x => BinaryOperationUtil.CalculateTagId(x.Id) == Token.TagValue);
+            if (AttributeTag == null && !string.IsNullOrWhiteSpace(elementTag.AttributeGroup))
+                SearchForAttribiuteInAttribiuteGroupsRecursively(binaryTagsInfo, elementTag);
+        }
+
+        private void SearchForAttribiuteInAttribiuteGroupsRecursively(BinaryTagsInfo binaryTagsInfo, ElementTag elementTag)
+        {
+            var currentAttrGroup = binaryTagsInfo.AttributeGroups.FirstOrDefault(x => x.Handle.Equals(elementTag.AttributeGroup));
+
+            while(currentAttrGroup != null)
+            {
+                AttributeTag = currentAttrGroup.AttributeTags.FirstOrDefault(x => BinaryOperationUtil.CalculateTagId(x.Id) == Token.TagValue);
+                if (AttributeTag != null)
+                    return;
+
+                currentAttrGroup = string.IsNullOrWhiteSpace(currentAttrGroup.AttrGroup)? null: binaryTagsInfo.AttributeGroups.FirstOrDefault(x => x.Handle.Equals(currentAttrGroup.AttrGroup));
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Extension.Elvotix.Description.Binary.Values
+{
+    public interface IValueIteratorExtension
+    {
+        void SetRequestedBytesCount(int count);
+        void BackToPreviousPosition();
+    }
+}

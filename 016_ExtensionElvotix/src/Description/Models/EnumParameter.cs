@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Extension.Elvotix.Description.Models
+{
+    [Serializable]
+    public class EnumParameter
+    {
+        [XmlAttribute("id")]
+        public string Id { get; set; }
+
+        [XmlAttribute("flags")]
+        public string Flags { get; set; }
+
+        [XmlAttribute("defaultKey")]
+        public string DefaultKey { get; set; }
+
+        [XmlElement("enum")]
+        public List<Enum> Enums { get; set; }
+    }
+
+    [Serializable]
+    public class Enum
+    {
+        [XmlAttribute("stringId")]
+        public string Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Extension.Elvotix.Description.Models
+{
+    public interface IDependencyIndex
+    {
+        string DependencyIndex { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Extension.Elvotix.Description.Models
+{
+    [Serializable]
+    public class ParameterEnumLong
+    {
+        [XmlAttribute("id")]
+        public string Id { get; set; }
+        [XmlAttribute("dependencyId")]
+        public string DependencyId { get; set; }
+        [XmlAttribute("flags")]
+        public string Flags { get; set; }
+        [XmlAttribute("defaultKey")]
+        public string DefaultKey { get; set; }
+        [XmlElement("enumLong")]
+        public List<EnumLongParameter> EnumLongParameters { get; set; }
+    }
+}

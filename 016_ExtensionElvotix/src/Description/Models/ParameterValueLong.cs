@@ -1,0 +1,27 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Extension.Elvotix.Description.Models
+{
+    [Serializable]
+    public class ParameterValueLong
+    {
+        [XmlAttribute("id")]
+        public string Id { get; set; }
+
+        [XmlAttribute("dependencyId")]
+        public string DependencyId { get; set; }
+
+        [XmlAttribute("flags")]
+        public string Flags { get; set; }
+
+        [XmlAttribute("default")]
+        public string Default { get; set; }
+
+        [XmlAttribute("min")]
+        public string Min { get; set; }
+
+        [XmlAttribute("max")]
+        public string Max { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator
+{
+	public partial class ParameterResolver : IParameterResolver
+	{
+	}
+}

@@ -1,0 +1,22 @@
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Operands;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Utils;
+
+namespace Extension.Elvotix.Description.Xml.Processing.Dependencies.Operators
+{
+	public class OperatorXOr : IOperator
+	{
+		public OperatorType Type { get { return OperatorType.OperatorXOr; } }
+
+		public string NodeName { get { return "operatorXOr"; } }
+
+		public int OperandsCount { get { return 2; } }
+
+		public IOperand Evaluate(params IOperand[] operands)
+		{
+			OperandsUtil.CheckOperands(operands, OperandsCount, typeof(OperatorXOr));
+			IOperand first = operands[0];
+			IOperand second = operands[1];
+			return new Operand(OperandType.Boolean, (bool)first.Value ^ (bool)second.Value);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Extension.Elvotix.Description.Xml.Processing
+{
+    public enum PipelineStepExceptionType
+    {
+        SerializationDeviceFileException,
+        InncorectDeviceFileException,
+        ParseDependencyObjectException,
+        IncorrectDependencyException,
+        IncorrectFunctionsFileException,
+        IncorrectFunctionFormatException,
+        IncorrectFunctionIdException,
+    }
+}

@@ -1,0 +1,17 @@
+using Extension.Elvotix.Description.Xml.Processing;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies;
+using Extension.Elvotix.Interfaces;
+
+
+using lanleLor.Base.Interfaces;
+using lanleLor.Base.Models.Devices;
+
+
+namespace Extension.Elvotix.Devices {
+    public class Sahs161671 : SahsDevice {
+        public new const ushort DeviceTypeConst = 0xA0D0;
+
+        public Sahs161671(ICommunicationController communicationController, IDeviceDescriptionProvider deviceDescriptionProvider)
+            : base(communicationController, DeviceTypeConst, 16, 16, deviceDescriptionProvider) { }
+    }
+}

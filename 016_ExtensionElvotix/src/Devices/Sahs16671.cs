@@ -1,0 +1,14 @@
+using Extension.Elvotix.Description.Xml.Processing;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies;
+using Extension.Elvotix.Interfaces;
+using lanleLor.Base.Interfaces;
+using lanleLor.Base.Models.Devices;
+
+namespace Extension.Elvotix.Devices {
+    public class Sahs16671 : SahsDevice {
+        public new const ushort DeviceTypeConst = 0xA0CA;
+
+        public Sahs16671(ICommunicationController communicationController, IDeviceDescriptionProvider deviceDescriptionProvider)
+            : base(communicationController, DeviceTypeConst, 16, 6, deviceDescriptionProvider) { }
+    }
+}

@@ -1,0 +1,14 @@
+using Extension.Elvotix.Description.Xml.Processing;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies;
+using Extension.Elvotix.Interfaces;
+using lanleLor.Base.Interfaces;
+using lanleLor.Base.Models.Devices;
+
+namespace Extension.Elvotix.Devices {
+    public class Sahs241071 : SahsDevice {
+        public new const ushort DeviceTypeConst = 0xA0CE;
+
+        public Sahs241071(ICommunicationController communicationController, IDeviceDescriptionProvider deviceDescriptionProvider)
+            : base(communicationController, DeviceTypeConst, 24, 10, deviceDescriptionProvider) { }
+    }
+}

@@ -1,0 +1,14 @@
+using Extension.Elvotix.Description.Xml.Processing;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies;
+using Extension.Elvotix.Interfaces;
+using lanleLor.Base.Interfaces;
+using lanleLor.Base.Models;
+using lanleLor.Base.Models.Devices;
+
+namespace Extension.Elvotix.Devices {
+    public class Sahs81071 : SahsDevice {
+        public new const ushort DeviceTypeConst = 0xA0CC;
+        
+        public Sahs81071(ICommunicationController communicationController, IDeviceDescriptionProvider deviceDescriptionProvider)  : base(communicationController, DeviceTypeConst, 8, 10, deviceDescriptionProvider) { }
+    }
+}

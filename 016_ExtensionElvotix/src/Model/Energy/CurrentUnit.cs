@@ -1,0 +1,8 @@
+namespace Extension.Elvotix.Model.Energy
+{
+    public enum CurrentUnit
+    {
+        mA,
+        A
+    }
+}

@@ -1,0 +1,12 @@
+namespace Extension.Elvotix.Model.Energy
+{
+    public enum MonitoringOption
+    {
+        Deactivated,
+        GeneralThresholdMonitoring,
+        MaximumThresholdMonitoring,
+        OperationMonitoring,
+        StandbyMonitoring,
+        OnOffStatusMonitoring
+    }
+}

@@ -1,0 +1,12 @@
+namespace Extension.Elvotix.Model
+{
+    public enum LogicType
+    {
+        And,
+        Or,
+        Xor,
+        Gate,
+        Threshold,
+        Bit1Inverter
+    }
+}

@@ -1,0 +1,8 @@
+namespace Extension.Elvotix.Model
+{
+    public enum Meter
+    {
+        IntermediateMeter1,
+        TotalMeter
+    }
+}

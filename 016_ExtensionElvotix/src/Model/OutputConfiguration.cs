@@ -1,0 +1,9 @@
+namespace Extension.Elvotix.Model
+{
+    public enum OutputConfiguration
+    {
+        Deactivated,
+        Switching,
+        Shutter
+    }
+}

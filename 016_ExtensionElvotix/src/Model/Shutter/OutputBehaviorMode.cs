@@ -1,0 +1,8 @@
+namespace Extension.Elvotix.Model.Shutter
+{
+    public enum OutputBehaviorMode
+    {
+        NormallyClosed,
+        NormallyOpened
+    }
+}

@@ -1,0 +1,10 @@
+namespace Extension.Elvotix.Model
+{
+    public enum SwitchingTimeFunction
+    {
+        No,
+        StaircaseLighting,
+        DelayForSwitchingOnOff,
+        Flashing
+    }
+}

@@ -1,0 +1,8 @@
+namespace Extension.Elvotix.ViewModels.Energy
+{
+    public enum EnergyGroupingType
+    {
+        Output,
+        Group
+    }
+}

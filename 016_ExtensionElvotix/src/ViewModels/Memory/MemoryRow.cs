@@ -1,0 +1,7 @@
+namespace Extension.Elvotix.ViewModels.Memory
+{
+    public class MemoryRow
+    {
+        public string Content { get; set; }
+    }
+}

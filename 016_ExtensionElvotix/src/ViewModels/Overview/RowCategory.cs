@@ -1,0 +1,9 @@
+namespace Extension.Elvotix.ViewModels.Overview
+{
+    public enum RowCategory
+    {
+        Plain,
+        Switching,
+        Shading
+    }
+}

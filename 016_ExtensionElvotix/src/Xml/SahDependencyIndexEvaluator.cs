@@ -1,0 +1,11 @@
+using Epos.Xml.Processing.Dependencies.Evaluator;
+
+namespace Extension.Elvotix.Xml
+{
+    public class SahDependencyIndexEvaluator : DependencyIndexEvaluator, Interfaces.ISahDependencyIndexEvaluator
+    {
+        public SahDependencyIndexEvaluator(Interfaces.ISahParameterResolver parameterResolver) : base(parameterResolver)
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Epos.Communication.Requests;
+using Extension.Elvotix.Communication.Services.Interfaces;
+
+namespace Extension.Elvotix.Xml
+{
+    public class SahParameterResolver : Epos.Xml.Processing.Dependencies.Evaluator.ParameterResolver, Interfaces.ISahParameterResolver
+    {
+        public SahParameterResolver(IRequestCreator requestCreator, ISahParameterServices parameterService) : base(requestCreator, parameterService)
+        {
+        }
+    }
+}

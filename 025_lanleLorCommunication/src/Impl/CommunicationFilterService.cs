@@ -1,0 +1,40 @@
+/*
+ * Sends property filters through the Prism event aggregator. Each method publishes a
+ * FilterPropertiesWithPredicateEvent whose payload is a function that narrows a sequence of
+ * properties with the caller's predicate. Subscribers decide which sequence that function is
+ * applied to.
+ */
+using lanleLor.Base.Events;
+using lanleLor.Communication.Interfaces;
+using Microsoft.Practices.Prism.Events;
+using System;
+using System.Linq;
+
+namespace lanleLor.Communication.Impl
+{
+    public class CommunicationFilterService : ICommunicationFilterService
+    {
+        private readonly IEventAggregator _eventAggregator;
+
+        public CommunicationFilterService(IEventAggregator eventAggregator)
+        {
+            _eventAggregator = eventAggregator;
+        }
+
+        public void FilterRefreshableProperties(Func<Base.DeviceInfoProperty, bool> predicate)
+        {
+            // Where is lazy, so the predicate runs only when a subscriber enumerates the filtered
+            // sequence.
+            _eventAggregator.GetEvent<FilterPropertiesWithPredicateEvent>().Publish(
+            source => source.Where(predicate)
+            );
+        }
+
+        public void FilterRefreshablePropertiesAndResetQueueImmediately(Func<Base.DeviceInfoProperty, bool> predicate)
+        {
+            _eventAggregator.GetEvent<FilterPropertiesWithPredicateEvent>().Publish(
+            source => source.Where(predicate)
+            );
+        }
+    }
+}

@@ -1,0 +1,139 @@
+/*
+ * Polls a gateway every half second until it stops reporting work in progress, then publishes the
+ * final status on DaliWorkInProgressEvent. The loop also stops on a failed read, a Break status
+ * published on the same event, a disconnect, or a timeout. How the flag is read depends on
+ * CommunicationMode: four-step mode reads a response value, other modes read the command property
+ * and take its first integer.
+ */
+using lanleLor.Base;
+using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Communication;
+using lanleLor.Communication.Commands;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Extension.DALI;
+using lanleLor.Talmevio.Communication.Events;
+using Microsoft.Practices.Prism.Events;
+
+namespace lanleLor.Talmevio.Communication.Operations
+{
+    public class DaliCheckWorkInProgressCommand : DaliOperationBase
+    {
+        public DaliCheckWorkInProgressCommand(IOperationRequest operationRequest, DeviceInfo deviceInfo, IEventAggregator eventAggregator)
+            : base(operationRequest, deviceInfo, eventAggregator)
+        {
+            // Handlers are attached before Execute runs, so a Break or disconnect published during
+            // polling stops the loop; the disconnect handler runs on the publisher thread, so its
+            // flag is set before Publish returns.
+            EventAggregator.GetEvent<DaliWorkInProgressEvent>().Subscribe(OnWorkInProgressReadEvent);
+            EventAggregator.GetEvent<Base.Events.DisconnectEvent>().Subscribe(e => _isClosingConnection = true, 
+                                                                                ThreadOption.PublisherThread);
+            _shouldBreakTheLoop = false;
+        }
+
+        private bool _shouldBreakTheLoop;
+        private bool _isClosingConnection;
+
+        public override IEnumerable<IOperationResult> Execute(IDeviceAccess deviceAccess, int channel, double timerRates)
+        {
+            // First throws if no property in DeviceInfo matches name, index, object id and data,
+            // so DeviceInfoProperty must be one of DeviceInfo's properties.
+            var deviceInfoProperty =
+                DeviceInfo.Properties.First(p => p.Name == DeviceInfoProperty.Name && p.Index == DeviceInfoProperty.Index &&
+                    p.ObjectId == DeviceInfoProperty.ObjectId && p.Data == DeviceInfoProperty.Data);
+
+            var startTime = DateTime.Now;
+            // The result is always Completed with a null value, whatever ends the loop; the
+            // outcome is reported only through the event.
+            var operationResult = new OperationResult(deviceInfoProperty, null, ExecutionResult.Completed);
+            
+            var daliWorkInProgressEvent = EventAggregator.GetEvent<DaliWorkInProgressEvent>();
+            
+            int workFlag;
+            // A read is made before the flags are checked on each pass, so even a pending stop
+            // costs one more read; each pass publishes WorkInProgress and blocks the calling
+            // thread for 0.5 seconds.
+            while (TryGetResponse(deviceAccess, out workFlag) && !_shouldBreakTheLoop && !_isClosingConnection && 
+                IsWorkInProgress(workFlag) && !IsTimeout(startTime))
+            {
+                daliWorkInProgressEvent.Publish(DaliWorkInProgressEvent.ResponseStatus.WorkInProgress);
+                Thread.Sleep(TimeSpan.FromSeconds(0.5));
+            }
+
+            // After a break or disconnect no status is published; otherwise only elapsed time
+            // decides between WorkInProgressTimeout and WorkDone.
+            if (!_shouldBreakTheLoop && !_isClosingConnection)
+            {
+                daliWorkInProgressEvent.Publish(IsTimeout(startTime)
+                                    ? DaliWorkInProgressEvent.ResponseStatus.WorkInProgressTimeout
+                                    : DaliWorkInProgressEvent.ResponseStatus.WorkDone);
+            }
+
+            // IsInitialized is left unset when the connection is closing.
+            if (!_isClosingConnection)
+            {
+                IsInitialized = true;
+            }
+
+            return new List<OperationResult> { operationResult };
+
+        }
+
+        /// <summary>
+        /// Only Break matters; the statuses this command publishes itself on the same event are
+        /// ignored here.
+        /// </summary>
+        private void OnWorkInProgressReadEvent(DaliWorkInProgressEvent.ResponseStatus status)
+        {
+            if (status == DaliWorkInProgressEvent.ResponseStatus.Break)
+            {
+                _shouldBreakTheLoop = true;
+            }
+        }
+
+        private bool TryGetResponse(IDeviceAccess deviceAccess, out int result)
+        {
+            switch (CommunicationMode)
+            {
+                case Talmevio.Interfaces.CommunicationModes.FourSteps:
+                    return TryGetResponseInFourStepsMode(deviceAccess, out result);
+                default:
+                    return TryGetResponseInTwoStepMode(deviceAccess, out result);
+            }
+        }
+
+        private bool TryGetResponseInFourStepsMode(IDeviceAccess deviceAccess, out int result)
+        {
+            var response = ReadResponse(deviceAccess);
+            if (response == null || response.Value == null)
+            {
+                result = 0;
+                return false;
+            }
+            result = (int)response.Value;
+
+            return true;
+        }
+
+        private bool TryGetResponseInTwoStepMode(IDeviceAccess deviceAccess, out int result)
+        {
+            result = 0;
+            var readWorkInProgressCommand = ReadCommand(deviceAccess, DeviceInfoProperty);
+
+            // A missing value or one that is not an int array counts as a failed read, which ends
+            // polling.
+            if (readWorkInProgressCommand == null || readWorkInProgressCommand.Value == null 
+                || readWorkInProgressCommand.Value is int[] == false)
+            {
+                return false;
+            }
+
+            var rawValues = (int[])readWorkInProgressCommand.Value;
+            result = rawValues[0];
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Extension.Lorvivia.Communication
+{
+    public enum Name
+    {
+        RemoteName,
+        Manufacturer
+    }
+}

@@ -1,0 +1,8 @@
+namespace Extension.Lorvivia.Model
+{
+    public enum AccessMode
+    {
+        ReadOnly = 1,
+        ReadWrite = 2
+    }
+}

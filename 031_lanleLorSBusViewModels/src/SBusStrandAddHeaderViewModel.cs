@@ -1,0 +1,12 @@
+namespace lanleLor.SBus.ViewModels
+{
+    public class SBusStrandAddHeaderViewModel : SBusStrandHeaderViewModel
+    {
+        public SBusStrandAddHeaderViewModel(SBusStrandViewModel strand, ISBusManager manager)
+            : base(strand, manager)
+        {
+        }
+
+        public override string Header => "+ add";
+    }
+}

@@ -1,0 +1,8 @@
+namespace lanleLor.Aax.Model
+{
+    public enum DeviceType
+    {
+        AAA,
+        AAS
+    }
+}

@@ -1,0 +1,9 @@
+namespace lanleLor.Aax.Model
+{
+    public enum Failure
+    {
+        None,
+        ShortCircuit,
+        OpenLoop
+    }
+}

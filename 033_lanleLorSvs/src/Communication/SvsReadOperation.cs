@@ -1,0 +1,77 @@
+/*
+ * Reads one device property through the shared command queue and returns its value, or null when
+ * that value matches a busy pattern. The pattern depends on the property name: for PID_STORAGE it
+ * is a double whose eight bytes are all 255, and for PID_SUM it is an int array with any element
+ * equal to 65535. A null value counts as busy for every property.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using lanleLor.Base;
+using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Communication;
+using lanleLor.Communication.Commands;
+using lanleLor.Communication.Operations;
+using lanleLor.CommunicationModel;
+
+namespace lanleLor.Svs.Communication
+{
+    public class SvsReadOperation : Operation
+    {
+        public SvsReadOperation(IOperationRequest operationRequest, DeviceInfo deviceInfo)
+            : base(deviceInfo, operationRequest.DeviceInfoProperty)
+        {
+        }
+
+        public override IEnumerable<IOperationResult> Execute(IDeviceAccess deviceAccess, int channel, double timerRates)
+        {
+            var results = new List<OperationResult>();
+            var readCommand = new ReadPropertyCommand(deviceAccess, DeviceInfoProperty, Mode.Normal, 0);
+            TimeDrivenCommandQueue.Instance.Enqueue(readCommand);
+            readCommand.WaitForExecution(5000);
+
+            int timeout = 0;
+            object tempValue;
+            // Each pass checks readCommand.Value again, so a busy first value stays busy for all
+            // four passes, while a value that is not busy ends the loop after one.
+            do
+            {
+                tempValue = readCommand.Value;
+                timeout++;
+            }
+            while (IsBusyPattern(tempValue) && timeout < 4);
+
+            // After four passes the value is replaced with null, but the command's status is still
+            // reported.
+            if (timeout == 4)
+            {
+                tempValue = null;
+            }
+
+            results.Add(new OperationResult(DeviceInfoProperty, tempValue, readCommand.Result));
+            return results;
+        }
+
+        private bool IsBusyPattern(object obj)
+        {
+            if (obj == null)
+            {
+                return true;
+            }
+
+            bool result = false;
+            if (DeviceInfoProperty.PropertyName == "PID_STORAGE")
+            {
+                // Values that are not doubles are tested as 0d, whose bytes are all zero, so they
+                // never count as busy here.
+                result = BitConverter.GetBytes(obj is double ? (double)obj : 0d).All(i => i == 255);
+            }
+            var arr = obj as int[];
+            if (DeviceInfoProperty.PropertyName == "PID_SUM" && arr != null)
+            {
+                result = arr.Any(i => i == 65535);
+            }
+            return result;
+        }
+    }
+}

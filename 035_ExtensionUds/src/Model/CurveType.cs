@@ -1,0 +1,8 @@
+namespace Extension.Uds.Model
+{
+	public enum CurveType
+	{
+		Linear,
+		Logarithmic
+	}
+}

@@ -1,0 +1,7 @@
+namespace lanleLor.AnalogDevice.Communication.Parsers
+{
+    public interface IChannelConfiguration
+    {
+        byte ChannelNumber { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace lanleLor.AnalogDevice.Interfaces
+{
+    public interface ILogicInputRenderer
+    {
+        string RenderInput(byte inputConfigurationRaw);
+    }
+}

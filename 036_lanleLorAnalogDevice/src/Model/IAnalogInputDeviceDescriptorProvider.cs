@@ -1,0 +1,9 @@
+namespace lanleLor.AnalogDevice.Model
+{
+    using Interfaces;
+
+    public interface IAnalogInputDeviceDescriptorProvider
+    {
+        IAnalogDeviceDescriptor GetAnalogDeviceDescriptor();
+    }
+}

@@ -1,0 +1,8 @@
+namespace lanleLor.AnalogDevice.Model
+{
+    public interface IDeviceWithAnalogInputs
+    {
+        void SetAnalogInputValue(byte channelIndex, object value);
+        void ResetAnalogInputValue(byte channelIndex);
+    }
+}

@@ -1,0 +1,38 @@
+namespace lanleLor.AnalogDevice.Model
+{
+    public enum Operation
+    {
+        ReadDeviceData,
+        ReadValveConfiguration,
+        ReadOutputConfiguration,
+        ReadFanConfiguration,
+        ReadBinaryInputConfiguration,
+        ReadAnalogInputConfiguration,
+        ReadCalculatorConfiguration,
+        ReadLogicConfiguration,
+        ReadConfigBinaryInputs,
+        LockOutput,
+        ReleaseOutput,
+        ToggleOutput,
+        OpenOutput,
+        CloseOutput,
+        ReadOutputStatus,
+        ReadValveStatus,
+        ReadChannelPriorities,
+        ReadBinaryInputStatus,
+        ReadFanStatus,
+        ReadAnalogInputData,
+        ReadThresholdConfiguration,
+        ReadThresholdData,
+        SetThreshold,
+        SetValveValue,
+        ResetValveValue,
+        SetBinaryInputValue,
+        ResetBinaryInputValue,
+        SetAnalogInputValue,
+        ResetAnalogInputValue,
+        ReadCalculatorData,
+        ReadDateTime,
+        ReadGeoPosition
+    }
+}

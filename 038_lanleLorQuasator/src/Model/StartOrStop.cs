@@ -1,0 +1,8 @@
+namespace lanleLor.Quasator.Model
+{
+    public enum StartOrStop
+    {
+        Start,
+        Stop
+    }
+}

@@ -1,0 +1,8 @@
+namespace lanleLor.Quasator.Model
+{
+    public enum StartType
+    {
+        OneBit = 1,
+        Time,
+    }
+}

@@ -1,0 +1,11 @@
+namespace lanleLor.Quasator.Model
+{
+    public enum StopType
+    {
+        OneBit = 1,
+        Time,
+        Limit,
+        Duration,
+
+    }
+}

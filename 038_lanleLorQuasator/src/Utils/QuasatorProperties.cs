@@ -1,0 +1,9 @@
+namespace lanleLor.Quasator.Utils
+{
+    public static class QuasatorProperties
+    {
+        public static readonly byte[] On = {1,0,0,0 };
+        public static readonly byte[] Off = {0,0,0, 0 };
+        public static readonly string KWh = "kWh";
+    }
+}

@@ -1,0 +1,20 @@
+using lanleLor.Base.Events;
+using lanleLor.Base.Interfaces;
+using lanleLor.Quasator.Devices;
+using lanleLor.Quasator.Localization;
+using Microsoft.Practices.Prism.Events;
+
+namespace lanleLor.Quasator.ViewModels
+{
+    public class QuasatorViewModel : EnergyDeviceViewModel<QuasatorDevice>
+    {
+        public QuasatorViewModel(QuasatorDevice energyDevice, IEventAggregator eventAggregator, IHelpDisplayer helpDisplayer) : base(energyDevice, eventAggregator, helpDisplayer)
+        {
+            ExtensionTabsViewModels.Add(new QuasatorStatusViewModel(energyDevice)
+            {
+                    Caption = LocalizableStrings.Messages["Status"].ToString(),
+                    ResetAndControlViewModel = ResetingMetersViewModel
+            });
+        }
+    }
+}

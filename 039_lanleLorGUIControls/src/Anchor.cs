@@ -1,0 +1,8 @@
+namespace lanleLor.GUI.Controls {
+    public enum Anchor {
+        Top,
+        Left,
+        Right,
+        Bottom
+    }
+}

@@ -1,0 +1,6 @@
+namespace lanleLor.GUI.Controls {
+    internal enum AnimationDirection {
+        Hiding,
+        Showing
+    }
+}

@@ -1,0 +1,5 @@
+namespace lanleLor.GUI.Controls {
+    public enum DisplayNumber {
+        First, Second
+    }
+}

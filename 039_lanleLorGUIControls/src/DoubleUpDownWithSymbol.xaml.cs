@@ -1,0 +1,66 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace lanleLor.GUI.Controls
+{
+    public partial class DoubleUpDownWithSymbol : UpDownBase<double>
+    {
+        public static readonly DependencyProperty SymbolProperty = DependencyProperty.Register(
+            "Symbol", typeof(string), typeof(DoubleUpDownWithSymbol), new UIPropertyMetadata(""));
+
+        private static readonly double Step = Math.Round(0.1, 1);
+
+        public string Symbol
+        {
+            get { return (string) GetValue(SymbolProperty); }
+            set { SetValue(SymbolProperty, value); }
+        }
+
+        public DoubleUpDownWithSymbol()
+        {
+            InitializeComponent();
+            Minimum = Double.MinValue;
+            Maximum = Double.MaxValue;
+        }
+
+        public override bool TryParse(string input, out double output)
+        {
+            var tmpInput = input.Trim();
+            if (!string.IsNullOrEmpty(tmpInput) && tmpInput.EndsWith(Symbol, StringComparison.Ordinal))
+            {
+                tmpInput = tmpInput.Remove(tmpInput.Length - Symbol.Length);
+            }
+
+            return Double.TryParse(tmpInput, out output);
+        }
+
+        public override double IncrementValue(double input)
+        {
+            return Math.Round((input + Step), 3);
+        }
+
+        public override double DecrementValue(double input)
+        {
+            return Math.Round((input - Step), 3);
+        }
+
+        protected override string ToString(double t)
+        {
+            return string.Format("{0:" + "0.000" + "} {1}", t, Symbol);
+        }
+
+        protected override void OnGotFocusEvent()
+        {
+            var tmpText = TextBox.Text.Trim();
+            if (string.IsNullOrEmpty(tmpText) || tmpText.LastIndexOf(Symbol) !=
+                tmpText.Length - Symbol.Length)
+            {
+                return;
+            }
+
+            tmpText = tmpText.Remove(tmpText.Length - Symbol.Length);
+            TextBox.Text = tmpText;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace lanleLor.GUI.Controls {
+    public enum LineMode {
+        PolyBezier,
+        PolyLine
+    }
+}

@@ -1,0 +1,13 @@
+namespace lanleLor.GUI.Controls.SlideShow
+{
+  public class MessageSlide
+    : ISlideShowItem
+  {
+    public string Message { get; private set; }
+
+    public MessageSlide(string message)
+    {
+      Message = message;
+    }
+  }
+}

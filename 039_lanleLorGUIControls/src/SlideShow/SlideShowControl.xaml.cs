@@ -1,0 +1,6 @@
+namespace lanleLor.GUI.Controls.SlideShow
+{
+  public partial class SlideShowControl
+  {
+  }
+}

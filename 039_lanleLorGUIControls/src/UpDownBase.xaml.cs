@@ -1,0 +1,9 @@
+namespace lanleLor.GUI.Controls
+{
+  public partial class UpDownBase
+  {
+    public UpDownBase()
+    {
+    }
+  }
+}

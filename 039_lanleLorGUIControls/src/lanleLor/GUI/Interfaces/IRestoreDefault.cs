@@ -1,0 +1,5 @@
+namespace lanleLor.GUI.Interfaces {
+    public interface IRestoreDefault {
+        void RestoreDefault();
+    }
+}

@@ -1,0 +1,8 @@
+namespace lanleLor.Ip.Utils
+{
+	public interface ITrafficLoggerProvider
+	{
+		bool IsTrafficLoggingAvailable { get; }
+		ITrafficLogger GetTrafficLogger();
+	}
+}

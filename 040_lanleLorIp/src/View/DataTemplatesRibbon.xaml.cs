@@ -1,0 +1,6 @@
+namespace lanleLor.Ip.View
+{
+    public partial class DataTemplatesRibbon
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace lanleLor.SBus.ViewModels
+{
+    public class SBusNewAdditionalButtonsViewModel : SBusAdditionalButtonsViewModel
+    {
+        public SBusNewAdditionalButtonsViewModel(Action action) : base(action)
+        {
+        }
+    }
+}
