@@ -31,8 +31,8 @@ namespace lanleLor.Base
             }
         }
 
-        public object Read { get; private set; }
-        public object Write { get; private set; }
+        public dynamic Read { get; private set; }
+        public dynamic Write { get; private set; }
         public IDictionary<string, object> ReadAsDictionary { get; private set; }
         public int EventHandlerCounter { get; private set; }
 

@@ -51,6 +51,16 @@ namespace lanleLor.Base
 			return MediationResult.Success;
 		}
 
+		/// <summary>
+		/// Kept out of MediateConnectionAndExtension, so the busy screen's view model (a WPF type)
+		/// is loaded only when an extension is initialized, not on the paths that refuse a device.
+		/// </summary>
+		private Task<ExtensionInitializationResult> StartExtensionInitialization(IExtension extension)
+		{
+			var initializationProgressViewModel = new ExtensionInitializationProgressViewModel();
+			return initializationProgressViewModel.Start(EventAggregator, DispatcherService, ConnectionController, CommunicationController, extension);
+		}
+
 		public async Task<MediationResultWithDescription> MediateConnectionAndExtension(string address)
 		{
 			var createConnectionResult =
@@ -96,9 +106,7 @@ namespace lanleLor.Base
 			CommunicationController.SetCommunicationSpeed(CommunicationController.Communication.SimulationEnabled
 				? CommunicationSpeed.Normal
 				: CommunicationSpeed.Slow);
-			var initializationProgressViewModel = new ExtensionInitializationProgressViewModel();
-
-			extensionInitializationResult = await initializationProgressViewModel.Start(EventAggregator, DispatcherService, ConnectionController, CommunicationController, extension);
+			extensionInitializationResult = await StartExtensionInitialization(extension);
 			
 
 			if (extension.ReadRefreshablePropertiesOnStart)

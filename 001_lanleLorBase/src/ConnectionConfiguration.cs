@@ -74,6 +74,9 @@ namespace lanleLor.Base {
         }
         
         [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ConnectionString { get; set; }
+        
+        [System.Xml.Serialization.XmlAttributeAttribute()]
         public string IndividualAddress
         {
 	        get { return this.individualAddressField; }

@@ -18,6 +18,8 @@ namespace lanleLor.Base
 
 		public bool SecureModeEnabled { get; set; }
 
+		public string ConnectionString { get; set; }
+
 		public override bool Equals(object obj)
 		{
 			var other = obj as ConnectionInterface;

@@ -146,11 +146,16 @@ namespace lanleLor.Base
 
 		public void Reset()
 		{
-			this._stopwatch.Restart();
+			lock (_lock)
+			{
+				this._numberOfRequests = 0;
+				this._stopwatch.Restart();
+			}
 			this._sentReadRequests = 0;
 			this._sentWriteRequests = 0;
 			this._awaitingManualReadRequests = 0;
 			this._awaitingWriteRequests = 0;
+			OnPropertyChanged(string.Empty);
 		}
 	}
 }

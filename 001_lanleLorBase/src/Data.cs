@@ -14,7 +14,7 @@ namespace lanleLor.Base
             Write = new ExpandoObject();
         }
 
-        public object Read { get; private set; }
-        public object Write { get; private set; }
+        public dynamic Read { get; private set; }
+        public dynamic Write { get; private set; }
     }
 }

@@ -69,6 +69,10 @@ namespace lanleLor.Base {
         private string responseField;
 
         private string fromVersionField;
+
+        private string propertiesAccessField;
+
+        private PropertiesAccessModeBase propertiesAccessModeField;
         
         public DeviceInfoProperty()
         {
@@ -385,6 +389,32 @@ namespace lanleLor.Base {
             }
             set {
                 this.fromVersionField = value;
+            }
+        }
+
+        /// <summary>
+        /// Name of the access mode (see PropertiesAccessModeBase), as the description gives it.
+        /// </summary>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string PropertiesAccess {
+            get {
+                return this.propertiesAccessField;
+            }
+            set {
+                this.propertiesAccessField = value;
+            }
+        }
+
+        /// <summary>
+        /// The access mode set in code, or else the registered mode named by PropertiesAccess.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public PropertiesAccessModeBase PropertiesAccessMode {
+            get {
+                return this.propertiesAccessModeField ?? (PropertiesAccessModeBase)this.propertiesAccessField;
+            }
+            set {
+                this.propertiesAccessModeField = value;
             }
         }
     }

@@ -4,7 +4,6 @@ using System.Dynamic;
 using System.Linq;
 using System.Xml.Serialization;
 using lanleLor.Base.Interfaces;
-using lanleLor.Base.Utils;
 using lanleLor.Utils;
 
 namespace lanleLor.Base
@@ -26,7 +25,12 @@ namespace lanleLor.Base
     /// List&lt;byte[]&gt; or the raw string.
     /// </summary>
     private ExpandoObject _commonData;
-    private IBranding _branding; 
+    private IBranding _branding;
+    private IExtension _extension;
+    /// <summary>
+    /// Names written since the defaults were applied; Reset drops them.
+    /// </summary>
+    private readonly HashSet<string> _writtenProperties = new HashSet<string>();
     public string ProductRange { get; set; }
 
     [XmlArray("CommonDefaultValues")]
@@ -56,6 +60,7 @@ namespace lanleLor.Base
     public SimulatedDevice(IBranding branding, int numberOfChannels, ushort deviceType, IExtension extension)
     {
       _branding = branding;
+      _extension = extension;
       _commonData = new ExpandoObject();
       dynamic commonDataDynamic = _commonData;
       commonDataDynamic.Manufacturer = 2;
@@ -81,7 +86,9 @@ namespace lanleLor.Base
     {
       Address = extension.GetProductLine(branding.CurrentBranding);
       _branding = branding;
+      _extension = extension;
       _deviceInfo = deviceInfo;
+      _writtenProperties.Clear();
       // The channel count comes from the device info, not from the XML lists. A
       // SpecificChannelDefaultValues entry whose ChannelNumber is outside
       // 0..NumberOfInputChannels-1 throws IndexOutOfRangeException, which is not caught.
@@ -203,24 +210,48 @@ namespace lanleLor.Base
       return null;
     }
 
+    /// <summary>
+    /// The device's programming mode (its programming LED), read by the device access.
+    /// </summary>
+    [XmlIgnore]
+    public bool ProgrammingMode { get; private set; }
+
     public void EnableProgrammingMode()
     {
-      
+      ProgrammingMode = true;
     }
 
     public void DisableProgrammingMode()
     {
-      
+      ProgrammingMode = false;
     }
 
     public void ToggleProgrammingMode()
     {
-
+      ProgrammingMode = !ProgrammingMode;
     }
 
+    /// <summary>
+    /// Restores the XML defaults: values written since are dropped and programming mode is left.
+    /// Without device info (the four-argument constructor) only the written values are dropped.
+    /// </summary>
     public void Reset()
     {
-      
+      ProgrammingMode = false;
+      if (_deviceInfo != null)
+      {
+        Initialize(_deviceInfo, _branding, _extension);
+        return;
+      }
+      foreach (var store in new[] { _commonData }.Concat(_channelsData).Cast<IDictionary<string, object>>())
+      {
+        lock (store)
+        {
+          foreach (var name in _writtenProperties)
+            store.Remove(name);
+        }
+      }
+      _writtenProperties.Clear();
     }
 
     /// <summary>
@@ -296,8 +327,20 @@ namespace lanleLor.Base
       return _channelsData[0] as IDictionary<string, object>;
     }
 
+    /// <summary>
+    /// Stores the value where Read looks for it, so a later Read returns it. A value registered
+    /// under the same name is replaced as well.
+    /// </summary>
     public void Write(DeviceInfoProperty deviceInfoProperty, byte channel, object value)
     {
+      if (_simulatedProperties.ContainsKey(deviceInfoProperty.Name) && value is byte[] bytes)
+        _simulatedProperties[deviceInfoProperty.Name] = bytes;
+      var dict = GetDataSource(deviceInfoProperty, channel);
+      lock (dict)
+      {
+        dict[deviceInfoProperty.Name] = value;
+      }
+      _writtenProperties.Add(deviceInfoProperty.Name);
     }
 
     public void GetCommonData(IDictionary<string, object> data)

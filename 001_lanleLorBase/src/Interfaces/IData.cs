@@ -5,7 +5,7 @@ namespace lanleLor.Base.Interfaces
 {
     public interface IData
     {
-        object Read { get; }
-        object Write { get; }
+        dynamic Read { get; }
+        dynamic Write { get; }
     }
 }

@@ -13,21 +13,14 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using lanleLor.Base.Controller;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Logger;
 using lanleLor.Utils;
 using Autofac;
 using lanleLor.Base.Interfaces.DownloadInterfaces;
-using lanleLor.Utils.Utils.Base;
 using Microsoft.Practices.Prism.Commands;
-using lanleLor.Utils.Types;
-using lanleLor.Base.Ets;
-using lanleLor.Base.Ets.Interfaces;
 using lanleLor.Base.Localization;
-using lanleLor.Base.Utils;
 using System.Windows.Threading;
-using Utils;
 
 namespace lanleLor.Base.ViewModels
 {

@@ -20,6 +20,7 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Base.Localization;
 using lanleLor.Base.Logger;
+using lanleLor.GUI.ViewModels;
 using Microsoft.Practices.Prism.Events;
 using Timer = System.Timers.Timer;
 

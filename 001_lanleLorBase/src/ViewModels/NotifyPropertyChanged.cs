@@ -6,6 +6,7 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace lanleLor.Base.ViewModels
 {
@@ -17,9 +18,14 @@ namespace lanleLor.Base.ViewModels
         /// Does nothing when no handler is attached. The name is passed on unchecked, so a
         /// misspelled name notifies a property that does not exist.
         /// </summary>
-        protected void OnPropertyChanged(string propertyChanged)
+        protected void OnPropertyChanged([CallerMemberName] string propertyChanged = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyChanged));
+        }
+
+        protected void OnPropertyChanged<T>(Expression<Func<T>> propertyExpression)
+        {
+            OnPropertyChanged(GetPropertyName(propertyExpression));
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Windows;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
+using lanleLor.Base.Interfaces.DownloadInterfaces;
 using Microsoft.Practices.Prism.Events;
 
 namespace lanleLor.Base.ViewModels

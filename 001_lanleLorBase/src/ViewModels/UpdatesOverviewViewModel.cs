@@ -10,10 +10,10 @@ using lanleLor.Utils;
 
 namespace lanleLor.Base.ViewModels
 {
-    public class UpdatesOverviewViewModel : ViewModelBase
+    public class UpdatesOverviewViewModel : ViewModelBase, IUpdateOverview
     {
         private AssemblyState _updateState;
-        private Version _newVersion;
+        private System.Version _newVersion;
         private readonly IUpdateManager _updateManager;
         private bool _isVisible;
 
@@ -42,7 +42,7 @@ namespace lanleLor.Base.ViewModels
         /// </summary>
         public bool IsConnectedToUpdateServer { get; private set; }
 
-        public Version NewVersion
+        public System.Version NewVersion
         {
             get { return _newVersion; }
             private set

@@ -1,9 +1,10 @@
 /*
- * Chooses a plain direct read, and never claims a strict match. In simulation mode it accepts
- * either kind of write-then-read mode, or any read whose access mode is not write-only. Outside
- * simulation it accepts every ReadOnlyAccess request. Otherwise it takes direct-access reads that
- * target one channel with grid mode off, or no channels, and excludes the programming-mode
- * property.
+ * Chooses a plain direct read, and never claims a strict match. In simulation mode it leaves
+ * all-channels and grid-mode requests to SimulationReadFromAllChannelsOperationFactory, and
+ * otherwise accepts either kind of write-then-read mode, or any read whose access mode is not
+ * write-only. Outside simulation it accepts every ReadOnlyAccess request. Otherwise it takes
+ * direct-access reads that target one channel with grid mode off, or no channels, and excludes the
+ * programming-mode property.
  */
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
@@ -24,6 +25,8 @@ namespace lanleLor.Communication.OperationFactories
         {
             if (conditions.SimulationMode)
             {
+                if (conditions.IsAllChannelsOperation || conditions.IsGridModeEnabled)
+                    return false;
                 // The grouping is A || B || (not write-only && read), because is and == bind
                 // tighter than &&, and && binds tighter than ||.
                 return conditions.PropertiesAccessMode is WriteAndThenReadAccess

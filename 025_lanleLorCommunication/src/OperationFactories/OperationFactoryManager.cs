@@ -8,7 +8,7 @@
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;

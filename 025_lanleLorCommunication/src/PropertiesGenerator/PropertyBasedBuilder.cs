@@ -64,7 +64,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             return Chain.Build(name, executionMode);
         }
 
-        public IOperation BuildOperation(string name, Func<byte[], bool> readVerification)
+        public IOperation BuildOperation(string name, Func<byte[], bool> readVerification, Action<byte[]> dataHandler)
         {
             throw new NotSupportedException("This builder does not provide IOperation");
         }

@@ -5,7 +5,7 @@
 using System.Net;
 using System.Net.Cache;
 using lanleLor.Base.Interfaces;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 
 namespace lanleLor.Update.UpdateDownloaders

@@ -1,0 +1,12 @@
+/*
+ * States published through SwitchWaitForWriteQueueEvent.
+ */
+namespace lanleLor.Base.Events
+{
+	public enum SwitchWaitForWriteQueueStates
+	{
+		InSync,
+		WaitForWriteQueueStateClear,
+		Enable
+	}
+}

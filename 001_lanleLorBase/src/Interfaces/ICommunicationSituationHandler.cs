@@ -1,0 +1,17 @@
+/*
+ * Lets an extension decide what the command queue does when a command to its device fails.
+ */
+using lanleLor.Base.Interfaces.Communication;
+
+namespace lanleLor.Base.Interfaces
+{
+	public interface ICommunicationSituationHandler
+	{
+		/// <summary>
+		/// False drops the commands queued after the failed one.
+		/// </summary>
+		bool ShouldContinueAfterFirstFailure(ICommunicationCommand communicationCommand);
+
+		bool ShouldAttemptAgainAfterFailure(ICommunicationCommand communicationCommand, int numberOfFailedAttempts);
+	}
+}

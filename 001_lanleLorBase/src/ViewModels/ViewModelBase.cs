@@ -1,0 +1,72 @@
+/*
+ * Base of the program's view models: the change notifications of NotifyPropertyChanged, the
+ * enabled flag, caption and visibility every view binds, and the unload and dispose hooks that
+ * owners call when a view model is dropped.
+ */
+using System;
+using System.Windows;
+
+namespace lanleLor.Base.ViewModels
+{
+	public abstract class ViewModelBase : NotifyPropertyChanged, IDisposable
+	{
+		#region Fields
+
+		private bool _isEnabled;
+		private string _caption;
+
+		/// <summary>
+		/// Held as the enum's underlying value, so that a view model can be created where
+		/// PresentationCore is not loaded (Visible is 0).
+		/// </summary>
+		private int _visibility;
+
+		#endregion
+
+		#region Properties
+
+		public virtual bool IsEnabled
+		{
+			get { return _isEnabled; }
+			set
+			{
+				_isEnabled = value;
+				OnPropertyChanged(nameof(IsEnabled));
+			}
+		}
+
+		public virtual string Caption
+		{
+			get { return _caption; }
+			set
+			{
+				_caption = value;
+				OnPropertyChanged(nameof(Caption));
+			}
+		}
+
+		public Visibility Visibility
+		{
+			get { return (Visibility)_visibility; }
+			set
+			{
+				_visibility = (int)value;
+				OnPropertyChanged(nameof(Visibility));
+			}
+		}
+
+		#endregion
+
+		#region Lifetime
+
+		public virtual void Unload()
+		{
+		}
+
+		public virtual void Dispose()
+		{
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,37 @@
+/*
+ * Small helpers over sequences.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace lanleLor.Utils
+{
+    public static class CollectionUtils
+    {
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+            {
+                action(item);
+            }
+        }
+
+        /// <summary>
+        /// One 0/1 entry per bit, least significant bit of the first byte first: { 0x05 } gives
+        /// 1, 0, 1, 0, 0, 0, 0, 0.
+        /// </summary>
+        public static IEnumerable<int> ConvertToBitMap(IEnumerable<byte> bytes)
+        {
+            var bits = new List<int>();
+            foreach (var value in bytes)
+            {
+                for (var bit = 0; bit < 8; bit++)
+                {
+                    bits.Add((value >> bit) & 1);
+                }
+            }
+
+            return bits;
+        }
+    }
+}

@@ -1,0 +1,189 @@
+/*
+ * One chain of device exchanges. Each step is kept as an action on the device access, run in
+ * order when the built operation executes; the bytes a read step gets go to its handler and become
+ * the chain's last data. A step that fails (an exception from the device access, or a polling
+ * condition never met) ends the operation with an Error result; a timeout ends it with Timeout.
+ * Build describes the chain's last property step as a DeviceInfoProperty instead.
+ */
+using lanleLor.Base;
+using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Communication.Operations;
+using lanleLor.Utils;
+using Knx.Bus.Common;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+namespace lanleLor.Communication.PropertiesGenerator
+{
+    public class ChainElement : IChainable
+    {
+        private readonly List<Func<IDeviceAccess, byte[], byte[]>> _steps = new List<Func<IDeviceAccess, byte[], byte[]>>();
+        private readonly List<DeviceInfoProperty> _stepProperties = new List<DeviceInfoProperty>();
+        private DeviceInfoProperty _lastProperty;
+
+        private DeviceInfoProperty Property(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, byte startIndex)
+        {
+            var property = new DeviceInfoProperty
+            {
+                Name = $"Obj{objectId}.Prop{propertyNumber}",
+                ObjectId = objectId,
+                PropertyId = propertyNumber,
+                Elements = numberOfElements,
+                EibPropertyDataType = type.ToString(),
+                Index = startIndex,
+                ChannelsAware = "NoChannels"
+            };
+            _stepProperties.Add(property);
+            return property;
+        }
+
+        private static byte[] ReadBytes(IDeviceAccess deviceAccess, DeviceInfoProperty property)
+        {
+            return deviceAccess.ReadPropertyValue(property, 0)?.ConvertToByteArray() ?? new byte[0];
+        }
+
+        public IChainable WriteProperty(byte propertyNumber, byte objectId, byte[] value, PropertyDataType type = default(PropertyDataType), byte startIndex = 1)
+        {
+            var property = Property(propertyNumber, objectId, (byte)value.Length, type, startIndex);
+            property.Data = string.Join(",", value);
+            _lastProperty = property;
+            _steps.Add((deviceAccess, last) =>
+            {
+                deviceAccess.WriteProperty(property, 0, value);
+                return last;
+            });
+            return this;
+        }
+
+        public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type = default(PropertyDataType), byte startIndex = 1)
+        {
+            return ReadProperty(propertyNumber, objectId, numberOfElements, type, null, startIndex);
+        }
+
+        public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<IEnumerable<byte>> resultHandler, byte startIndex = 1)
+        {
+            var property = Property(propertyNumber, objectId, numberOfElements, type, startIndex);
+            _lastProperty = property;
+            _steps.Add((deviceAccess, last) =>
+            {
+                var data = ReadBytes(deviceAccess, property);
+                resultHandler?.Invoke(data);
+                return data;
+            });
+            return this;
+        }
+
+        public IChainable ReadMemory(uint startAddress, int count, Action<IEnumerable<byte>> resultHandler)
+        {
+            _steps.Add((deviceAccess, last) =>
+            {
+                var data = deviceAccess.ReadMemory(startAddress, count);
+                resultHandler?.Invoke(data);
+                return data;
+            });
+            return this;
+        }
+
+        /// <summary>
+        /// Writes the call's data to the function property and reads its answer back.
+        /// </summary>
+        public IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<IEnumerable<byte>> resultHandler = null, int sleepTimeAfterExecution = 0)
+        {
+            var request = data.ToArray();
+            var property = Property(propertyNumber, objectId, (byte)request.Length, default(PropertyDataType), 1);
+            property.Data = string.Join(",", request);
+            _lastProperty = property;
+            _steps.Add((deviceAccess, last) =>
+            {
+                deviceAccess.WriteProperty(property, 0, request);
+                var answer = ReadBytes(deviceAccess, property);
+                resultHandler?.Invoke(answer);
+                if (sleepTimeAfterExecution > 0)
+                    Thread.Sleep(sleepTimeAfterExecution);
+                return answer;
+            });
+            return this;
+        }
+
+        public IChainable Pooling(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, byte startIndex, Func<byte[], bool> endPoolingCondition, int maxNumberOfPoolings = 3, int delayBetwenPoolings = 100)
+        {
+            var property = Property(propertyNumber, objectId, numberOfElements, type, startIndex);
+            _lastProperty = property;
+            _steps.Add((deviceAccess, last) =>
+            {
+                for (var attempt = 1; ; attempt++)
+                {
+                    var data = ReadBytes(deviceAccess, property);
+                    if (endPoolingCondition(data))
+                        return data;
+                    if (attempt >= maxNumberOfPoolings)
+                        throw new InvalidOperationException($"{property.Name}: condition not met after {attempt} readings");
+                    Thread.Sleep(delayBetwenPoolings);
+                }
+            });
+            return this;
+        }
+
+        public DeviceInfoProperty Build(string name, ExecutionMode executionMode = ExecutionMode.OneTime)
+        {
+            var property = _lastProperty ?? new DeviceInfoProperty { ChannelsAware = "NoChannels" };
+            property.Name = name;
+            property.Refresh = executionMode.IsCyclical();
+            property.PropertiesAccess = new PropertiesAccessModeDirect();
+            return property;
+        }
+
+        public IOperation BuildOperation(string name, Func<byte[], bool> treatDataAsValid = null, Action<byte[]> dataHandler = null)
+        {
+            // The steps' properties take the operation's name, as Build names its property: a
+            // simulated device answers the chain under that name.
+            foreach (var property in _stepProperties)
+                property.Name = name;
+            return new ChainOperation(name, _steps.ToList(), treatDataAsValid, dataHandler);
+        }
+
+        private class ChainOperation : Operation
+        {
+            private readonly string _name;
+            private readonly List<Func<IDeviceAccess, byte[], byte[]>> _steps;
+            private readonly Func<byte[], bool> _treatDataAsValid;
+            private readonly Action<byte[]> _dataHandler;
+
+            public ChainOperation(string name, List<Func<IDeviceAccess, byte[], byte[]>> steps, Func<byte[], bool> treatDataAsValid, Action<byte[]> dataHandler)
+                : base(null, new DeviceInfoProperty { Name = name, ChannelsAware = "NoChannels" })
+            {
+                _name = name;
+                _steps = steps;
+                _treatDataAsValid = treatDataAsValid;
+                _dataHandler = dataHandler;
+            }
+
+            public override string Name => _name;
+
+            public override IEnumerable<IOperationResult> Execute(IDeviceAccess deviceAccess, int channel, double timerRate)
+            {
+                byte[] data = null;
+                try
+                {
+                    foreach (var step in _steps)
+                        data = step(deviceAccess, data);
+                }
+                catch (TimeoutException)
+                {
+                    return new[] { OperationResult.GetEmpty(DeviceInfoProperty, OperationResultFailCause.None, ExecutionResult.Timeout) };
+                }
+                catch (Exception e)
+                {
+                    return new[] { new OperationResult(DeviceInfoProperty, null, ExecutionResult.Error) { CustomMessageInCaseOfError = e.Message } };
+                }
+
+                if (_treatDataAsValid != null && !_treatDataAsValid(data))
+                    return new[] { new OperationResult(DeviceInfoProperty, data, ExecutionResult.Error) };
+                _dataHandler?.Invoke(data);
+                return new[] { new OperationResult(DeviceInfoProperty, data, ExecutionResult.Success) };
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Starts chains of device exchanges: every step called on the builder starts a new chain.
+ */
+namespace lanleLor.Communication.PropertiesGenerator
+{
+    public interface IBuilder : IChainable
+    {
+    }
+}
