@@ -181,8 +181,17 @@ namespace lanleLor.Extensibility
 
         private static bool IsExtensionClass(Type type)
         {
-            return type.IsClass && !type.IsAbstract && !type.ContainsGenericParameters
-                   && typeof(IExtension).IsAssignableFrom(type);
+            try
+            {
+                return type.IsClass && !type.IsAbstract && !type.ContainsGenericParameters
+                       && typeof(IExtension).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                // A class whose base or fields need an assembly that is not here (a view model
+                // on a runtime without WPF) is no extension that can be created.
+                return false;
+            }
         }
 
         #endregion

@@ -68,5 +68,23 @@ namespace lanleLor.Base.ViewModels
 		}
 
 		#endregion
+
+		#region Navigation
+
+		/// <summary>
+		/// Called when the view model's tab or panel is shown; does nothing unless overridden.
+		/// </summary>
+		public virtual void OnEnter()
+		{
+		}
+
+		/// <summary>
+		/// Called when the view model's tab or panel is left; does nothing unless overridden.
+		/// </summary>
+		public virtual void OnLeave()
+		{
+		}
+
+		#endregion
 	}
 }
