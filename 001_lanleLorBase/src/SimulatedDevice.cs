@@ -49,6 +49,7 @@ namespace lanleLor.Base
     /// same name in both Read overloads.
     /// </summary>
     private readonly Dictionary<string, byte[]> _simulatedProperties = new Dictionary<string, byte[]>();
+    private readonly Dictionary<string, Func<byte[], byte[]>> _functionProperties = new Dictionary<string, Func<byte[], byte[]>>();
     public SimulatedDevice()
     {
     }
@@ -263,6 +264,15 @@ namespace lanleLor.Base
     }
 
     /// <summary>
+    /// A function property: a call written to it is answered by answer, and the answer is what a
+    /// later Read of the property returns.
+    /// </summary>
+    public void RegisterFunctionProperty(string name, Func<byte[], byte[]> answer)
+    {
+      _functionProperties[name] = answer;
+    }
+
+    /// <summary>
     /// Returns a List&lt;object&gt; with one value per channel that has the property. Channels
     /// lacking it are skipped, so positions in the list need not match channel numbers.
     /// </summary>
@@ -333,6 +343,8 @@ namespace lanleLor.Base
     /// </summary>
     public void Write(DeviceInfoProperty deviceInfoProperty, byte channel, object value)
     {
+      if (_functionProperties.TryGetValue(deviceInfoProperty.Name, out var answer) && value is byte[] request)
+        value = answer(request);
       if (_simulatedProperties.ContainsKey(deviceInfoProperty.Name) && value is byte[] bytes)
         _simulatedProperties[deviceInfoProperty.Name] = bytes;
       var dict = GetDataSource(deviceInfoProperty, channel);

@@ -148,7 +148,7 @@ namespace lanleLor.SBus.ViewModels
             StrandViewModel = parentStrand;
         }
 
-        public System.Windows.Visibility CanAddChildsVisibility => StrandViewModel.Manager.StrandsViewModel.Type == SBusType.S2000 ? Visibility.Visible : Visibility.Collapsed;
+        public System.Windows.Visibility CanAddChildsVisibility => StrandViewModel.Manager.StrandsViewModel.Type == SBusType.SBus1 ? Visibility.Visible : Visibility.Collapsed;
 
         public double BeginingPowerConsumption
         {
@@ -173,6 +173,14 @@ namespace lanleLor.SBus.ViewModels
         public bool IsVoltageCorrect => Component.VoltageDrop <= ConditionConsts.VoltageCorrectMinimum;
 
         public bool IsVoltageOnComponentCorrect => Component.VoltageOnComponent >= ConditionConsts.VoltageOnComponentCorrectMinimum;
+
+        /// <summary>
+        /// Announces every value shown from the component, after the strand recalculated them.
+        /// </summary>
+        public void RefreshAllProperties()
+        {
+            OnPropertyChanged(string.Empty);
+        }
 
         public void RemoveSelf()
         {

@@ -300,7 +300,7 @@ namespace lanleLor.SBus.ViewModels
 
         public void ExportToCsv(StreamWriter streamWriter)
         {
-            var csvFileWriter = new CsvWriter(streamWriter) { Configuration = { Encoding = System.Text.Encoding.UTF8, Delimiter = ";" } };
+            var csvFileWriter = new CsvWriter(streamWriter) { Configuration = { Delimiter = ";" } };
 
             csvFileWriter.Configuration.RegisterClassMap<SBusStrandRowMappingMap>();
 
@@ -325,15 +325,24 @@ namespace lanleLor.SBus.ViewModels
 
                 var values = line.Split(';');
                 var name = values[2];
-                var cableLength = double.Parse(values[1]);
-                var powerConsumption = double.Parse(values[3]);
-                var beginingPowerConsumption = double.Parse(values[4]);
-                var voltageDrop = double.Parse(values[5]);
-                var voltageOnComponent = double.Parse(values[6]);
+                var cableLength = ParseCsvNumber(values[1]);
+                var powerConsumption = ParseCsvNumber(values[3]);
+                var beginingPowerConsumption = ParseCsvNumber(values[4]);
+                var voltageDrop = ParseCsvNumber(values[5]);
+                var voltageOnComponent = ParseCsvNumber(values[6]);
                 var component = new SBusComponent(name, cableLength, powerConsumption, beginingPowerConsumption, voltageDrop, voltageOnComponent);
                 UpdateComponentParent(ref lastParent, component, values[0]);
                 this._manager.AddComponent(component, -1);
             }
+        }
+
+        /// <summary>
+        /// The export writes the rounded values with a decimal comma (RoundCsvConverter), so a
+        /// comma and a point both mark the decimals here.
+        /// </summary>
+        private static double ParseCsvNumber(string text)
+        {
+            return double.Parse(text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         private void UpdateComponentParent(ref SBusComponent lastParent, SBusComponent component, string number)
@@ -347,7 +356,7 @@ namespace lanleLor.SBus.ViewModels
             component.Parent = lastParent;
         }
 
-        internal sealed class SBusStrandRowMappingMap : CsvClassMap<SBusStrandRowViewModel>
+        internal sealed class SBusStrandRowMappingMap : ClassMap<SBusStrandRowViewModel>
         {
             public SBusStrandRowMappingMap()
             {

@@ -170,7 +170,7 @@ namespace lanleLor.SBus.ViewModels
         {
             get
             {
-                if (this._type == SBusType.S2000)
+                if (this._type == SBusType.SBus1)
                     return this._strands.Count < ConditionConsts.StrandsCountLimit;
 
                 return this._strands.Count < ConditionConsts.StrandsCountSBus3Limit;
@@ -183,7 +183,7 @@ namespace lanleLor.SBus.ViewModels
         {
             get
             {
-                if (this._type != SBusType.S2000)
+                if (this._type != SBusType.SBus1)
                     return this.SelectedStrand.ComponentsRows.Count(c => c.Component.Parent == null) < ConditionConsts.ComponentsCountBus3Limit;
 
                 return true;

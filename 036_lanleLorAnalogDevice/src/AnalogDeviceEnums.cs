@@ -26,6 +26,7 @@ namespace lanleLor.AnalogDevice
 
     public enum AnalogArithmeticOperationType
     {
+        ArithmeticOperationTypeNotUsed = 0,
         [Description("I1 + I2")]
         I1PlusI2 = 1,
         [Description("I1 - I2")]
@@ -49,6 +50,7 @@ namespace lanleLor.AnalogDevice
 
     public enum AnalogCompareOperationType
     {
+        NotUsed = 0,
         [Description("I1 < I2")]
         I1SmallerThanI2 = 1,
         [Description("I1 > I2")]
@@ -180,6 +182,10 @@ namespace lanleLor.AnalogDevice
         [Description("")] BIT16_SIGNED,
         [Description("")] BIT16_FLOAT,
         [Description("")] BIT32_FLOAT,
+        BIT16_UNSIGNED_INTEGER = BIT16_UNSIGNED,
+        BIT16_SIGNED_INTEGER = BIT16_SIGNED,
+        BIT16 = 7,
+        BIT32_INTEGER = 8,
         [Description("DPT 5.001")] BIT8_DPT_5001 = 254,
         Irrelevant = 255
     };
@@ -300,6 +306,9 @@ namespace lanleLor.AnalogDevice
         string CreateReadOutputChannelConfigurationPropertyName(byte channelNumber);
         string CreateReadCalculationConfigurationPropertyName(byte channelNumber);
         string CreateReadLogicConfigurationPropertyName(byte logicInstanceNumber);
+        string CreateReadChanneldDataPropertyName(byte channelNumber);
+        string CreateReadThresholdDataPropertyName(byte channelNumber, byte thresholdNumber);
+        string CreateReadChannelPrioritiesPropertyName(byte channelNumber);
 
         IEnumerable<string> GetAllReadThresholdConfigurationProperties();
         IEnumerable<string> GetAllPidReadChannelConfigurationProperties();
@@ -335,6 +344,9 @@ namespace lanleLor.AnalogDevice
         public const string SetReadIdAndReadOutputData = "SetReadIdAndReadOutputData";
         public const string SetReadIdAndReadValveChannelData = "SetReadIdAndReadValveChannelData";
         public const string SetReadIdAndReadBinaryInputChannelData = "SetReadIdAndReadBinaryInputChannelData";
+        public const string SetReadIdAndReadChannelData = "SetReadIdAndReadChannelData";
+        public const string SetReadIdAndReadThresholdData = "SetReadIdAndReadThresholdData";
+        public const string SetReadIdAndReadChannelPriorities = "SetReadIdAndReadChannelPriorities";
     }
     public static class ReadDataCommandsIds
     {

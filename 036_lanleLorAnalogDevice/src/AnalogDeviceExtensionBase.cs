@@ -41,7 +41,11 @@ namespace lanleLor.AnalogDevice
         /// </summary>
         protected TAnalogDeviceDescriptor AnalogDeviceDescriptor;
 
-        protected AnalogDeviceExtensionBase(IBranding branding, Version minimumApplicationVersion) : base(branding,
+        protected AnalogDeviceExtensionBase(IBranding branding) : base(branding)
+        {
+        }
+
+        protected AnalogDeviceExtensionBase(IBranding branding, System.Version minimumApplicationVersion) : base(branding,
             minimumApplicationVersion)
         {
         }

@@ -129,6 +129,21 @@ namespace lanleLor.AnalogDevice
         /// CreateReadThresholdConfigurationPropertyName expects, so this yields every input channel
         /// and threshold combination, channel-major.
         /// </summary>
+        public string CreateReadChanneldDataPropertyName(byte channelNumber)
+        {
+            return string.Format("{0}_{1}", PropertiesNames.SetReadIdAndReadChannelData, channelNumber);
+        }
+
+        public string CreateReadThresholdDataPropertyName(byte channelNumber, byte thresholdNumber)
+        {
+            return string.Format("{0}_{1}_{2}", PropertiesNames.SetReadIdAndReadThresholdData, channelNumber, thresholdNumber);
+        }
+
+        public string CreateReadChannelPrioritiesPropertyName(byte channelNumber)
+        {
+            return string.Format("{0}_{1}", PropertiesNames.SetReadIdAndReadChannelPriorities, channelNumber);
+        }
+
         public IEnumerable<string> GetAllReadThresholdConfigurationProperties()
         {
             return AnalogInputChannels

@@ -30,12 +30,12 @@ namespace lanleLor.GUI.Controls
     }
 
     public static readonly DependencyProperty EnumStatusProperty =
-      DependencyProperty.Register("EnumStatus", typeof(Status), typeof(StatusControl),
+      DependencyProperty.Register("EnumStatus", typeof(global::lanleLor.Base.Status), typeof(StatusControl),
                                   new PropertyMetadata(global::lanleLor.Base.Status.Unknown, OnEnumStatusChanged));
 
-    public Status EnumStatus
+    public global::lanleLor.Base.Status EnumStatus
     {
-      get { return (Status)GetValue(EnumStatusProperty); }
+      get { return (global::lanleLor.Base.Status)GetValue(EnumStatusProperty); }
       set { SetValue(EnumStatusProperty, value); }
     }
 

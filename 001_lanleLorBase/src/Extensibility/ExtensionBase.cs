@@ -97,6 +97,11 @@ namespace lanleLor.Extensibility
         public bool ReadRefreshablePropertiesOnStart { get; protected set; }
 
         /// <summary>
+        /// The oldest application version the extension accepts; null accepts every version.
+        /// </summary>
+        protected System.Version MinimumApplicationVersion => _minimumApplicationVersion;
+
+        /// <summary>
         /// Begun by Initialize from the program's container; ends with Unload.
         /// </summary>
         public ILifetimeScope LifetimeScope { get; protected set; }

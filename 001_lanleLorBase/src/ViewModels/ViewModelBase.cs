@@ -4,6 +4,7 @@
  * owners call when a view model is dropped.
  */
 using System;
+using System.Collections.Generic;
 using System.Windows;
 
 namespace lanleLor.Base.ViewModels
@@ -59,8 +60,17 @@ namespace lanleLor.Base.ViewModels
 
 		#region Lifetime
 
+		/// <summary>
+		/// The view models this one is made of; Unload unloads them with it.
+		/// </summary>
+		protected List<ViewModelBase> Children { get; } = new List<ViewModelBase>();
+
 		public virtual void Unload()
 		{
+			foreach (var child in Children)
+			{
+				child.Unload();
+			}
 		}
 
 		public virtual void Dispose()
@@ -82,6 +92,14 @@ namespace lanleLor.Base.ViewModels
 		/// Called when the view model's tab or panel is left; does nothing unless overridden.
 		/// </summary>
 		public virtual void OnLeave()
+		{
+		}
+
+		/// <summary>
+		/// Called when the user goes back from the panel that shows the view model; does nothing
+		/// unless overridden.
+		/// </summary>
+		public virtual void OnBack()
 		{
 		}
 

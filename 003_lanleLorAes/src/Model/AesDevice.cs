@@ -16,7 +16,7 @@ using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.PropertiesGenerator;
-using Knx.Falcon;
+using Knx.Bus.Common;
 using static lanleLor.AnalogDevice.Utils;
 
 namespace lanleLor.Aes.Model

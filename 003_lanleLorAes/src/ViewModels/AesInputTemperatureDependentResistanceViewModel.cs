@@ -7,7 +7,6 @@ using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.AnalogDevice.Model;
 using lanleLor.AnalogDevice.ViewModels;
 using lanleLor.Base.Interfaces;
-using lanleLor.Base.Model;
 using System.Windows;
 
 namespace lanleLor.Aes.ViewModels

@@ -20,7 +20,7 @@ namespace lanleLor.Utils
         /// One 0/1 entry per bit, least significant bit of the first byte first: { 0x05 } gives
         /// 1, 0, 1, 0, 0, 0, 0, 0.
         /// </summary>
-        public static IEnumerable<int> ConvertToBitMap(IEnumerable<byte> bytes)
+        public static IEnumerable<int> ConvertToBitMap(this IEnumerable<byte> bytes)
         {
             var bits = new List<int>();
             foreach (var value in bytes)
@@ -32,6 +32,14 @@ namespace lanleLor.Utils
             }
 
             return bits;
+        }
+
+        /// <summary>
+        /// Stores the value under the key, replacing the value the key had.
+        /// </summary>
+        public static void AddOrReplace<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            dictionary[key] = value;
         }
     }
 }

@@ -28,7 +28,16 @@ namespace lanleLor.Communication.Operations
 
         public virtual string Name => DeviceInfoProperty?.Name ?? GetType().Name;
 
-        public virtual string UserFriendlyName => Caption;
+        private string _userFriendlyName;
+
+        /// <summary>
+        /// The name shown to the user; the caption unless one is set.
+        /// </summary>
+        public virtual string UserFriendlyName
+        {
+            get { return _userFriendlyName ?? Caption; }
+            set { _userFriendlyName = value; }
+        }
 
         public string Caption
         {

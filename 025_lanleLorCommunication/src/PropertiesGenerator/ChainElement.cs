@@ -20,12 +20,12 @@ namespace lanleLor.Communication.PropertiesGenerator
     public class ChainElement : IChainable
     {
         private readonly List<Func<IDeviceAccess, byte[], byte[]>> _steps = new List<Func<IDeviceAccess, byte[], byte[]>>();
-        private readonly List<DeviceInfoProperty> _stepProperties = new List<DeviceInfoProperty>();
+        private readonly List<DeviceInfoProperty> _readProperties = new List<DeviceInfoProperty>();
         private DeviceInfoProperty _lastProperty;
 
-        private DeviceInfoProperty Property(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, byte startIndex)
+        private static DeviceInfoProperty Property(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, byte startIndex)
         {
-            var property = new DeviceInfoProperty
+            return new DeviceInfoProperty
             {
                 Name = $"Obj{objectId}.Prop{propertyNumber}",
                 ObjectId = objectId,
@@ -35,8 +35,6 @@ namespace lanleLor.Communication.PropertiesGenerator
                 Index = startIndex,
                 ChannelsAware = "NoChannels"
             };
-            _stepProperties.Add(property);
-            return property;
         }
 
         private static byte[] ReadBytes(IDeviceAccess deviceAccess, DeviceInfoProperty property)
@@ -62,10 +60,11 @@ namespace lanleLor.Communication.PropertiesGenerator
             return ReadProperty(propertyNumber, objectId, numberOfElements, type, null, startIndex);
         }
 
-        public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<IEnumerable<byte>> resultHandler, byte startIndex = 1)
+        public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<byte[]> resultHandler, byte startIndex = 1)
         {
             var property = Property(propertyNumber, objectId, numberOfElements, type, startIndex);
             _lastProperty = property;
+            _readProperties.Add(property);
             _steps.Add((deviceAccess, last) =>
             {
                 var data = ReadBytes(deviceAccess, property);
@@ -89,16 +88,20 @@ namespace lanleLor.Communication.PropertiesGenerator
         /// <summary>
         /// Writes the call's data to the function property and reads its answer back.
         /// </summary>
-        public IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<IEnumerable<byte>> resultHandler = null, int sleepTimeAfterExecution = 0)
+        public IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<byte[]> resultHandler = null, int sleepTimeAfterExecution = 0)
         {
             var request = data.ToArray();
             var property = Property(propertyNumber, objectId, (byte)request.Length, default(PropertyDataType), 1);
             property.Data = string.Join(",", request);
             _lastProperty = property;
+            // The answer is read as a read step, so a simulated device answers it under the
+            // operation's name; the call itself is written under the property's own name.
+            var answerProperty = Property(propertyNumber, objectId, (byte)request.Length, default(PropertyDataType), 1);
+            _readProperties.Add(answerProperty);
             _steps.Add((deviceAccess, last) =>
             {
                 deviceAccess.WriteProperty(property, 0, request);
-                var answer = ReadBytes(deviceAccess, property);
+                var answer = ReadBytes(deviceAccess, answerProperty);
                 resultHandler?.Invoke(answer);
                 if (sleepTimeAfterExecution > 0)
                     Thread.Sleep(sleepTimeAfterExecution);
@@ -111,6 +114,7 @@ namespace lanleLor.Communication.PropertiesGenerator
         {
             var property = Property(propertyNumber, objectId, numberOfElements, type, startIndex);
             _lastProperty = property;
+            _readProperties.Add(property);
             _steps.Add((deviceAccess, last) =>
             {
                 for (var attempt = 1; ; attempt++)
@@ -137,9 +141,9 @@ namespace lanleLor.Communication.PropertiesGenerator
 
         public IOperation BuildOperation(string name, Func<byte[], bool> treatDataAsValid = null, Action<byte[]> dataHandler = null)
         {
-            // The steps' properties take the operation's name, as Build names its property: a
-            // simulated device answers the chain under that name.
-            foreach (var property in _stepProperties)
+            // The read steps' properties take the operation's name, as Build names its property:
+            // a simulated device answers the chain's reads under that name.
+            foreach (var property in _readProperties)
                 property.Name = name;
             return new ChainOperation(name, _steps.ToList(), treatDataAsValid, dataHandler);
         }

@@ -17,11 +17,11 @@ namespace lanleLor.Communication.PropertiesGenerator
 
         IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type = default(PropertyDataType), byte startIndex = 1);
 
-        IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<IEnumerable<byte>> resultHandler, byte startIndex = 1);
+        IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<byte[]> resultHandler, byte startIndex = 1);
 
         IChainable ReadMemory(uint startAddress, int count, Action<IEnumerable<byte>> resultHandler);
 
-        IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<IEnumerable<byte>> resultHandler = null, int sleepTimeAfterExecution = 0);
+        IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<byte[]> resultHandler = null, int sleepTimeAfterExecution = 0);
 
         IChainable Pooling(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, byte startIndex, Func<byte[], bool> endPoolingCondition, int maxNumberOfPoolings = 3, int delayBetwenPoolings = 100);
 

@@ -22,7 +22,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             return new ChainElement().ReadProperty(propertyNumber, objectId, numberOfElements, type, startIndex);
         }
 
-        public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<IEnumerable<byte>> resultHandler, byte startIndex = 1)
+        public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<byte[]> resultHandler, byte startIndex = 1)
         {
             return new ChainElement().ReadProperty(propertyNumber, objectId, numberOfElements, type, resultHandler, startIndex);
         }
@@ -32,7 +32,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             return new ChainElement().ReadMemory(startAddress, count, resultHandler);
         }
 
-        public IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<IEnumerable<byte>> resultHandler = null, int sleepTimeAfterExecution = 0)
+        public IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<byte[]> resultHandler = null, int sleepTimeAfterExecution = 0)
         {
             return new ChainElement().InvokeFunctionProperty(propertyNumber, objectId, data, resultHandler, sleepTimeAfterExecution);
         }

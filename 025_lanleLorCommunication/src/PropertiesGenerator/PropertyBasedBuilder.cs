@@ -35,7 +35,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             return Chain.ReadProperty(propertyNumber, objectId, numberOfElements, type, startIndex);
         }
 
-        public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<IEnumerable<byte>> resultHandler, byte startIndex = 1)
+        public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<byte[]> resultHandler, byte startIndex = 1)
         {
             // Every handler-based or operation-based member throws, so callers can only use the
             // forwarding members and Build.
@@ -47,7 +47,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             throw new NotSupportedException("This builder does not provide IOperation");
         }
 
-        public IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<IEnumerable<byte>> resultHandler, int sleepTimeAfterExecution)
+        public IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<byte[]> resultHandler, int sleepTimeAfterExecution)
         {
             throw new NotSupportedException("This builder does not provide IOperation");
         }

@@ -237,12 +237,12 @@ namespace lanleLor.AnalogDevice.Model
             for (int index = 0; index < DeviceDescriptor.NumberOfLogicInstances; index++)
             {
                 var readData = Builder
-                    .WriteProperty(0xC9, name: 5, data: new[] { Utils.EncodeInputChannelAndThresholdNumber(index, 0) })
+                    .WriteProperty(0xC9, 5, new[] { Utils.EncodeInputChannelAndThresholdNumber(index, 0) })
                     .ReadProperty(0xC9, 5, 0x03, PropertyDataType.ARRAY_OF_BYTES, data =>
                     {
-                        LogicDataEvent?.Invoke(this, new EventArgs<LogicData>(new LogicData(data)));
+                        LogicDataEvent?.Invoke(this, new EventArgs<LogicData>(new LogicData(data.ToArray())));
                     })
-                    .BuildOperation(operationName: $"Read.LogicInstance{index}.Data");
+                    .BuildOperation($"Read.LogicInstance{index}.Data");
                 CommunicationController.Schedule(readData, Priority.High);
             }
         }

@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using lanleLor.AnalogDevice.Communication.EtsDescriptors;
 using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.AnalogDevice.EventArgs;
 using lanleLor.AnalogDevice.Interfaces;
@@ -20,7 +19,7 @@ using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using lanleLor.Communication.Interfaces;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 
 namespace lanleLor.AnalogDevice.Model

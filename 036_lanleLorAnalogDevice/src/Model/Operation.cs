@@ -33,6 +33,8 @@ namespace lanleLor.AnalogDevice.Model
         ResetAnalogInputValue,
         ReadCalculatorData,
         ReadDateTime,
-        ReadGeoPosition
+        ReadGeoPosition,
+        ReadConfigurationPointCurrentData,
+        ReadShortId
     }
 }

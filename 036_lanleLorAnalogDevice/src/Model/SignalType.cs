@@ -30,7 +30,23 @@ namespace lanleLor.AnalogDevice.Model
         [Description("Rain amount")] RainAmount = 23,
 
         [Description("Rain on/off")] RainOnOff = 24,
-        [Description("Other sensors")] OtherSensors = 29
+        [Description("Other sensors")] OtherSensors = 29,
+
+        [Description("0-10V")] Voltage10V = 30,
+        [Description("0-10V Mu")] Voltage10VMu = 31,
+        [Description("0-30V")] Voltage30V = 32,
+        [Description("0-30V Mu")] Voltage30VMu = 33,
+        [Description("0-10mA")] Current10mA = 34,
+        [Description("0-10mA Mu")] Current10mAMu = 35,
+        [Description("Resistance")] Resistance = 36,
+        [Description("PT100")] PlatinumResistanceThermometerPt100 = 37,
+        [Description("PT1000")] PlatinumResistanceThermometerPt1000 = 38,
+        [Description("Ni1000")] FilAmentNickelNi1000 = 39,
+        [Description("Ni100 TK5000")] NickelResistanceThermometerNi100Tk5000 = 40,
+        [Description("Ni1000 TK5000")] NickelResistanceThermometerNi1000Tk5000 = 41,
+        [Description("Floating point interrogation")] FloatingPointInterrogation = 42,
+        Pt100 = PlatinumResistanceThermometerPt100,
+        Pt1000 = PlatinumResistanceThermometerPt1000
     };
 
     public enum ThresholdPosition

@@ -21,7 +21,7 @@ namespace lanleLor.AnalogDevice.Services
         where T : IAnalogDeviceDescriptor, new()
     {
         public ThresholdValueSetter(IConversionService conversionService, ICommunicationControllerService communicationControllerService, T analogDeviceDescriptor, AnalogDeviceInfoPropertiesGenerator<T> analogDeviceInfoPropertiesGenerator)
-            : base(conversionService, communicationControllerService.ControllerInstance, analogDeviceDescriptor, analogDeviceInfoPropertiesGenerator)
+            : base(conversionService, communicationControllerService.ControllerInstance, analogDeviceDescriptor)
         {
         }
 

@@ -21,9 +21,8 @@ using lanleLor.AnalogDevice.Localization;
 using lanleLor.AnalogDevice.Model;
 using lanleLor.Base;
 using lanleLor.Base.ViewModels;
-using lanleLor.GUI.Converters;
 using lanleLor.GUI.ViewModels;
-using lanleLor.Utils.Annotations;
+using JetBrains.Annotations;
 
 namespace lanleLor.AnalogDevice.ViewModels
 {

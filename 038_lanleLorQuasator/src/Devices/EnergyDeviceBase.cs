@@ -22,7 +22,7 @@ namespace lanleLor.Quasator.Devices
         private const byte CommProp = 0xDC;
 
         private readonly ICommunicationController _communicationController;
-        private readonly PropertiesGenerator.IBuilder _builder;
+        private readonly Communication.PropertiesGenerator.IBuilder _builder;
 
         #region Read Operations Offsets
         private const byte MetersOperationsPropId = 0xCE;
@@ -83,7 +83,7 @@ namespace lanleLor.Quasator.Devices
         public MeterConfiguration[] MeterConfigurations { get; }
             = new MeterConfiguration[4];
 
-        protected EnergyDeviceBase(ICommunicationController communicationController, PropertiesGenerator.IBuilder builder)
+        protected EnergyDeviceBase(ICommunicationController communicationController, Communication.PropertiesGenerator.IBuilder builder)
         {
             _communicationController = communicationController;
             _builder = builder;
@@ -94,7 +94,7 @@ namespace lanleLor.Quasator.Devices
         public IEnumerable<IOperation> CreateOperationsToReadInitially()
         {
             yield return _builder
-                .ReadProperty(CommProp, CommObj, 4, PropertyDataType.String, OnStateConfigurationReceived, 1)
+                .ReadProperty(CommProp, CommObj, 4, PropertyDataType.String, data => OnStateConfigurationReceived(data?.ToArray()), 1)
                 .BuildOperation(Operation.ReadConfiguraiton.Render());
         }
 
@@ -262,7 +262,7 @@ namespace lanleLor.Quasator.Devices
                 _builder
                         .ReadProperty(MetersOperationsPropId, objectIdx, 0x01, PropertyDataType.NE_FL, data =>
                             {
-                                if (data != null && data.Length == 4)
+                                if (data != null && data.Count() == 4)
                                 {
                                     ValueRecevied?.Invoke(this, new ValueReadEventArgs(meterIndex, data, kvp.Key));
                                 }
@@ -331,9 +331,9 @@ namespace lanleLor.Quasator.Devices
         public void WriteTime(Meter meter, DateTime time, byte selectedDay)
         {
             var newDate = QuasatorUtils.Time2BytesConverter(time, selectedDay);
-            var objectIdx = (byte)(0x07 + (int)meter);
+            var objectIdx = GetObjectNumberForMeterStartOrStop(meter);
             var operation = _builder
-                    .WriteProperty(MetersOperationsPropId, objectIdx, newDate, PropertyDataType.NE_FL, 0x12)
+                    .WriteProperty(MetersOperationsPropId, objectIdx, newDate, PropertyDataType.NE_FL, GetStartIndexForMeterStart(meter, StartOrStop.Start))
                     .BuildOperation(Operation.SetTime.Render(meter));
 
             _communicationController.ScheduleOperationForImmediateExecution(operation);
@@ -342,7 +342,7 @@ namespace lanleLor.Quasator.Devices
         public void WriteDuration(Meter meter, TimeSpan duration)
         {
             var durationInMinutes = QuasatorUtils.Duration2BytesConverter((int)duration.TotalMinutes);
-            var objectIdx = (byte)(0x07 + (int)meter);
+            var objectIdx = GetObjectNumberForMeterStartOrStop(meter);
             var operation = _builder
                     .WriteProperty(MetersOperationsPropId, objectIdx, durationInMinutes, PropertyDataType.NE_FL, GetStartIndexForMeterStart(meter, StartOrStop.Stop))
                     .BuildOperation($"SetDuration.{meter}.To{duration.TotalMinutes}minutes");
@@ -353,8 +353,8 @@ namespace lanleLor.Quasator.Devices
         public void WriteLimit(Meter meter, double limit)
         {
             const int scaling = 1000;
-            var limitBytes = BitConverter.GetBytes((int)(limit * scaling));
-            var objectIdx = (byte)(0x07 + (int)meter);
+            var limitBytes = BitConverter.GetBytes((int)(limit * scaling)).Reverse().ToArray();
+            var objectIdx = GetObjectNumberForMeterStartOrStop(meter);
             var operation = _builder
                     .WriteProperty(MetersOperationsPropId, objectIdx, limitBytes, PropertyDataType.NE_FL, GetStartIndexForMeterStart(meter, StartOrStop.Stop))
                     .BuildOperation($"SetStopLimit{meter}To{limit}kWh");

@@ -1,4 +1,5 @@
 using lanleLor.Base.Device;
+using IDevice = lanleLor.Base.Device.IDevice;
 using lanleLor.Quasator.Model;
 using System;
 using System.Collections.Generic;

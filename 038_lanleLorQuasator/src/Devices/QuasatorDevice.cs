@@ -6,7 +6,7 @@ namespace lanleLor.Quasator.Devices
 {
     public class QuasatorDevice : EnergyDeviceBase
     {
-        public QuasatorDevice(ICommunicationController communicationController, PropertiesGenerator.IBuilder builder)
+        public QuasatorDevice(ICommunicationController communicationController, Communication.PropertiesGenerator.IBuilder builder)
             : base(communicationController, builder)
         {
             HasSwitches = true;

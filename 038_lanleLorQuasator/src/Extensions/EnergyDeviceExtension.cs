@@ -42,7 +42,7 @@ namespace lanleLor.Quasator.Extensions
             ResourceTools.AddResourceDictionary("pack://application:,,,/Extension.Quasator;component/QuasatorMetricsResourceDictionary.xaml");
         }
 
-        protected EnergyDeviceExtension(IBranding branding, ushort deviceType, Version minimumApplication) : base(branding, minimumApplication)
+        protected EnergyDeviceExtension(IBranding branding, ushort deviceType, System.Version minimumApplication) : base(branding, minimumApplication)
         {
             DeviceInfo.DeviceType = deviceType;
         }
@@ -70,6 +70,7 @@ namespace lanleLor.Quasator.Extensions
             // it is exposed.
             var slaveViewModel = LifetimeScope.Resolve<TVm>();
             InitializeChannelsList(slaveViewModel);
+            EnergyDeviceViewModel = slaveViewModel as EnergyDeviceViewModel<TDev>;
             ViewModel = slaveViewModel;
         }
 

@@ -10,7 +10,6 @@ using Autofac;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Base.Localization;
 using lanleLor.Communication.PropertiesGenerator;
 using lanleLor.Extensibility;
 using lanleLor.GUI.Utils;
@@ -32,7 +31,7 @@ namespace lanleLor.Quasator.Extensions
         private const string DeviceName = "SE/S 3.16.1";
 
         public QuasatorExtension(IBranding branding)
-            : base(branding, DeviceType, new Version("1.2"))
+            : base(branding, DeviceType, new System.Version("1.2"))
         {
             DeviceBrandingData.IsJaegerSupported = true;
             DeviceBrandingData.ApplicationName = (string)LocalizableStrings.Messages["ApplicationName"];
@@ -66,7 +65,7 @@ namespace lanleLor.Quasator.Extensions
         {
             try
             {
-                if (new Version(applicationVersion) < MinimumApplicationVersion)
+                if (new System.Version(applicationVersion) < MinimumApplicationVersion)
                 {
                     message = LocalizableStrings.Messages["FirmwareVersionerror"].ToString();
                     return false;

@@ -1,8 +1,8 @@
 /*
  * Builds a simulated energy-metering device for offline use by registering fixed byte responses
  * under property keys. The one method creates the device, registers a configuration block, then
- * six value types for each of sub-meters 0, 1 and 2, then two keys given as literal strings, and
- * returns the filled device.
+ * six value types for each of sub-meters 0, 1 and 2, then two keys given as literal strings, then
+ * the meter values, start and stop parameters and statuses, and returns the filled device.
  */
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
@@ -56,6 +56,33 @@ namespace lanleLor.Quasator.Extensions
             // sub-meter index.
             device.RegisterSimulatedProperty("Read.ActivePowerTotal", new byte[]{ 0x00, 0x00, 0x00, 0x00 });
             device.RegisterSimulatedProperty("Read.Frequency", new byte[]{ 0x42, 0x48, 0x06, 0x67 });
+
+            // The metering and status pages' reads. Meter values are kWh x 1000, high byte first;
+            // the value-and-status blocks add the started flag after the intermediate value. The
+            // start and stop parameters follow the configuration block above: meter A starts at a
+            // time (Monday 06:30) and stops after a duration (90 minutes), meter C starts at a time
+            // (every day 07:00) and stops at a limit (10 kWh).
+            device.RegisterSimulatedProperty(Operation.ReadMeterTotalValue.Render(Meter.A), new byte[]{ 0x00, 0x00, 0x30, 0x39 });
+            device.RegisterSimulatedProperty(Operation.ReadMeterTotalValue.Render(Meter.B), new byte[]{ 0x00, 0x00, 0x01, 0xf4 });
+            device.RegisterSimulatedProperty(Operation.ReadMeterTotalValue.Render(Meter.C), new byte[]{ 0x00, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadMeterTotalValue.Render(Meter.Total), new byte[]{ 0x00, 0x00, 0xb2, 0x6e });
+            device.RegisterSimulatedProperty(Operation.ReadSubMeterValueAndStatus.Render(Meter.A), new byte[]{ 0x00, 0x00, 0x03, 0xe8, 0x01, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadSubMeterValueAndStatus.Render(Meter.B), new byte[]{ 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadSubMeterValueAndStatus.Render(Meter.C), new byte[]{ 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadSubMeterValueAndStatus.Render(Meter.Total), new byte[]{ 0x00, 0x00, 0x03, 0xe8, 0x01, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadStartMeterParameters.Render(Meter.A), new byte[]{ 0x26, 0x1e, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadStopMeterParameters.Render(Meter.A), new byte[]{ 0x00, 0x5a, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadStartMeterParameters.Render(Meter.C), new byte[]{ 0x07, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadStopMeterParameters.Render(Meter.C), new byte[]{ 0x00, 0x00, 0x27, 0x10 });
+
+            device.RegisterSimulatedProperty(Operation.ReadSwitchStatus.Render(0), new byte[]{ 0x01, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadSwitchStatus.Render(1), new byte[]{ 0x00, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadSwitchStatus.Render(2), new byte[]{ 0x00, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadOutputStatus.Render(0), new byte[]{ 0x01 });
+            device.RegisterSimulatedProperty(Operation.ReadOutputStatus.Render(1), new byte[]{ 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadOutputStatus.Render(2), new byte[]{ 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadMicroControllerActive.Render(), new byte[]{ 0x01, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadFrequencyError.Render(), new byte[]{ 0x00, 0x00, 0x00, 0x00 });
 
             return device;
         }

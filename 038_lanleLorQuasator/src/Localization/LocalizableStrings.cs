@@ -1,14 +1,12 @@
-using System;
-using System.Windows;
-using lanleLor.Utils;
-
+/*
+ * The plug-in's strings. They come from Localization/LocalizableStrings.xaml, the dictionary the
+ * views merge through its pack URI; here it is read as plain XML from the embedded copy, so lookups
+ * work without loading WPF.
+ */
 namespace lanleLor.Quasator.Localization
 {
     public static class LocalizableStrings
     {
-        internal static readonly ResourceDictionary Messages = new ResourceDictionary
-        {
-            Source = new Uri("pack://application:,,,/Extension.Quasator;component/Localization/LocalizableStrings.xaml",UriKind.RelativeOrAbsolute),
-        };
+        internal static readonly LocalizedMessages Messages = new LocalizedMessages("lanleLor.Quasator.Localization.LocalizableStrings.xaml");
     }
 }

@@ -1,6 +1,6 @@
 namespace lanleLor.Quasator.Model
 {
-    internal enum CommunicationObject
+    public enum CommunicationObject
     {
         //A
         Reset = 5,

@@ -30,7 +30,7 @@ namespace lanleLor.Quasator.Utils
         public static byte[] Duration2BytesConverter(int minutes)
         {
             var bytes = BitConverter.GetBytes(minutes);
-            return new byte[] {bytes[0], bytes[1], 0, 0};
+            return new byte[] {bytes[1], bytes[0], 0, 0};
         }
 
         public static TimeSpan Bytes2TimeConverter(byte[] bytes)

@@ -50,7 +50,7 @@ namespace lanleLor.Quasator.ViewModels
         public override void OnEnter()
         {
             _device.ScheduleOverviewDataRefresh();
-            _helpDisplayer.DisplayHelp(_helpDisplayer.HelpUtils.GetHelpSource("lanleLor.Quasator.Help.QUASATORHelp_{0}.html"));
+            _helpDisplayer.DisplayHelp(_helpDisplayer.HelpUtils.GetHelpSource("lanleLor.Quasator.Help.QUASATORHelp_{0}.html", GetType().Assembly));
         }
     }
 }

@@ -2,10 +2,12 @@ using lanleLor.Base.ViewModels;
 
 namespace lanleLor.Quasator.ViewModels
 {
-    public sealed class StatusByteViewModel : ViewModelBase
+    /// <summary>
+    /// The part of the status byte with the safety priorities, forced operation, function time and
+    /// negative active power; StatusByteViewModel.cs creates and decodes these with its own bits.
+    /// </summary>
+    public sealed partial class StatusByteViewModel : ViewModelBase
     {
-        private int _internalValue;
-
         private const int SafetyPriority1Mask           = 0b0000_0001;
         private const int SafetyPriority2Mask           = 0b0000_0010;
         private const int SafetyPriority3Mask           = 0b0000_0100;
@@ -13,7 +15,7 @@ namespace lanleLor.Quasator.ViewModels
         private const int FunctionTimeActiveMask        = 0b0001_0000;
         private const int ActivePowerNegativeMask       = 0b0010_0000;
 
-        public StatusByteViewModel()
+        private void InitializeOutputStatuses()
         {
             SafetyPriority1 = new StatusViewModel(StatusViewModel.StatusType.OnOff);
             SafetyPriority2 = new StatusViewModel(StatusViewModel.StatusType.OnOff);
@@ -24,19 +26,14 @@ namespace lanleLor.Quasator.ViewModels
 
         }
 
-        internal int InternalValue
+        private void DecodeOutputStatuses(int value)
         {
-            get { return _internalValue; }
-            set
-            {
-                _internalValue = value;
-                SafetyPriority1.Status = (InternalValue & SafetyPriority1Mask) != 0;
-                SafetyPriority2.Status = (InternalValue & SafetyPriority2Mask) != 0;
-                SafetyPriority3.Status = (InternalValue & SafetyPriority3Mask) != 0;
-                ForcedOperationActive.Status = (InternalValue & ForcedOperationActiveMask) != 0;
-                FunctionTimeActive.Status = (InternalValue & FunctionTimeActiveMask) != 0;
-                ActivePowerNegative.Status = (value & ActivePowerNegativeMask) != 0;
-            }
+            SafetyPriority1.Status = (value & SafetyPriority1Mask) != 0;
+            SafetyPriority2.Status = (value & SafetyPriority2Mask) != 0;
+            SafetyPriority3.Status = (value & SafetyPriority3Mask) != 0;
+            ForcedOperationActive.Status = (value & ForcedOperationActiveMask) != 0;
+            FunctionTimeActive.Status = (value & FunctionTimeActiveMask) != 0;
+            ActivePowerNegative.Status = (value & ActivePowerNegativeMask) != 0;
         }
 
         public StatusViewModel SafetyPriority1 { get; set; }

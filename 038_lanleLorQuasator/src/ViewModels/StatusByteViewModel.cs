@@ -3,7 +3,7 @@ using lanleLor.Base.ViewModels;
 
 namespace lanleLor.Quasator.ViewModels
 {
-    public class StatusByteViewModel : ViewModelBase
+    public partial class StatusByteViewModel : ViewModelBase
     {
         public StatusViewModel SlaveCounter { get; }
         public StatusViewModel FrequencySource { get; }
@@ -149,6 +149,8 @@ namespace lanleLor.Quasator.ViewModels
                 SomePhaseConsumes.Status = Bit(value, 0x0008) == 1;
 
                 NoPhaseConsumes.Status = Bit(value, 0x0001) == 1;
+
+                DecodeOutputStatuses(value);
             }
         }
 
@@ -196,6 +198,8 @@ namespace lanleLor.Quasator.ViewModels
             SomePhaseConsumes = new StatusViewModel(StatusViewModel.StatusType.PhaseSequenceStatus) { Caption = Localization.LocalizableStrings.Messages["SomePhaseConsumes"] };
 
             NoPhaseConsumes = new StatusViewModel(StatusViewModel.StatusType.PhaseSequenceStatus) { Caption = Localization.LocalizableStrings.Messages["NoPhaseConsumes"] };
+
+            InitializeOutputStatuses();
         }
 
         static int Bit(bool status, int mask)

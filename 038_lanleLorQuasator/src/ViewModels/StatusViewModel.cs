@@ -14,7 +14,16 @@ namespace lanleLor.Quasator.ViewModels
         public enum StatusType
         {
             OnOff = 0b1,
-            ErrorNoError = 0b10
+            ErrorNoError = 0b10,
+            MasterSlave = 0b100,
+            SupplyVoltageOutputFrequency = 0b1000,
+            SealSwitchClosedOpened = 0b1_0000,
+            VoltageMonitor = 0b10_0000,
+            InsideNotInside = 0b100_0000,
+            YesNo = 0b1000_0000,
+            RangeMonitorNorth50HzSouth60Hz = 0b1_0000_0000,
+            DataAvailableDataNotAvailable = 0b10_0000_0000,
+            PhaseSequenceStatus = 0b100_0000_0000
         }
 
         public StatusViewModel(StatusType statusType)

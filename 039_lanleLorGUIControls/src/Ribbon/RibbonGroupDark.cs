@@ -2,7 +2,7 @@
  * After the template is applied, a ribbon group hides its separator border, when the template has
  * one, and collapses its context menu.
  */
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using System.Windows;
 using System.Windows.Controls;
 

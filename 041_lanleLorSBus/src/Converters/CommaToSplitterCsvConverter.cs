@@ -4,13 +4,14 @@
  */
 using System.Globalization;
 using CsvHelper;
+using CsvHelper.Configuration;
 using CsvHelper.TypeConversion;
 
 namespace lanleLor.SBus.Converters
 {
     public class CommaToSplitterCsvConverter : DefaultTypeConverter
     {
-        public override string ConvertToString(TypeConverterOptions options, object value)
+        public override string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             if (value == null)
             {

@@ -5,6 +5,7 @@
  * resolve, while SBusViewModel is created new each time it is resolved.
  */
 using Autofac;
+using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using lanleLor.GUI.Utils;
 using lanleLor.SBus.ViewModels;

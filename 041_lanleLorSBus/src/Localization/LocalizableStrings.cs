@@ -1,35 +1,47 @@
 /*
- * Loads the module's localized text dictionary once, in the static constructor, and offers
- * Localized as a string extension that looks up a key. If loading throws, the message goes to the
- * console, Messages stays null, and Localized returns the key unchanged.
+ * The module's localized texts, from Localization/LocalizableStrings.xaml: the dictionary the views
+ * merge through its pack URI, read here once as plain XML from the embedded copy, so lookups work
+ * without loading WPF. Localized is a string extension that looks up a key; a key the dictionary
+ * lacks is returned unchanged.
  */
-using System;
-using System.Windows;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Xml.Linq;
 
 namespace lanleLor.SBus.Localization
 {
     public static class LocalizableStrings
     {
-        public static readonly ResourceDictionary Messages;
+        private const string DictionaryResourceName = "lanleLor.SBus.Localization.LocalizableStrings.xaml";
+
+        private static readonly XNamespace XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
+
+        public static readonly IDictionary<string, string> Messages = new Dictionary<string, string>();
 
         static LocalizableStrings()
         {
-            try
+            using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(DictionaryResourceName))
             {
-                Messages = new ResourceDictionary
+                if (stream == null)
                 {
-                    Source = new Uri("pack://application:,,,/SBus;component/Localization/LocalizableStrings.xaml", UriKind.RelativeOrAbsolute)
-                };
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine(e.Message);
+                    return;
+                }
+
+                foreach (var element in XDocument.Load(stream).Root.Elements())
+                {
+                    var key = (string)element.Attribute(XamlNamespace + "Key");
+                    if (key != null)
+                    {
+                        Messages[key] = element.Value;
+                    }
+                }
             }
         }
 
         public static string Localized(this string value)
         {
-            return Messages == null ? value : Messages[value].ToString();
+            string text;
+            return value != null && Messages.TryGetValue(value, out text) ? text : value;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using lanleLor.SBus.Command;
 using lanleLor.Utils;
 
 namespace lanleLor.SBus.ViewModels

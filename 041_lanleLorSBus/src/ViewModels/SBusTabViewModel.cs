@@ -132,11 +132,11 @@ namespace lanleLor.SBus.ViewModels
 
             if (CurrentViewModel == _sBus1ViewModel)
             {
-                _helpDisplayer.DisplayHelp(_helpDisplayer.HelpUtils.GetHelpSource("lanleLor.SBus.Help.SBus1Help_{0}.html"));
+                _helpDisplayer.DisplayHelp(_helpDisplayer.HelpUtils.GetHelpSource("lanleLor.SBus.Help.SBus1Help_{0}.html", GetType().Assembly));
             }
             else
             {
-                _helpDisplayer.DisplayHelp(_helpDisplayer.HelpUtils.GetHelpSource("lanleLor.SBus.Help.SBus3Help_{0}.html"));
+                _helpDisplayer.DisplayHelp(_helpDisplayer.HelpUtils.GetHelpSource("lanleLor.SBus.Help.SBus3Help_{0}.html", GetType().Assembly));
             }
         }
 

@@ -9,7 +9,7 @@ namespace lanleLor.Base.Interfaces.Communication
     public interface IOperation
     {
         string Name { get; }
-        string UserFriendlyName { get; }
+        string UserFriendlyName { get; set; }
         string Caption { get; set; }
         object Value { get; }
         string DetailedInformation { get; set; }

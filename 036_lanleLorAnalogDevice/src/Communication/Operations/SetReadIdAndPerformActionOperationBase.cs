@@ -14,7 +14,7 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication;
 using lanleLor.Communication.Commands;
 using lanleLor.Communication.Operations;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 
 namespace lanleLor.AnalogDevice.Communication.Operations
@@ -76,7 +76,7 @@ namespace lanleLor.AnalogDevice.Communication.Operations
 
             // The count comes from the payload. A byte array writes all of its bytes, and any
             // non-array object counts as one element.
-            _writeCommand = new WritePropertyCommand(deviceAccess, configProperty, 0, GetConfigurationDataLength(configData), configData);
+            _writeCommand = new WritePropertyCommand(deviceAccess, configProperty, 0, GetConfigurationDataLength(configData), (byte[])configData);
             _timeDrivenCommandQueue.Enqueue(_writeCommand);
             _writeCommand.WaitForExecution(5000);
 

@@ -1,7 +1,7 @@
 namespace lanleLor.AnalogDevice.Communication.Parsers
 {
     using System;
-    using Utils;
+    using lanleLor.Utils;
 
     public class ThresholdConfiguration
     {

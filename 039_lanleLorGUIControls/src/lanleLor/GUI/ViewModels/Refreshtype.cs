@@ -11,6 +11,19 @@ namespace lanleLor.GUI.ViewModels {
         /// <summary>
         /// Refresh after reading the queue (new sniffed messages).
         /// </summary> 
-        ReadQueue = 2
+        ReadQueue = 2,
+        /// <summary>
+        /// Refresh ways of the editable output view models (EditableOutputParams.RefreshType).
+        /// </summary>
+        Cyclic,
+        Periodically,
+        PeriodicRefreshWhenSelected,
+        Both,
+        OnShow,
+        Manual,
+        Manually,
+        OnlyOnButtonClick,
+        WriteWithManualRefresh,
+        Stop
     }
 }

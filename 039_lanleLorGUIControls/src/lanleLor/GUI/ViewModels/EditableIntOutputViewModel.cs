@@ -1,0 +1,12 @@
+/*
+ * An editable whole-number output (see EditableOutputViewModel).
+ */
+namespace lanleLor.GUI.ViewModels
+{
+    public class EditableIntOutputViewModel : EditableOutputViewModel<int, IntCustomUpDownViewModel>
+    {
+        public EditableIntOutputViewModel(EditableOutputParams<int> parameters) : base(parameters)
+        {
+        }
+    }
+}
