@@ -9,7 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DRAVEVIO.DALI.Communication;
+using Extension.DALI.Communication;
 
 namespace Extension.DALI
 {

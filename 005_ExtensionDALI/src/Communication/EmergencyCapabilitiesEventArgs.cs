@@ -1,5 +1,5 @@
 using System.Linq;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 
 namespace Extension.DALI.Communication
 {

@@ -29,5 +29,10 @@ namespace Extension.DALI.Communication
         {
             return string.Format("Ch{0}{1}{2}{3}", channel, command, groupOrDevice, itemNumber);
         }
+
+        public static string CreatePropertyName(this ExecutedCommand command, byte channel, byte itemNumber, GroupOrDevice groupOrDevice)
+        {
+            return string.Format("Ch{0}{1}{2}{3}", channel, command, groupOrDevice, itemNumber);
+        }
     }
 }

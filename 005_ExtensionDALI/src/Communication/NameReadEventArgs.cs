@@ -1,5 +1,5 @@
-using DRAVEVIO.DALI.Communication;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Communication;
+using Extension.DALI.Model;
 
 namespace Extension.DALI.Communication
 {

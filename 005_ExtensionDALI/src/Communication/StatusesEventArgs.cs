@@ -7,12 +7,12 @@ namespace Extension.DALI.Communication
 {
     public class StatusesEventArgs
     {
-        public byte Channel { get; private set; }
-        public GroupOrDevice GroupOrDevice { get; private set; }
-        public byte Offset { get; private set; }
-        public IEnumerable<Status> Statuses { get; private set; }
+        public byte Channel { get; protected set; }
+        public GroupOrDevice GroupOrDevice { get; protected set; }
+        public byte Offset { get; protected set; }
+        public IEnumerable<Status> Statuses { get; protected set; }
 
-        private StatusesEventArgs() { }
+        protected StatusesEventArgs() { }
 
         public static StatusesEventArgs CreateForOldDAliDevice(byte[] rawData, IDaliDevice daliDevice)
         {

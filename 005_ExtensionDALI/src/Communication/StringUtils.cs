@@ -12,7 +12,7 @@ namespace Extension.DALI.Communication
             return $"{LocalizableStrings.Messages["Output"]} {'A'.Offset(offset)}";
         }
 
-        public static string GetIndexesOfSetBits(ushort value)
+        public static string GetIndexesOfSetBits(this ushort value)
         {
             return string.Join(",", Enumerable.Range(0, 16).Where(shift => (value & (1 << shift)) != 0));
         }

@@ -11,7 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Extension.DALI.ViewModels;
 using lanleLor.Base.Logger;
 

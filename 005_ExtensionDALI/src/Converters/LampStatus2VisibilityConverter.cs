@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Markup;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 
 namespace Extension.DALI.Converters
 {

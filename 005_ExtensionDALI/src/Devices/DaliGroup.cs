@@ -22,7 +22,13 @@ namespace Extension.DALI.Devices
         {
             Output = output;
             GroupIndex = groupIndex;
+            GroupConfiguration = new GroupConfiguration(output, groupIndex, 0);
             _slaves = new HashSet<byte>();
+        }
+
+        public void UpdateGroupConfiguration(GroupConfiguration groupConfiguration)
+        {
+            GroupConfiguration = groupConfiguration;
         }
 
         public void AddSlave(byte slaveIndex)

@@ -6,7 +6,6 @@
  * CanMoveMonitoredBallasts, which starts as true. A freshly created instance therefore claims none
  * of the optional features but still allows monitored ballasts to be moved.
  */
-using DRAVEVIO.DALI.Model;
 using Extension.DALI.Model;
 
 namespace Extension.DALI.Devices

@@ -4,7 +4,7 @@
 using System.Collections.Generic;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.PropertiesGenerator;
-using Knx.Falcon;
+using Knx.Bus.Common;
 
 namespace Extension.DALI.Devices
 {

@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Configuration;
+using Extension.DALI.Model.Configuration;
 using System;
 
 namespace Extension.DALI.Events

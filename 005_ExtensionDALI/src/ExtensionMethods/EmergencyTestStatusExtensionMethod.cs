@@ -1,5 +1,5 @@
 using Extension.DALI.Localization;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 
 namespace Extension.DALI.ExtensionMethods
 {

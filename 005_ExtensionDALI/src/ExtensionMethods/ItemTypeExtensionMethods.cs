@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Extension.DALI.Localization;
 
 namespace Extension.DALI.ExtensionMethods

@@ -10,9 +10,9 @@ namespace Extension.Dali.Interfaces
 {
     public interface IReportGenerator
     {
-        void MakeSureAllDataIsAvailable(IDaliDevice daliDevice);
+        void MakeSureAllDataIsAvailable(IReportableDaliDevice daliDevice);
 
-        string GenerateReport(IDaliDevice daliDevice);
+        string GenerateReport(IReportableDaliDevice daliDevice, ILocalizedStringProvider localizedStringProvider, string reportsFolder);
         void Cancel();
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Extension.DALI.Localization
             }
             catch (Exception ex)
             {
-                Logger.GetLogger().LogError(ex, "Error occured: {ex.Message}");
+                Logger.GetLogger().LogError(ex, $"Error occured: {ex.Message}");
                 return key;
             }
         }

@@ -6,6 +6,13 @@ namespace Extension.DALI.Model
         Slave,
         Sequence,
         LightController,
-        Staircase
+        Staircase,
+        BlockBroadcast,
+        BlockScene,
+        SpecifyBroadcastScene,
+        ConversionMode,
+        Undefined,
+        Unknown,
+        StaircaseLighting = Staircase
     }
 }

@@ -7,6 +7,23 @@ namespace Extension.DALI.Model
         Active,
         BasisBrightness,
         Empty,
-        None
+        None,
+        Blinking,
+        DaliFunctionTest,
+        Deactivated,
+        FunctionActiveAndMixingStarted,
+        InFailure,
+        NA,
+        NoFunction,
+        NotAvailable,
+        NotFound,
+        NotSupported,
+        Not_Supported,
+        OFF,
+        ON,
+        Off,
+        On,
+        Unavailable,
+        Unknown
     }
 }

@@ -13,6 +13,21 @@ namespace Extension.DALI.Model
         public bool MoreThan64EvgsDetected { get; }
         public bool BurnInStatus { get; }
 
+        // Second status byte of the newer gateways
+        public bool BallastWithoutShortAddressDetected { get; }
+        public bool FaultsToAcknowledgePresent { get; }
+        public bool DeviceTypeConflictsDetected { get; }
+        public bool StandbyShutdownActive { get; }
+
+        public ChannelStatus(byte channelNumber, byte rawValue, byte extendedRawValue)
+            : this(channelNumber, rawValue)
+        {
+            BallastWithoutShortAddressDetected = (extendedRawValue & 1) == 1;
+            FaultsToAcknowledgePresent = ((extendedRawValue & 2) >> 1) == 1;
+            DeviceTypeConflictsDetected = ((extendedRawValue & 4) >> 2) == 1;
+            StandbyShutdownActive = ((extendedRawValue & 8) >> 3) == 1;
+        }
+
         public ChannelStatus(byte channelNumber, byte rawValue)
         {
             ChannelNumber = channelNumber;

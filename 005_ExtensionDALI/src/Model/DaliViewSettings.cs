@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using System.Collections.Generic;
 
 namespace Extension.DALI.Model

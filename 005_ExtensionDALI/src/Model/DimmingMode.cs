@@ -4,6 +4,15 @@ namespace Extension.DALI.Model
     {
         Switching,
         Dimming,
-        Blinking
+        Blinking,
+        SwitchingMode = Switching,
+        DimmingMode = Dimming,
+        BlinkingMode = Blinking,
+        Flashing = Blinking,
+        ContinousBlink,
+        Linear,
+        Direct,
+        None,
+        NotSet
     }
 }

@@ -4,6 +4,12 @@ namespace Extension.DALI.Model
     {
         Irrelevant,
         ConfiguredToBeEmergencyDevice,
-        NotConfiguredToBeEmergencyDevice
+        NotConfiguredToBeEmergencyDevice,
+        AssignedToEmergency,
+        DeviceIsNotEmergencyType,
+        EmergencyInhibited,
+        IgnoreEmergency,
+        NonSelfTestAbleWithFixTest,
+        NormalLight
     }
 }

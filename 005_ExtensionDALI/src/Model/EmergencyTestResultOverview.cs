@@ -20,6 +20,20 @@ namespace Extension.DALI.Model
         public byte B2 { get; }
         public byte B3 { get; }
 
+        /// <summary>
+        /// Battery charge the converter measured, as it answers it with the test result.
+        /// </summary>
+        public byte ActualBatteryCharge { get; }
+
+        /// <summary>
+        /// From the test data of a result answer: [status, failures, data of the test, battery charge].
+        /// </summary>
+        public EmergencyTestResultOverview(byte channel, byte deviceId, byte[] testData)
+            : this(deviceId, testData[0], testData[1], testData[2])
+        {
+            ActualBatteryCharge = testData.Length > 3 ? testData[3] : (byte)0;
+        }
+
         public EmergencyTestResultOverview(byte deviceId, byte b2, byte b3, byte dataOfRespectiveResultTest)
         {
             B2 = b2;

@@ -6,5 +6,11 @@ namespace Extension.DALI.Model
         Pending,
         Running,
         Interrupted,
+        FunctionTestNotYetExecuted,
+        BatteryDurationTestNotYetExecuted,
+        PerformPossible,
+        DoneAndSuccessful,
+        TestCompleted,
+        TestFailed
     }
 }

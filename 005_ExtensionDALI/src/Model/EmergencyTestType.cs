@@ -13,6 +13,30 @@ namespace Extension.DALI.Model
         [Description("DurationTest")]
         EnduranceTest,
         [Description("BatteryTest")]
-        BatteryRequest
+        BatteryRequest,
+        [Description("Stop")]
+        StopTest = Stop,
+        [Description("Stop")]
+        Cancel = Stop,
+        [Description("FunctionTest")]
+        FunctionTest = FunctionalTest,
+        [Description("FunctionTest")]
+        Function = FunctionalTest,
+        [Description("PartialDurationTest")]
+        PartialDurationTest = PartialEnduranceTest,
+        [Description("PartialDurationTest")]
+        Partial = PartialEnduranceTest,
+        [Description("DurationTest")]
+        DurationTest = EnduranceTest,
+        [Description("DurationTest")]
+        Duration = EnduranceTest,
+        [Description("BatteryTest")]
+        BatteryDurationTest = BatteryRequest,
+        [Description("DurationTest")]
+        DurationImmediate,
+        [Description("DurationTest")]
+        Physically22Hrs,
+        [Description("CurrentDischargeCheck")]
+        CurrentDischargeCheck
     }
 }

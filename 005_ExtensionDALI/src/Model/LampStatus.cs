@@ -6,6 +6,23 @@ namespace Extension.DALI.Model
         On,
         Off,
         LampFailure,
-        SlaveFailure
+        SlaveFailure,
+        OnAndSelected,
+        SelectedAndLampOn,
+        LostBallast,
+        Error,
+        Unknown,
+        NotPresent,
+        OffByBroadcast,
+        BrokenOrOff,
+        LampStatusErraticIllumination,
+        EmergencyOperationModeInUse,
+        ExtendedEmergencyOperationModeInUse,
+        LampOn,
+        LampExists,
+        LampNotInstalled,
+        LampArcPowerOn_True,
+        LampPowerOn_True,
+        DeviceErrorOrUnknown
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using lanleLor.Configuration;
 
 namespace Extension.DALI.Model

@@ -3,6 +3,7 @@ namespace Extension.DALI.Model
     public enum OnOffStatus
     {
         Off,
-        On
+        On,
+        SwitchedOn = On
     }
 }

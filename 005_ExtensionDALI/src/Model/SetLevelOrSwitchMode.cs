@@ -14,5 +14,7 @@ namespace Extension.DALI.Model
         /// Determines what happens when group is turned on/off
         /// </summary>
         SwitchOnOff,
+        Set = SetLevel,
+        Switch = SwitchOnOff
     }
 }

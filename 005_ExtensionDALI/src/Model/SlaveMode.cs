@@ -4,6 +4,15 @@ namespace Extension.DALI.Model
     {
         Irrelevant,
         SlaveAddressing,
-        GroupAddressing
+        GroupAddressing,
+        StandAlone,
+        DaliControlled,
+        AddressMaster,
+        AddressSensor,
+        Undefined,
+        Assigned,
+        Unassigned,
+        Operational,
+        TestMode
     }
 }

@@ -3,6 +3,8 @@ namespace Extension.DALI.Model
     public enum SolutionMode
     {
         AcceptGatewayValues,
-        AcceptDeviceValues
+        AcceptDeviceValues,
+        AssignNewShortAddresses,
+        RemanufactureDevices
     }
 }

@@ -47,7 +47,7 @@ namespace Extension.DALI.Reports
 
             return worksheetPart.Worksheet;
         }
-        public static void AddSheet(SpreadsheetDocument document, string name)
+        public static void AddSheet(this SpreadsheetDocument document, string name)
         {
             WorksheetPart worksheetPart = document.WorkbookPart.AddNewPart<WorksheetPart>();
             worksheetPart.Worksheet = new Worksheet(new SheetData());
@@ -68,7 +68,7 @@ namespace Extension.DALI.Reports
             sheets.Append(sheet);
         }
 
-        public static void SetSheetName(SpreadsheetDocument document, int index, string name)
+        public static void SetSheetName(this SpreadsheetDocument document, int index, string name)
         {
             IEnumerable<Sheet> sheets = document.WorkbookPart.Workbook.Descendants<Sheet>();
             if (index >= sheets.Count())
@@ -76,7 +76,7 @@ namespace Extension.DALI.Reports
             sheets.ElementAt(index).Name = name;
         }
 
-        public static Worksheet GetWorksheet(SpreadsheetDocument document, int index)
+        public static Worksheet GetWorksheet(this SpreadsheetDocument document, int index)
         {
             Sheet sheet = document.WorkbookPart.Workbook.Descendants<Sheet>().ElementAt(index);
             WorksheetPart worksheetPart = (WorksheetPart)document.WorkbookPart.GetPartById(sheet.Id);
@@ -128,7 +128,7 @@ namespace Extension.DALI.Reports
             }
         }
 
-        public static bool SetColumnWidth(Worksheet worksheet, int columnIndex, int width)
+        public static bool SetColumnWidth(this Worksheet worksheet, int columnIndex, int width)
         {
             var column = worksheet.Elements<Columns>().FirstOrDefault()?.Elements<Column>().FirstOrDefault(item => item.Min == columnIndex);
             if (column == null)
@@ -139,7 +139,7 @@ namespace Extension.DALI.Reports
             return true;
         }
 
-        public static void SetCellValue(SpreadsheetDocument document, string column, uint row, string text, bool useBold = false, int sheetIndex = 0)
+        public static void SetCellValue(this SpreadsheetDocument document, string column, uint row, string text, bool useBold = false, int sheetIndex = 0)
         {
             Worksheet workSheet = GetWorksheet(document, sheetIndex);
             Cell cell = InsertCellInWorksheet(column, row, workSheet);
@@ -167,7 +167,7 @@ namespace Extension.DALI.Reports
 
         }
 
-        public static string GetCellValue(SpreadsheetDocument document, Sheet sheet, string addressName)
+        public static string GetCellValue(this SpreadsheetDocument document, Sheet sheet, string addressName)
         {
             string value = null;
 

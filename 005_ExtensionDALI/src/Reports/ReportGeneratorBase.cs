@@ -13,11 +13,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Extension.Dali.Interfaces;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using lanleLor.GUI.Annotations;
+using IReportGenerator = Extension.Dali.Interfaces.IReportGenerator;
 
 namespace Extension.Dali.Reports
 {
@@ -41,7 +42,7 @@ namespace Extension.Dali.Reports
 
         #region Methods
 
-        public abstract string GenerateReport(IDaliDevice daliDevice);
+        public abstract string GenerateReport(IReportableDaliDevice daliDevice, ILocalizedStringProvider localizedStringProvider, string reportsFolder);
         /// <summary>
         /// Only raises the flag. Work in progress stops at its next check, and a report started
         /// afterwards clears the flag again.
@@ -143,11 +144,11 @@ namespace Extension.Dali.Reports
         /// Make sure that all types of data from IDaliDevice are read and populated.
         /// </summary>
         /// <remarks>This call is blocking. Current thread will be stopped until data refresh operations are completed</remarks>
-        public void MakeSureAllDataIsAvailable(IDaliDevice daliDevice)
+        public void MakeSureAllDataIsAvailable(IReportableDaliDevice daliDevice)
         {
             // start by clearing the state of the scheduler
             daliDevice.Clear();
-            daliDevice.SchedulAllDataReadOperationsNeededForReportGeneration();
+            daliDevice.ScheduleAllDataReadOperationsNeededForReportGeneration();
 
             // Denominator for the percentage. For example, 2 outputs × (64 ballasts + 16 groups) =
             // 160 items, so after 40 items Progress reads "TXT 25%". It reaches 100% only if every

@@ -1,5 +1,5 @@
 using System.Text;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Extension.DALI.Localization;
 using Extension.DALI.ViewModels;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DRAVEVIO.DALI.Model;
 using Extension.DALI.Localization;
 using Extension.DALI.Model;
 

@@ -1,7 +1,6 @@
-using DRAVEVIO.DALI.Communication;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Communication;
+using Extension.DALI.Model;
 using lanleLor.Base;
-using lanleLor.Base.Collections;
 
 namespace Extension.DALI.Utils
 {

@@ -1,5 +1,5 @@
 using System.Linq;
-using DRAVEVIO.DALI.Configuration;
+using Extension.DALI.Model.Configuration;
 using lanleLor.Base.Logger;
 using lanleLor.Base.ViewModels;
 using Extension.DALI.Interfaces;

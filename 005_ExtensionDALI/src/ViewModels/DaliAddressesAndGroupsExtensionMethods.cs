@@ -15,10 +15,10 @@ namespace Extension.DALI.ViewModels
         {
             // Every Off lamp becomes NotPresent and unmonitored; ToList takes the snapshot that
             // List.ForEach needs.
-            addressesAndGroups.Addresses.Where(i => i.LampStatus == DRAVEVIO.DALI.Model.LampStatus.Off).ToList().ForEach(i =>
+            addressesAndGroups.Addresses.Where(i => i.LampStatus == global::Extension.DALI.Model.LampStatus.Off).ToList().ForEach(i =>
             {
                 i.IsMonitored = false;
-                i.LampStatus = DRAVEVIO.DALI.Model.LampStatus.NotPresent;
+                i.LampStatus = global::Extension.DALI.Model.LampStatus.NotPresent;
             });
         }
 
@@ -62,9 +62,9 @@ namespace Extension.DALI.ViewModels
         {
             // Only lamps that are On change, to OffByBroadcast; the current tile is deselected
             // afterwards.
-            addressesAndGroups.Addresses.Where(e => e.LampStatus == DRAVEVIO.DALI.Model.LampStatus.On).ToList().ForEach(i =>
+            addressesAndGroups.Addresses.Where(e => e.LampStatus == global::Extension.DALI.Model.LampStatus.On).ToList().ForEach(i =>
             {
-                i.LampStatus = DRAVEVIO.DALI.Model.LampStatus.OffByBroadcast;
+                i.LampStatus = global::Extension.DALI.Model.LampStatus.OffByBroadcast;
             });
             addressesAndGroups.DeselectCurrentTile();
         }

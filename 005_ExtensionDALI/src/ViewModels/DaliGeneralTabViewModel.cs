@@ -1,12 +1,11 @@
-using DRAVEVIO.DALI.Model;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using Microsoft.Practices.Prism.Events;
-using DRAVEVIO.DALI.Communication;
-using CommunicationEvent = DRAVEVIO.DALI.Communication.CommunicationEvent;
+using Extension.DALI.Communication;
+using CommunicationEvent = Extension.DALI.Communication.CommunicationEvent;
 
 namespace Extension.DALI.ViewModels
 {

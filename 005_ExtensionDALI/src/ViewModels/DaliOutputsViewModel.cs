@@ -1,4 +1,5 @@
-using Utils.Extensions;
+using lanleLor.Utils;
+using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using lanleLor.Base.Interfaces;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using DRAVEVIO.DALI.Model;
-using Utils.Extensions;
+using lanleLor.Utils;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using Extension.DALI.Model;
@@ -10,7 +9,6 @@ using Extension.DALI.Utils;
 using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
-using lanleLor.Base.RatLoggingCore.Log;
 using lanleLor.Base.ViewModels;
 using Microsoft.Practices.Prism.Events;
 using Environment = System.Environment;

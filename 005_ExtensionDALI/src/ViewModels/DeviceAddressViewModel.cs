@@ -1,6 +1,6 @@
-using DRAVEVIO.DALI.Communication;
-using DRAVEVIO.DALI.Configuration;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Communication;
+using Extension.DALI.Model.Configuration;
+using Extension.DALI.Model;
 using lanleLor.Base;
 using lanleLor.Base.Logger;
 using Extension.DALI.Interfaces;
@@ -36,7 +36,7 @@ namespace Extension.DALI.ViewModels
         private string _slaveModeConfigurationRendered;
         private string _slaveModeStateRendered;
 
-        public DeviceAddressViewModel(byte id, IDaliDevice daliDevice, AddressesAndGroupsViewModel addressesAndGroups, bool readNameOnDemand) : base(id, addressesAndGroups, readNameOnDemand)
+        public DeviceAddressViewModel(byte id, IDaliDevice daliDevice, AddressesAndGroupsViewModel addressesAndGroups, bool readNameOnDemand) : base(id, addressesAndGroups, readNameOnDemand, GroupOrDevice.Device)
         {
             _daliDevice = daliDevice;
             ReadNameOnDemand = readNameOnDemand;

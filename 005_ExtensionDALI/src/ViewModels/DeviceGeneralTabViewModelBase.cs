@@ -1,5 +1,4 @@
-using DRAVEVIO.DALI.Communication;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using Extension.DALI.Model;
@@ -11,7 +10,8 @@ using lanleLor.Base.ViewModels;
 using Microsoft.Practices.Prism.Events;
 using System.Linq;
 using System.Windows;
-using CommunicationEvent = DRAVEVIO.DALI.Communication.CommunicationEvent;
+using Status = lanleLor.Base.Status;
+using CommunicationEvent = Extension.DALI.Communication.CommunicationEvent;
 
 namespace Extension.DALI.ViewModels
 {

@@ -1,10 +1,10 @@
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Extension.DALI.Localization;
 using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
-using lanleLor.Logging;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 using Microsoft.Practices.Prism.Events;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Status = lanleLor.Base.Status;
 
 namespace Extension.DALI.ViewModels
 {

@@ -5,17 +5,16 @@ using Linq = System.Linq;
 
 namespace Extension.DALI.ViewModels
 {
-    using DRAVEVIO.DALI.Model;
-    using Extension.DALI.Communication;
-    using Extension.DALI.Interfaces;
-    using Extension.DALI.Localization;
-    using Extension.DALI.Model;
+    using global::Extension.DALI.Communication;
+    using global::Extension.DALI.Interfaces;
+    using global::Extension.DALI.Localization;
+    using global::Extension.DALI.Model;
     using lanleLor.Base.Interfaces;
     using Microsoft.Practices.Prism.Events;
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using CommunicationEvent = DRAVEVIO.DALI.Communication.CommunicationEvent;
+    using CommunicationEvent = global::Extension.DALI.Communication.CommunicationEvent;
 
     public class EmergencyDevicesContainerViewModelBase : TabItemViewModelBase
     {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using DRAVEVIO.DALI.Model;
 using Extension.DALI.Communication;
 using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Interfaces;
@@ -15,6 +14,7 @@ using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using Microsoft.Practices.Prism.Events;
 using lanleLor.Utils;
+using Status = lanleLor.Base.Status;
 
 namespace Extension.DALI.ViewModels
 {

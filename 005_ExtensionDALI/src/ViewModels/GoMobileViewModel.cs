@@ -7,11 +7,12 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
-using DRAVEVIO.DALI.Model;
 using Dto.Dali;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Practices.Prism.Events;
 using QRCoder;
+using Extension.DALI.Communication;
+using Extension.DALI.Devices;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using Extension.DALI.Model;
@@ -355,12 +356,12 @@ namespace Extension.DALI.ViewModels
                    {
                        deselect = true;
                    }
-                   _parent.AddRemoveAddressToGroup(address, group, isUserActionRequired: false, addWithoutLocking: true);
+                   _parent.AddRemoveAddressToGroup(address, group, showMessages: false);
                }
 
                if (!deselect)
                {
-                   _parent.AddRemoveAddressToGroup(address, _parent.Groups.First(x=>x.Id == groupId), isUserActionRequired: false, addWithoutLocking: true);
+                   _parent.AddRemoveAddressToGroup(address, _parent.Groups.First(x=>x.Id == groupId), showMessages: false);
                }
 
                return true;
@@ -375,7 +376,7 @@ namespace Extension.DALI.ViewModels
                List<GroupViewModel> groups = _parent.GetGroupsContainingBallast(address);
                groups.ForEach(group =>
                {
-                   _parent.AddRemoveAddressToGroup(address, group, isUserActionRequired: false, addWithoutLocking: true);
+                   _parent.AddRemoveAddressToGroup(address, group, showMessages: false);
                });
                return true;
            });
@@ -437,7 +438,7 @@ namespace Extension.DALI.ViewModels
        {
            _hubConnection.On<int, int, bool>("AddBallastToGroup", (ballastId, groupId) =>
            {
-               _parent.AddRemoveAddressToGroup(_parent.Addresses.First(x => x.Id == ballastId), _parent.Groups.First(x => x.Id == groupId), isUserActionRequired: false, addWithoutLocking: true);
+               _parent.AddRemoveAddressToGroup(_parent.Addresses.First(x => x.Id == ballastId), _parent.Groups.First(x => x.Id == groupId), showMessages: false);
                return true;
            });
        }
@@ -450,7 +451,7 @@ namespace Extension.DALI.ViewModels
                GroupViewModel group = _parent.GetGroupsContainingBallast(address).FirstOrDefault(x=>x.Id == groupId);
                if (group == null)
                    return true;
-               _parent.AddRemoveAddressToGroup(address, group, isUserActionRequired: false, addWithoutLocking: true);
+               _parent.AddRemoveAddressToGroup(address, group, showMessages: false);
                return true;
            });
        }

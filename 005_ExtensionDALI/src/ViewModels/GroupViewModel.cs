@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using lanleLor.GUI.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
@@ -29,7 +29,7 @@ namespace Extension.DALI.ViewModels
 
         // CTORS
         public GroupViewModel(byte id, Interfaces.IDaliDevice daliDevice, AddressesAndGroupsViewModel addressesAndGroups, bool isTheLastGroup, bool readNameOnDemand)
-            : base(id, addressesAndGroups, isForGroupOrSlave: true, type: GroupOrDevice.Group)
+            : base(id, addressesAndGroups, readNameOnDemand, type: GroupOrDevice.Group)
         {
             _daliDevice = daliDevice;
             ReadNameOnDemand = readNameOnDemand;
@@ -37,7 +37,7 @@ namespace Extension.DALI.ViewModels
 
             if (addressesAndGroups.IsEntered)
             {
-                var name = daliDevice.GetName(addressesAndGroups.Channel, id, GroupOrDevice.Group, inactive: false, forceRefresh: false);
+                var name = daliDevice.GetName(addressesAndGroups.Channel, id, GroupOrDevice.Group, false, false);
                 if (!string.IsNullOrEmpty(name))
                 {
                     Name = name;
@@ -77,7 +77,7 @@ namespace Extension.DALI.ViewModels
 
         public override void AddRemove()
         {
-            Manager.AddRemoveAddressToGroup(this, forceAdd: true);
+            Manager.AddRemoveAddressToGroup(this, true);
         }
 
         public override void SetCurrentSelectedTile(bool value)
@@ -108,7 +108,7 @@ namespace Extension.DALI.ViewModels
                 {
                     if (ReadNameOnDemand)
                     {
-                        _name = _daliDevice.GetName(Manager.Channel, (byte)Id, GroupOrDevice.Group, inactive: false, forceRefresh: false);
+                        _name = _daliDevice.GetName(Manager.Channel, (byte)Id, GroupOrDevice.Group, false, false);
                         return _name;
                     }
                     else

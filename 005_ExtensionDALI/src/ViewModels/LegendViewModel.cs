@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using lanleLor.Utils;
 using Microsoft.Practices.Prism.Commands;
 using System.Dynamic;
@@ -24,14 +24,14 @@ namespace Extension.DALI.ViewModels
 
         public Visibility ColorFeaturesVisibility { get; }
 
-        internal DeviceAddressViewModel AddressWithError => new DeviceAddressViewModel(15, _daliDevice,  _parent, dragAndDropEnabled: false)
+        internal DeviceAddressViewModel AddressWithError => new DeviceAddressViewModel(15, _daliDevice,  _parent, false)
         {
             LampStatus = LampStatus.DeviceErrorOrUnknown
         };
 
         // CTORS
         public LegendViewModel(byte id, Interfaces.IDaliDevice daliDevice, AddressesAndGroupsViewModel addressesAndGroups)
-            : base(id, daliDevice, addressesAndGroups, dragAndDropEnabled: true)
+            : base(id, daliDevice, addressesAndGroups, true)
         {
             _parent = addressesAndGroups;
             _daliDevice = daliDevice;

@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Interfaces;
+using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using System;
 

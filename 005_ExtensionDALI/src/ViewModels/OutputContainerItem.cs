@@ -1,4 +1,4 @@
-using lanleLor.Logging;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 using System;
 

@@ -1,5 +1,5 @@
 using lanleLor.Base.ViewModels;
-using lanleLor.Logging;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 using System;
 using System.Collections.ObjectModel;

@@ -7,9 +7,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using DRAVEVIO.DALI.Interfaces;
-using DRAVEVIO.DALI.Reports;
-using DRAVEVIO.DALI.Reports.Generators;
+using IReportGenerator = Extension.Dali.Interfaces.IReportGenerator;
+using Extension.DALI.Reports;
+using Extension.Dali.Reports.Generators;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using lanleLor.Base;
@@ -238,7 +238,7 @@ public class ReportGenerationViewModel : ViewModelBase
 		});
 		ReportOutputType = ReportOutputType.Html;
 		DateTime now = DateTime.Now;
-		ReportFileName = $"DaliReport_{now.Year}_{now.Month:##}_{now.Day:##}_{now.Hour:##}_{now.Minute:##}_{now.Second:##}";
+		ReportFileName = $"DaliReport_{now.Year}_{now.Month:00}_{now.Day:00}_{now.Hour:00}_{now.Minute:00}_{now.Second:00}";
 		ILocalizedStringProvider lsp = new LocalizedStringProvider();
 		GenerateReport = new DelegateBasedCommand(delegate
 		{

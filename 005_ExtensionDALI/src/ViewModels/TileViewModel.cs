@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using lanleLor.Base.ViewModels;
 
 namespace Extension.DALI.ViewModels;

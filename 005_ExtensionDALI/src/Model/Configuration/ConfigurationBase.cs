@@ -19,6 +19,11 @@ namespace Extension.DALI.Model.Configuration
 
         public bool NameReadIsScheduled { get; set; }
 
+        /// <summary>
+        /// Set when the gateway lists the item among those enabled in ETS.
+        /// </summary>
+        public bool IsEnabled { get; set; }
+
         protected ConfigurationBase(byte channel, byte itemIndex, byte configurationByte)
         {
             Channel = channel;

@@ -6,9 +6,22 @@ namespace Extension.DALI.Model.Configuration
         public EmergencyConfiguration EmergencyConfiguration { get; set; }
         public bool EmergencyDeviceDiscovered { get; set; }
 
+        /// <summary>
+        /// Set when the gateway lists the ballast among those configured in ETS for colour control.
+        /// </summary>
+        public bool ColorControlEnabledInEts { get; set; }
+
+        public SlaveTypeConfiguration SlaveTypeConfiguration { get; set; }
+
+        /// <summary>
+        /// True when the configuration came from the gateway, false for the placeholder of an output.
+        /// </summary>
+        public bool ConfigurationRead { get; }
+
         public SlaveConfiguration(byte channel, byte itemIndex, byte configurationByte)
             : base(channel, itemIndex, configurationByte)
         {
+            ConfigurationRead = true;
         }
 
         internal SlaveConfiguration(byte channel, byte itemIndex) : base(channel, itemIndex, 0)

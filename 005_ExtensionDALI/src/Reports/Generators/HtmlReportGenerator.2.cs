@@ -73,7 +73,7 @@ namespace Extension.DALI.Reports.Generators
             // heading and both tables.
             for (byte ch = 0; ch < lightDeviceDescription.DaliParams.NumberOfOutputs; ch++)
             {
-                sb.Append($"<br/><p><span><strong>{LocalizableStrings.Messages["Output"]}: </strong>{lanleLor.Utils.CharExtensionMethods.Offset('A', ch)}</span></p>");
+                sb.Append($"<br/><p><span><strong>{LocalizableStrings.Messages["Output"]}: </strong>{lanleLor.Utils.CharUtils.Offset('A', ch)}</span></p>");
                 sb.Append(RenderOutputData(ch, daliItemsDataManager));
                 sb.Append("<br/><br/>");
             }

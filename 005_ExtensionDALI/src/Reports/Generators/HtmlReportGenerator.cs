@@ -7,6 +7,7 @@
  * checks the cancellation flag while rendering.
  */
 using Extension.DALI.Localization;
+using Extension.DALI.Devices;
 using Extension.DALI.Interfaces;
 using System;
 using System.IO;
@@ -15,7 +16,7 @@ using System.Text;
 using System.Reflection;
 using lanleLor.Utils;
 using System.Linq;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 
 namespace Extension.Dali.Reports.Generators
 {
@@ -33,18 +34,27 @@ namespace Extension.Dali.Reports.Generators
             ReportGeneratorType = "HTML";
         }
 
+        public HtmlReportGenerator(string outputFileName, bool isB2BBranding) : this(outputFileName)
+        {
+            IsB2BBranding = isB2BBranding;
+        }
+
+        /// <summary>
+        /// Set when the report is made under the B2B branding.
+        /// </summary>
+        public bool IsB2BBranding { get; }
+
         #region Public methods
         /// <summary>
         /// Generates the reports and outputs the resulting file path.
         /// </summary>
         /// <returns></returns>
-        public override string GenerateReport(IDaliDevice daliDevice)
+        public override string GenerateReport(IReportableDaliDevice daliDevice, ILocalizedStringProvider localizedStringProvider, string reportsFolder)
         {
             // before we generate, reset the cancellation token
             IsCancelled = false;
 
-            // create a reports folder under the running binary and put there the HTML report
-            string reportsFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "reports");
+            // the reports folder is the one the caller names (under the running binary)
             if (!Directory.Exists(reportsFolder))
                 Directory.CreateDirectory(reportsFolder);
 
@@ -70,7 +80,7 @@ namespace Extension.Dali.Reports.Generators
         /// Generates HTML of the Report
         /// </summary>
         /// <returns></returns>
-        private string GenerateHtml(IDaliDevice daliDevice)
+        private string GenerateHtml(IReportableDaliDevice daliDevice)
         {
             StringBuilder outputSb = new StringBuilder();
             // The device name is HTML-encoded, while the localized labels and the individual
@@ -96,7 +106,7 @@ namespace Extension.Dali.Reports.Generators
         /// </summary>
         /// <param name="channel">which channel of report to render</param>
         /// <returns></returns>
-        private string RenderOutputData(byte channel, IDaliDevice daliDevice)
+        private string RenderOutputData(byte channel, IReportableDaliDevice daliDevice)
         {
             StringBuilder outputSb = new StringBuilder();
 
@@ -114,7 +124,7 @@ namespace Extension.Dali.Reports.Generators
         /// <param name="sb">Output StringBuilder</param>
         /// <param name="channel">Which channel of report to render</param>
         /// <returns></returns>
-        private void RenderDevices(StringBuilder sb, byte channel, IDaliDevice daliDevice)
+        private void RenderDevices(StringBuilder sb, byte channel, IReportableDaliDevice daliDevice)
         {
             // Configured and failed addresses are merged, de-duplicated and sorted, so each
             // ballast appears once in ascending address order, failed ones included.
@@ -175,7 +185,7 @@ namespace Extension.Dali.Reports.Generators
         /// <param name="sb">Output StringBuilder</param>
         /// <param name="channel">Which channel of report to render</param>
         /// <returns></returns>
-        private void RenderGroups(StringBuilder sb, byte channel, IDaliDevice daliDevice)
+        private void RenderGroups(StringBuilder sb, byte channel, IReportableDaliDevice daliDevice)
         {
             sb.Append($@"
 

@@ -7,6 +7,7 @@
  * the assignment column. Device text is written without escaping.
  */
 using Extension.DALI.Localization;
+using Extension.DALI.Devices;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using System;
@@ -15,7 +16,6 @@ using System.Linq;
 using System.IO;
 using System.Reflection;
 using lanleLor.Utils;
-using DRAVEVIO.DALI.Model;
 
 namespace Extension.Dali.Reports.Generators
 {
@@ -51,14 +51,12 @@ namespace Extension.Dali.Reports.Generators
         /// Generates the reports and outputs the resulting file path.
         /// </summary>
         /// <returns></returns>
-        public override string GenerateReport(IDaliDevice daliDevice)
+        public override string GenerateReport(IReportableDaliDevice daliDevice, ILocalizedStringProvider localizedStringProvider, string reportsFolder)
         {
             // before we generate, reset the cancellation token
             IsCancelled = false;
 
-            // create a reports folder under the running binary and put there the TXT report
-            string reportsFolder = Path.Combine(
-                Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "reports");
+            // the reports folder is the one the caller names (under the running binary)
 
             if (!Directory.Exists(reportsFolder))
                 Directory.CreateDirectory(reportsFolder);
@@ -136,7 +134,7 @@ namespace Extension.Dali.Reports.Generators
         /// <param name="channel">which channel of report to render</param>
         /// <param name="daliDevice">dali device</param>
         /// <param name="sw"></param>
-        private void RenderSlaves(byte channel, IDaliDevice daliDevice, StreamWriter sw)
+        private void RenderSlaves(byte channel, IReportableDaliDevice daliDevice, StreamWriter sw)
         {
             var allSlaves = daliDevice.Outputs.ElementAt(channel).UsedAddresses.UsedDevicesIds
                  .Concat(daliDevice.Outputs.ElementAt(channel).SlaveFailures.UsedDevicesIds).Distinct();
@@ -179,7 +177,7 @@ namespace Extension.Dali.Reports.Generators
         /// <param name="channel">which channel of report to render</param>
         /// <param name="daliDevice">dali device</param>
         /// <param name="sw"></param>
-        private void RenderGroups(byte channel, IDaliDevice daliDevice, StreamWriter sw)
+        private void RenderGroups(byte channel, IReportableDaliDevice daliDevice, StreamWriter sw)
         {
             foreach (var group in daliDevice.Outputs.ElementAt(channel).DaliGroups.Where(dg => dg.IsActive))
             {

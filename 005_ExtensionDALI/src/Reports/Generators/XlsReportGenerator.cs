@@ -15,6 +15,7 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Utils;
 using System.Linq;
 using Extension.DALI.Interfaces;
+using Group = Extension.DALI.Model.Group;
 
 namespace Extension.DALI.Reports.Generators
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using lanleLor.Base;

@@ -10,7 +10,7 @@ namespace Extension.DALI.ViewModels.Buttons
 {
     public class ClearAllMembershipsViewModel : ClearButtonViewModelBase
     {
-        public ClearAllMembershipsViewModel(AddressesAndGroupsViewModel parent, IMessageBoxService messageBox, IEventAggregator eventAggregator, ISimulationMode simulationMode, IPropertiesToBeRefreshedProvider propertiesToBeRefreshedProvider) : base(parent, messageBox,eventAggregator,simulationMode)
+        public ClearAllMembershipsViewModel(AddressesAndGroupsViewModel parent, IMessageBoxService messageBox, IEventAggregator eventAggregator, ISimulationMode simulationMode = null, IPropertiesToBeRefreshedProvider propertiesToBeRefreshedProvider = null) : base(parent, messageBox,eventAggregator,simulationMode)
         {
             ToolTip = (string)LocalizableStrings.Messages["ClearAllGroupMembershipsOfAllBallasts"];
         }

@@ -65,7 +65,7 @@ namespace Extension.DALI.ViewModels.Buttons
         protected abstract void Clear();
 
         public virtual void Enable() => IsEnabled = Parent.IsConfigurationMode;
-        protected void ExecuteInBackground(Action action,Action continuationAction)
+        protected void ExecuteInBackground(Action action,Action continuationAction = null)
         {
             var task = new Task(() =>
             {

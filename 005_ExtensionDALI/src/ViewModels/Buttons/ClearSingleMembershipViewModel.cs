@@ -33,7 +33,7 @@ namespace Extension.DALI.ViewModels.Buttons
 
         public Visibility GroupsCrossVisibility { get; private set; }
 
-        public ClearSingleMembershipViewModel(AddressesAndGroupsViewModel parent, IMessageBoxService messageBox,IEventAggregator eventAggregator, ISimulationMode simulationMode) : base(parent, messageBox,eventAggregator, simulationMode)
+        public ClearSingleMembershipViewModel(AddressesAndGroupsViewModel parent, IMessageBoxService messageBox,IEventAggregator eventAggregator, ISimulationMode simulationMode = null) : base(parent, messageBox,eventAggregator, simulationMode)
         {
             parent.PropertyChanged += (sender, args) =>
             {

@@ -1,4 +1,3 @@
-using DRAVEVIO.DALI.Model;
 using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
@@ -201,7 +200,7 @@ namespace Extension.DALI.ViewModels.Buttons
 		{
 			DaliButtonsProperties.HasOverlappingGroups = _parent.FindDuplicates().Any();
 			DaliButtonsProperties.HasGroupsError = DaliButtonsProperties.HasOverlappingGroups;
-			DaliButtonsProperties.SetOverlappingGroupsCaption(check: false);
+			DaliButtonsProperties.SetOverlappingGroupsCaption(false);
 		}
 
 		public override void Dispose()

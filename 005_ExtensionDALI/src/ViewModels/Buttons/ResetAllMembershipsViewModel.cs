@@ -1,5 +1,4 @@
 using Microsoft.Practices.Prism.Events;
-using DRAVEVIO.DALI.Model;
 using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using DRAVEVIO.DALI.Model;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using Extension.DALI.Model;

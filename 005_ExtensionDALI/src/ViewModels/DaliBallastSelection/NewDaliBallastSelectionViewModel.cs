@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using DRAVEVIO.DALI.Model;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Logger;
@@ -10,7 +9,6 @@ using Microsoft.Practices.Prism.Events;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using Extension.DALI.Utils;
-using Extension.DALI.ViewModels.DimmingModes;
 
 namespace Extension.DALI.ViewModels.DaliBallastSelection;
 
