@@ -50,6 +50,7 @@ namespace lanleLor.Base
     /// </summary>
     private readonly Dictionary<string, byte[]> _simulatedProperties = new Dictionary<string, byte[]>();
     private readonly Dictionary<string, Func<byte[], byte[]>> _functionProperties = new Dictionary<string, Func<byte[], byte[]>>();
+    private readonly Dictionary<string, byte[]> _functionAnswers = new Dictionary<string, byte[]>();
     public SimulatedDevice()
     {
     }
@@ -264,12 +265,18 @@ namespace lanleLor.Base
     }
 
     /// <summary>
-    /// A function property: a call written to it is answered by answer, and the answer is what a
-    /// later Read of the property returns.
+    /// A function property ("Obj{object id}.Prop{property id}"): a call written to it is answered
+    /// by answer, and the answer is what a later Read of a property with the same object and
+    /// property id returns (the answer is read under the operation's name).
     /// </summary>
     public void RegisterFunctionProperty(string name, Func<byte[], byte[]> answer)
     {
       _functionProperties[name] = answer;
+    }
+
+    private static string FunctionPropertyName(DeviceInfoProperty deviceInfoProperty)
+    {
+      return $"Obj{deviceInfoProperty.ObjectId}.Prop{deviceInfoProperty.PropertyId}";
     }
 
     /// <summary>
@@ -300,6 +307,8 @@ namespace lanleLor.Base
     {
       if (_simulatedProperties.TryGetValue(deviceInfoProperty.Name, out var bytes))
         return bytes;
+      if (_functionAnswers.TryGetValue(FunctionPropertyName(deviceInfoProperty), out var functionAnswer))
+        return functionAnswer;
       var dict = GetDataSource(deviceInfoProperty, channel);
       lock (dict)
       {
@@ -343,8 +352,11 @@ namespace lanleLor.Base
     /// </summary>
     public void Write(DeviceInfoProperty deviceInfoProperty, byte channel, object value)
     {
-      if (_functionProperties.TryGetValue(deviceInfoProperty.Name, out var answer) && value is byte[] request)
+      if (_functionProperties.TryGetValue(FunctionPropertyName(deviceInfoProperty), out var answer) && value is byte[] request)
+      {
         value = answer(request);
+        _functionAnswers[FunctionPropertyName(deviceInfoProperty)] = (byte[])value;
+      }
       if (_simulatedProperties.ContainsKey(deviceInfoProperty.Name) && value is byte[] bytes)
         _simulatedProperties[deviceInfoProperty.Name] = bytes;
       var dict = GetDataSource(deviceInfoProperty, channel);

@@ -27,7 +27,7 @@ namespace lanleLor.Lanvaza
         public override void OnCreate()
         {
             SimulatedDevice = LoadSimulatedDevice("lanleLor.Lanvaza.LANVAZA.sim");
-            SimulatedDevice.Initialize(DeviceInfo, Branding);
+            SimulatedDevice.Initialize(DeviceInfo, Branding, this);
         }
     }
 }

@@ -19,11 +19,11 @@ using lanleLor.Base;
 using lanleLor.Base.ViewModels;
 using lanleLor.Extensibility;
 using lanleLor.GUI.Utils;
-using lanleLor.Lanvaza.Events;
+using lanleLor.Lanvaza.Communication;
 using lanleLor.Lanvaza.IoC;
+using lanleLor.Lanvaza.Localization;
 using lanleLor.Lanvaza.ValueConverters;
 using lanleLor.Lanvaza.ViewModels;
-using lanleLor.Utils.Exceptions;
 using Microsoft.Practices.Prism.Events;
 
 namespace lanleLor.Lanvaza
@@ -204,6 +204,16 @@ namespace lanleLor.Lanvaza
         #region ExtensionBase Members
 
         /// <summary>
+        /// Every type is offered in simulation mode, answering with the values of the embedded
+        /// simulation data.
+        /// </summary>
+        public override void OnCreate()
+        {
+            SimulatedDevice = LoadSimulatedDevice("lanleLor.Lanvaza.LANVAZA.sim");
+            SimulatedDevice.Initialize(DeviceInfo, Branding, this);
+        }
+
+        /// <summary>
         /// Accepts every version and returns an empty message; version-specific behaviour is
         /// handled later in LoadVersionDependantProperties and Load.
         /// </summary>
@@ -256,6 +266,13 @@ namespace lanleLor.Lanvaza
                 SetValueOnAllProperties(PositionPropertyNamePreffix, 4, 0,
                     _dataExtension.DataExt[i].Read);
                 _dataExtension.DataExt[i].Read.SceneNumber = Unavailable;
+
+                // The requests the old panel's up, stop and down buttons write through the
+                // connection's Write, for this channel.
+                var write = _dataExtension.DataExt[i].Write;
+                write.MoveUp = OperationCreator.CreateRequest((byte)i, 0, LanvazaOperation.Operation1, ObjectIndex.MoveUp);
+                write.MoveDown = OperationCreator.CreateRequest((byte)i, 1, LanvazaOperation.Operation1, ObjectIndex.MoveDown);
+                write.Stop = OperationCreator.CreateRequest((byte)i, 0, LanvazaOperation.Operation1, ObjectIndex.Stop);
             }
 
             // The device type, formatted as two uppercase hex digits, selects the localized name;
@@ -280,7 +297,7 @@ namespace lanleLor.Lanvaza
         /// Appends the properties whose FromVersion is not newer than the running application. For
         /// 1.2 and later it then widens one nine-byte default record to ten bytes.
         /// </summary>
-        public override void LoadVersionDependantProperties(Version applicationVersion)
+        public override void LoadVersionDependantProperties(System.Version applicationVersion)
         {
             base.LoadVersionDependantProperties(applicationVersion);
 
@@ -290,11 +307,11 @@ namespace lanleLor.Lanvaza
             // Properties with no FromVersion are always kept; one with "1.2" is dropped for
             // application 1.1. A FromVersion that Version.Parse cannot read throws here.
             deviceInfo.Properties = deviceInfo.Properties.Where(
-                d => String.IsNullOrEmpty(d.FromVersion) || Version.Parse(d.FromVersion) <= applicationVersion).ToArray();
+                d => String.IsNullOrEmpty(d.FromVersion) || System.Version.Parse(d.FromVersion) <= applicationVersion).ToArray();
 
             DeviceInfoExtension.Append(DeviceInfo, deviceInfo);
 
-            if (applicationVersion >= Version.Parse("1.2"))
+            if (applicationVersion >= System.Version.Parse("1.2"))
             {
                 // A widened property has 10 elements and a longer Data string, so it no longer
                 // matches; repeated calls do not append more zeros.
@@ -347,11 +364,11 @@ namespace lanleLor.Lanvaza
             ViewModel = LifetimeScope.Resolve<LanvazaViewModel>(new NamedParameter("triggerMode",
                 TriggerMode));
 
-            ((LanvazaViewModel)ViewModel).NumberOfInputChannels = DeviceInfo.NumberOfInputChannels;
+            ((LanvazaViewModel)ViewModel).NumberOfInputChannels = (byte)DeviceInfo.NumberOfInputChannels;
 
             // Reuses the 1.2 boundary of LoadVersionDependantProperties: newer applications get
             // the new scenes view model and inverted output, older ones the old model.
-            if (Version.Parse(GetApplicationVersion()) >= Version.Parse("1.2"))
+            if (System.Version.Parse(GetApplicationVersion()) >= System.Version.Parse("1.2"))
             {
                 ((LanvazaViewModel)ViewModel).ScenesViewModel = LifetimeScope.Resolve<LanvazaScenesNewViewModel>();
                 ((LanvazaViewModel)ViewModel).SupportsInvertedOutput = true;

@@ -38,6 +38,14 @@ namespace lanleLor.Lanvaza
             TriggerMode = TriggerMode.ReferenceMovement;
         }
 
+        /// <summary>
+        /// The reference-movement types are simulated as application 1.2, with the newer scenes.
+        /// </summary>
+        public override void InitializeSimulationMode()
+        {
+            RegisterSimulatedApplicationProperty(DeviceInfo.DeviceType, 0x12);
+        }
+
         public override void Initialize(lanleLorContext lanleLorObjects)
         {
             // First throws if no property has this name, so the property list must contain it.

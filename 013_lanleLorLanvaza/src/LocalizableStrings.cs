@@ -6,7 +6,7 @@ using System;
 using System.Windows;
 
 // ReSharper disable once CheckNamespace
-namespace lanleLor.Lanvaza
+namespace lanleLor.Lanvaza.Localization
 {
     internal static class LocalizableStrings
     {

@@ -4,7 +4,6 @@
  */
 using System;
 
-using lanleLor.Base.Classes;
 using lanleLor.Base.Interfaces;
 
 namespace lanleLor.Lanvaza
@@ -19,6 +18,11 @@ namespace lanleLor.Lanvaza
         public String BJEPluginDescription
         {
             get { return "6196 i-bus® Tool"; }
+        }
+
+        public string GetPluginDescription(BrandingMode mode)
+        {
+            return mode == BrandingMode.Jaeger ? BJEPluginDescription : DRAVEVIOPluginDescription;
         }
     }
 }

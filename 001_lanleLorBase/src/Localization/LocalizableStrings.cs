@@ -68,6 +68,16 @@ namespace lanleLor.Base.Localization
 
 		public string lanleLorNeedsUpdate => GetString(nameof(lanleLorNeedsUpdate));
 
+		public string RestoreDefaultSettings => GetString(nameof(RestoreDefaultSettings));
+
+		public string SettingsApplyAndRestartMessage => GetString(nameof(SettingsApplyAndRestartMessage));
+
+		public string SettingsApplyMessage => GetString(nameof(SettingsApplyMessage));
+
+		public string SettingsBackMessage => GetString(nameof(SettingsBackMessage));
+
+		public string TelegramsPerSecondMessage => GetString(nameof(TelegramsPerSecondMessage));
+
 		#endregion
 	}
 }

@@ -22,7 +22,11 @@ namespace lanleLor.Base.ViewModels
         private IDictionary<string, Type> _types;
         private Type _defaultType;
         private List<string> _headersList;
-        private Dictionary<string, IValueConverter> _converters;
+        /// <summary>
+        /// The converters by property name, held without naming IValueConverter (a
+        /// PresentationFramework type), so that the class loads where that assembly is missing.
+        /// </summary>
+        private System.Collections.IDictionary _converters;
         private ICollectionView _itemsSource;
 
         protected DetailedParamsViewModelBase(Func<string, string> labelProvider)
@@ -88,7 +92,7 @@ namespace lanleLor.Base.ViewModels
             result.Index = _index[i];
             // Unlike types, converters has no null fallback in CreateItemsSource, so it must be
             // non-null.
-            result.Converter = _converters.ContainsKey(i) ? _converters[i] : null;
+            result.Converter = _converters.Contains(i) ? (IValueConverter)_converters[i] : null;
             return result;
         }
 

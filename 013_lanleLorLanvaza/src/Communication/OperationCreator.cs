@@ -5,7 +5,7 @@ using lanleLor.Communication.PropertiesGenerator;
 using lanleLor.Lanvaza.Interfaces;
 using lanleLor.Lanvaza.Model;
 using lanleLor.Utils;
-using Knx.Falcon;
+using Knx.Bus.Common;
 
 namespace lanleLor.Lanvaza.Communication
 {
@@ -17,13 +17,23 @@ namespace lanleLor.Lanvaza.Communication
 		private const byte ObjectIdx = 5;
 		private const byte ChannelOffset = 30;
 
-		private  IOperation CreateOperation(byte channel, int value, LanvazaOperation lanvazaOperation, ObjectIndex objectIndex)
+		/// <summary>
+		/// The operation code, the channel's object index (low byte first) and the value (four
+		/// bytes, low first).
+		/// </summary>
+		internal static byte[] CreateRequest(byte channel, int value, LanvazaOperation lanvazaOperation, ObjectIndex objectIndex)
 		{
 			var payload = new byte[7];
 
 			payload[0] = (byte)lanvazaOperation;
 			Array.Copy(BitConverter.GetBytes((ushort)((int)objectIndex + channel * ChannelOffset)), 0, payload, 1, 2);
 			Array.Copy(BitConverter.GetBytes(value), 0, payload, 3, 4);
+			return payload;
+		}
+
+		private  IOperation CreateOperation(byte channel, int value, LanvazaOperation lanvazaOperation, ObjectIndex objectIndex)
+		{
+			var payload = CreateRequest(channel, value, lanvazaOperation, objectIndex);
 
 			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload, PropertyDataType.UnsignedChar, 0x01).BuildOperation($"{lanvazaOperation}->{value}");
 		}
@@ -59,7 +69,7 @@ namespace lanleLor.Lanvaza.Communication
 			payload[3] = bytes[0];
 			payload[4] = bytes[1];
 
-			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload, PropertyDataType.UnsignedChar, 0x01).BuildOperation($"{lanvazaOperation}.{nameof(objectIndex)}->{value}");
+			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload, PropertyDataType.UnsignedChar, 0x01).BuildOperation($"{lanvazaOperation}.{objectIndex}->{value}");
 		}
 
 		public IOperation CreateReadDeviceStatusOperation(byte channel, Action<ChannelStatus> channelStatusReceivedAction)

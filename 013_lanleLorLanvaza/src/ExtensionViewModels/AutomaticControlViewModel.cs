@@ -51,7 +51,7 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
                 OnPropertyChanged(nameof(DirectOperationStatus));
 
                 SlatRelatedFeaturesVisibility =
-                    _channelStatus.OperatingMode == OperatingMode.StandardMode
+                    _channelStatus.OperatingMode == OperatingMode.BlindsMode
                         ? Visibility.Visible
                         : Visibility.Collapsed;
             }

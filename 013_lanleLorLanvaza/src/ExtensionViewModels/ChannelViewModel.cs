@@ -1,3 +1,4 @@
+using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using lanleLor.Lanvaza.Interfaces;

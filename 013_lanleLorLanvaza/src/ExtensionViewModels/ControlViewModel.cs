@@ -66,7 +66,7 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
 
         public Status LowerPosition => DataRenderers.ConvertToLowerPositionStatus(ChannelStatus.OperatingMode, ChannelStatus.PositionHeight);
 
-        public bool IsLimitedTravelRangeEnabled => ChannelStatus.LimitTravelRangeMode != TriState.Invalid;
+        public bool IsLimitedTravelRangeEnabled => ChannelStatus.LimitTravelRangeMode != LimitTravelRangeMode.Disabled;
 
         public string TravelDetectionButtonText => ChannelStatus.TravelDetectionEnabled ? LocalizableStrings.Messages["TriggerTravelDetection"].ToString() : LocalizableStrings.Messages["TriggerReferenceMovement"].ToString();
         
@@ -123,27 +123,27 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
 
             MoveUp = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x00, LanvazaOperation.Operation1, ObjectIndex.MovementControl), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x00, LanvazaOperation.Operation1, ObjectIndex.MoveUp), Priority.Normal, ExecutionMode.Once);
             });
 
             StepUp = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x00, LanvazaOperation.Operation1, ObjectIndex.StepControl), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x00, LanvazaOperation.Operation1, ObjectIndex.StepUp), Priority.Normal, ExecutionMode.Once);
             });
 
             Stop = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x00, LanvazaOperation.Operation1, ObjectIndex.StepControl), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x00, LanvazaOperation.Operation1, ObjectIndex.Stop), Priority.Normal, ExecutionMode.Once);
             });
 
             StepDown = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x01, LanvazaOperation.Operation1, ObjectIndex.StepControl), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x01, LanvazaOperation.Operation1, ObjectIndex.StepDown), Priority.Normal, ExecutionMode.Once);
             });
 
             MoveDown = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x01, LanvazaOperation.Operation1, ObjectIndex.MovementControl), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x01, LanvazaOperation.Operation1, ObjectIndex.MoveDown), Priority.Normal, ExecutionMode.Once);
             });
 
             MoveToHeightPosition = new DelegateBasedCommand(() =>
@@ -158,12 +158,12 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
 
             TriggerTravelDetection = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x01, LanvazaOperation.Operation1, ObjectIndex.TravelDetectionOperation), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, 0x01, LanvazaOperation.Operation1, ObjectIndex.StartReferenceDriveOrTravelTimeMeasurement), Priority.Normal, ExecutionMode.Once);
             });
 
             ToggleLimitedTravelRange = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, LimitedTravelRange == Status.Critical ? (byte)0 : (byte)1, LanvazaOperation.Operation1, ObjectIndex.LimitTravelRangeOperation), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, LimitedTravelRange == Status.Critical ? (byte)0 : (byte)1, LanvazaOperation.Operation1, ObjectIndex.ToggleLimitedTravelRange), Priority.Normal, ExecutionMode.Once);
             });
 
         }

@@ -117,11 +117,11 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
 
             ToggleForceOperationCommand = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, ChannelStatus.ForcedOperation ? (byte)0 : (byte)1, LanvazaOperation.Operation2, ObjectIndex.ForceOutputOperation), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, ChannelStatus.ForcedOperation ? (byte)0 : (byte)1, LanvazaOperation.Operation2, ObjectIndex.ForcedOperation), Priority.Normal, ExecutionMode.Once);
             });
             ToggleBlockCommand = new DelegateBasedCommand(() =>
             {
-                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, ChannelStatus.LockActive ? (byte)0 : (byte)1, LanvazaOperation.Operation2, ObjectIndex.BlockOutputOperation), Priority.Normal, ExecutionMode.Once);
+                communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel, ChannelStatus.LockActive ? (byte)0 : (byte)1, LanvazaOperation.Operation2, ObjectIndex.Block), Priority.Normal, ExecutionMode.Once);
             });
         }
 

@@ -1,5 +1,6 @@
 using Autofac;
 using lanleLor.Lanvaza.ExtensionViewModels;
+using lanleLor.Lanvaza.ViewModels;
 
 namespace lanleLor.Lanvaza.IoC
 {
@@ -8,6 +9,12 @@ namespace lanleLor.Lanvaza.IoC
 		protected override void Load(ContainerBuilder builder)
 		{
 			builder.RegisterType<ExtensionViewModel>().InstancePerLifetimeScope();
+			// The old control panel, its scenes and the detailed parameters, which Initialize and
+			// Load resolve.
+			builder.RegisterType<LanvazaViewModel>();
+			builder.RegisterType<LanvazaScenesOldViewModel>();
+			builder.RegisterType<LanvazaScenesNewViewModel>();
+			builder.RegisterType<LanvazaDetailedParamsViewModel>();
 		}
 	}
 }

@@ -25,6 +25,14 @@ namespace lanleLor.Lanvaza.Model
 
 		public short RoomTemperature { get; }
 
+		/// <summary>
+		/// The status before the device has answered: nothing set.
+		/// </summary>
+		public AutomaticStatus(byte channel)
+			: this(channel, new byte[0])
+		{
+		}
+
 		public AutomaticStatus(byte channel, byte[] rawData)
 		{
 			Channel = channel;

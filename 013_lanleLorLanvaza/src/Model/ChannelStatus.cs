@@ -93,6 +93,14 @@ namespace lanleLor.Lanvaza.Model
 
 		#region Constructor
 
+		/// <summary>
+		/// The status before the device has answered: nothing set.
+		/// </summary>
+		public ChannelStatus(byte channel)
+			: this(channel, new byte[0])
+		{
+		}
+
 		public ChannelStatus(byte channel, byte[] rawData)
 		{
 			Channel = channel;

@@ -24,12 +24,12 @@ namespace lanleLor.Lanvaza.Model
 
 		internal bool HasManualStatus { get; set; }
 
-		public SupportedFeatures(Version applicationVersion, TriggerMode triggerMode, bool hasMotorError, bool hasManualStatus)
+		public SupportedFeatures(System.Version applicationVersion, TriggerMode triggerMode, bool hasMotorError, bool hasManualStatus)
 		{
 			TriggerMode = triggerMode;
 			HasMotorError = hasMotorError;
 			HasManualStatus = hasManualStatus;
-			if (applicationVersion >= new Version("1.2"))
+			if (applicationVersion >= new System.Version("1.2"))
 			{
 				InvertedOutput = true;
 				Scenes = true;

@@ -1,4 +1,3 @@
-using Communication.Contracts;
 using lanleLor.Base;
 using lanleLor.Base.Device;
 

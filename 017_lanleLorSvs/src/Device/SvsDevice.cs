@@ -6,7 +6,7 @@ using lanleLor.Base.Device;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.PropertiesGenerator;
-using Knx.Falcon;
+using Knx.Bus.Common;
 
 namespace lanleLor.Svs.Device
 {
@@ -47,24 +47,27 @@ namespace lanleLor.Svs.Device
             CommunicationController.Clear(false);
             CommunicationController.Schedule(
                 OperationBuilder.ReadProperty(201, 5,
-                    1, PropertyDataType.Generic04, data =>
+                    1, PropertyDataType.Generic04, bytes =>
                     {
+                        var data = bytes?.ToArray();
                         if (data == null || data.Length != 4) return;
                         BusVoltageRead?.Invoke(this, BitConverter.ToSingle(data.Reverse().ToArray(), 0));
                     }).BuildOperation("Read.BusVoltage"));
 
             CommunicationController.Schedule(
                 OperationBuilder.ReadProperty(202, 5,
-                    1, PropertyDataType.Generic04, data =>
+                    1, PropertyDataType.Generic04, bytes =>
                     {
+                        var data = bytes?.ToArray();
                         if (data == null || data.Length != 4) return;
                         BusCurrentRead?.Invoke(this, BitConverter.ToSingle(data.Reverse().ToArray(), 0));
                     }).BuildOperation("Read.BusCurrent"));
 
             CommunicationController.Schedule(
                 OperationBuilder.ReadProperty(208, 5,
-                    2, PropertyDataType.UnsignedLong, data =>
+                    2, PropertyDataType.UnsignedLong, bytes =>
                     {
+                        var data = bytes?.ToArray();
                         if (data == null || data.Length != 8) return;
                         var operatingSecondsSinceLastStartup = BitConverter.ToInt32(data.Take(4).Reverse().ToArray(), 0);
                         var operatingSeconds = BitConverter.ToInt32(data.Skip(4).Take(4).Reverse().ToArray(), 0);
@@ -74,15 +77,17 @@ namespace lanleLor.Svs.Device
 
             CommunicationController.Schedule(
                 OperationBuilder.ReadProperty(209, 5,
-                    1, PropertyDataType.UnsignedInt, data =>
+                    1, PropertyDataType.UnsignedInt, bytes =>
                     {
+                        var data = bytes?.ToArray();
                         if (data == null || data.Length != 2) return;
                         NumberOfStartupsRead?.Invoke(this, ParseNumberOfStartups(data));
                     }).BuildOperation("Read.OperationVariables"));
 
             CommunicationController.Schedule(
-                OperationBuilder.ReadProperty(210, 5, 1, PropertyDataType.UnsignedChar, data =>
+                OperationBuilder.ReadProperty(210, 5, 1, PropertyDataType.UnsignedChar, bytes =>
                 {
+                    var data = bytes?.ToArray();
                     if (data == null || data.Length != 1)
                     {
                         return;
@@ -95,16 +100,18 @@ namespace lanleLor.Svs.Device
             {
                 CommunicationController.Schedule(
                     OperationBuilder.ReadProperty(203, 5,
-                        1, PropertyDataType.Generic04, data =>
+                        1, PropertyDataType.Generic04, bytes =>
                         {
+                            var data = bytes?.ToArray();
                             if (data == null || data.Length != 4) return;
                             AuxiliaryCurrentRead?.Invoke(this, BitConverter.ToSingle(data.Reverse().ToArray(), 0));
                         }).BuildOperation("Read.AuxiliaryCurrent"));
 
                 CommunicationController.Schedule(
                     OperationBuilder.ReadProperty(204, 5,
-                        1, PropertyDataType.Generic04, data =>
+                        1, PropertyDataType.Generic04, bytes =>
                         {
+                            var data = bytes?.ToArray();
                             if (data == null || data.Length != 4) return;
                             TotalCurrentRead?.Invoke(this, BitConverter.ToSingle(data.Reverse().ToArray(), 0));
                         }).BuildOperation("Read.TotalCurrent"));

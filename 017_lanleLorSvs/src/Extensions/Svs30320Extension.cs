@@ -20,7 +20,8 @@ namespace lanleLor.Svs.Extensions
 
         public override void InitializeSimulationMode()
         {
-            SimulatedDevice = new SimulatedDevice(Branding, 1, DeviceInfo.DeviceType, this);
+            SimulatedDevice = LoadSimulatedDevice("lanleLor.Svs.Simulation.Svs.sim");
+            SimulatedDevice.Initialize(DeviceInfo, Branding, this);
             RegisterSimulatedApplicationProperty(Svs30320DeviceType, 16);
         }
 

@@ -22,7 +22,7 @@ namespace lanleLor.Svs.Extensions
         protected SvsExtensionBase(
             ushort deviceType,
             IBranding branding,
-            Version minimumApplicationVersion)
+            System.Version minimumApplicationVersion)
             : base(branding, minimumApplicationVersion)
         {
             DeviceInfo.DeviceName = DeviceBrandingData.DeviceName;

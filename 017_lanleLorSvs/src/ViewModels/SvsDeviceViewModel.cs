@@ -13,6 +13,7 @@ namespace lanleLor.Svs.ViewModels
         private Status _totalCurrentNominalCurrent;
         private string _busVoltage;
         private string _busCurrent;
+        private readonly SvsDeviceDescription _description;
         public ISvsDevice Device
         {
             get;
@@ -35,6 +36,25 @@ namespace lanleLor.Svs.ViewModels
             Device.OperatingSecondsSinceLastStartupRead += DeviceOperatingSecondsSinceLastStartupRead;
             Device.OperatingSecondsRead += DeviceOperatingSecondsRead;
             Device.DeviceStatusRead += DeviceDeviceStatusRead;
+        }
+
+        /// <summary>
+        /// The device page of the counters view (SvsViewModel), which takes its values from the
+        /// read monitor rather than from a device.
+        /// </summary>
+        public SvsDeviceViewModel(SvsDeviceDescription description)
+        {
+            _description = description;
+        }
+
+        public void AddBusCurrentValue(float value)
+        {
+            BusCurrent = value.ToString("F2");
+        }
+
+        public void AddAuxiliaryValue(float value)
+        {
+            AuxiliaryCurrentL2 = value.ToString("F2");
         }
 
         private void DeviceDeviceStatusRead(object sender, DeviceStatus e)

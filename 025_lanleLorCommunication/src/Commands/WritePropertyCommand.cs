@@ -21,6 +21,14 @@ namespace lanleLor.Communication.Commands
             Value = _data;
         }
 
+        /// <summary>
+        /// Writes a single byte, as the one-element unsigned-char command properties take it.
+        /// </summary>
+        public WritePropertyCommand(IDeviceAccess deviceAccess, DeviceInfoProperty deviceInfoProperty, int offset, int count, byte data)
+            : this(deviceAccess, deviceInfoProperty, offset, count, new[] { data })
+        {
+        }
+
         public int Offset { get; }
 
         protected override void ExecuteOnDevice()

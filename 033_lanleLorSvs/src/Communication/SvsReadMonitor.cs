@@ -14,6 +14,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Threading;
 using lanleLor.Base;
+using lanleLor.Base.Interfaces;
 using lanleLor.Svs.ViewModels;
 using lanleLor.Utils;
 
@@ -170,11 +171,11 @@ namespace lanleLor.Svs.Communication
         private void OnReadStatusValues(byte[] value)
         {
             // Bit 0 is overload, bit 1 nominal current and bit 2 supply voltage; for example 0x05
-            // gives SupplyVoltage 1, Overload 2 and TotalCurrentNominalCurrent 0.
+            // gives SupplyVoltage Active, Overload Error and TotalCurrentNominalCurrent Ok.
             var firstByte = value[0];
-            _device.SupplyVoltage = ((firstByte >> 2) & 1) == 0 ? 0 : 1;
-            _device.Overload = (firstByte & 1) == 0 ? 0 : 2;
-            _device.TotalCurrentNominalCurrent = ((firstByte >> 1) & 1) == 0 ? 0 : 2;
+            _device.SupplyVoltage = ((firstByte >> 2) & 1) == 0 ? Status.Error : Status.Active;
+            _device.Overload = (firstByte & 1) == 0 ? Status.Ok : Status.Error;
+            _device.TotalCurrentNominalCurrent = ((firstByte >> 1) & 1) == 0 ? Status.Ok : Status.Error;
         }
 
         private void OnCounterLastHour1(byte[] value)

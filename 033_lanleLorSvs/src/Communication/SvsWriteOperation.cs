@@ -6,11 +6,10 @@
 using System.Collections.Generic;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Base.Interfaces.Consts;
 using lanleLor.Communication;
 using lanleLor.Communication.Commands;
 using lanleLor.Communication.Operations;
-using lanleLor.CommunicationModel;
+using lanleLor.Utils;
 
 
 namespace lanleLor.Svs.Communication
@@ -26,7 +25,7 @@ namespace lanleLor.Svs.Communication
         {
             // All elements are written starting at index 0, with the element count taken from the
             // property description.
-            var command = new WritePropertyCommand(deviceAccess, DeviceInfoProperty, 0, (int)DeviceInfoProperty.Elements, Value);
+            var command = new WritePropertyCommand(deviceAccess, DeviceInfoProperty, 0, (int)DeviceInfoProperty.Elements, Value.ConvertToByteArray());
             TimeDrivenCommandQueue.Instance.Enqueue(command);
             command.WaitForExecution(5000);
 
@@ -35,7 +34,7 @@ namespace lanleLor.Svs.Communication
             readCommand.WaitForExecution(5000);
             // The result reflects the read and not the write, so a failed write shows only in the
             // value read back.
-            var result = new OperationResult(DeviceInfoProperty, 0, readCommand.Value, readCommand.Result);
+            var result = new OperationResult(DeviceInfoProperty, readCommand.Value, readCommand.Result);
 
             return new[] { result };
         }

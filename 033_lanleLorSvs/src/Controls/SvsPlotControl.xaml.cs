@@ -72,9 +72,9 @@ namespace lanleLor.Svs.Controls
                 lineSeries.MarkerType = MarkerType.Plus;
                 lineSeries.MarkerSize = 3;
                 lineSeries.MarkerStroke = GetOxyColorCopy(lineSeries.Color, 239);
-                lineSeries.MarkerStroke.A = 255;
+                lineSeries.MarkerStroke = OxyColor.FromAColor(255, lineSeries.MarkerStroke);
                 lineSeries.StrokeThickness = 2;
-                lineSeries.Color.A = 159;
+                lineSeries.Color = OxyColor.FromAColor(159, lineSeries.Color);
             }
 
             // The highlight needs a valid index and a selected series that already has points.
@@ -91,13 +91,13 @@ namespace lanleLor.Svs.Controls
                     MarkerStroke = GetOxyColorCopy(color, 255)
                 };
 
-                // The overlay shares the selected series' point collection, so it draws the same
-                // points thicker and fully opaque on top.
-                selectedSeries.Points = ((DataPointSeries) series[selected]).Points;
+                // The overlay gets the selected series' points, so it draws the same points thicker
+                // and fully opaque on top.
+                selectedSeries.Points.AddRange(((DataPointSeries) series[selected]).Points);
                 series.Add(selectedSeries);
                 // The series under the overlay is set to alpha 175, slightly stronger than the 159
                 // of the others.
-                series[selected].Color.A = 175;
+                series[selected].Color = OxyColor.FromAColor(175, series[selected].Color);
             }
             else if (series.Count > 8)
             {
@@ -106,10 +106,14 @@ namespace lanleLor.Svs.Controls
                 series.RemoveAt(8);
             }
 
-            // The plot model gets a new collection that holds the same series objects.
-            ctrl.plot.Model.Series = new ObservableCollection<OxyPlot.Series.Series>(series);
+            // The plot model holds the same series objects.
+            ctrl.plot.Model.Series.Clear();
+            foreach (var lineSeries in series)
+            {
+                ctrl.plot.Model.Series.Add(lineSeries);
+            }
             SetMinAndMax(ctrl, series);
-            ctrl.plot.RefreshPlot(true);
+            ctrl.plot.InvalidatePlot(true);
         }
 
         private static void SetMinAndMax(SvsPlotControl ctrl, System.Collections.Generic.IEnumerable<LineSeries> series)
@@ -123,8 +127,8 @@ namespace lanleLor.Svs.Controls
                 return;
             }
 
-            IDataPoint firstPoint = firstSeriesWithValues.Points.First();
-            IDataPoint lastPoint = firstSeriesWithValues.Points.Last();
+            DataPoint firstPoint = firstSeriesWithValues.Points.First();
+            DataPoint lastPoint = firstSeriesWithValues.Points.Last();
             // The limits come from the first series that has points, widened by one minute on each
             // side: a last point at 12:00:00 gives a minimum of 11:59:00, and a first point at
             // 12:05:00 gives a maximum of 12:06:00.
@@ -138,13 +142,7 @@ namespace lanleLor.Svs.Controls
         /// </summary>
         private static OxyColor GetOxyColorCopy(OxyColor color, byte opacity)
         {
-            return new OxyColor
-            {
-                A = opacity,
-                R = color.R,
-                G = color.G,
-                B = color.B
-            };
+            return OxyColor.FromArgb(opacity, color.R, color.G, color.B);
         }
 
         public void InitializeModel()
@@ -154,7 +152,7 @@ namespace lanleLor.Svs.Controls
             // StartPosition 1 and EndPosition 0 reverse the time axis, so earlier times appear on
             // the right; labels show hours, minutes and seconds at minute intervals.
             var xAxis = new DateTimeAxis { Position = AxisPosition.Bottom, StringFormat = "H:mm:ss", EndPosition = 0, StartPosition = 1, MaximumPadding = 0.01, MinimumPadding = 0.01, IntervalType = DateTimeIntervalType.Minutes };
-            var plotModel = new PlotModel { PlotAreaBorderThickness = 0, PlotAreaBackground = OxyColors.Transparent, AutoAdjustPlotMargins = true, PlotMargins = new OxyThickness(25, 0, 8, 0) };
+            var plotModel = new PlotModel { PlotAreaBorderThickness = new OxyThickness(0), PlotAreaBackground = OxyColors.Transparent, PlotMargins = new OxyThickness(25, 0, 8, 0) };
             plotModel.Axes.Add(yAxis);
             plotModel.Axes.Add(xAxis);
 

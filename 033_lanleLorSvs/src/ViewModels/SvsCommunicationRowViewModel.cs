@@ -172,7 +172,7 @@ namespace lanleLor.Svs.ViewModels
             TelegramType = telegramType;
             _commandsManager = parent.CommandsManager;
             var c = OxyColor.FromUInt32(SvsConsts.PlotColors[id]);
-            c.ChangeAlpha(255);
+            c = OxyColor.FromAColor(255, c);
             _lineSeries = new LineSeries
             {
                 Color = c,
@@ -228,7 +228,7 @@ namespace lanleLor.Svs.ViewModels
                     .Take(upperValue - lowerValue + 1)
                     .ToList();
 
-            var newVal = new List<IDataPoint>();
+            var newVal = new List<DataPoint>();
             var now = DateTime.Now;
             for (var i = lowerValue; i <= upperValue; i++)
             {
@@ -236,7 +236,8 @@ namespace lanleLor.Svs.ViewModels
                 // + 1, both relative to the same now.
                 newVal.Add(new DataPoint(Parent.GetTimeToDouble(now, (upperValue - i + 1)), LastMinutesBuffer[i - 1]));
             }
-            LineSeries.Points = newVal;
+            LineSeries.Points.Clear();
+            LineSeries.Points.AddRange(newVal);
         }
 
         public void OnReset()
@@ -296,7 +297,7 @@ namespace lanleLor.Svs.ViewModels
         public void OnRangeChanged()
         {
             // Empties the line before SetLastMinutes adds points again.
-            LineSeries.Points = new List<IDataPoint>();
+            LineSeries.Points.Clear();
         }
 
         #endregion

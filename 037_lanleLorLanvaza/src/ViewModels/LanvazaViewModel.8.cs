@@ -18,8 +18,7 @@ namespace lanleLor.Lanvaza.ViewModels
 	using Base;
 	using Base.Interfaces;
 	using Base.ViewModels;
-	using Extensions;
-	using Log;
+	using lanleLor.Base.Logger;
 
 	#endregion
 

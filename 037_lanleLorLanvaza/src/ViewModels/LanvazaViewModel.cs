@@ -20,7 +20,7 @@ using lanleLor.Base.Interfaces.Communication;
 
 using lanleLor.Lanvaza.Communication;
 using lanleLor.Lanvaza.Localization;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 
 namespace lanleLor.Lanvaza.ViewModels
 {

@@ -1,0 +1,6 @@
+/*
+ * The tests reach the plug-in's internal command building and decoding.
+ */
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Tests")]
