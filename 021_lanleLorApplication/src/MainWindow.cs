@@ -15,7 +15,6 @@ using System.Windows.Media;
 using Autofac;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Windows.Controls;
-using Tool.Version.ToolVersion;
 using lanleLor.Configuration;
 using lanleLor.Base;
 using lanleLor.Base.Events;
@@ -48,7 +47,7 @@ namespace lanleLor.Application
         /// <summary>
         /// Taken from ServiceLocator.Context in Configure and null before it.
         /// </summary>
-        private IContainer _container;
+        private Autofac.IContainer _container;
         private readonly SplashScreen _splashScreen;
         private IEventAggregator _eventAggregator;
         private HelpViewModel _helpViewModel;
@@ -60,7 +59,7 @@ namespace lanleLor.Application
             try
             {
                 Title = branding.ToolName + " " + "1.9.56.0";
-                Icon = branding.MainWindowIcon;
+                Icon = ((lanleLorObjects.Branding)branding).MainWindowIcon;
                 _splashScreen = splashScreen;
                 ContentRendered += MainWindowContentRendered;
                 Closing += MainWindowClosing;

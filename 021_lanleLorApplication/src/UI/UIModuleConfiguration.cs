@@ -49,20 +49,21 @@ namespace lanleLor.Application.UI
 
             // CantBeSkipped marks panels that Home re-enters while unwinding history instead of
             // dropping them.
-            builder.RegisterPanel<ConnectionTypeSetupViewModel>(PanelStates.ConnectionTypeSetup, PanelsOptions.CantBeSkipped);
-            builder.RegisterPanel<SettingsViewModel>(PanelStates.OptionView);
-            // One view model serves both update states, because the presenter matches a
-            // registration whose flags contain the requested state.
-            builder.RegisterPanel<UpdatesViewModel>(PanelStates.UpdateView | PanelStates.UpdateAvailableView);
-            builder.RegisterPanel<WelcomeViewModel>(PanelStates.WelcomeView, PanelsOptions.CantBeSkipped);
-            builder.RegisterPanel<LicenseViewModel>(PanelStates.LicenseView);
-            builder.RegisterType<PresenterInfo.PresenterInfo>()
+            builder.RegisterPanel<ConnectionTypeSetupViewModel>(PanelStates.ConnectionTypeSetup | PanelStates.Communication | PanelStates.CommunicationMedium | PanelStates.ConnectionSetup, PanelsOptions.CantBeSkipped);
+            builder.RegisterPanel<SettingsViewModel>(PanelStates.OptionView | PanelStates.SettingsView | PanelStates.Settings);
+            // One view model serves several states, because the presenter matches a registration
+            // whose flags contain the requested state; the other names are those its callers show
+            // it under.
+            builder.RegisterPanel<UpdatesViewModel>(PanelStates.UpdateView | PanelStates.UpdateAvailableView | PanelStates.Updates);
+            builder.RegisterPanel<WelcomeViewModel>(PanelStates.WelcomeView | PanelStates.MainMenu | PanelStates.MainPageWithEmptyChannels | PanelStates.UpdateModeSelection, PanelsOptions.CantBeSkipped);
+            builder.RegisterPanel<LicenseViewModel>(PanelStates.LicenseView | PanelStates.TermsOfUse);
+            builder.RegisterType<ViewModels.PresenterInfo.PresenterInfo>()
                    .As<IPresenterInfo>()
                    .SingleInstance();
             builder.RegisterPanel<OverviewViewModel>(PanelStates.OverviewView);
-            builder.RegisterPanel<InformationViewModel>(PanelStates.Information);
-            builder.RegisterPanel<WarningViewModel>(PanelStates.Warning);
-            builder.RegisterPanel<ConnectionErrorViewModel>(PanelStates.ConnectionErrorView);
+            builder.RegisterPanel<InformationViewModel>(PanelStates.Information | PanelStates.InformationView);
+            builder.RegisterPanel<WarningViewModel>(PanelStates.Warning | PanelStates.WarningView);
+            builder.RegisterPanel<ConnectionErrorViewModel>(PanelStates.ConnectionErrorView | PanelStates.MessageView);
             // This is the only IsStartView panel registered here, so Initialize opens the
             // first-run view; without any IsStartView panel, Initialize throws.
             builder.RegisterPanel<FirstRunViewModel>(PanelStates.FirstRunView, PanelsOptions.IsStartView);
@@ -156,10 +157,11 @@ namespace lanleLor.Application.UI
                    .SingleInstance();
 
             // The Falcon and simulation connection view models are registered only for these four
-            // brandings. Each added IConnectionTypeViewModel becomes one more entry when that
-            // service is resolved as a collection.
-            if (_branding.CurrentBranding == BrandingMode.LanleLor || _branding.CurrentBranding == BrandingMode.SBusTool ||
-                _branding.CurrentBranding == BrandingMode.OfflineMode || _branding.CurrentBranding == BrandingMode.IpTool)
+            // brandings (the lanleLor tool is the DRAVEVIO brand, the IP tool the Zalriza one).
+            // Each added IConnectionTypeViewModel becomes one more entry when that service is
+            // resolved as a collection.
+            if (_branding.CurrentBranding == BrandingMode.DRAVEVIO || _branding.CurrentBranding == BrandingMode.SBusTool ||
+                _branding.CurrentBranding == BrandingMode.OfflineMode || _branding.CurrentBranding == BrandingMode.Zalriza)
             {
                 builder.RegisterType<FalconConnectionSetupViewModel>()
                        .SingleInstance();
@@ -183,12 +185,12 @@ namespace lanleLor.Application.UI
 
                 // These connection views go into history and are kept by Home, but they leave the
                 // current panel on screen.
-                builder.RegisterPanel<SimulatedConnectionViewModel>(PanelStates.SimulatedConnectionView, PanelsOptions.CantBeSkipped | PanelsOptions.DoesntReplaceTheActivePanel);
-                builder.RegisterPanel<FalconConnectionViewModel>(PanelStates.FalconConnectionView, PanelsOptions.CantBeSkipped | PanelsOptions.DoesntReplaceTheActivePanel);
+                builder.RegisterPanel<SimulatedConnectionViewModel>(PanelStates.SimulatedConnectionView | PanelStates.PhysicalDevicesBrowser, PanelsOptions.CantBeSkipped | PanelsOptions.DoesntReplaceTheActivePanel);
+                builder.RegisterPanel<FalconConnectionViewModel>(PanelStates.FalconConnectionView | PanelStates.FalconConnectionPanel, PanelsOptions.CantBeSkipped | PanelsOptions.DoesntReplaceTheActivePanel);
             }
 
-            // The administration tab exists only in development builds of the LanleLor branding.
-            if (_branding.CurrentBranding == BrandingMode.LanleLor && lanleLor.Version.Version.IsDevelopmentVersion)
+            // The administration tab exists only in development builds of the lanleLor (DRAVEVIO) branding.
+            if (_branding.CurrentBranding == BrandingMode.DRAVEVIO && lanleLor.Version.Version.IsDevelopmentVersion)
             {
                 builder.RegisterType<AdministrationTabViewModel>()
                        .As<IConnectionTypeViewModel>()

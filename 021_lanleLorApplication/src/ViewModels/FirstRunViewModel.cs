@@ -15,6 +15,7 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.Logger;
 using lanleLor.Base.ViewModels;
 using lanleLor.Configuration;
+using lanleLor.GUI;
 
 namespace lanleLor.Application.ViewModels
 {

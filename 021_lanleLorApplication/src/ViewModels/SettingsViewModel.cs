@@ -21,6 +21,7 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.Localization;
 using lanleLor.Base.ViewModels;
 using lanleLor.Configuration;
+using lanleLor.GUI;
 
 namespace lanleLor.Application.ViewModels
 {

@@ -103,12 +103,13 @@ namespace lanleLor.Application.ViewModels
                 return;
             }
 
-            // Each item is expected to be a string, and the match is a case-insensitive substring
-            // test. For example, filter "1.1" accepts "1.1.12" and "3.1.1" but rejects "1.2.1".
-            var deviceAddress = (string)e.Item;
-            deviceAddress = deviceAddress.ToLowerInvariant();
+            // Each item is a group of simulated devices, accepted when its name or a device address
+            // contains the filter, case-insensitively. For example, filter "1.1" accepts a group
+            // holding "1.1.12" or "3.1.1".
+            var group = (SimulatedDevicesGroup)e.Item;
             var filter = _filter.ToLowerInvariant();
-            e.Accepted = deviceAddress.Contains(filter);
+            e.Accepted = group.Group.ToLowerInvariant().Contains(filter) ||
+                         group.Devices.Any(deviceAddress => deviceAddress.ToLowerInvariant().Contains(filter));
         }
         /// <inheritdoc />
         protected override void ShowPanel(IExtension extension)

@@ -205,7 +205,7 @@ namespace lanleLor.Application.ViewModels
                     return LocalizableStrings.Instance["lanleLorIsUpToDate"];
                 case UpdateManagerState.ApplicationIsNotUpToData:
                     return LocalizableStrings.Instance["UpdateAvailable"] + Environment.NewLine + 
-                        Version.Version.CurrentVersion+ " → " + UpdateManager.NewVersion;
+                        Version.Version.VersionNumbers + " → " + UpdateManager.NewVersion;
                 case UpdateManagerState.StartingDownload:
                     return LocalizableStrings.Instance["Downloading"] + "...";
                 case UpdateManagerState.DownloadComplete:

@@ -40,7 +40,7 @@ namespace lanleLor.Application.ViewModels
     /// replaces the whole list rather than editing it.
     /// </summary>
     private List<NamedCollection<NamedCollection<IDescription>>> _updatesTreeViewModel;
-    private readonly HelpViewModel _helpViewModel;
+    private readonly IHelpDisplayer _helpDisplayer;
     private IUpdateManager _updateManager;
     private readonly UpdateDescriptionCreator _updataDescriptionCreator;
     private readonly IBranding _branding;
@@ -119,14 +119,14 @@ namespace lanleLor.Application.ViewModels
 
     public lanleLorUpdatesViewModel( IUpdateManager updateManager,
                                   IEventAggregator eventAggregator,
-                                  HelpViewModel helpViewModel,
+                                  IHelpDisplayer helpDisplayer,
                                   ILocalization localization,
                                   IExtensionsManager extensionsManager,
                                   IUpdateButtonController updateButtonController,
                                   ILocalAssemblyProvider localAssemblyProvider,
                                   IBranding branding, IMenuItemsManager menuItemsManager) : base(eventAggregator)
     {
-      _helpViewModel = helpViewModel;
+      _helpDisplayer = helpDisplayer;
       _extensionManager = extensionsManager;
       UpdateManager = updateManager;
       _localization = localization;
@@ -151,7 +151,7 @@ namespace lanleLor.Application.ViewModels
       base.OnTabEnter();
       // The help page is an embedded resource of this assembly, chosen by UI culture; for example
       // de-DE gives "lanleLor.Application.Help.HelpUpdates_de-DE.html".
-      SafeHelpDisplay( _helpViewModel, string.Format( "lanleLor.Application.Help.HelpUpdates_{0}.html", Thread.CurrentThread.CurrentUICulture ), GetType().Assembly );
+      SafeHelpDisplay( _helpDisplayer, string.Format( "lanleLor.Application.Help.HelpUpdates_{0}.html", Thread.CurrentThread.CurrentUICulture ), GetType().Assembly );
       Refresh();
 
       // The button controller follows only the manager's IsUpToDate flag. UpdateButtonEnabled, set
@@ -243,7 +243,7 @@ namespace lanleLor.Application.ViewModels
       {
         Name = LocalizableStrings.Instance.GetString( "lanleLorCoreUpdatesLabel" ),
         UserFriendlyName = LocalizableStrings.Instance.GetString( "lanleLorCoreUpdatesLabel" ),
-        Version = new Version( "1.9.31.0" ),
+        Version = new System.Version( "1.9.31.0" ),
         NewVersion = UpdateManager.NewVersion
       };
 
@@ -321,7 +321,7 @@ namespace lanleLor.Application.ViewModels
       AssemblyName assembly = loadedAssemblies.FirstOrDefault( i => Path.GetFileName( i.EscapedCodeBase.ToLower() ) == description.File.ToLower() );
       var pluginDescription = new PluginAssemblyDescription
       {
-        Version = assembly == null ? (Version)null : assembly.Version,
+        Version = assembly == null ? (System.Version)null : assembly.Version,
         NewVersion = description.Version,
         Metadata = new Metadata { Info = description.Metadata.Info },
         Name = description.Metadata.Info,

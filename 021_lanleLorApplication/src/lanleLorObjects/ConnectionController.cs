@@ -10,12 +10,18 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using Autofac;
+using lanleLor.Extensibility;
+using lanleLor.Utils;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using Knx.Falcon 	;
+using Knx.Bus.Common;
 using Microsoft.Practices.Prism.Events;
 using lanleLor.Base;
 using lanleLor.Base.Events;
@@ -57,6 +63,10 @@ namespace lanleLor.Application.lanleLorObjects
         public event EventHandler<ConnectionClosedEventArgs>? ConnectionClosed;
         
         public event EventHandler<bool> WriteModeEnabled;
+
+        public event EventHandler SelectedChannelChanged;
+
+        private int _selectedChannel;
 
         public string? DeviceAddress { get; set; }
 
@@ -130,6 +140,29 @@ namespace lanleLor.Application.lanleLorObjects
             // _dispatcherService is only used by CloseConnection, so assigning it last is enough
             // as long as no connection is opened during construction.
             _dispatcherService = dispatcherService;
+            Write = new DelegateBasedCommand<string>(name => WritePropertyOfLoadedExtension(name, SelectedChannel, false));
+            CommonWrite = new DelegateBasedCommand<string>(name => WritePropertyOfLoadedExtension(name, 0, true));
+        }
+
+        private void WritePropertyOfLoadedExtension(string propertyName, int channel, bool common)
+        {
+            var extension = _extensionsManager.CurrentlyLoadedExtension as ExtensionBase;
+            var property = extension?.DeviceInfo?.Properties?.FirstOrDefault(p => p.Name == propertyName);
+            if (property == null || extension.LifetimeScope == null)
+            {
+                _logger.LogWarning("Property {0} cannot be written: no loaded extension has it", propertyName);
+                return;
+            }
+
+            IDictionary<string, object> writeData = common
+              ? extension.LifetimeScope.Resolve<CommonData>().Write
+              : extension.LifetimeScope.Resolve<DataExtension>().Data?.Write;
+            if (writeData == null || !writeData.TryGetValue(propertyName, out var value))
+            {
+                _logger.LogWarning("Property {0} cannot be written: no value was set for it", propertyName);
+                return;
+            }
+            _communication.DeviceAccess.WriteProperty(property, channel, value.ConvertToByteArray());
         }
 
         #region Private members
@@ -207,9 +240,10 @@ namespace lanleLor.Application.lanleLorObjects
             OpenConnectionResult connectionResult;
             try
             {
-                // An explicit connectionName overrides the currently selected interface's name.
+                // An explicit connectionName overrides the currently selected interface's name; with
+                // none selected (a simulated device needs none) there is no configuration to find.
                 var interfaceName = string.IsNullOrEmpty(connectionName)
-                  ? SelectedConnectionInterface.Name
+                  ? SelectedConnectionInterface?.Name
                   : connectionName;
 
                 connectionResult = TryToFindConfiguredConnection(interfaceName, out var connectionConfiguration)
@@ -335,6 +369,41 @@ namespace lanleLor.Application.lanleLorObjects
         public ConnectionMode ConnectionMode { get; private set; }
 
         public ICommunicationController CommunicationController { get; }
+
+        /// <summary>
+        /// Writes the named property of the loaded extension's device on the selected channel,
+        /// with the value the extension's view put under that name in the channel's write data.
+        /// </summary>
+        public ICommand Write { get; }
+
+        /// <summary>
+        /// The same for a property that belongs to no channel, with the value from the common
+        /// write data.
+        /// </summary>
+        public ICommand CommonWrite { get; }
+
+        /// <summary>
+        /// Raises SelectedChannelChanged, whose handlers read the channel from this controller.
+        /// </summary>
+        public int SelectedChannel
+        {
+            get => _selectedChannel;
+            set
+            {
+                _selectedChannel = value;
+                OnPropertyChanged();
+                SelectedChannelChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Closes the connection at once and tells the user why.
+        /// </summary>
+        public void ForceImmediateDisconnection(string message)
+        {
+            CloseConnection();
+            _eventAggregator.GetEvent<ShowErrorEvent>().Publish(message);
+        }
 
         public void ChangeCommunicationMedium()
         {

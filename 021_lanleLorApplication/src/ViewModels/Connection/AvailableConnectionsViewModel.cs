@@ -12,7 +12,6 @@ using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Logger;
-using lanleLor.Base.Mappings;
 using lanleLor.Base.ViewModels;
 using lanleLor.Communication.Interfaces;
 using Microsoft.Practices.Prism.Events;

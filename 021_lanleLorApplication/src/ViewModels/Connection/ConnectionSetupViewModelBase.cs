@@ -7,6 +7,7 @@
  * and ShowPanel, and may override the two address hooks, which are called on the dispatcher.
  */
 using lanleLor.Base;
+using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Base.Logger;

@@ -96,7 +96,7 @@ namespace lanleLor.Application.ViewModels.Connection
         /// A connection closed by the controller disconnects without a question and asks for the
         /// view to change.
         /// </summary>
-        private void ConnectionControllerConnectionClosed(object sender, EventHandlers.ConnectionClosedEventArgs e)
+        private void ConnectionControllerConnectionClosed(object sender, Base.EventHandlers.ConnectionClosedEventArgs e)
         {
             DisconnectHandler(changeView: true, askBeforeDisconnecting: false);
         }

@@ -58,11 +58,11 @@ namespace lanleLor.Application.ViewModels.Connection
             eventAggregator.GetEvent<ConnectionRestoredEvent>().Subscribe(InternalNotifyOnConnectionRestored, ThreadOption.UIThread, true, p => !SimulationMode.IsEnabled);
         }
 
-        void ConnectionWrapperConnectionEstablished(object sender, EventHandlers.ConnectionEstablishedEventArgs e)
+        void ConnectionWrapperConnectionEstablished(object sender, Base.EventHandlers.ConnectionEstablishedEventArgs e)
         {
         }
 
-        void DeviceAccessConnectionClosedEvent(object sender, EventHandlers.ConnectionClosedEventArgs e)
+        void DeviceAccessConnectionClosedEvent(object sender, Base.EventHandlers.ConnectionClosedEventArgs e)
         {
             InternalForcedDisconnectOnConnectionLost();
         }

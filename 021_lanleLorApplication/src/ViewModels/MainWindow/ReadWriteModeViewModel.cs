@@ -14,7 +14,6 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.Localization;
 using lanleLor.Base.ViewModels;
 using Microsoft.Practices.Prism.Events;
-using lanleLor.Log.Interfaces;
 
 namespace lanleLor.Application.ViewModels.MainWindow
 {

@@ -13,6 +13,7 @@ namespace lanleLor.Application.ViewModels.MainWindow
     using System.Windows.Threading;
     using Base;
     using Configuration;
+    using GUI.Utils;
 
     public class ThemeMenuContent : INotifyPropertyChanged
     {

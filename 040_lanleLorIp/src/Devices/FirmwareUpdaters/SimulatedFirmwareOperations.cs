@@ -59,7 +59,7 @@ namespace lanleLor.Ip.Devices.FirmwareUpdaters
         public bool KeepAlive { get; set; }
         public XmlRpcNonStandard NonStandard { get; set; }
         public bool PreAuthenticate { get; set; }
-        public Version ProtocolVersion { get; set; }
+        public System.Version ProtocolVersion { get; set; }
         public IWebProxy Proxy { get; set; }
         public CookieCollection ResponseCookies { get; }
         public WebHeaderCollection ResponseHeaders { get; }

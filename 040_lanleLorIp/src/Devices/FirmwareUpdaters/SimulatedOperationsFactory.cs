@@ -10,11 +10,17 @@ namespace lanleLor.Ip.Devices.FirmwareUpdaters
 	/// To enable easy offline simulation when firmware upgrade is requested, it is possible to pass this
 	/// factory to the FirmwareUpgradeRequestProcessor instead of the real one.
 	/// The XML-RPC slave must then be started manually.
+	/// Created without an XML-RPC slave, it hands out the in-memory SimulatedFirmwareOperations.
 	/// </summary>
-	class SimulatedOperationsFactory : IOperationsFactory
+	class SimulatedOperationsFactory : IIprs3xxOperationsFactory
 	{
 		readonly IPAddress _realIpAddressOfXmlRpc;
 		int _port;
+
+		public SimulatedOperationsFactory()
+		{
+		}
+
 		public SimulatedOperationsFactory(IPAddress realIpAddressOfXmlRpc, int port)
 		{
 			_realIpAddressOfXmlRpc = realIpAddressOfXmlRpc;
@@ -23,11 +29,19 @@ namespace lanleLor.Ip.Devices.FirmwareUpdaters
 
 		public IFirmwareOperations CreateFirmwareOperationsXmlRpcProxy(IPAddress ipAddress)
 		{
+			if (_realIpAddressOfXmlRpc == null)
+			{
+				return new SimulatedFirmwareOperations();
+			}
 			return CreateOperationsXmlRpcProxy<IFirmwareOperations>(_realIpAddressOfXmlRpc, _port);
 		}
 
 		public IUnicastOperations CreateUnicastOperationsXmlRpcProxy(IPAddress ipAddress)
 		{
+			if (_realIpAddressOfXmlRpc == null)
+			{
+				throw new NotSupportedException("The simulated devices keep their unicast table in memory.");
+			}
 			return CreateOperationsXmlRpcProxy<IUnicastOperations>(_realIpAddressOfXmlRpc, _port);
 		}
 

@@ -11,7 +11,6 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using lanleLor.Communication;
 using lanleLor.Communication.Interfaces;
-using lanleLor.Communication.Responses;
 
 namespace lanleLor.Application.ViewModels.Connection.Configuration
 {

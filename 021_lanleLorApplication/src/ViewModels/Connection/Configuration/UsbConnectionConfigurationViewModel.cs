@@ -7,7 +7,6 @@
 using System.Linq;
 using lanleLor.Base;
 using lanleLor.Communication;
-using lanleLor.Communication.Responses;
 using lanleLor.Communication.Interfaces;
 using System.Threading.Tasks;
 

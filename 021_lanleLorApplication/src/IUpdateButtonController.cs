@@ -1,0 +1,12 @@
+/*
+ * Switches the main window's update button.
+ */
+namespace lanleLor.Application
+{
+    public interface IUpdateButtonController
+    {
+        void EnableUpdateButton();
+
+        void DisableUpdateButton();
+    }
+}

@@ -1,0 +1,71 @@
+/*
+ * Stand-in for XML-RPC.NET's small types (CookComputing.XmlRpc): the non-standard options enum, the
+ * request/response event handlers, the "no web proxy" proxy and the fault exception.
+ */
+using System;
+using System.IO;
+using System.Net;
+
+namespace CookComputing.XmlRpc
+{
+	[Flags]
+	public enum XmlRpcNonStandard
+	{
+		None = 0
+	}
+
+	public class XmlRpcRequestEventArgs : EventArgs
+	{
+		public XmlRpcRequestEventArgs(Stream requestStream)
+		{
+			RequestStream = requestStream;
+		}
+
+		public Stream RequestStream { get; }
+	}
+
+	public class XmlRpcResponseEventArgs : EventArgs
+	{
+		public XmlRpcResponseEventArgs(Stream responseStream)
+		{
+			ResponseStream = responseStream;
+		}
+
+		public Stream ResponseStream { get; }
+	}
+
+	public delegate void XmlRpcRequestEventHandler(object sender, XmlRpcRequestEventArgs args);
+
+	public delegate void XmlRpcResponseEventHandler(object sender, XmlRpcResponseEventArgs args);
+
+	/// <summary>
+	/// A web proxy that sends every request directly to its destination.
+	/// </summary>
+	public class XmlRpcNullProxy : IWebProxy
+	{
+		public ICredentials Credentials { get; set; }
+
+		public Uri GetProxy(Uri destination)
+		{
+			return destination;
+		}
+
+		public bool IsBypassed(Uri host)
+		{
+			return true;
+		}
+	}
+
+	public class XmlRpcFaultException : Exception
+	{
+		public XmlRpcFaultException(int faultCode, string faultString) : base(faultString)
+		{
+			FaultCode = faultCode;
+			FaultString = faultString;
+		}
+
+		public int FaultCode { get; }
+
+		public string FaultString { get; }
+	}
+}

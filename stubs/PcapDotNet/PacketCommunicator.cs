@@ -1,0 +1,31 @@
+/*
+ * Stand-in for Pcap.Net's PacketCommunicator (PcapDotNet.Core): an opened capture adapter. Only a
+ * real adapter creates one, and none is present here (see LivePacketDevice), so it has no public
+ * constructor; its members are the ones the capture code calls.
+ */
+using PcapDotNet.Packets;
+
+namespace PcapDotNet.Core
+{
+	public delegate void HandlePacket(Packet packet);
+
+	public enum PacketCommunicatorReceiveResult
+	{
+		Ok,
+		Timeout,
+		Eof,
+		BreakLoop,
+		None
+	}
+
+	public abstract class PacketCommunicator
+	{
+		public abstract void SetFilter(string filterValue);
+
+		public abstract PacketDumpFile OpenDump(string fileName);
+
+		public abstract PacketCommunicatorReceiveResult ReceivePackets(int count, HandlePacket callback);
+
+		public abstract void Break();
+	}
+}
