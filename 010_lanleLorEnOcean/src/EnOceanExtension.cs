@@ -30,6 +30,8 @@ namespace lanleLor.EnOcean
         static EnOceanExtension()
         {
             ResourceTools.AddResourceDictionary("pack://application:,,,/Extension.EnOcean;component/Views/EnOceanResourceDictionary.xaml");
+            // The description names this access mode for the diagnostic-mode properties.
+            Base.PropertiesAccessModeBase.RegisterAccessMode(new Communication.PropertiesAccessModeEnOcean());
         }
 
         private readonly Localization.ILocalizableStrings _localizableStrings;
@@ -39,7 +41,7 @@ namespace lanleLor.EnOcean
         /// type is narrowed to ushort, which 0x19 fits.
         /// </summary>
         public EnOceanExtension(IBranding branding)
-            : base(branding, new Version("1.0"))
+            : base(branding, new System.Version("1.0"))
         {
             _localizableStrings = LocalizableStrings._instance;
             DeviceBrandingData.IsJaegerSupported = true;
@@ -47,6 +49,17 @@ namespace lanleLor.EnOcean
             DeviceBrandingData.ApplicationName = LocalizableStrings._instance.GetMessage("ApplicationName");
             DeviceInfo.DeviceName = DeviceBrandingData.DeviceName;
             DeviceInfo.DeviceType = (ushort)DeviceType;
+            // The write-only diagnostic-mode properties that the operation factories match.
+            Base.DeviceInfoExtension.Append(DeviceInfo, Base.DeviceInfoExtension.LoadDeviceInfo("lanleLor.EnOcean.EnOcean.knxml", typeof(EnOceanExtension)));
+        }
+
+        /// <summary>
+        /// Hands the diagnostic-mode operation factories to the program's factory manager.
+        /// </summary>
+        public override void Initialize(Base.lanleLorContext lanleLorContext)
+        {
+            base.Initialize(lanleLorContext);
+            LifetimeScope.ResolveOptional<IOperationFactoryManager>()?.AddOperationFactories(OperationsFactories.OperationFactories.GetOperationFactories());
         }
 
         public override string GetProductRange(BrandingMode brandingMode)
@@ -63,6 +76,13 @@ namespace lanleLor.EnOcean
         {
             SimulatedDevice = new Base.SimulatedDevice(Branding, 1, DeviceType, this);
 
+            // The two device-info replies: a count byte, then 9 and 3 bytes of the record (32 RX and
+            // 8 TX channels, 12 nodes, valid, downloaded 01-02-03 04:05:06, 40 objects).
+            SimulatedDevice.RegisterSimulatedProperty("Read.DeviceInfo00", new byte[] { 9, 0, 32, 8, 12, 1, 6, 5, 4, 1 });
+            SimulatedDevice.RegisterSimulatedProperty("Read.DeviceInfo01", new byte[] { 3, 2, 3, 40 });
+            // Receive indicators: channel 1, slot 0 has received a telegram.
+            SimulatedDevice.RegisterSimulatedProperty("Read.RxIndicatorPart0", new byte[] { 0x02, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+            SimulatedDevice.RegisterSimulatedProperty("Read.RxIndicatorPart1", new byte[10]);
             // Each key equals an operation name built in EgaDevice, here the first strength read;
             // this reply is 10 bytes long, which passes the length check in
             // OnChannelSignalStrengthRead.

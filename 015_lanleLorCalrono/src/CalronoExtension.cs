@@ -22,6 +22,7 @@ using lanleLor.Calrono.IoC;
 using lanleLor.Calrono.Models;
 using lanleLor.Calrono.ViewModels;
 using Knx.Falcon;
+using Knx.Bus.Common;
 using Microsoft.Practices.Prism.Events;
 using IModule = Autofac.Module;
 

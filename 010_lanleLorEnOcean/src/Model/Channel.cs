@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using lanleLor.Base.ViewModels;
-using lanleLor.EnOcean.Annotations;
 using lanleLor.EnOcean.Commands;
 using lanleLor.EnOcean.Interfaces;
 

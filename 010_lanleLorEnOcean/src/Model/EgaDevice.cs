@@ -14,6 +14,7 @@ using lanleLor.Communication.PropertiesGenerator;
 using lanleLor.EnOcean.Interfaces;
 using lanleLor.EnOcean.ViewModels;
 using Knx.Falcon;
+using Knx.Bus.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -173,7 +174,7 @@ namespace lanleLor.EnOcean.Model
                 var capturedReadIt = i;
                 var readFieldStrength = ((IChainable)_builder)
                 .ReadProperty(TelegramStrengthFieldProperty, TelegramStrengthFieldObject, 10, PropertyDataType.UnsignedChar,
-                                data => { OnChannelSignalStrengthRead((byte)(2 * capturedReadIt), data, 0); OnChannelSignalStrengthRead((byte)(2 * capturedReadIt + 1), data, 5); }, readElementIndex)
+                                data => { OnChannelSignalStrengthRead((byte)(2 * capturedReadIt), data, 0); OnChannelSignalStrengthRead((byte)(2 * capturedReadIt + 1), data, 5); }, (byte)readElementIndex)
                 .BuildOperation(String.Format("Read.Ch{0}_{1}.FieldStrength", i, i + 1));
                 _communicationController.Schedule(readFieldStrength, Base.Priority.High, Base.ExecutionMode.Periodic);
             }

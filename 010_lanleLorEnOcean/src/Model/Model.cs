@@ -25,7 +25,7 @@ using lanleLor.EnOcean.Interfaces;
 using lanleLor.EnOcean.Localization;
 using lanleLor.EnOcean.Model.States;
 using lanleLor.EnOcean.ViewModels;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 using Knx.Bus.Common;
 using Priority = lanleLor.Base.Priority;

@@ -10,7 +10,6 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication;
 using lanleLor.Communication.Commands;
 using lanleLor.Communication.Operations;
-using lanleLor.CommunicationModel;
 
 namespace lanleLor.EnOcean.Operations
 {
