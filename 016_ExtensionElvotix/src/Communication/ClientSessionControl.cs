@@ -10,6 +10,7 @@
     {
        StopClientSession = 0x00,
        StartClientSession = 0x01,
-       RevokeClientAdjustments = 0x02
+       RevokeClientAdjustments = 0x02,
+       RevokeClientSession = RevokeClientAdjustments
     }
 }

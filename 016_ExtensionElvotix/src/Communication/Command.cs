@@ -17,6 +17,24 @@ namespace Extension.Elvotix.Communication
         ReadChannelOutputValue = 0x08,
         WriteChannelInputValue = 0x09,
         ReadStateValue = 0x0A,
-        ReadValueOcl = 0x0B
+        ReadValueOcl = 0x0B,
+
+        RequestClientSession = ReadRequestClientSession,
+        WriteProperty = 0x0C,
+        ReadParameters = 0x0D,
+        DeviceFunctionExecute = 0x0E,
+        InvokePropertyFunction = 0x0F,
+        Write = 0x10,
+        Call = 0x11,
+        WriteInputs = 0x12,
+        SV = 0x13,
+        DeviceFunctionGetState = 0x14,
+        SetAttribute = 0x15,
+        GetCore = 0x16,
+        ReadProperty = 0x17,
+        GV = 0x18,
+        SetCommand = 0x19,
+        CallFunction = 0x1A,
+        ReadProperties = 0x1B
     }
 }

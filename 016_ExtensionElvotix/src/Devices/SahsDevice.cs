@@ -1,7 +1,7 @@
-using Epos.Communication.Requests;
-using Epos.Interfaces;
-using Epos.Models;
-using Epos.Xml.Processing.Dependencies.Evaluator;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
 using lanleLor.Base.Device;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
@@ -37,7 +37,7 @@ namespace Extension.Elvotix.Devices
         {
             var operations = base.GetOperationRequestsToBeExecutedAfterConnecting().ToList();
 
-            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Epos.Binary.Utils.HexUtils.ConvertToHexString((ushort)0xE005)))
+            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString((ushort)0xE005)))
             {
                 var channelIndex = Convert.ToUInt16(channel.Index, 16);
                 operations.AddRange(_parameterServices.GetService<IShutterService>().GetAllShutterParametersOperation(channelIndex));

@@ -1,7 +1,7 @@
-using Epos.Communication.Requests;
-using Epos.Interfaces;
-using Epos.Models;
-using Epos.Xml.Processing.Dependencies.Evaluator;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
 using lanleLor.Base.Device;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
@@ -67,7 +67,7 @@ namespace Extension.Elvotix.Devices
         public virtual IEnumerable<IOperationRequest> GetOperationRequestsToBeExecutedAfterConnecting()
         {
             var operations = new List<IOperationRequest>();
-            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Epos.Binary.Utils.HexUtils.ConvertToHexString((ushort)0xE001)))
+            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString((ushort)0xE001)))
             {
                 var channelIndex = Convert.ToUInt16(channel.Index, 16);
                 operations.AddRange(_parameterServices.GetService<ISwitchingService>().GetAllSwitchingParametersOperation(channelIndex));
@@ -94,7 +94,7 @@ namespace Extension.Elvotix.Devices
         {
             _parameterServices.StopSession();
             ClearCyclicalTelegrams();
-            var deviceDescription = DeviceDescriptionProvider.GetDeviceDescription(DeviceRange, NumberOfOutputs, new Version("1.0"), Epos.Models.DescriptionSource.Epos, "Extension.Sahs.Description.Xml.Files", "Extension.Sahs.Description.Xml.Files.DeviceDefinitions", System.Reflection.Assembly.GetExecutingAssembly());
+            var deviceDescription = DeviceDescriptionProvider.GetDeviceDescription(DeviceRange, NumberOfOutputs, new Version("1.0"), DescriptionSource.ProvidedWithTool, "Extension.Sahs.Description.Xml.Files", "Extension.Sahs.Description.Xml.Files.DeviceDefinitions", System.Reflection.Assembly.GetExecutingAssembly());
 
             ResolveChannels(deviceDescription);
             ResolveInputs(deviceDescription);

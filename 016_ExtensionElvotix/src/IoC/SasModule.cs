@@ -1,16 +1,17 @@
-using Epos.Binary.Layout;
-using Epos.Communication.Parser;
-using Epos.Communication.Parser.FlexibleFileFormat;
-using Epos.Communication.Parser.Strategies;
-using Epos.Communication.Requests;
-using Epos.Interfaces;
-using Epos.Provider;
-using Epos.Utils;
-using Epos.Xml.Processing;
-using Epos.Xml.Processing.Dependencies;
-using Epos.Xml.Processing.Dependencies.Evaluator;
-using Epos.Xml.Processing.Dependencies.Operands;
-using Epos.Xml.Processing.Dependencies.Operators;
+using Extension.Elvotix.Description.Binary.Layout;
+using Extension.Elvotix.Communication.Parser;
+using Extension.Elvotix.Communication.Parser.FlexibleFileFormat;
+using Extension.Elvotix.Communication.Parser.Strategies;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Description.Provider;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Description.Utils;
+using Extension.Elvotix.Description.Xml.Processing;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Operands;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Operators;
 using Extension.Elvotix.Communication.Requests;
 using Extension.Elvotix.Communication.Services;
 using Extension.Elvotix.Communication.Services.Interfaces;
@@ -19,9 +20,9 @@ using Extension.Elvotix.Model;
 using Extension.Elvotix.ViewModels;
 using Extension.Elvotix.Xml;
 using Extension.Elvotix.Xml.Interfaces;
-using lanleLor.Base.Help;
 using lanleLor.Base.Interfaces;
 using Autofac;
+using lanleLor.Communication.PropertiesGenerator;
 
 namespace Extension.Elvotix.IoC
 {
@@ -33,8 +34,6 @@ namespace Extension.Elvotix.IoC
             builder.RegisterType<T>().InstancePerLifetimeScope().AsSelf();
             builder.RegisterType<SasExtensionViewModel<T>>().InstancePerLifetimeScope().AsSelf();
             builder.RegisterType<DescriptionProvider>().As<IDeviceDescriptionProvider>().SingleInstance();
-            builder.RegisterType<CultureInformationProvider>().As<ICultureInformationProvider>().SingleInstance();
-            builder.RegisterType<HelpUtils>().As<IHelpUtils>().SingleInstance();
 
             builder.RegisterType<XmlFileStreamProvider>().As<IXmlFileStreamProvider>().SingleInstance();
             builder.RegisterType<ExternalDataSerializer>().SingleInstance().As<IExternalDataSerializer>();
@@ -58,9 +57,10 @@ namespace Extension.Elvotix.IoC
             builder.RegisterType<ParsingStrategyFactory>().SingleInstance().As<IParsingStrategyFactory>();
             builder.RegisterType<BinaryLayoutBuilder>().SingleInstance().As<ILayoutBuilder>();
             builder.RegisterType<DependencyResolver>().SingleInstance().As<IDependencyResolver>();
+            builder.RegisterType<OperationBasedBuilder>().As<IBuilder>().InstancePerLifetimeScope();
             builder.RegisterType<OperationCreator>().SingleInstance().As<IOperationCreator>();
             builder.RegisterType<Session>().SingleInstance().As<ISession>();
-            builder.RegisterType<Epos.Communication.Services.FramesService>().SingleInstance().As<Epos.Communication.Services.Interfaces.IFramesService>();
+            builder.RegisterType<Extension.Elvotix.Communication.Services.FramesService>().SingleInstance().As<Extension.Elvotix.Communication.Services.Interfaces.IFramesService>();
             builder.RegisterType<SahsParameterServices>().SingleInstance().As<ISahParameterServices>();
             builder.RegisterType<SwitchingService>().PropertiesAutowired(PropertyWiringOptions.AllowCircularDependencies).SingleInstance().As<ISwitchingService>();
             builder.RegisterType<EnergyMeasurementService>().PropertiesAutowired(PropertyWiringOptions.AllowCircularDependencies).SingleInstance().As<IEnergyMeasurementService>();

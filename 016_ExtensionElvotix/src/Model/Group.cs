@@ -4,11 +4,9 @@ using System.Linq;
 using System.Windows;
 using Autofac;
 using Extension.Elvotix.Communication.Model;
-using Extension.Elvotix.Communication.Model.Parameter;
 using Extension.Elvotix.Communication.Services.Interfaces;
-using Extension.Elvotix.Global.Services;
 using Extension.Elvotix.Localization;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 using lanleLor.Base;
 using lanleLor.Base.ViewModels;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Base.Utils;
-using Epos.Utils;
-using Extension.Elvotix.Communication.Constants;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Localization;

@@ -1,4 +1,3 @@
-using Extension.Elvotix.Communication.Constants;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Localization;
 using lanleLor.Utils;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 
 namespace Extension.Elvotix.Model
 {

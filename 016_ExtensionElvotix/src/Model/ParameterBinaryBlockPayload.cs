@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Extension.Elvotix.Communication.Model.Handle;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 
 namespace Extension.Elvotix.Model
 {

@@ -1,4 +1,4 @@
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 using lanleLor.Base;
 
 namespace Extension.Elvotix.Model

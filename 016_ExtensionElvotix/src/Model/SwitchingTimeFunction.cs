@@ -5,6 +5,7 @@ namespace Extension.Elvotix.Model
         No,
         StaircaseLighting,
         DelayForSwitchingOnOff,
-        Flashing
+        Flashing,
+        Deactivated = No
     }
 }

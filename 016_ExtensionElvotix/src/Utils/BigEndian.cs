@@ -1,8 +1,8 @@
 namespace Extension.Elvotix.Utils
 {
-    public class BigEndian
+    public static class BigEndian
     {
-        public static ushort Create(byte highByte, byte lowByte)
+        public static ushort Create(this byte highByte, byte lowByte)
         {
             return (ushort)((highByte << 8) + lowByte);
         }

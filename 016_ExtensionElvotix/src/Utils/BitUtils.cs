@@ -7,7 +7,7 @@ namespace Extension.Elvotix.Utils
             return (b & (1 << pos)) != 0;
         }
 
-        public static string GetDate(byte[] data)
+        public static string GetDate(this byte[] data)
         {
             var day = data[3] & 0x1F;
             var month = (data[3] >> 5) + ((data[2] << 3) & 0x3F);

@@ -58,7 +58,7 @@ namespace Extension.Elvotix.Utils
             return (ushort)value;
         }
 
-        public static long ConvertFloat16ToInt(UInt16 value)
+        public static long ConvertFloat16ToInt(this UInt16 value)
         {
             long resultValue = 0;
             var exponentResult = 0;

@@ -8,5 +8,10 @@ namespace Extension.Elvotix.Utils
         {
             return $"0x{((ushort) channelHandle).ToString("X2")}";
         }
+
+        public static string ConvertToHexString(this ushort value)
+        {
+            return $"0x{value.ToString("X2")}";
+        }
     }
 }

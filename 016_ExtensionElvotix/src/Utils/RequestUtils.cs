@@ -21,13 +21,13 @@ namespace Extension.Elvotix.Utils
             return requestPayload.Concat(bytes).ToArray();
         }
 
-        public static List<byte> GetChannelAndIndexesPayload(IDeviceDescriptionProvider deviceDescriptionProvider, FunctionHandle functionHandle, byte index, byte valueLength)
+        public static List<byte> GetChannelAndIndexesPayload(IDeviceDescriptionProvider deviceDescriptionProvider, string functionId, byte index, byte valueLength)
         {
             var channelAndIndexes = new List<byte>();
 
             var lengthCount = (byte)2;
             //Anhand des FunctionHandles bekommt man die richtigen Channel
-            var channels = deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function != null && x.Function.Id == functionHandle.ConvertToHexString()).Select(x => x.Index).ToList();
+            var channels = deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function != null && x.Function.Id == functionId).Select(x => x.Index).ToList();
 
             foreach (var channel in channels)
             {
@@ -44,13 +44,13 @@ namespace Extension.Elvotix.Utils
             return channelAndIndexes;
         }
 
-        public static List<byte> GetChannelAndIndexesPayloadForParameterFL(IDeviceDescriptionProvider deviceDescriptionProvider, FunctionHandle functionHandle, byte index, byte valueLength)
+        public static List<byte> GetChannelAndIndexesPayloadForParameterFL(IDeviceDescriptionProvider deviceDescriptionProvider, string functionId, byte index, byte valueLength)
         {
             var channelAndIndexes = new List<byte>();
 
             var lengthCount = (byte)2;
             //Anhand des FunctionHandles bekommt man die richtigen Channel
-            var channels = deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function != null && x.Function.Id == functionHandle.ConvertToHexString()).Select(x => x.Index).ToList();
+            var channels = deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function != null && x.Function.Id == functionId).Select(x => x.Index).ToList();
 
             foreach (var channel in channels)
             {

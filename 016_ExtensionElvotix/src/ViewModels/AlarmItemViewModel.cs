@@ -2,13 +2,14 @@ using System;
 using System.Windows.Input;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using Extension.Elvotix.Localization;
 using Extension.Elvotix.Model;
 using lanleLor.Utils;
+using BitUtils = Extension.Elvotix.Utils.BitUtils;
 
 
 namespace Extension.Elvotix.ViewModels

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Data;
-using Epos.Communication.Services.Events;
+using Extension.Elvotix.Communication.Services.Events;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
 using Extension.Elvotix.Localization;

@@ -4,7 +4,7 @@ using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Localization;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
-using Epos.Communication.Services.Events;
+using Extension.Elvotix.Communication.Services.Events;
 using Microsoft.Practices.Prism.Events;
 
 namespace Extension.Elvotix.ViewModels

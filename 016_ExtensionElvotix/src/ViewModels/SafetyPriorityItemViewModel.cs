@@ -1,11 +1,10 @@
 using System.Windows.Input;
 using System.Windows.Threading;
-using Communication.Constants;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
 using Extension.Elvotix.Localization;
 using Extension.Elvotix.Model;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Communication.Event.Attributes;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
 using Extension.Elvotix.Model;

@@ -12,7 +12,7 @@ namespace Extension.Elvotix.ViewModels
     using Localization;
     using Model;
     using Model.Shutter;
-    using static Epos.Utils.BitUtils;
+    using static Extension.Elvotix.Utils.BitUtils;
 
     /// <summary>
     /// Represents the scenes view model.

@@ -5,7 +5,7 @@ using Extension.Elvotix.Localization;
 using Extension.Elvotix.Model;
 using Extension.Elvotix.Model.Shutter;
 using Extension.Elvotix.ViewModels.Shutter;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
@@ -241,7 +241,7 @@ namespace Extension.Elvotix.ViewModels
         {
             var shutterParameters = _shutterService.GetShutterChannelParameters(_channelIndex);
 
-            OperatingMode = shutterParameters.OperatingMode == UpDownSwitchMode.CloseTheShutterAllTheWayAfterClosingOpeningTheShutterAllTheWayAfterOpening
+            OperatingMode = shutterParameters.OperatingMode == Model.Shutter.OperatingMode.BlindShutterWithSlatAdjustment
                 ? LocalizableStrings.Messages["ControlWithSlatAdjustment"].ToString()
                 : LocalizableStrings.Messages["ControlWithoutSlatAdjustment"].ToString();
 

@@ -138,7 +138,7 @@ namespace Extension.Elvotix.ViewModels
                 _sahLogicService.GetUpperThreshold(_sahLogic.ChannelIndex, data =>
                 {
                     var dataArray = data.Skip(data.Count() - 4).ToList();
-                    var value = Epos.Utils.BigEndian.Create(dataArray[0], dataArray[1], dataArray[2], dataArray[3]);
+                    var value = Extension.Elvotix.Utils.BigEndian.Create(dataArray[0], dataArray[1], dataArray[2], dataArray[3]);
                     if (_sahLogic.ThresholdType == ThresholdType.ADpt14019 || _sahLogic.ThresholdType == ThresholdType.WDpt14056)
                     {
                         var valueFloat = (float)value / 1000.0f;
@@ -163,7 +163,7 @@ namespace Extension.Elvotix.ViewModels
                 _sahLogicService.GetLowerThreshold(_sahLogic.ChannelIndex, data =>
                 {
                     var dataArray = data.Skip(data.Count() - 4).ToList();
-                    var value = Epos.Utils.BigEndian.Create(dataArray[0], dataArray[1], dataArray[2], dataArray[3]);
+                    var value = Extension.Elvotix.Utils.BigEndian.Create(dataArray[0], dataArray[1], dataArray[2], dataArray[3]);
                     if (_sahLogic.ThresholdType == ThresholdType.ADpt14019 || _sahLogic.ThresholdType == ThresholdType.WDpt14056)
                     {
                         var valueFloat = (float)value / 1000.0f;

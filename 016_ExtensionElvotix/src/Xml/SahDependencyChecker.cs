@@ -1,5 +1,5 @@
-using Epos.Interfaces;
-using Epos.Xml.Processing.Dependencies.Evaluator;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
 
 namespace Extension.Elvotix.Xml
 {

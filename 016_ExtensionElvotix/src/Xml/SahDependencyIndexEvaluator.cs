@@ -1,4 +1,4 @@
-using Epos.Xml.Processing.Dependencies.Evaluator;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
 
 namespace Extension.Elvotix.Xml
 {

@@ -1,5 +1,5 @@
 using System;
-using Epos.Communication.Args;
+using Extension.Elvotix.Communication.Args;
 
 namespace Extension.Elvotix.Communication.Args
 {

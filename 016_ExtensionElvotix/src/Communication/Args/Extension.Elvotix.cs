@@ -1,5 +1,5 @@
 namespace Extension.Elvotix.Communication.Args {
-    using Epos.Communication.Args;
+    using Extension.Elvotix.Communication.Args;
     using System;
 
     public class SecuritySettingsArgs : BaseEventArgs {

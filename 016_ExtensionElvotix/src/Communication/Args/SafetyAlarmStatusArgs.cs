@@ -1,4 +1,4 @@
-using Epos.Communication.Args;
+using Extension.Elvotix.Communication.Args;
 using Extension.Elvotix.Model;
 
 namespace Extension.Elvotix.Communication.Args

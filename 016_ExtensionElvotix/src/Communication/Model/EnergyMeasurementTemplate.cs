@@ -1,13 +1,14 @@
-using Epos.Binary.Utils;
-using Epos.Communication.Model;
-using Epos.Communication.Model.Parameters;
-using Epos.Communication.Responses.Parameters;
-using Epos.Models;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Communication.Model.Parameters;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Model.Parameters;
 using Extension.Elvotix.Model.Energy;
 using System;
+using Enum = System.Enum;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -43,7 +44,7 @@ namespace Extension.Elvotix.Communication.Model
 
         #region Constructor
 
-        public EnergyMeasurementTemplate(List<byte[]> allData, Epos.Models.Function function)
+        public EnergyMeasurementTemplate(List<byte[]> allData, Extension.Elvotix.Description.Models.Function function)
         {
             _parameters = new List<EnergyMeasurementTemplateParameter>();
 
@@ -92,7 +93,7 @@ namespace Extension.Elvotix.Communication.Model
             return _parameters.First(x => x.Handle == EnergyMeasurementTemplateParameterHandle);
         }
 
-        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
         {
             return _parameters;
         }

@@ -1,15 +1,16 @@
-using Epos.Communication.Model;
-using Epos.Communication.Model.Parameters;
-using Epos.Communication.Responses.Parameters;
-using Epos.Models;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Communication.Model.Parameters;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Parameters;
 using Extension.Elvotix.Communication.Model.Handle;
 using System;
+using Enum = System.Enum;
 using System.Collections.Generic;
 using System.Linq;
-using Epos.Binary.Utils;
-using Epos.Interfaces;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Interfaces;
 using Extension.Elvotix.Model.Energy;
 
 namespace Extension.Elvotix.Communication.Model
@@ -40,7 +41,7 @@ namespace Extension.Elvotix.Communication.Model
 
         #region Constructor
 
-        public GroupMonitoring(List<byte[]> allData, Epos.Models.Function function)
+        public GroupMonitoring(List<byte[]> allData, Extension.Elvotix.Description.Models.Function function)
         {
             _parameters = new List<GroupMonitoringParameter>();
 
@@ -55,7 +56,7 @@ namespace Extension.Elvotix.Communication.Model
             var length = 0;
             foreach (var parameter in parameters)
             {
-                if (parameter is Epos.Models.ParameterArray) continue;
+                if (parameter is Extension.Elvotix.Description.Models.ParameterArray) continue;
 
                 length = parameter.ParameterInfo.DatapointTypeInfo.Length / 8;
 
@@ -82,7 +83,7 @@ namespace Extension.Elvotix.Communication.Model
             }
         }
 
-        public GroupMonitoring(List<ReadAllChannelParametersArgs> readAllChannelParametersArgs, Epos.Models.Function function)
+        public GroupMonitoring(List<ReadAllChannelParametersArgs> readAllChannelParametersArgs, Extension.Elvotix.Description.Models.Function function)
         {
             _parameters = new List<GroupMonitoringParameter>();
 
@@ -132,7 +133,7 @@ namespace Extension.Elvotix.Communication.Model
             return _parameters.First(x => x.Handle == GroupMonitoringParameterHandle);
         }
 
-        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
         {
             return _parameters;
         }

@@ -1,9 +1,10 @@
-using Epos.Communication.Model;
-using Epos.Models;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Model.Parameters;
 using System;
+using Enum = System.Enum;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -74,7 +75,7 @@ namespace Extension.Elvotix.Communication.Model
             return _parameters.First(x => x.Handle == manualControlParameterHandle);
         }
 
-        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
         {
             return _parameters;
         }

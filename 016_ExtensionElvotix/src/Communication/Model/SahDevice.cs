@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Epos.Communication.Model;
-using Epos.Communication.Model.Parameters;
-using Epos.Models;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Communication.Model.Parameters;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Model.Parameters;
 
@@ -60,7 +60,7 @@ namespace Extension.Elvotix.Communication.Model
             return _parameters.First(x => x.Handle == sahDeviceParameterHandle);
         }
 
-        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
         {
             return _parameters;
         }

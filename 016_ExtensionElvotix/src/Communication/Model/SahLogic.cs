@@ -1,17 +1,18 @@
-using Epos.Communication.Responses;
-using Epos.Communication.Responses.Parameters;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Responses;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Parameters;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Model;
 using System;
+using Enum = System.Enum;
 using System.Collections.Generic;
 using System.Linq;
-using Epos.Models;
+using Extension.Elvotix.Description.Models;
 
 namespace Extension.Elvotix.Communication.Model
 {
-    public class SahLogic : Epos.Communication.Model.IParameterModelBase<Parameters.SahLogicParameter, Handle.SahLogicParameterHandle>
+    public class SahLogic : Extension.Elvotix.Communication.Model.IParameterModelBase<Parameters.SahLogicParameter, Handle.SahLogicParameterHandle>
     {
         private List<SahLogicParameter> _parameters = new List<SahLogicParameter>();
         private readonly ISahLogicService _sahLogicService;
@@ -198,7 +199,7 @@ namespace Extension.Elvotix.Communication.Model
             return isParameterLoaded;
         }
 
-        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
         {
             return _parameters;
         }

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Epos.Communication.Model;
-using Epos.Communication.Model.Parameters;
-using Epos.Models;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Communication.Model.Parameters;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Model.Parameters;
 using Extension.Elvotix.Model.Shutter;
@@ -76,7 +76,7 @@ namespace Extension.Elvotix.Communication.Model
             return _parameters.First(x => x.Handle == securityParameterHandle);
         }
 
-        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
         {
             return _parameters;
         }

@@ -1,15 +1,15 @@
-using Epos.Communication.Model;
-using Epos.Communication.Model.Parameters;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Communication.Model.Parameters;
 using System.Collections.Generic;
-using Epos.Models;
+using Extension.Elvotix.Description.Models;
 using System.Linq;
-using Epos.Utils.Extensions;
 using System;
-using Epos.Utils;
-using Epos.Communication.Responses.Parameters;
+using Enum = System.Enum;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication.Responses.Parameters;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Model.Parameters;
-using IParameter = Epos.Communication.Model.Parameters.IParameter;
+using IParameter = Extension.Elvotix.Communication.Model.Parameters.IParameter;
 using Extension.Elvotix.Model;
 
 
@@ -94,7 +94,7 @@ namespace Extension.Elvotix.Communication.Model
       
         #region Constructors
 
-        public Shutter(List<byte[]> allData, Epos.Models.Function function)
+        public Shutter(List<byte[]> allData, Extension.Elvotix.Description.Models.Function function)
         {
             _parameters = new List<Extension.Elvotix.Communication.Model.Parameters.ShutterParameter>();
 
@@ -151,7 +151,7 @@ namespace Extension.Elvotix.Communication.Model
             }
         }
 
-        public Shutter(List<ReadAllChannelParametersArgs> readAllChannelParametersArgs, Epos.Models.Function function)
+        public Shutter(List<ReadAllChannelParametersArgs> readAllChannelParametersArgs, Extension.Elvotix.Description.Models.Function function)
         {
             _parameters = new List<Extension.Elvotix.Communication.Model.Parameters.ShutterParameter>();
 

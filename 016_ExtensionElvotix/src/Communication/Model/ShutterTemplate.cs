@@ -1,10 +1,11 @@
-using Epos.Communication.Model;
-using Epos.Models;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Model.Parameters;
 using Extension.Elvotix.Model.Shutter;
 using System;
+using Enum = System.Enum;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -118,7 +119,7 @@ namespace Extension.Elvotix.Communication.Model
             return _parameters.First(x => x.Handle == ShutterTemplateParameterHandle);
         }
 
-        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
         {
             return _parameters;
         }

@@ -1,10 +1,12 @@
-using Epos.Communication.Model;
-using Epos.Communication.Responses.Parameters;
-using Epos.Models;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Model.Parameters;
 using System;
+using IParameter = Extension.Elvotix.Description.Models.IParameter;
+using Enum = System.Enum;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,18 +17,18 @@ namespace Extension.Elvotix.Communication.Model
         List<SwitchingParameter> _parameters { get; }
 
         public ushort ChannelIndex { get; }
-        public Sahs.Model.Shutter.OutputBehaviorMode OutputBehaviorMode => (Sahs.Model.Shutter.OutputBehaviorMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_OUTPUT_BEHAVIOUR).Value;
-        public Sahs.Model.Shutter.StatusSwitchMode StatusSwitchMode => (Sahs.Model.Shutter.StatusSwitchMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_OBJECT_VALUE).Value;
-        public Sahs.Model.SwitchingTimeFunction TimeFunction => (Sahs.Model.SwitchingTimeFunction)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_TIME_FUNCTION).Value;
+        public Extension.Elvotix.Model.Shutter.OutputBehaviorMode OutputBehaviorMode => (Extension.Elvotix.Model.Shutter.OutputBehaviorMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_OUTPUT_BEHAVIOUR).Value;
+        public Extension.Elvotix.Model.Shutter.StatusSwitchMode StatusSwitchMode => (Extension.Elvotix.Model.Shutter.StatusSwitchMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_OBJECT_VALUE).Value;
+        public Extension.Elvotix.Model.SwitchingTimeFunction TimeFunction => (Extension.Elvotix.Model.SwitchingTimeFunction)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_TIME_FUNCTION).Value;
         public byte InternalLogicThreshold => (byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_LOGIC_IF_ACTIV).Value;
         public bool IsFunctionSafetyEnabled => Convert.ToBoolean(GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_SECURITY_ACTIVE).Value);
         public bool IsFunctionLoadSheddingEnabled => Convert.ToBoolean(GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_LOAD_SHEDDING).Value);
         public bool IsFunctionScenesEnabled => Convert.ToBoolean(GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_SCENES_ACTIVATED).Value);
-        public Sahs.Model.ActionSafetyPriority ActionPriority1 => (Sahs.Model.ActionSafetyPriority)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ACTION_PRIORITY_1).Value;
-        public Sahs.Model.ActionSafetyPriority ActionPriority2 => (Sahs.Model.ActionSafetyPriority)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ACTION_PRIORITY_2).Value;
-        public Sahs.Model.ActionSafetyPriority ActionPriority3 => (Sahs.Model.ActionSafetyPriority)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ACTION_PRIORITY_3).Value;
-        public Sahs.Model.Shutter.ForcedOperationMode EnableForcedOperation => (Sahs.Model.Shutter.ForcedOperationMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ENABLE_FORCED_OPERATION).Value;
-        public Sahs.Model.ActionBlockingMode ActionBlockingMode => (Sahs.Model.ActionBlockingMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ACTION_BLOCKING).Value;
+        public Extension.Elvotix.Model.ActionSafetyPriority ActionPriority1 => (Extension.Elvotix.Model.ActionSafetyPriority)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ACTION_PRIORITY_1).Value;
+        public Extension.Elvotix.Model.ActionSafetyPriority ActionPriority2 => (Extension.Elvotix.Model.ActionSafetyPriority)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ACTION_PRIORITY_2).Value;
+        public Extension.Elvotix.Model.ActionSafetyPriority ActionPriority3 => (Extension.Elvotix.Model.ActionSafetyPriority)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ACTION_PRIORITY_3).Value;
+        public Extension.Elvotix.Model.Shutter.ForcedOperationMode EnableForcedOperation => (Extension.Elvotix.Model.Shutter.ForcedOperationMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ENABLE_FORCED_OPERATION).Value;
+        public Extension.Elvotix.Model.ActionBlockingMode ActionBlockingMode => (Extension.Elvotix.Model.ActionBlockingMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_ACTION_BLOCKING).Value;
         public ushort SwitchingDelayOn => (ushort)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_SWITCHING_DELAY_ON).Value;
         public ushort SwitchingDelayOff => (ushort)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_SWITCHING_DELAY_OFF).Value;
         public ushort TimeStaircase => (ushort)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_TIME_STAIRCASE).Value;
@@ -36,7 +38,7 @@ namespace Extension.Elvotix.Communication.Model
         public ushort BlinkingTimeOn => (ushort)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_BLINKING_TIME_ON).Value;
         public ushort BlinkingTimeOff => (ushort)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_BLINKING_TIME_OFF).Value;
         public byte NumberOfImpulses => (byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_NUMR_OF_PULSES).Value;
-        public Sahs.Model.BlinkingMode BlinkingMode => (Sahs.Model.BlinkingMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_BLINKING_ACTIV).Value;
+        public Extension.Elvotix.Model.BlinkingMode BlinkingMode => (Extension.Elvotix.Model.BlinkingMode)(byte)GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_BLINKING_ACTIV).Value;
         public bool BlockedViaObject => Convert.ToBoolean(GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_DISABLE_STAIRCASE_FUNCTION).Value);
         public bool IsChangeStaircaseTimeMirerenActive => Convert.ToBoolean(GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_CHANGE_STAIRCASE_TIME_MIREREN).Value);
         public bool IsLoadSheddingChangeViaMirerenActive => Convert.ToBoolean(GetParameter(SwitchingParameterHandle.PID_SAHSWITCH_CHANNEL_CHANGE_VIA_MIREREN).Value);
@@ -163,7 +165,7 @@ namespace Extension.Elvotix.Communication.Model
             return _parameters.First(x => x.Handle == switchingParameterHandle);
         }
 
-        public IEnumerable<Epos.Communication.Model.Parameters.IParameter> GetParameters()
+        public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
         {
             return _parameters;
         }

@@ -1,12 +1,13 @@
-using Epos.Communication.Model;
-using Epos.Models;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Model;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Model.Parameters;
 using System;
+using Enum = System.Enum;
 using System.Collections.Generic;
 using System.Linq;
-using IParameter = Epos.Communication.Model.Parameters.IParameter;
+using IParameter = Extension.Elvotix.Communication.Model.Parameters.IParameter;
 
 namespace Extension.Elvotix.Communication.Model
 {

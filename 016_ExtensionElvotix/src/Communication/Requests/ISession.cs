@@ -2,8 +2,8 @@ namespace Extension.Elvotix.Communication.Requests
 {
     public interface ISession
     {
-        void BeginRead(int sessionTimeoutInSec = 20);
-        void BeginWrite(int sessionTimeoutInSec = 20);
+        void BeginRead(uint sessionTimeoutInSec = 20);
+        void BeginWrite(uint sessionTimeoutInSec = 20);
         void Reset();
         void Revoke();
         void Stop();

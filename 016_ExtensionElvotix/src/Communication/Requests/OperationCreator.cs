@@ -1,21 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Extension.Elvotix.Base.Extensions;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Responses;
 using Extension.Elvotix.Communication.Responses.Parameters;
-using Extension.Elvotix.Communication.Responses.Sequences;
-using Extension.Elvotix.Communication.Responses.StringValue;
-using Extension.Elvotix.Communication.Responses.Version;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Utils;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.PropertiesGenerator;
-using lanleLor.Tools.CommandIdentifier;
-using lanleLor.Tools.CommandIdentifier.Communication.Helpers;
 
 namespace Extension.Elvotix.Communication.Requests
 {
@@ -82,7 +76,7 @@ namespace Extension.Elvotix.Communication.Requests
 
         public List<byte> CreateReadBinaryDescriptionAsync(BinaryBlockDescriptionResponse binaryBlockDescriptionResponse, uint chunkSize, Action<IOperation> onMemoryReadOperationExecuted)
         {
-            var length = binaryBlockDescriptionResponse.Size;
+            var length = (uint)binaryBlockDescriptionResponse.Size;
             var offset = binaryBlockDescriptionResponse.StartAddress;
             var binaryData = new List<byte>();
             while (length != 0)

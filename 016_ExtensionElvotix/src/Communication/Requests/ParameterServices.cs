@@ -68,7 +68,19 @@ namespace Extension.Elvotix.Communication.Requests
                 service.Clear();
         }
 
-        public IEnumerable<IParameter> GetParametersForChannel(ushort channelIndex, string functionHandle)
+        protected ParameterServices(ISession session, IBackgroundParameterReaderService backgroundParameterReaderService)
+        {
+            _services = new List<IService>();
+            _session = session;
+            _backgroundParameterReaderService = backgroundParameterReaderService;
+        }
+
+        protected void AddService(IService service)
+        {
+            _services.Add(service);
+        }
+
+        public virtual IEnumerable<IParameter> GetParametersForChannel(ushort channelIndex, string functionHandle)
         {
             var parsedFunctionHandle = (FunctionHandle) Enum.Parse(typeof(FunctionHandle), functionHandle);
 

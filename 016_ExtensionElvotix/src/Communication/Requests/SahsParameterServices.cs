@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Services.Interfaces;
-using Epos.Communication.Model.Parameters;
-using Epos.Communication.Requests;
-using Epos.Communication.Services;
-using Epos.Communication.Services.Interfaces;
+using Extension.Elvotix.Communication.Model.Parameters;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Communication.Services.Interfaces;
 
 namespace Extension.Elvotix.Communication.Requests {
 	public class SahsParameterServices : ParameterServices, ISahParameterServices {

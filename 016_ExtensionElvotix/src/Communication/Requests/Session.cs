@@ -23,11 +23,11 @@ namespace Extension.Elvotix.Communication.Requests
             _sessionStartTime = DateTime.Now.Subtract(new TimeSpan(0, 1, 0)); // StartTime auf eine Minute in der Vergangenheit setzen.
         }
 
-        public void BeginRead(int sessionTimeoutInSec = 20)
+        public void BeginRead(uint sessionTimeoutInSec = 20)
         {
             if (_endOfSession)
             {
-                _standardTimeoutInSec = sessionTimeoutInSec;
+                _standardTimeoutInSec = (int)sessionTimeoutInSec;
 
                 if (!_communicationController.HasCyclicalOperations)
                     StartSession(false);
@@ -36,11 +36,11 @@ namespace Extension.Elvotix.Communication.Requests
             _sessionStartTime = DateTime.Now;
         }
 
-        public void BeginWrite(int sessionTimeoutInSec = 20)
+        public void BeginWrite(uint sessionTimeoutInSec = 20)
         {
             if (_endOfSession)
             {
-                _standardTimeoutInSec = sessionTimeoutInSec;
+                _standardTimeoutInSec = (int)sessionTimeoutInSec;
 
                 if (!_communicationController.HasCyclicalOperations)
                     StartSession(true);

@@ -4,11 +4,11 @@ using System.Linq;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Xml.Interfaces;
-using Epos.Binary.Utils;
-using Epos.Communication.Requests;
-using Epos.Communication.Services;
-using Epos.Communication.Services.Interfaces;
-using Epos.Interfaces;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Communication.Services.Interfaces;
+using Extension.Elvotix.Interfaces;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 

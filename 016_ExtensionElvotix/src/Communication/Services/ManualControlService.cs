@@ -1,11 +1,11 @@
-using Epos;
-using Epos.Binary.Utils;
-using Epos.Communication;
-using Epos.Communication.Requests;
-using Epos.Communication.Responses.Parameters;
-using Epos.Communication.Services;
-using Epos.Interfaces;
-using Epos.Utils;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Services.Interfaces;
@@ -24,7 +24,7 @@ namespace Extension.Elvotix.Communication.Services
 
         public ISahDependencyChecker DependencyChecker { get; set; }
 
-        public ManualControlService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Epos.Communication.Services.Interfaces.IFramesService framesService) : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
+        public ManualControlService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Extension.Elvotix.Communication.Services.Interfaces.IFramesService framesService) : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
         {
         }
 
@@ -61,7 +61,7 @@ namespace Extension.Elvotix.Communication.Services
             var datasetIndex = (byte)4;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC1, (byte)4, channelIndex, new byte[] { parameterIndex, datasetIndex });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.ReadRequestModifiedDatasetIndex, executionMode: 0, datagramSend, responseAction)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.ReadRequestModifiedDatasetIndex, executionMode: 0, datagramSend, responseAction)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.GV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.UnderNormalCommands, ExecutionMode.RetryQueueUntilSuccessful);
@@ -77,13 +77,13 @@ namespace Extension.Elvotix.Communication.Services
             var endManual = (byte)(endManualOperation ? 1 : 0);
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, endManual });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                     .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.UnderNormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
         }
 
-        bool Epos.Communication.Services.Interfaces.IService.IsSimulatedDevice()
+        bool Extension.Elvotix.Communication.Services.Interfaces.IService.IsSimulatedDevice()
         {
             return base.IsSimulatedDevice();
         }

@@ -1,11 +1,11 @@
-using Epos;
-using Epos.Binary.Utils;
-using Epos.Communication;
-using Epos.Communication.Requests;
-using Epos.Communication.Responses.Parameters;
-using Epos.Communication.Services;
-using Epos.Interfaces;
-using Epos.Utils;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Services.Interfaces;
@@ -24,7 +24,7 @@ namespace Extension.Elvotix.Communication.Services
 
         public ISahDependencyChecker DependencyChecker { get; set; }
         ushort channelIndex = 1;
-        public SahDeviceService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Epos.Communication.Services.Interfaces.IFramesService framesService) : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
+        public SahDeviceService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Extension.Elvotix.Communication.Services.Interfaces.IFramesService framesService) : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
         {
         }
 
@@ -60,7 +60,7 @@ namespace Extension.Elvotix.Communication.Services
             var datasetIndex = (byte)3;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC1, (byte)4, channelIndex, new byte[] { parameterIndex, datasetIndex });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.ReadRequestModifiedDatasetIndex, executionMode: 0, datagramSend, responseAction)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.ReadRequestModifiedDatasetIndex, executionMode: 0, datagramSend, responseAction)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.GV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.UnderNormalCommands, ExecutionMode.RetryQueueUntilSuccessful);            
@@ -73,7 +73,7 @@ namespace Extension.Elvotix.Communication.Services
             var datasetIndex = (byte)3;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC1, (byte)4, channelIndex, new byte[] { parameterIndex, datasetIndex });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.ReadRequestModifiedDatasetIndex, executionMode: 0, datagramSend, responseAction)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.ReadRequestModifiedDatasetIndex, executionMode: 0, datagramSend, responseAction)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.GV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.UnderNormalCommands, ExecutionMode.RetryQueueUntilSuccessful);            
@@ -92,7 +92,7 @@ namespace Extension.Elvotix.Communication.Services
             var stateValue = (switchingState) ? (byte)1 :(byte) 0;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, stateValue });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.NormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
@@ -112,7 +112,7 @@ namespace Extension.Elvotix.Communication.Services
             var move = (moveUp) ? (byte)1 : (byte)0;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, move });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.NormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
@@ -132,7 +132,7 @@ namespace Extension.Elvotix.Communication.Services
             var stop = (byte)1;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, stop });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.NormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
@@ -151,7 +151,7 @@ namespace Extension.Elvotix.Communication.Services
             var datasetIndex = (byte)1;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, shutterPosition });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.NormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
@@ -170,7 +170,7 @@ namespace Extension.Elvotix.Communication.Services
             var datasetIndex = (byte)1;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, slatsPosition });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                     .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.NormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
@@ -190,7 +190,7 @@ namespace Extension.Elvotix.Communication.Services
             var number = (byte)(sceneNumber - 1);
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, number });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.NormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
@@ -210,7 +210,7 @@ namespace Extension.Elvotix.Communication.Services
             var number = (byte)(sceneNumber + 127);
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, number });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.NormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
@@ -230,7 +230,7 @@ namespace Extension.Elvotix.Communication.Services
             var number = selectedLoadSheddingStage;
             var datagramSend = RequestUtils.BuildRequestPayload(CommunicationChannel.CC8, (byte)5, channelIndex, new byte[] { parameterIndex, datasetIndex, number });
 
-            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Epos.CommunicationInterface.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
+            var operation = Builder.InvokeFunctionProperty(instruction: (byte)Extension.Elvotix.Communication.FrameTypes.WriteRequestSetValue, executionMode: 0, datagramSend, responseAction: null)
                                    .BuildOperation(name: OperationNameCreator.CreateChannelOperationName(Command.SV, channelIndex, parameterIndex));
 
             CommunicationController.Schedule(operation, Priority.NormalCommands, ExecutionMode.SingleExecutionUntilSuccessful);
@@ -243,7 +243,7 @@ namespace Extension.Elvotix.Communication.Services
             return isInputEnabled;
         }
 
-        bool Epos.Communication.Services.Interfaces.IService.IsSimulatedDevice()
+        bool Extension.Elvotix.Communication.Services.Interfaces.IService.IsSimulatedDevice()
         {
             return base.IsSimulatedDevice();
         }

@@ -4,20 +4,19 @@ using lanleLor.Base.Interfaces.Communication;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Epos.Communication.Services.Interfaces;
+using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Services.Interfaces;
-using Epos.Communication;
-using Epos.Communication.Requests;
-using Epos.Communication.Responses.Parameters;
-using Epos.Communication.Services;
-using Epos.Communication.Model.PropertyCreator;
-using Epos.Utils;
-using Epos.Binary.Utils;
-using Epos.Interfaces;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Interfaces;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Xml.Interfaces;
-using Epos.Models;
+using Extension.Elvotix.Description.Models;
 
 
 namespace Extension.Elvotix.Communication.Services

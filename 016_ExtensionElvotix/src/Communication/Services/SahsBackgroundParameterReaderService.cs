@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Services.Interfaces;
-using Epos.Binary.Utils;
-using Epos.Communication.Services;
-using Epos.Communication.Services.Interfaces;
-using Epos.Interfaces;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Communication.Services.Interfaces;
+using Extension.Elvotix.Interfaces;
 using lanleLor.Base.Interfaces;
 
 namespace Extension.Elvotix.Communication.Services {

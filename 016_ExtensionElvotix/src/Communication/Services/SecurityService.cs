@@ -1,7 +1,7 @@
-using Epos.Binary.Utils;
-using Epos.Communication.Services;
-using Epos.Utils;
-using Epos.Communication.Services.Events;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication.Services.Events;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Services.Interfaces;
@@ -17,7 +17,7 @@ using System.Linq;
 
 namespace Extension.Elvotix.Communication.Services
 {
-    public class SecurityService : BaseService, ISecurityService, Epos.Communication.Services.Interfaces.IService
+    public class SecurityService : BaseService, ISecurityService, Extension.Elvotix.Communication.Services.Interfaces.IService
     {
         #region private Fields
         private Security _security;
@@ -33,10 +33,10 @@ namespace Extension.Elvotix.Communication.Services
 
         #region Construction
         public SecurityService(ICommunicationController communicationController,
-                               Epos.Communication.Requests.ISession session,
-                               Epos.Communication.Requests.IOperationCreator operationCreator,
-                               Epos.Interfaces.IDeviceDescriptionProvider deviceDescriptionProvider,
-                               Epos.Communication.Services.Interfaces.IFramesService framesService) :
+                               Extension.Elvotix.Communication.Requests.ISession session,
+                               Extension.Elvotix.Communication.Requests.IOperationCreator operationCreator,
+                               Extension.Elvotix.Interfaces.IDeviceDescriptionProvider deviceDescriptionProvider,
+                               Extension.Elvotix.Communication.Services.Interfaces.IFramesService framesService) :
             base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
         {
         }
@@ -52,7 +52,7 @@ namespace Extension.Elvotix.Communication.Services
                 if (!allData.Any())
                     throw new ArgumentNullException(@"There are no security parameters.");
 
-                Epos.Models.Function function = base.DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == ((ushort)57347).ConvertToHexString());
+                Extension.Elvotix.Description.Models.Function function = base.DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == ((ushort)57347).ConvertToHexString());
                 _security = new Security(allData, function);
             }
 
@@ -95,7 +95,7 @@ namespace Extension.Elvotix.Communication.Services
                                                                             // handle alarm status
                                                                             ReadAllAlarmStatusesEvent?.Invoke(this, new DataEvent(x));
                                                                         })
-                                                                      .BuildOperation(Epos.Communication.OperationNameCreator.CreateChannelsOperationName(Epos.Communication.Command.GetCore, @"ReadAllAlarmStatuses"),
+                                                                      .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelsOperationName(Extension.Elvotix.Communication.Command.GetCore, @"ReadAllAlarmStatuses"),
                                                                                       null, null);
             base.CommunicationController.Schedule(operation, lanleLor.Base.Priority.Idle, ExecutionMode.Response);
         }
@@ -115,7 +115,7 @@ namespace Extension.Elvotix.Communication.Services
             IOperation operation = ((IChainable)Builder).InvokeFunctionProperty((byte)227, 0,
                                                                     data,
                                                                     responseAction)
-                                                          .BuildOperation(Epos.Communication.OperationNameCreator.CreateChannelOperationName(Epos.Communication.Command.GetCore, channelIndex, mainIndex),
+                                                          .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.GetCore, channelIndex, mainIndex),
                                                                           null,
                                                                           null);
             base.CommunicationController.Schedule(operation, lanleLor.Base.Priority.Idle, ExecutionMode.Response);
@@ -136,7 +136,7 @@ namespace Extension.Elvotix.Communication.Services
             IOperation operation = ((IChainable)Builder).InvokeFunctionProperty((byte)227, 0,
                                                                         data,
                                                                         responseAction)
-                                                          .BuildOperation(Epos.Communication.OperationNameCreator.CreateChannelOperationName(Epos.Communication.Command.GetCore, channelIndex, mainIndex),
+                                                          .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.GetCore, channelIndex, mainIndex),
                                                                           null, null);
             base.CommunicationController.Schedule(operation, lanleLor.Base.Priority.Idle, ExecutionMode.Response);
         }
@@ -155,7 +155,7 @@ namespace Extension.Elvotix.Communication.Services
 
             IOperation operation = ((IChainable)Builder).InvokeFunctionProperty((byte)227, 0,
                                                                         data, responseAction)
-                                                          .BuildOperation(Epos.Communication.OperationNameCreator.CreateChannelOperationName(Epos.Communication.Command.GetCore, channelIndex, mainIndex),
+                                                          .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.GetCore, channelIndex, mainIndex),
                                                                           null, null);
             base.CommunicationController.Schedule(operation, lanleLor.Base.Priority.Idle, ExecutionMode.Response);
         }
@@ -198,7 +198,7 @@ namespace Extension.Elvotix.Communication.Services
             byte operation = (byte)(activate ? 0x1 : 0x0);
             byte[] data = RequestUtils.BuildRequestPayload((byte)0x86, (byte)0x5, channelIndex, idx, mainIndex, operation);
             IOperation op = ((IChainable)Builder).InvokeFunctionProperty((byte)218, 0, data, null)
-                                   .BuildOperation(Epos.Communication.OperationNameCreator.CreateChannelOperationName(Epos.Communication.Command.SetCommand, channelIndex, idx), null, null);
+                                   .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.SetCommand, channelIndex, idx), null, null);
 
             base.CommunicationController.Schedule(op, lanleLor.Base.Priority.BelowNormal, lanleLor.Base.ExecutionMode.Immediate);
 
@@ -235,7 +235,7 @@ namespace Extension.Elvotix.Communication.Services
             byte operation = (byte)(activate ? 0x1 : 0x0);
             byte[] data = RequestUtils.BuildRequestPayload((byte)0x86, (byte)0x5, channelIndex, idx, mainIndex, operation);
             IOperation op = ((IChainable)Builder).InvokeFunctionProperty((byte)218, 0, data, null)
-                                   .BuildOperation(Epos.Communication.OperationNameCreator.CreateChannelOperationName(Epos.Communication.Command.SetCommand, channelIndex, idx), null, null);
+                                   .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.SetCommand, channelIndex, idx), null, null);
 
             base.CommunicationController.Schedule(op, lanleLor.Base.Priority.BelowNormal, lanleLor.Base.ExecutionMode.Immediate);
 
@@ -245,7 +245,7 @@ namespace Extension.Elvotix.Communication.Services
         #endregion Security Functions
 
         #region IService Members
-        bool Epos.Communication.Services.Interfaces.IService.IsSimulatedDevice()
+        bool Extension.Elvotix.Communication.Services.Interfaces.IService.IsSimulatedDevice()
         {
             return base.IsSimulatedDevice();
         }

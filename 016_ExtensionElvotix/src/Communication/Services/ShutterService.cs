@@ -2,18 +2,15 @@ using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.PropertiesGenerator;
-using Epos;
-using Epos.Binary.Utils;
-using Epos.Communication;
-using Epos.Communication.Converters;
-using Epos.Communication.Responses.Parameters;
-using Epos.Communication.Services;
-using Epos.Communication.Services.Events;
-using Epos.Operations;
-using Epos.Utils;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Communication.Services.Events;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Model.Handle;
-using Extension.Elvotix.Communication.Responses.Weather;
 using Extension.Elvotix.Utils;
 using Extension.Elvotix.Xml.Interfaces;
 using System;
@@ -44,7 +41,7 @@ namespace Extension.Elvotix.Communication.Services
         #endregion
 
         #region Constructors
-        public ShutterService(ICommunicationController communicationController, Epos.Communication.Requests.ISession session, Epos.Communication.Requests.IOperationCreator operationCreator, Epos.Interfaces.IDeviceDescriptionProvider deviceDescriptionProvider, Epos.Communication.Services.Interfaces.IFramesService framesService)
+        public ShutterService(ICommunicationController communicationController, Extension.Elvotix.Communication.Requests.ISession session, Extension.Elvotix.Communication.Requests.IOperationCreator operationCreator, Extension.Elvotix.Interfaces.IDeviceDescriptionProvider deviceDescriptionProvider, Extension.Elvotix.Communication.Services.Interfaces.IFramesService framesService)
             : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
         {
             _shutters = new List<Shutter>();

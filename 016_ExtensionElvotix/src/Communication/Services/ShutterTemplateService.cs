@@ -1,10 +1,10 @@
-using Epos;
-using Epos.Binary.Utils;
-using Epos.Communication;
-using Epos.Communication.Requests;
-using Epos.Communication.Responses.Parameters;
-using Epos.Communication.Services;
-using Epos.Interfaces;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Interfaces;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Xml.Interfaces;
@@ -22,7 +22,7 @@ namespace Extension.Elvotix.Communication.Services
 
         public ISahDependencyChecker DependencyChecker { get; set; }
 
-        public ShutterTemplateService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Epos.Communication.Services.Interfaces.IFramesService framesService) : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
+        public ShutterTemplateService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Extension.Elvotix.Communication.Services.Interfaces.IFramesService framesService) : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
         {
         }
 
@@ -51,7 +51,7 @@ namespace Extension.Elvotix.Communication.Services
             ReadAllChannelParameters.Clear();
         }
 
-        bool Epos.Communication.Services.Interfaces.IService.IsSimulatedDevice()
+        bool Extension.Elvotix.Communication.Services.Interfaces.IService.IsSimulatedDevice()
         {
             return base.IsSimulatedDevice();
         }

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Epos.Communication;
-using Epos.Communication.Responses.Parameters;
-using Epos.Communication.Services;
-using Epos.Communication.Services.Events;
-using Epos.Communication.Services.Interfaces;
-using Epos.Interfaces;
-using Epos.Utils;
-using Epos.Binary.Utils;
+using Extension.Elvotix.Communication;
+using Extension.Elvotix.Communication.Responses.Parameters;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Communication.Services.Events;
+using Extension.Elvotix.Communication.Services.Interfaces;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Services.Interfaces;
@@ -37,8 +37,8 @@ namespace Extension.Elvotix.Communication.Services
         public event EventHandler<CommunicationEvent<byte>> ReadAllTimeFunctionEnabledEvent;
 
         public SwitchingService(ICommunicationController communicationController,
-          Epos.Communication.Requests.ISession session,
-          Epos.Communication.Requests.IOperationCreator operationCreator,
+          Extension.Elvotix.Communication.Requests.ISession session,
+          Extension.Elvotix.Communication.Requests.IOperationCreator operationCreator,
           IDeviceDescriptionProvider deviceDescriptionProvider,
           IFramesService framesService)
           : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)

@@ -1,17 +1,16 @@
-using Epos.Communication.Requests;
-using Epos.Communication.Services;
-using Epos.Models;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Communication.Services;
+using Extension.Elvotix.Description.Models;
 using Extension.Elvotix.Communication.Model;
-using Extension.Elvotix.Communication.Model.Service;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using Epos.Binary.Utils;
-using Epos.Interfaces;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Model.Energy;
 using Extension.Elvotix.Xml.Interfaces;
 
@@ -38,7 +37,7 @@ namespace Extension.Elvotix.Communication.Services
         /// <summary>
         /// Creates a new instance of the <see cref="SwitchingTemplateService"/> class.
         /// </summary>
-        public SwitchingTemplateService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Epos.Communication.Services.Interfaces.IFramesService framesService)
+        public SwitchingTemplateService(ICommunicationController communicationController, ISession session, IOperationCreator operationCreator, IDeviceDescriptionProvider deviceDescriptionProvider, Extension.Elvotix.Communication.Services.Interfaces.IFramesService framesService)
             : base(communicationController, session, operationCreator, deviceDescriptionProvider, framesService)
         {
         }
@@ -47,7 +46,7 @@ namespace Extension.Elvotix.Communication.Services
 
         #region Public Members
 
-        bool Epos.Communication.Services.Interfaces.IService.IsSimulatedDevice() => base.IsSimulatedDevice();
+        bool Extension.Elvotix.Communication.Services.Interfaces.IService.IsSimulatedDevice() => base.IsSimulatedDevice();
 
         public SwitchingTemplate GetSwitchingTemplateChannelParameters()
         {

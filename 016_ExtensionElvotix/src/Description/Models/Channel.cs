@@ -24,5 +24,20 @@ namespace Extension.Elvotix.Description.Models
 
         [XmlElement("functionReference")]
         public List<FunctionReference> FunctionReferences { get; set; }
+
+        [XmlAttribute("index")]
+        public string Index { get; set; }
+
+        [XmlAttribute("dependencyIndex")]
+        public string DependencyIndex { get; set; }
+
+        [XmlIgnore]
+        public Function Function { get; set; }
+
+        [XmlIgnore]
+        public Dependency Dependency { get; set; }
+
+        [XmlIgnore]
+        public Info.ChannelInfo ChannelInfo { get; set; }
     }
 }

@@ -10,6 +10,9 @@ namespace Extension.Elvotix.Description.Models
         [XmlAttribute("id")]
         public string Id { get; set; }
 
+        [XmlAttribute("index")]
+        public string Index { get; set; }
+
         [XmlIgnore]
         public DependencyInfo DependencyInfo { get; set; }
     }

@@ -17,11 +17,18 @@ namespace Extension.Elvotix.Description.Models
         [XmlArray("outputs")]
         [XmlArrayItem("output")]
         public List<Output> Output { get; set; }
+
+        [XmlIgnore]
+        public List<Output> Outputs => Output;
+
+        [XmlArray("dependencies")]
+        [XmlArrayItem("dependency")]
+        public List<Dependency> Dependencies { get; set; }
         [XmlArray("scenes")]
         [XmlArrayItem("scene")]
         public List<Scene> Scenes { get; set; }
         [XmlElement("parameters")]
         public Parameters Parameters { get; set; }
-        public FunctionInfo FunctionInfo { get; set; }
+        public Info.FunctionInfo FunctionInfo { get; set; }
     }
 }

@@ -8,6 +8,18 @@ namespace Extension.Elvotix.Description.Models
     {
         [XmlAttribute("pairingId")]
         public string PairingId { get; set; }
+
+        [XmlAttribute("index")]
+        public string Index { get; set; }
+
+        [XmlAttribute("dependencyIndex")]
+        public string DependencyIndex { get; set; }
+
+        [XmlIgnore]
+        public Dependency Dependency { get; set; }
+
+        [XmlIgnore]
+        public Info.PairingInfo PairingInfo { get; set; }
         [XmlAttribute("maxConnections")]
         public string MaxConnections { get; set; }
     }

@@ -5,8 +5,17 @@ using System.Xml.Serialization;
 namespace Extension.Elvotix.Description.Models
 {
     [Serializable]
-    public class ParameterEnumLong
+    public class ParameterEnumLong : IParameter, IDependencyIndex
     {
+        [XmlAttribute("index")]
+        public string Index { get; set; }
+
+        [XmlAttribute("dependencyIndex")]
+        public string DependencyIndex { get; set; }
+
+        [XmlIgnore]
+        public Info.ParameterInfo ParameterInfo { get; set; }
+
         [XmlAttribute("id")]
         public string Id { get; set; }
         [XmlAttribute("dependencyId")]

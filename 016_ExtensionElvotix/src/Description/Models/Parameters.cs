@@ -16,5 +16,17 @@ namespace Extension.Elvotix.Description.Models
 
         [XmlElement("parameterEnum")]
         public List<EnumParameter> EnumParameters { get; set; }
+
+        [XmlElement("parameterValueShort")]
+        public List<ParameterValueShort> ParameterValueShorts { get; set; }
+
+        [XmlElement("parameterEnumByte")]
+        public List<ParameterEnumByte> ParameterEnumBytes { get; set; }
+
+        [XmlElement("parameterValueByte")]
+        public List<ParameterValueByte> ParameterValueBytes { get; set; }
+
+        [XmlElement("parameterArray")]
+        public List<ParameterArray> ParameterArrays { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using Extension.Elvotix.Description.Binary.Layout.BinaryTags.Models;
 using Extension.Elvotix.Description.Models;
@@ -9,15 +10,15 @@ namespace Extension.Elvotix.Description.Utils
     public class ExternalDataProvider : IExternalDataProvider
     {
         private readonly IXmlFileStreamProvider _xmlInfoProvider;
-        private readonly IExternalDataSerilaizer _externalDataSerilaizer;
-        private readonly Lazy<IEnumerable<FunctionInfo>> _functionInfos;
+        private readonly IExternalDataSerializer _externalDataSerilaizer;
+        private readonly Lazy<IEnumerable<Models.Info.FunctionInfo>> _functionInfos;
         private readonly Lazy<BinaryTagsInfo> _binaryTagInfo;
 
-        public ExternalDataProvider(IXmlFileStreamProvider xmlInfoProvider, IExternalDataSerilaizer externalDataSerilaizer)
+        public ExternalDataProvider(IXmlFileStreamProvider xmlInfoProvider, IExternalDataSerializer externalDataSerilaizer)
         {
             _xmlInfoProvider = xmlInfoProvider;
             _externalDataSerilaizer = externalDataSerilaizer;
-            _functionInfos = new Lazy<IEnumerable<FunctionInfo>>(() => LoadFunctionInfos());
+            _functionInfos = new Lazy<IEnumerable<Models.Info.FunctionInfo>>(() => LoadFunctionInfos());
             _binaryTagInfo = new Lazy<BinaryTagsInfo>(() => LoadBinaryTagInfo());
         }
 
@@ -30,13 +31,13 @@ namespace Extension.Elvotix.Description.Utils
             return functionXmlReader;
         }
 
-        private IEnumerable<FunctionInfo> LoadFunctionInfos()
+        private IEnumerable<Models.Info.FunctionInfo> LoadFunctionInfos()
         {
             var functionXmlReader = ProvideXmlReader(XmlCommonInfoFile.Functions);
             return _externalDataSerilaizer.SerializeFunctionInfo(functionXmlReader);
         }
 
-        public IEnumerable<FunctionInfo> ProvideFunctionInfos()
+        public IEnumerable<Models.Info.FunctionInfo> ProvideFunctionInfos()
         {
             return _functionInfos.Value;
         }
@@ -50,6 +51,35 @@ namespace Extension.Elvotix.Description.Utils
         public BinaryTagsInfo ProvideBinaryTagInfo()
         {
             return _binaryTagInfo.Value;
+        }
+
+        public IEnumerable<Models.Info.ChannelInfo> ProvideChannelInfos()
+        {
+            return _externalDataSerilaizer.SerializeChannelInfo(ProvideXmlReader(XmlCommonInfoFile.Channnels));
+        }
+
+        /// <summary>
+        /// The parameters' infos, each with its datapoint type (parameters file).
+        /// </summary>
+        public IEnumerable<Models.Info.ParameterInfo> ProvideParameterInfos()
+        {
+            var datapointTypes = _externalDataSerilaizer.SerializeDatapointTypeInfo(ProvideXmlReader(XmlCommonInfoFile.Parameters)).ToList();
+            var parameterInfos = _externalDataSerilaizer.SerializeParameterInfo(ProvideXmlReader(XmlCommonInfoFile.Parameters)).ToList();
+            foreach (var parameterInfo in parameterInfos)
+                parameterInfo.DatapointTypeInfo = datapointTypes.FirstOrDefault(x => x.Id == parameterInfo.DatapointTypeId);
+            return parameterInfos;
+        }
+
+        /// <summary>
+        /// The inputs' and outputs' infos, each with its datapoint type (parameters file).
+        /// </summary>
+        public IEnumerable<Models.Info.PairingInfo> ProvidePairingInfos()
+        {
+            var datapointTypes = _externalDataSerilaizer.SerializeDatapointTypeInfo(ProvideXmlReader(XmlCommonInfoFile.Parameters)).ToList();
+            var pairingInfos = _externalDataSerilaizer.SerializePairingInfo(ProvideXmlReader(XmlCommonInfoFile.Parameters)).ToList();
+            foreach (var pairingInfo in pairingInfos)
+                pairingInfo.DatapointTypeInfo = datapointTypes.FirstOrDefault(x => x.Id == pairingInfo.DatapointTypeId);
+            return pairingInfos;
         }
     }
 }

@@ -6,8 +6,14 @@ namespace Extension.Elvotix.Description.Utils
 {
     public interface IExternalDataProvider
     {
-        IEnumerable<FunctionInfo> ProvideFunctionInfos();
+        IEnumerable<Models.Info.FunctionInfo> ProvideFunctionInfos();
 
         BinaryTagsInfo ProvideBinaryTagInfo();
+
+        IEnumerable<Models.Info.ChannelInfo> ProvideChannelInfos();
+
+        IEnumerable<Models.Info.ParameterInfo> ProvideParameterInfos();
+
+        IEnumerable<Models.Info.PairingInfo> ProvidePairingInfos();
     }
 }

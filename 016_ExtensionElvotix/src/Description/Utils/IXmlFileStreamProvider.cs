@@ -6,7 +6,8 @@ namespace Extension.Elvotix.Description.Utils
     {
         Functions,
         Channnels,
-        BinaryTags
+        BinaryTags,
+        Parameters
     }
 
     public interface IXmlFileStreamProvider

@@ -4,8 +4,8 @@ namespace Extension.Elvotix.Description.Utils
 {
     public class XmlFileStreamProvider : IXmlFileStreamProvider
     {
-        private const string xmlProjectManifestPrefix = "Extension.Elvotix.Description.Xml.Files";
-        private const string binaryProjectManifestPrefix = "Extension.Elvotix.Description.Binary.Layout.BinaryTags.Files";
+        private const string xmlProjectManifestPrefix = "Extension.Sahs.Description.Xml.Files";
+        private const string binaryProjectManifestPrefix = "Extension.Sahs.Description.Binary.Layout.BinaryTags.Files";
 
         private string deviceFileName;
 
@@ -18,7 +18,9 @@ namespace Extension.Elvotix.Description.Utils
             switch (xmlInfoFile)
             {
                 case XmlCommonInfoFile.Channnels:
-                    return null;
+                    return GetXmlEmbeddedResource($"{xmlProjectManifestPrefix}.channels.xml");
+                case XmlCommonInfoFile.Parameters:
+                    return GetXmlEmbeddedResource($"{xmlProjectManifestPrefix}.parameters.xml");
                 case XmlCommonInfoFile.Functions:
                     return GetXmlEmbeddedResource($"{xmlProjectManifestPrefix}.functions.xml");
                 case XmlCommonInfoFile.BinaryTags:

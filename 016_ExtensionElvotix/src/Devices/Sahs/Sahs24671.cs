@@ -1,6 +1,6 @@
-using Epos.Communication.Requests;
-using Epos.Interfaces;
-using Epos.Xml.Processing.Dependencies.Evaluator;
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
 using lanleLor.Base.Interfaces;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Xml.Interfaces;

@@ -7,6 +7,7 @@ namespace Extension.Elvotix.Model.Energy
         MaximumThresholdMonitoring,
         OperationMonitoring,
         StandbyMonitoring,
-        OnOffStatusMonitoring
+        OnOffStatusMonitoring,
+        Disabled = Deactivated
     }
 }

@@ -15,7 +15,7 @@ namespace Extension.Elvotix.Model.Shutter
 
         public static string RenderHeightPosition(ushort position) => $"{100 * position / 1020D:0} %";
 
-        public static Status ConvertToUpperPositionStatus(ushort position) => position == 0 ? Status.Activ : Status.Inactiv;
-        public static Status ConvertToLowerPositionStatus(ushort position) => position == 1020 ? Status.Activ : Status.Inactiv;
+        public static Status ConvertToUpperPositionStatus(this ushort position) => position == 0 ? Status.Activ : Status.Inactiv;
+        public static Status ConvertToLowerPositionStatus(this ushort position) => position == 1020 ? Status.Activ : Status.Inactiv;
     }
 }

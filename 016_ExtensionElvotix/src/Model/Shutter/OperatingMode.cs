@@ -3,6 +3,8 @@ namespace Extension.Elvotix.Model.Shutter
     public enum OperatingMode
     {
         BlindShutterWithSlatAdjustment,               // Blind / Shutter with slat adjustment
-        BlindShutterWithoutSlatAdjustment             // Blind / Shutter without slat adjustment
+        BlindShutterWithoutSlatAdjustment,            // Blind / Shutter without slat adjustment
+        BlindShutter = BlindShutterWithSlatAdjustment,
+        Percentage = BlindShutterWithSlatAdjustment
     }
 }

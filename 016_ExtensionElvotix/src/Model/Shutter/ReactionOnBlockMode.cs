@@ -8,6 +8,7 @@ namespace Extension.Elvotix.Model.Shutter
         Stop,                         // Stop
         CompleteMovement,             // Complete movement
         SceneAssignment,              // Scene assignment (only Scene 0 - 7)
-        IndividualPosition            // Individual Position
+        IndividualPosition,           // Individual Position
+        Deactivated = NoReactionDeactivated
     }
 }

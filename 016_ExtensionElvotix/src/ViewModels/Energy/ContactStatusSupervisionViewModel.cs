@@ -5,7 +5,7 @@ namespace Extension.Elvotix.ViewModels.Energy
 
     using Devices;
 
-    using Epos.Utils;
+    using Extension.Elvotix.Utils;
 
     using lanleLor.Base;
     using lanleLor.Base.Interfaces;

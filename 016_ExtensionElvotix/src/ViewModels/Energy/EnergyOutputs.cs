@@ -4,7 +4,7 @@ namespace Extension.Elvotix.ViewModels.Energy
 
     using Devices;
 
-    using Epos.Utils;
+    using Extension.Elvotix.Utils;
 
     using lanleLor.Base;
     using lanleLor.Base.Events;
@@ -101,7 +101,7 @@ namespace Extension.Elvotix.ViewModels.Energy
         private void ShowMessageBox(bool isEnabled)
         {
             if (!isEnabled)
-                _messageBoxService.ShowInformation(Localization.LocalizableStrings.Messages["NotEnabledInEts"].ToString(), string.Empty, true);
+                _messageBoxService.ShowInformation(Extension.Elvotix.Localization.LocalizableStrings.Messages["NotEnabledInEts"].ToString(), string.Empty, true);
         }
 
         protected override void InitializeRequests()

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Epos.Library.Service;
 using Microsoft.Practices.Prism.Events;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;

@@ -8,7 +8,7 @@ using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
 using Extension.Elvotix.Localization;
 using Extension.Elvotix.Model.Energy;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;

@@ -1,5 +1,5 @@
-using Epos.Communication.Services.Events;
-using Epos.Utils;
+using Extension.Elvotix.Communication.Services.Events;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model.Handle;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
@@ -13,6 +13,8 @@ using Status = lanleLor.Base.Status;
 
 namespace Extension.Elvotix.ViewModels.Overview
 {
+    using Shutter = Extension.Elvotix.Model.Shutter;
+
     public class DetailsOverviewViewModel : OverviewViewModelBase
     {
         private readonly ISwitchingService _switchingService;

@@ -1,9 +1,6 @@
 /*
  * Header row type that adds no state or logic beyond its base row.
  */
-using Extension.Elvotix.Resources;
-using Extension.Elvotix.Support;
-using GUI.Translation;
 
 namespace Extension.Elvotix.ViewModels.Overview
 {

@@ -1,6 +1,5 @@
-using Epos.Communication.Services.Events;
-using Epos.Utils;
-using Extension.Elvotix.Communication.Messages.Events;
+using Extension.Elvotix.Communication.Services.Events;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Model;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
@@ -10,7 +9,6 @@ using Extension.Elvotix.Model.Shutter;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using Microsoft.Practices.Prism.Events;
-using Shared;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,4 +1,4 @@
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Model.Shutter;
 using Extension.Elvotix.Localization;

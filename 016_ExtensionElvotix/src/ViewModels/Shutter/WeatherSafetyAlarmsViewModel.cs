@@ -2,7 +2,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Epos.Utils;
+using Extension.Elvotix.Utils;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Localization;
 using Extension.Elvotix.Model.Shutter;
@@ -10,6 +10,7 @@ using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using lanleLor.Utils;
+using BitUtils = Extension.Elvotix.Utils.BitUtils;
 
 namespace Extension.Elvotix.ViewModels.Shutter
 {

@@ -1,5 +1,5 @@
 using System;
-using Epos.Communication.Model.Parameters;
+using Extension.Elvotix.Communication.Model.Parameters;
 using Extension.Elvotix.Communication.Model.Handle;
 
 namespace Extension.Elvotix.Communication.Model.Parameters

@@ -2,7 +2,7 @@ namespace Extension.Elvotix.Communication.Services.Interfaces
 {
     using System.Collections.Generic;
 
-    using Epos.Communication.Services.Interfaces;
+    using Extension.Elvotix.Communication.Services.Interfaces;
 
     using Extension.Elvotix.Communication.Model;
 

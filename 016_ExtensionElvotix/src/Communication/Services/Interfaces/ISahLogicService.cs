@@ -3,8 +3,8 @@ namespace Extension.Elvotix.Communication.Services.Interfaces
     using System;
     using System.Collections.Generic;
 
-    using Epos.Communication.Responses.Parameters;
-    using Epos.Communication.Services.Interfaces;
+    using Extension.Elvotix.Communication.Responses.Parameters;
+    using Extension.Elvotix.Communication.Services.Interfaces;
 
     using Extension.Elvotix.Communication.Model;
 

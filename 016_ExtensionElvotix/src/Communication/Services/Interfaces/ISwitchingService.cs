@@ -2,8 +2,8 @@ namespace Extension.Elvotix.Communication.Services.Interfaces
 {
     using System.Collections.Generic;
 
-    using Epos.Communication.Services.Events;
-    using Epos.Communication.Services.Interfaces;
+    using Extension.Elvotix.Communication.Services.Events;
+    using Extension.Elvotix.Communication.Services.Interfaces;
 
     using Extension.Elvotix.Communication.Model;
     using Extension.Elvotix.Model;

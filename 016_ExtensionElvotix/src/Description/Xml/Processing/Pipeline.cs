@@ -36,6 +36,7 @@ namespace Extension.Elvotix.Description.Xml.Processing {
                 new Steps.ReadDeviceDescriptionFileStep(_xmlInfoProvider),
                 new Steps.ReadDependenciesInfoStep(_xmlInfoProvider, _operatorFactory, _operandFactory),
                 new Steps.ReadFunctionsInfoStep(_xmlInfoProvider, _externalDataProvider),
+                new Steps.ReadParametersInfoStep(_xmlInfoProvider, _externalDataProvider),
             };
 
             return elements;

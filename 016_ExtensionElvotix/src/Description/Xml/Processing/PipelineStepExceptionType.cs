@@ -9,5 +9,9 @@ namespace Extension.Elvotix.Description.Xml.Processing
         IncorrectFunctionsFileException,
         IncorrectFunctionFormatException,
         IncorrectFunctionIdException,
+        IncorrectChannelFileException,
+        IncorrectChannelIdException,
+        IncorrectParameterFileException,
+        IncorrectParameterIdException,
     }
 }

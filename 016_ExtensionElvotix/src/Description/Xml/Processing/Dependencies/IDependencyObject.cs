@@ -63,5 +63,8 @@ namespace Extension.Elvotix.Description.Xml.Processing.Dependencies
     {
         OperandType Type { get; }
         object Value { get; }
+        string Index { get; }
+        bool IsReferenced { get; }
+        void SetValue(object value);
     }
 }

@@ -16,6 +16,7 @@ namespace Extension.Elvotix.Description.Xml.Processing.Steps {
             try {
                 var functionsInfo = _externalDataProvider.ProvideFunctionInfos();
                 ReadFunctionData(deviceDescription, functionsInfo);
+                ReadPairingData(deviceDescription, _externalDataProvider.ProvidePairingInfos().ToList());
 
                 return deviceDescription;
             } catch (System.Exception ex) {
@@ -26,7 +27,7 @@ namespace Extension.Elvotix.Description.Xml.Processing.Steps {
 
         }
 
-        private void ReadFunctionData(DeviceDescription deviceDescription, IEnumerable<FunctionInfo> functionsInfo) {
+        private void ReadFunctionData(DeviceDescription deviceDescription, IEnumerable<Models.Info.FunctionInfo> functionsInfo) {
             foreach (var function in deviceDescription.Functions) {
                 var functionInfo = functionsInfo.FirstOrDefault(x => x.Id == function.Id);
 
@@ -37,5 +38,17 @@ namespace Extension.Elvotix.Description.Xml.Processing.Steps {
             }
         }
 
+    
+        /// <summary>
+        /// Gives each input and output of the functions its pairing info (handle, datapoint type).
+        /// </summary>
+        private void ReadPairingData(DeviceDescription deviceDescription, List<Models.Info.PairingInfo> pairingInfos) {
+            foreach (var function in deviceDescription.Functions) {
+                foreach (var input in function.Inputs ?? new List<Input>())
+                    input.PairingInfo = pairingInfos.FirstOrDefault(x => x.Id == input.PairingId);
+                foreach (var output in function.Outputs ?? new List<Output>())
+                    output.PairingInfo = pairingInfos.FirstOrDefault(x => x.Id == output.PairingId);
+            }
+        }
     }
 }

@@ -1,10 +1,11 @@
 using System;
+using Extension.Elvotix.Description.Models;
 
 namespace Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator
 {
-    internal interface IParameterResolver
+    public interface IParameterResolver
     {
-        String Resolve(string dependencyIndex);
+        object Resolve(IOperand operand, ushort channelIndex, DeviceDescription deviceDescription);
     }
 
     public interface IDependencyEvaluator

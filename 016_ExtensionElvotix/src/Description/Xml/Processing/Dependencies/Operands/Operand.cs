@@ -8,6 +8,18 @@ namespace Extension.Elvotix.Description.Xml.Processing.Dependencies.Operands
 
 		public string NodeName { get; set; }
 
+		/// <summary>
+		/// Index of the parameter whose value a referenced operand takes.
+		/// </summary>
+		public string Index { get; set; }
+
+		public bool IsReferenced => NodeName != null && NodeName.Contains("Parameter");
+
+		public void SetValue(object value)
+		{
+			Value = value;
+		}
+
 		public Operand()
 		{
 

@@ -13,7 +13,7 @@ namespace Extension.Elvotix.Description.Xml.Processing.Dependencies.Operands
 			{
 				NodeName = xmlReader.Name,
 				Type = DependencyObjectMapper.MapOperandName(xmlReader.Name),
-				Value = "5"
+				Index = xmlReader.GetAttribute("index")
 			};
 		}
 	}

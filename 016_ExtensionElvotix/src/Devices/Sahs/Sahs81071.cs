@@ -1,0 +1,28 @@
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
+using lanleLor.Base.Interfaces;
+using Extension.Elvotix.Communication.Services.Interfaces;
+using Extension.Elvotix.Xml.Interfaces;
+using Microsoft.Practices.Prism.Events;
+
+namespace Extension.Elvotix.Devices.Sahs
+{
+    public class Sahs81071 : SahsDevice
+    {
+        public static ushort DeviceTypeSahs = 41164;
+        public static byte NumberOfOutputsSahs = 8;
+        public static byte RatedCurrentSahs = 10;
+        public static string DeviceRangeSahs = "H";
+
+        public Sahs81071(ICommunicationController communicationController, IDeviceDescriptionProvider deviceDescriptionProvider,
+            IDependencyResolver dependencyResolver, IOperationCreator operationCreator, ISahDependencyChecker dependencyChecker,
+            ISahParameterServices parameterServices, IMenuItemsManager menuItemsManager, IMessageBoxService messageBoxService,
+            IHelpDisplayer helpDisplayer, IEventAggregator eventAggregator) : base(communicationController, DeviceTypeSahs,
+            NumberOfOutputsSahs, RatedCurrentSahs, DeviceRangeSahs, deviceDescriptionProvider, dependencyResolver,
+            operationCreator, dependencyChecker, parameterServices, menuItemsManager, messageBoxService, helpDisplayer, eventAggregator)
+        {
+            Capabilities.HasShutterFunction = true;
+        }
+    }
+}

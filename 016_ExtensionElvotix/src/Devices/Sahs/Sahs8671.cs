@@ -1,0 +1,28 @@
+using Extension.Elvotix.Communication.Requests;
+using Extension.Elvotix.Interfaces;
+using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
+using lanleLor.Base.Interfaces;
+using Extension.Elvotix.Communication.Services.Interfaces;
+using Extension.Elvotix.Xml.Interfaces;
+using Microsoft.Practices.Prism.Events;
+
+namespace Extension.Elvotix.Devices.Sahs
+{
+    public class Sahs8671 : SahsDevice
+    {
+        public static ushort DeviceTypeSahs = 41167;
+        public static byte NumberOfOutputsSahs = 8;
+        public static byte RatedCurrentSahs = 6;
+        public static string DeviceRangeSahs = "H";
+
+        public Sahs8671(ICommunicationController communicationController, IDeviceDescriptionProvider deviceDescriptionProvider,
+            IDependencyResolver dependencyResolver, IOperationCreator operationCreator, ISahDependencyChecker dependencyChecker,
+            ISahParameterServices parameterServices, IMenuItemsManager menuItemsManager, IMessageBoxService messageBoxService,
+            IHelpDisplayer helpDisplayer, IEventAggregator eventAggregator) : base(communicationController, DeviceTypeSahs,
+            NumberOfOutputsSahs, RatedCurrentSahs, DeviceRangeSahs, deviceDescriptionProvider, dependencyResolver,
+            operationCreator, dependencyChecker, parameterServices, menuItemsManager, messageBoxService, helpDisplayer, eventAggregator)
+        {
+            Capabilities.HasShutterFunction = true;
+        }
+    }
+}
