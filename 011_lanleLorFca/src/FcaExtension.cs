@@ -1,9 +1,10 @@
 /*
  * Serves as the shared base for the fan-coil actuator extensions: it builds the device description
- * every variant starts from and hands the container module to the host. Three static generators
- * are built in dependency order (descriptor, then names generator, then properties generator) and
- * are shared by all instances. Each constructor appends the generated per-channel properties and
- * the embedded knxml description to DeviceInfo, then sets the ordinary and Jaeger product ranges.
+ * every variant starts from and hands the container module for the variant's device TDev to the
+ * host. Three static generators are built in dependency order (descriptor, then names generator,
+ * then properties generator) and are shared by all instances of a variant. Each constructor
+ * appends the generated per-channel properties and the embedded knxml description to DeviceInfo,
+ * then sets the ordinary and Jaeger product ranges.
  * The variant subclasses overwrite the type and name afterwards.
  */
 namespace lanleLor.Fca
@@ -16,7 +17,9 @@ namespace lanleLor.Fca
   using lanleLor.Base;
   using lanleLor.Base.Interfaces;
   using lanleLor.Base.Interfaces.Communication;
+  using lanleLor.Communication.Operations;
   using lanleLor.Fca.Communication.AccessModes;
+  using lanleLor.Fca.Devices;
   using lanleLor.Fca.IoC;
   using lanleLor.Fca.Model;
   using lanleLor.Fca.Model.Properties;
@@ -24,7 +27,8 @@ namespace lanleLor.Fca
   using lanleLor.GUI.Utils;
   using Microsoft.Practices.Prism.Events;
 
-  public abstract class FcaExtension : AnalogDeviceExtensionBase<IFcaModel, FcaExtensionViewModel, FcaDeviceDescriptor>
+  public abstract class FcaExtension<TDev> : AnalogDeviceExtensionBase<IFcaDevice, FcaExtensionViewModel<TDev>, FcaDeviceDescriptor>
+    where TDev : IFcaDevice
   {
     private static readonly FcaDeviceDescriptor DeviceDescriptor = new FcaDeviceDescriptor();
 
@@ -67,7 +71,7 @@ namespace lanleLor.Fca
       this.DeviceInfo.Append(PropertiesGenerator.GetFanAdditionalDataProperties());
       this.DeviceInfo.Append(PropertiesGenerator.GetReadChannelPrioritiesProperties());
       this.DeviceInfo.Append(
-        DeviceInfoExtension.LoadDeviceInfo("lanleLor.Fca.Fca.knxml", typeof(FcaExtension)));
+        DeviceInfoExtension.LoadDeviceInfo("lanleLor.Fca.Fca.knxml", typeof(FcaExtension<TDev>)));
 
       this.DeviceBrandingData.IsJaegerSupported = true;
       // Both ranges list the four variants in the same order, and each position matches the
@@ -96,20 +100,28 @@ namespace lanleLor.Fca
     {
       // Any exception from reading or parsing the application version, such as a malformed string,
       // falls back to version 0.1, so the provider itself never throws.
-      Func<Version> applicationVersionProvider = () =>
+      Func<System.Version> applicationVersionProvider = () =>
         {
           try
           {
-            return new Version(this.GetApplicationVersion());
+            return new System.Version(this.GetApplicationVersion());
           }
           catch (Exception)
           {
-            return new Version("0.1");
+            return new System.Version("0.1");
           }
         };
-      // The provider is passed unevaluated; FcaModule calls it each time Autofac activates an
-      // FcaModel.
-      return new FcaModule(this.DeviceInfo, applicationVersionProvider);
+      // The provider is passed unevaluated; FcaModule calls it each time Autofac activates a
+      // device.
+      return new FcaModule<TDev>(this.DeviceInfo, applicationVersionProvider);
+    }
+
+    public override IEnumerable<IOperationRequest> GetOperationRequestsToBeExecutedAfterConnecting()
+    {
+      // The device of this lifetime scope reads the channel configurations its view model builds
+      // the tabs from.
+      var device = this.LifetimeScope.Resolve<IFcaDevice>();
+      return device.CreateOperationsToReadInitially().Select(op => new OperationRequest(op));
     }
 
     public override IEnumerable<IOperationRequest> GetRefreshableOperationsToLoadedInitially()

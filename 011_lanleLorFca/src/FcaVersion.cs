@@ -8,8 +8,9 @@
 namespace lanleLor.Fca
 {
   using lanleLor.Base.Interfaces;
+  using lanleLor.Fca.Devices;
 
-  public class Fca1112Extension : FcaExtension
+  public class Fca1112Extension : FcaExtension<Fca1112Device>
   {
     /// <summary>
     /// Written into DeviceInfo.DeviceType by the constructor, and each variant carries its own
@@ -36,11 +37,11 @@ namespace lanleLor.Fca
       this.SimulatedDevice = this.LoadSimulatedDevice("lanleLor.Fca.Simulation.Fca1112.sim");
       // Initialize must follow the load because it works on the loaded instance, and it receives
       // the DeviceInfo completed by both constructors.
-      this.SimulatedDevice.Initialize(this.DeviceInfo, this.Branding);
+      this.SimulatedDevice.Initialize(this.DeviceInfo, this.Branding, this);
     }
   }
 
-  public class Fca1122Extension : FcaExtension
+  public class Fca1122Extension : FcaExtension<Fca1122Device>
   {
     internal const ushort DeviceType = 41120;
 
@@ -56,11 +57,11 @@ namespace lanleLor.Fca
     public override void OnCreate()
     {
       this.SimulatedDevice = this.LoadSimulatedDevice("lanleLor.Fca.Simulation.Fca1122.sim");
-      this.SimulatedDevice.Initialize(this.DeviceInfo, this.Branding);
+      this.SimulatedDevice.Initialize(this.DeviceInfo, this.Branding, this);
     }
   }
 
-  public class Fca1212Extension : FcaExtension
+  public class Fca1212Extension : FcaExtension<Fca1212Device>
   {
     internal const ushort DeviceType = 41121;
 
@@ -76,11 +77,11 @@ namespace lanleLor.Fca
     public override void OnCreate()
     {
       this.SimulatedDevice = this.LoadSimulatedDevice("lanleLor.Fca.Simulation.Fca1212.sim");
-      this.SimulatedDevice.Initialize(this.DeviceInfo, this.Branding);
+      this.SimulatedDevice.Initialize(this.DeviceInfo, this.Branding, this);
     }
   }
 
-  public class Fca1222Extension : FcaExtension
+  public class Fca1222Extension : FcaExtension<Fca1222Device>
   {
     internal const ushort DeviceType = 41122;
 
@@ -96,7 +97,7 @@ namespace lanleLor.Fca
     public override void OnCreate()
     {
       this.SimulatedDevice = this.LoadSimulatedDevice("lanleLor.Fca.Simulation.Fca1222.sim");
-      this.SimulatedDevice.Initialize(this.DeviceInfo, this.Branding);
+      this.SimulatedDevice.Initialize(this.DeviceInfo, this.Branding, this);
     }
   }
 }

@@ -69,7 +69,9 @@ namespace lanleLor.AnalogDevice
     {
         WESA11,
         WESA21,
-        WESA31
+        WESA31,
+        ADST_WESA,
+        CombinedRainWind
     };
 
     public static class AnalogDeviceConsts
@@ -91,7 +93,8 @@ namespace lanleLor.AnalogDevice
     public enum AnalogError
     {
         Ok,
-        Error
+        Error,
+        FALSE = Ok
     };
 
     public enum AnalogFactorOutputValue
@@ -122,7 +125,9 @@ namespace lanleLor.AnalogDevice
         Invalid,
         Roughly,
         GPS2D,
-        GPS3D
+        GPS3D,
+        GPSRTKBase,
+        GPSDataUnavalable = Invalid
     };
 
     public enum AnalogInputFilterType
@@ -170,7 +175,9 @@ namespace lanleLor.AnalogDevice
     public enum AnalogNoYes
     {
         No,
-        Yes
+        Yes,
+        NotUsed = No,
+        Used = Yes
     };
 
     public enum AnalogObjectDataType
@@ -383,6 +390,7 @@ namespace lanleLor.AnalogDevice
     {
         UTC,
         NormalTime,
-        DaylightSavingTime
+        DaylightSavingTime,
+        MEZ_MESZ
     }
 }

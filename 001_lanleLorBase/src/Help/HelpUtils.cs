@@ -89,7 +89,7 @@ namespace lanleLor.Base.Help
         {
             try
             {
-                return assembly.GetManifestResourceInfo(name) != null;
+                return assembly.GetManifestResourceNames().Contains(name);
             }
             catch (NotSupportedException)
             {

@@ -7,7 +7,7 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.Commands;
 using lanleLor.Communication.Interfaces;
 using lanleLor.Communication.Operations;
-using lanleLor.CommunicationModel;
+using lanleLor.Communication;
 using DeviceInfoProperty = lanleLor.Base.DeviceInfoProperty;
 using OperationRequest = lanleLor.Communication.Operations.OperationRequest;
 
@@ -54,7 +54,7 @@ namespace lanleLor.Fca.Communication
         {       
             // The element count is taken from the payload, so a three-byte command yields a
             // property with Elements 3.
-            var writeOp = new WriteOnlyOperation(new OperationRequest(CreateExecuteCommandProperty(objectIdx, (byte)data.Length), data));
+            var writeOp = new WriteOnlyOperation(new OperationRequest(CreateExecuteCommandProperty(objectIdx, (byte)data.Length), data), null);
             CommunicationService.ExecuteOperation(writeOp);
         }
     }

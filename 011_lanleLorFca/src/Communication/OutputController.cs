@@ -10,7 +10,7 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.Commands;
 using lanleLor.Communication.Interfaces;
 using lanleLor.Communication.Operations;
-using lanleLor.CommunicationModel;
+using lanleLor.Communication;
 using lanleLor.Fca.Communication.Operations;
 using lanleLor.Fca.Model;
 using lanleLor.Base;

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Knx.Falcon;
+using Knx.Bus.Common;
 using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.AnalogDevice.EventArgs;
 using lanleLor.AnalogDevice.Interfaces;
 using lanleLor.AnalogDevice.Model;
-using lanleLor.AnalogDevice.Model.Loader;
 using lanleLor.AnalogDevice.Services;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
@@ -66,7 +65,7 @@ namespace lanleLor.Fca.Devices
             return Builder
                 .WriteProperty(0xCC, DeviceDescriptor.ValveDevicesObjectIndex, new[] {valveIndex})
                 .ReadProperty(0xCD, DeviceDescriptor.ValveDevicesObjectIndex, 0x35)
-                .BuildOperation(Operation.Channel_read.Render(valveIndex), null,
+                .BuildOperation(Operation.ReadValveConfiguration.Render(valveIndex), null,
                     data => _valvesConfigurations.Add(new FcaValveDeviceChannelConfiguration(data)));
         }
 
@@ -75,7 +74,7 @@ namespace lanleLor.Fca.Devices
             return Builder
                 .WriteProperty(0xC8, DeviceDescriptor.OutputDevicesObjectIndex, new[] {outputIndex})
                 .ReadProperty(0xCB, DeviceDescriptor.OutputDevicesObjectIndex, 0x0A)
-                .BuildOperation(Operation.OutChannel_read.Render(outputIndex), null,
+                .BuildOperation(Operation.ReadOutputConfiguration.Render(outputIndex), null,
                     data => _outputChannelConfigurations.Add(new OutputChannelConfiguration(data)));
         }
 
@@ -84,7 +83,7 @@ namespace lanleLor.Fca.Devices
             return Builder
                 .WriteProperty(0xC8, DeviceDescriptor.FanDevicesObjectIndex, new[] {fanIndex})
                 .ReadProperty(0xCB, DeviceDescriptor.FanDevicesObjectIndex, 0x1C)
-                .BuildOperation(Operation.FanChannel_read.Render(fanIndex), null,
+                .BuildOperation(Operation.ReadFanConfiguration.Render(fanIndex), null,
                     data => _fanChannelConfigurations.Add(new FanChannelConfiguration(data)));
         }
 
@@ -93,7 +92,7 @@ namespace lanleLor.Fca.Devices
             return Builder
                 .WriteProperty(0xCC, DeviceDescriptor.BinaryInputsObjectIndex, new[] {inputIndex})
                 .ReadProperty(0xCD, DeviceDescriptor.BinaryInputsObjectIndex, 0x17)
-                .BuildOperation(Operation.Input_BinaryChannel_read.Render(inputIndex), null,
+                .BuildOperation(Operation.ReadBinaryInputConfiguration.Render(inputIndex), null,
                     data => _inputChannelConfigurations.Add(new FcaBinaryInputChannelConfiguration(data)));
         }
 
@@ -130,7 +129,7 @@ namespace lanleLor.Fca.Devices
                             FcaBinaryInputsReadCfgOverview = new FcaBinaryInputsReadCfgOverview(data);
                         }
                     })
-                .BuildOperation(Operation.Reading_Binary_CFG_Overview.Render()));
+                .BuildOperation(Operation.ReadConfigBinaryInputs.Render()));
 
             return result;
         }
@@ -189,7 +188,7 @@ namespace lanleLor.Fca.Devices
 
         public ushort DeviceType { get; }
 
-        public Version? ApplicationVersion { get; set; }
+        public System.Version? ApplicationVersion { get; set; }
 
         protected IOperation CreateReadAnalogInputConfigurationOperation(byte inputIndex)
         {
@@ -197,7 +196,7 @@ namespace lanleLor.Fca.Devices
                 .WriteProperty(0xCC, DeviceDescriptor.AnalogInputsObjectIndex,
                     new[] {AnalogDevice.Utils.EncodeInputChannelAndThresholdNumber(inputIndex, 0)})
                 .ReadProperty(0xCD, DeviceDescriptor.AnalogInputsObjectIndex, 0x0C)
-                .BuildOperation(Operation.AnalogInput_read.Render(inputIndex), null,
+                .BuildOperation(Operation.ReadAnalogInputConfiguration.Render(inputIndex), null,
                     data => AnalogInputConfigurationsInternal.Add(new AnalogInputChannelConfiguration(data)));
         }
 
@@ -208,7 +207,7 @@ namespace lanleLor.Fca.Devices
                 .WriteProperty(0xCC, DeviceDescriptor.ThresholdsConfigurationObjectIndex,
                     new[] {AnalogDevice.Utils.EncodeInputChannelAndThresholdNumber(channelIndex, thresholdNumber)})
                 .ReadProperty(0xCE, DeviceDescriptor.ThresholdsConfigurationObjectIndex, 0x20)
-                .BuildOperation(Operation.Threshold_read.Render(channelIndex, thresholdNumber), null, data =>
+                .BuildOperation(Operation.ReadThresholdConfiguration.Render(channelIndex, thresholdNumber), null, data =>
                     AnalogInputConfigurationsInternal.ElementAt(channelIndex).ThresholdConfigurations[
                             thresholdNumber] =
                         new ThresholdConfiguration(data));
@@ -219,7 +218,7 @@ namespace lanleLor.Fca.Devices
             var lockOutputOperation = Builder
                 .WriteProperty(0xC8, DeviceDescriptor.OutputDevicesObjectIndex,
                     new[] {outputIndex, CmdOutLock, LockOutputCommandData})
-                .BuildOperation(Operation.LockOutput_write.Render(outputIndex));
+                .BuildOperation(Operation.LockOutput.Render(outputIndex));
 
             CommunicationController.ScheduleOperationForImmediateExecution(lockOutputOperation);
         }
@@ -229,7 +228,7 @@ namespace lanleLor.Fca.Devices
             var releaseOutputOperation = Builder
                 .WriteProperty(0xC8, DeviceDescriptor.OutputDevicesObjectIndex,
                     new[] {outputIndex, CmdOutLock, ReleaseOutputCommandData})
-                .BuildOperation(Operation.ReleaseOutput_write.Render(outputIndex));
+                .BuildOperation(Operation.ReleaseOutput.Render(outputIndex));
 
             CommunicationController.ScheduleOperationForImmediateExecution(releaseOutputOperation);
         }
@@ -239,7 +238,7 @@ namespace lanleLor.Fca.Devices
             var toggleContactOperation = Builder
                 .WriteProperty(0xC8, DeviceDescriptor.OutputDevicesObjectIndex,
                     new[] {outputIndex, CmdOutLock, ToggleContanctCommandData})
-                .BuildOperation(Operation.ToggleContact_write.Render(outputIndex));
+                .BuildOperation(Operation.ToggleOutput.Render(outputIndex));
 
             CommunicationController.ScheduleOperationForImmediateExecution(toggleContactOperation);
         }
@@ -252,7 +251,7 @@ namespace lanleLor.Fca.Devices
                     new[] {outputIndex, CmdOutLock, LockOutputCommandData})
                 .WriteProperty(0xC8, DeviceDescriptor.OutputDevicesObjectIndex,
                     new[] {outputIndex, CmdOutSwitch, OpenContactCommandData})
-                .BuildOperation(Operation.OpenContact_write.Render(outputIndex));
+                .BuildOperation(Operation.OpenOutput.Render(outputIndex));
 
             CommunicationController.ScheduleOperationForImmediateExecution(openContactOperation);
         }
@@ -265,7 +264,7 @@ namespace lanleLor.Fca.Devices
                     new[] {outputIndex, CmdOutLock, LockOutputCommandData})
                 .WriteProperty(0xC8, DeviceDescriptor.OutputDevicesObjectIndex,
                     new[] {outputIndex, CmdOutSwitch, CloseContactCommandData})
-                .BuildOperation(Operation.CloseContact_write.Render(outputIndex));
+                .BuildOperation(Operation.CloseOutput.Render(outputIndex));
 
             CommunicationController.ScheduleOperationForImmediateExecution(closeContactOperation);
         }
@@ -275,8 +274,8 @@ namespace lanleLor.Fca.Devices
             var valveDeviceValveNumber = AnalogDevice.Utils.EncodeInputChannelAndThresholdNumber(channelIndex, 0);
             var arrayList = new List<byte>(new byte[] {0x32, 0x0B, valveDeviceValveNumber, 0x02, value});
             var setValveOperation = Builder
-                .WriteProperty(0xCA, DeviceDescriptor.ValveDevicesObjectIndex, arrayList.ToArray(), count: 1)
-                .BuildOperation(Operation.SetValve_write.Render(channelIndex));
+                .WriteProperty(0xCA, DeviceDescriptor.ValveDevicesObjectIndex, arrayList.ToArray())
+                .BuildOperation(Operation.SetValveValue.Render(channelIndex));
 
             CommunicationController.ScheduleOperationForImmediateExecution(setValveOperation);
         }
@@ -287,8 +286,8 @@ namespace lanleLor.Fca.Devices
             var valveDeviceValveNumber = AnalogDevice.Utils.EncodeInputChannelAndThresholdNumber(channelIndex, 0);
             var arrayList = new List<byte>(new byte[] {0x32, 0x0B, valveDeviceValveNumber, 0x00});
             var setValveOperation = Builder
-                .WriteProperty(0xCA, DeviceDescriptor.ValveDevicesObjectIndex, arrayList.ToArray(), count: 1)
-                .BuildOperation(Operation.ResetValve_write.Render(channelIndex));
+                .WriteProperty(0xCA, DeviceDescriptor.ValveDevicesObjectIndex, arrayList.ToArray())
+                .BuildOperation(Operation.ResetValveValue.Render(channelIndex));
 
             CommunicationController.ScheduleOperationForImmediateExecution(setValveOperation);
         }
@@ -297,7 +296,7 @@ namespace lanleLor.Fca.Devices
         {
             var operation = Builder.WriteProperty(0xC8, DeviceDescriptor.OutputDevicesObjectIndex, new[] {outputIndex})
                 .ReadProperty(0xCA, DeviceDescriptor.OutputDevicesObjectIndex, 0x03)
-                .BuildOperation(Operation.OutChannelCmd_read.Render(outputIndex), null,
+                .BuildOperation(Operation.ReadOutputStatus.Render(outputIndex), null,
                     data => OutputChannelDataUpdatedEvent?.Invoke(
                         this,
                         new EventArgs<FcaOutputData>(new FcaOutputData(data))
@@ -312,7 +311,7 @@ namespace lanleLor.Fca.Devices
             var operation = Builder
                 .WriteProperty(0xC9, DeviceDescriptor.BinaryInputsObjectIndex, new byte[] {0x0F, inputIndex})
                 .ReadProperty(0xC9, DeviceDescriptor.BinaryInputsObjectIndex, 0x04)
-                .BuildOperation(Operation.BinaryChConnection_read.Render(inputIndex), null,
+                .BuildOperation(Operation.ReadBinaryInputStatus.Render(inputIndex), null,
                     data => BinaryInputChannelDataUpdatedEvent?.Invoke(
                         this,
                         new EventArgs<FcaBinaryInputData>(new FcaBinaryInputData(data))
@@ -327,7 +326,7 @@ namespace lanleLor.Fca.Devices
             var operation = Builder
                 .WriteProperty(0xC8, DeviceDescriptor.FanDevicesObjectIndex, new[] {outputIndex})
                 .ReadProperty(0xCA, DeviceDescriptor.FanDevicesObjectIndex, 0x06)
-                .BuildOperation(Operation.FanRegState_read.Render(outputIndex), null,
+                .BuildOperation(Operation.ReadFanStatus.Render(outputIndex), null,
                     data => FanDataEvent?.Invoke(
                         this,
                         new EventArgs<FcaFanData>(new FcaFanData(data))
@@ -342,7 +341,7 @@ namespace lanleLor.Fca.Devices
             var operation = Builder
                 .WriteProperty(0xC9, DeviceDescriptor.ValveDevicesObjectIndex, new byte[] {0x0F, outputIndex})
                 .ReadProperty(0xC9, DeviceDescriptor.ValveDevicesObjectIndex, 0x04)
-                .BuildOperation(Operation.ValvSta_read.Render(outputIndex), null,
+                .BuildOperation(Operation.ReadValveStatus.Render(outputIndex), null,
                     data => ValveChannelDataUpdatedEvent?.Invoke(
                         this,
                         new EventArgs<FcaValveData>(new FcaValveData(data))
@@ -351,7 +350,7 @@ namespace lanleLor.Fca.Devices
             var priorityOperation = Builder
                 .WriteProperty(0xC9, DeviceDescriptor.ValveDevicesObjectIndex, new byte[] {0x10, outputIndex})
                 .ReadProperty(0xC9, DeviceDescriptor.ValveDevicesObjectIndex, 0x03)
-                .BuildOperation(Operation.ValvPri_read.Render(outputIndex), null,
+                .BuildOperation(Operation.ReadChannelPriorities.Render(outputIndex), null,
                     data => ChannelPrioritiesUpdatedEvent?.Invoke(
                         this,
                         new EventArgs<ChannelPriorities>(new ChannelPriorities(data))

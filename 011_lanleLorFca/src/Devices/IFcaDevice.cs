@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using lanleLor.AnalogDevice.Communication.Parsers;
-using lanleLor.AnalogDevice.Device;
 using lanleLor.AnalogDevice.EventArgs;
 using lanleLor.Base.Device;
 using lanleLor.Fca.Data;

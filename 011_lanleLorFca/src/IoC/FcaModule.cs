@@ -1,9 +1,9 @@
 /*
  * Registers the fan-coil services in Autofac on top of the analog-device base registrations. Value
- * setters, decoder, controllers, model, view model, filter and names generator live once per
+ * setters, decoder, controllers, device, view model, filter and names generator live once per
  * lifetime scope. The two operation factories are singletons sharing the IOperationFactory
- * interface. Each FcaModel receives its ApplicationVersion from the provider that FcaExtension
- * supplies.
+ * interface. The device TDev serves IFcaDevice and the view model of its type; each device
+ * receives its ApplicationVersion from the provider that FcaExtension supplies.
  */
 using System;
 using Autofac;
@@ -14,6 +14,7 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Fca.Communication;
 using lanleLor.Fca.Communication.Factories;
+using lanleLor.Fca.Devices;
 using lanleLor.Fca.Model;
 using lanleLor.Fca.Model.Configuration;
 using lanleLor.Fca.Model.Properties;
@@ -21,11 +22,11 @@ using lanleLor.Fca.ViewModels;
 
 namespace lanleLor.Fca.IoC
 {
-  public class FcaModule : lanleLor.AnalogDevice.IoC.AnalogDeviceModuleBase<FcaDeviceDescriptor>
+  public class FcaModule<TDev> : lanleLor.AnalogDevice.IoC.AnalogDeviceModuleBase<FcaDeviceDescriptor> where TDev : IFcaDevice
   {
-    private readonly Func<Version> _applicationVersionProvider;
+    private readonly Func<System.Version> _applicationVersionProvider;
 
-    public FcaModule(DeviceInfo deviceInfo, Func<Version> applicationVersionProvider)
+    public FcaModule(DeviceInfo deviceInfo, Func<System.Version> applicationVersionProvider)
       : base(deviceInfo)
     {
       _applicationVersionProvider = applicationVersionProvider;
@@ -50,7 +51,7 @@ namespace lanleLor.Fca.IoC
       builder.RegisterType<FanAccessOperationsFactory>().As<IOperationFactory>().SingleInstance();
       builder.RegisterType<OutputAccessOperationsFactory>().As<IOperationFactory>().SingleInstance();
 
-      builder.RegisterType<FcaModel>().As<IFcaModel>().As<IAnalogDeviceModel>().OnActivated(
+      builder.RegisterType<TDev>().AsSelf().As<IFcaDevice>().OnActivated(
         (ae) =>
           {
             // The provider is invoked on every activation, which means once per lifetime scope; a
@@ -58,7 +59,7 @@ namespace lanleLor.Fca.IoC
             ae.Instance.ApplicationVersion = this._applicationVersionProvider();
           }).InstancePerLifetimeScope();
 
-      builder.RegisterType<FcaExtensionViewModel>().InstancePerLifetimeScope();
+      builder.RegisterType<FcaExtensionViewModel<TDev>>().InstancePerLifetimeScope();
 
       builder.RegisterType<FcaPropertiesFilter>().As<IFcaPropertiesFilter>().InstancePerLifetimeScope();
       builder.RegisterType<FcaPropertiesNamesGenerator>().As<IFcaPropertiesNamesGenerator>().InstancePerLifetimeScope();

@@ -19,7 +19,7 @@ namespace lanleLor.Fca.Model
             var data = new List<byte> { 50, 10, channelIndex, 2, value };
 
             var operation = new OperationBasedBuilder()
-                .WriteProperty(202, AnalogDeviceDescriptor.BinaryInputsObjectIndex, data.ToArray(), Knx.Falcon.PropertyDataType.UnsignedChar)
+                .WriteProperty(202, AnalogDeviceDescriptor.BinaryInputsObjectIndex, data.ToArray(), Knx.Bus.Common.PropertyDataType.UnsignedChar)
                 .BuildOperation($"Ch{channelIndex}WriteValue");
 
             CommunicationController.ScheduleOperationForImmediateExecution(operation);
@@ -30,7 +30,7 @@ namespace lanleLor.Fca.Model
             var data = new List<byte> { 50, 10, channelIndex, 0 };
 
             var operation = new OperationBasedBuilder()
-                .WriteProperty(202, AnalogDeviceDescriptor.BinaryInputsObjectIndex, data.ToArray(), Knx.Falcon.PropertyDataType.UnsignedChar)
+                .WriteProperty(202, AnalogDeviceDescriptor.BinaryInputsObjectIndex, data.ToArray(), Knx.Bus.Common.PropertyDataType.UnsignedChar)
                 .BuildOperation($"Ch{channelIndex}ResetValue");
 
             CommunicationController.ScheduleOperationForImmediateExecution(operation);

@@ -24,16 +24,15 @@ namespace lanleLor.Fca.Model
       : base(
         conversionService,
         communicationControllerService.ControllerInstance,
-        analogDeviceDescriptor,
-        fcaDeviceInfoPropertiesGenerator)
+        analogDeviceDescriptor)
     {
     }
 
     public void SetValue(byte channelIndex, object value, byte objectIdx)
     {
       // The value is unboxed directly to byte, so anything other than a boxed byte (an int, for
-      // example) throws InvalidCastException; the access type is always SetRead.
-      this.SetValue(channelIndex, (byte)value, AccessType.SetRead, objectIdx);
+      // example) throws InvalidCastException; the access type is always exclusive access.
+      this.SetValue(channelIndex, (byte)value, AccessType.ExclusiveAccess, objectIdx);
     }
 
     public void ResetValue(byte channelIndex, byte objectIdx)

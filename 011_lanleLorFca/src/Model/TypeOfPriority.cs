@@ -4,6 +4,7 @@ namespace lanleLor.Fca.Model
     {
         NotActive,
         Locked,
-        ForcedValue
+        ForcedValue,
+        ValveIsPutIntoDefinedCondition
     }
 }

@@ -122,7 +122,7 @@ public abstract class FcaExtensionViewModel : AnalogDeviceViewModelBase<IFcaDevi
             {
                 viewModels.Add(new Fans.FanViewModel(Device.FanChannelConfigurations.ElementAt(outputChannelConfig.ChannelNumber), Device, helpDisplayer));
             }
-            else if (outputChannelConfig.ChannelDefinition != Communication.FanOrOutputChannelDefinition.NotUsed)
+            else if (outputChannelConfig.ChannelDefinition != Communication.FanOrOutputChannelDefinition.Unused)
             {
                 if(Device.FanChannelConfigurations.Any(fcc => fcc.ChannelNumber == channelNumber))
                 {

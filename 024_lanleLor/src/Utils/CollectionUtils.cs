@@ -35,6 +35,27 @@ namespace lanleLor.Utils
         }
 
         /// <summary>
+        /// Consecutive chunks of the given size, the last one shorter when the items do not fill
+        /// it: 11 items in chunks of 9 give 9 and 2.
+        /// </summary>
+        public static IEnumerable<IEnumerable<T>> Partition<T>(this IEnumerable<T> items, int size)
+        {
+            var chunk = new List<T>(size);
+            foreach (var item in items)
+            {
+                chunk.Add(item);
+                if (chunk.Count == size)
+                {
+                    yield return chunk;
+                    chunk = new List<T>(size);
+                }
+            }
+
+            if (chunk.Count > 0)
+                yield return chunk;
+        }
+
+        /// <summary>
         /// Stores the value under the key, replacing the value the key had.
         /// </summary>
         public static void AddOrReplace<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)

@@ -1,9 +1,7 @@
 /*
- * Writes count bytes of data to a property of the device. The offset selects the channel of a
- * channel property.
+ * Writes data to a property of the device: count elements, which the data holds whole (an element
+ * may be several bytes long). The offset selects the channel of a channel property.
  */
-using System;
-using System.Linq;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
 
@@ -17,7 +15,7 @@ namespace lanleLor.Communication.Commands
             : base(deviceAccess, deviceInfoProperty)
         {
             Offset = offset;
-            _data = data.Take(Math.Min(count, data.Length)).ToArray();
+            _data = data;
             Value = _data;
         }
 

@@ -11,7 +11,7 @@ namespace lanleLor.Communication.Operations
 {
     public class DirectReadOperation : PropertyOperationBase
     {
-        public DirectReadOperation(IOperationRequest operationRequest, DeviceInfo deviceInfo, ITimeDrivenCommandQueue<ICommunicationCommand> commandQueue)
+        public DirectReadOperation(IOperationRequest operationRequest, DeviceInfo deviceInfo, ITimeDrivenCommandQueue<ICommunicationCommand> commandQueue = null)
             : base(operationRequest, deviceInfo, commandQueue)
         {
         }

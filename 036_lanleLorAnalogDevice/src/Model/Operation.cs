@@ -35,6 +35,8 @@ namespace lanleLor.AnalogDevice.Model
         ReadDateTime,
         ReadGeoPosition,
         ReadConfigurationPointCurrentData,
-        ReadShortId
+        ReadShortId,
+        ReadConfigThresholds,
+        ReadConfigInputValue
     }
 }

@@ -45,8 +45,28 @@ namespace lanleLor.AnalogDevice.Model
         [Description("Ni100 TK5000")] NickelResistanceThermometerNi100Tk5000 = 40,
         [Description("Ni1000 TK5000")] NickelResistanceThermometerNi1000Tk5000 = 41,
         [Description("Floating point interrogation")] FloatingPointInterrogation = 42,
+
+        [Description("Binary input")] InputBinary = 43,
+        [Description("Temperature")] InputTemperature = 44,
+        [Description("Temperature (humidity)")] InputTemperatureHum = 45,
+        [Description("Temperature (resistance)")] InputTemperatureOhm = 46,
+        [Description("Temperature (relative humidity)")] InputTemperatureRh = 47,
+        [Description("Temperature (NTC)")] InputTemperatureNtc = 48,
+        [Description("Temperature sensor 21")] B3_DSGVA9_21 = 49,
+        [Description("Temperature sensor 22")] B3_DSGVA9_22 = 50,
+        [Description("Temperature sensor 23")] B3_DSGVA9_23 = 51,
+        [Description("Temperature sensor 24")] B3_DSGVA9_24 = 52,
+        [Description("Temperature sensor 25")] B3_DSGVA9_25 = 53,
+        [Description("Border 48 V UG / 230 V AC")] BORDERS48UG230VAC = 54,
         Pt100 = PlatinumResistanceThermometerPt100,
-        Pt1000 = PlatinumResistanceThermometerPt1000
+        Pt1000 = PlatinumResistanceThermometerPt1000,
+
+        [Description("Current")] Current = 55,
+        [Description("Voltage")] Voltage = 56,
+        [Description("Resistance PTC")] Resistance_PTC = 57,
+        [Description("Resistance NTC")] Resistance_NTC = 58,
+        Pt_1000 = Pt1000_2Conductor_1000_50_150,
+        FloatingPoint = FloatingPointInterrogation
     };
 
     public enum ThresholdPosition

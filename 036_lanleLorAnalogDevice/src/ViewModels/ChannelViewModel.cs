@@ -9,6 +9,7 @@ using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.AnalogDevice.Localization;
 using lanleLor.AnalogDevice.Model;
 using lanleLor.Base.ViewModels;
+using System.Linq;
 using System.Windows;
 
 namespace lanleLor.AnalogDevice.ViewModels
@@ -167,6 +168,20 @@ namespace lanleLor.AnalogDevice.ViewModels
         {
             SensorErrorVisibility = Visibility.Visible;
             InfoVisibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// For model-based devices: the channel's configuration is taken from the model, and the
+        /// model stands as the device through an AnalogDeviceModelAdapter.
+        /// </summary>
+        public ChannelWithThresholdsWithBorderViewModel(ThresholdLabels thresholdLabels, byte channelNumber, string caption, string valueName, IAnalogDeviceModel deviceModel, Services.ServicesPack servicesPack, string unit = "")
+            : this(deviceModel.ChannelsConfigurations.ElementAt(channelNumber), thresholdLabels, caption, valueName, new AnalogDeviceModelAdapter(deviceModel, servicesPack), unit)
+        {
+        }
+
+        public ChannelWithThresholdsWithBorderViewModel(byte channelNumber, string caption, Services.ServicesPack servicesPack, IAnalogDeviceModel deviceModel)
+            : this(deviceModel.ChannelsConfigurations.ElementAt(channelNumber), caption, new AnalogDeviceModelAdapter(deviceModel, servicesPack))
+        {
         }
 
         /// <summary>

@@ -3,6 +3,7 @@
  * configuration and device to the base constructor.
  */
 using lanleLor.AnalogDevice.Communication.Parsers;
+using System.Linq;
 using lanleLor.AnalogDevice.Model;
 
 namespace lanleLor.AnalogDevice.ViewModels
@@ -16,6 +17,16 @@ namespace lanleLor.AnalogDevice.ViewModels
             : base(channelConfiguration, device)
         {
 
+        }
+
+        /// <summary>
+        /// For model-based devices: the channel's configuration is taken from the model, and the
+        /// model stands as the device, writing forced values through the given value setter.
+        /// </summary>
+        public ChannelWithBorderViewModel(byte channelNumber, IAnalogDeviceValueSetter analogDeviceValueSetter, IAnalogDeviceModel deviceModel)
+            : this(deviceModel.ChannelsConfigurations.ElementAt(channelNumber),
+                new AnalogDeviceModelAdapter(deviceModel, new Services.ServicesPack(deviceModel.ConversionService, analogDeviceValueSetter, null)))
+        {
         }
     }
 }

@@ -9,7 +9,7 @@ namespace lanleLor.Fca.Communication.Factories
     using lanleLor.Base;
     using lanleLor.Base.Interfaces;
     using lanleLor.Base.Interfaces.Communication;
-    using lanleLor.CommunicationModel;
+    using lanleLor.Communication;
 
     /// <summary>
     /// Base for operation factory.

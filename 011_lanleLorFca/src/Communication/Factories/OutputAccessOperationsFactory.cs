@@ -6,7 +6,7 @@ namespace lanleLor.Fca.Communication.Factories
 {
     using lanleLor.Base.Interfaces;
     using lanleLor.Base.Interfaces.Communication;
-    using lanleLor.CommunicationModel;
+    using lanleLor.Communication;
     using lanleLor.Fca.Communication.AccessModes;
     using lanleLor.Fca.Communication.Operations;
     using lanleLor.Base;

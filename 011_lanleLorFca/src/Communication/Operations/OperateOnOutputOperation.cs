@@ -13,7 +13,6 @@ namespace lanleLor.Fca.Communication.Operations
     using lanleLor.Base;
     using lanleLor.Base.Interfaces.Communication;
     using lanleLor.Communication;
-    using lanleLor.CommunicationModel;
 
     public class OperateOnOutputOperation : Operation
     {

@@ -9,7 +9,7 @@ using lanleLor.AnalogDevice.Communication.Operations;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.CommunicationModel;
+using lanleLor.Communication;
 
 namespace lanleLor.Fca.Communication.Operations
 {

@@ -18,6 +18,7 @@ namespace lanleLor.Fca.Model.Configuration
         public FanChannelConfiguration(byte[] bytes)
         {
             FanNumber = bytes[0];
+            Identifier = (AnalogChannelIdentifier)FanNumber;
             FanType = (FanType)BitUtils.GetBitAsByte(bytes[2], 0);
             OperationMode = (FanOperationMode)BitUtils.GetBitAsByte(bytes[2],1);
             FanOffCharacteristics = BitUtils.GetBitAsBool(bytes[2], 2);

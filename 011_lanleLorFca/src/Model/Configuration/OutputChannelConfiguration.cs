@@ -1,3 +1,4 @@
+using lanleLor.AnalogDevice;
 using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.Fca.Communication;
 using lanleLor.Utils;
@@ -14,6 +15,7 @@ namespace lanleLor.Fca.Model.Configuration
         public OutputChannelConfiguration(byte[] bytes)
         {
             OutputNumber = bytes[0];
+            Identifier = (AnalogChannelIdentifier)OutputNumber;
             ChannelDefinition = (FanOrOutputChannelDefinition) bytes[1];
             ReactionOfOutput = (ReactionOfOutput)BitUtils.GetBitAsByte(bytes[2], 1);
             TimeFunctionIsActive = BitUtils.GetBitAsBool(bytes[5],0);

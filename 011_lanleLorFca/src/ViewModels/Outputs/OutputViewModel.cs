@@ -11,7 +11,6 @@ using lanleLor.GUI.ViewModels;
 using lanleLor.AnalogDevice;
 using lanleLor.AnalogDevice.EventArgs;
 using lanleLor.AnalogDevice.ViewModels;
-using lanleLor.Base.Enums;
 using lanleLor.Utils;
 using Status = lanleLor.Base.Status;
 

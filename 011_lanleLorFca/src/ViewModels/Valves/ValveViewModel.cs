@@ -190,7 +190,7 @@ namespace lanleLor.Fca.ViewModels.Valves
             var percents = data.ControlValue.ToPercents();
             Value.SetValue(percents);
 
-            if (Device.ApplicationVersion < new Version("1.1"))
+            if (Device.ApplicationVersion < new System.Version("1.1"))
             {
                 ObjectValueOverwritten = _objectValueOverwrittenFixForVersionsBefore11;
             }
