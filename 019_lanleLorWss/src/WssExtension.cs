@@ -2,8 +2,9 @@
  * Registers the WS/S device with the analog-device framework. A static constructor merges the view
  * resource dictionary, and the instance constructor fills branding data and the device type. The
  * overrides report the product names, build the Autofac module and set up simulation. In
- * simulation, a fixed configuration response is registered for each of the four channels, plus an
- * application property, so reads succeed without hardware. After connecting, the device model is
+ * simulation, the embedded simulation data answers the device's reads, a fixed configuration
+ * response is registered for each of the four channels, plus an application property, so reads
+ * succeed without hardware. After connecting, the device model is
  * resolved from the lifetime scope and each of its initial read operations is wrapped in a
  * request.
  */
@@ -19,6 +20,7 @@ using lanleLor.AnalogDevice;
 using lanleLor.AnalogDevice.Model;
 using lanleLor.Wss.IoC;
 using lanleLor.Wss.Localization;
+using Operation = lanleLor.AnalogDevice.Model.Operation;
 
 namespace lanleLor.Wss
 {
@@ -38,6 +40,7 @@ namespace lanleLor.Wss
             // InitializeSimulationMode and GetModule read this device type, so it must be set here
             // in the constructor.
             DeviceInfo.DeviceType = 41116;
+            DeviceInfo.NumberOfInputChannels = Consts.NumberOfWssInputs;
             // The null-conditional leaves ApplicationName null instead of throwing when the
             // resource entry is missing.
             DeviceBrandingData.ApplicationName = LocalizableStrings.Messages["ApplicationName"]?.ToString();
@@ -55,13 +58,15 @@ namespace lanleLor.Wss
 
         public override void InitializeSimulationMode()
         {
-            SimulatedDevice = new SimulatedDevice(Branding, 1, DeviceInfo.DeviceType, this);
+            // The replies to every other read come from the embedded simulation data.
+            SimulatedDevice = LoadSimulatedDevice("lanleLor.Wss.Simulation.Wss.sim");
+            SimulatedDevice.Initialize(DeviceInfo, Branding, this);
             // Each response is keyed by the rendered read request for one channel index from 0 to
             // 3, so a simulated read of that channel returns this array.
-            SimulatedDevice.RegisterSimulatedProperty(Operation.ReadChannelConfiguration.Render(0), new byte[] { 0x00, 0x17, 0x05, 0x0B, 0x04, 0x04, 0x01, 0xCB, 0x08, 0x00, 0x00, 0x01, 0x03, 0x0A, 0x00, 0x01, 0x01, 0x00, 0x00, 0xF4, 0x01, 0x00, 0x00, 0x04 });
-            SimulatedDevice.RegisterSimulatedProperty(Operation.ReadChannelConfiguration.Render(1), new byte[] { 0x01, 0x18, 0x01, 0x08, 0x01, 0x02, 0x01, 0xCB, 0x08, 0x00, 0x00, 0x01, 0x03, 0x00, 0x64, 0x01, 0x00, 0x00, 0x00, 0xF4, 0x01, 0x00, 0x00, 0x04 });
-            SimulatedDevice.RegisterSimulatedProperty(Operation.ReadChannelConfiguration.Render(2), new byte[] { 0x02, 0x19, 0x05, 0x09, 0x01, 0x02, 0x01, 0xCB, 0x08, 0x00, 0x00, 0x01, 0x00, 0x00, 0x64, 0x00, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x00, 0x05 });
-            SimulatedDevice.RegisterSimulatedProperty(Operation.ReadChannelConfiguration.Render(3),  new byte[] { 0x03, 0x08, 0x01, 0x08, 0x01, 0x02, 0x01, 0xCB, 0x08, 0x00, 0x00, 0x01, 0x00, 0x00, 0x64, 0x00, 0x00, 0x00, 0x00, 0xF4, 0x01, 0x00, 0x00, 0x00 });
+            SimulatedDevice.RegisterSimulatedProperty(Operation.ReadConfigInputValue.Render(0), new byte[] { 0x00, 0x17, 0x05, 0x0B, 0x04, 0x04, 0x01, 0xCB, 0x08, 0x00, 0x00, 0x01, 0x03, 0x0A, 0x00, 0x01, 0x01, 0x00, 0x00, 0xF4, 0x01, 0x00, 0x00, 0x04 });
+            SimulatedDevice.RegisterSimulatedProperty(Operation.ReadConfigInputValue.Render(1), new byte[] { 0x01, 0x18, 0x01, 0x08, 0x01, 0x02, 0x01, 0xCB, 0x08, 0x00, 0x00, 0x01, 0x03, 0x00, 0x64, 0x01, 0x00, 0x00, 0x00, 0xF4, 0x01, 0x00, 0x00, 0x04 });
+            SimulatedDevice.RegisterSimulatedProperty(Operation.ReadConfigInputValue.Render(2), new byte[] { 0x02, 0x19, 0x05, 0x09, 0x01, 0x02, 0x01, 0xCB, 0x08, 0x00, 0x00, 0x01, 0x00, 0x00, 0x64, 0x00, 0x00, 0x00, 0x00, 0x00, 0x01, 0x00, 0x00, 0x05 });
+            SimulatedDevice.RegisterSimulatedProperty(Operation.ReadConfigInputValue.Render(3),  new byte[] { 0x03, 0x08, 0x01, 0x08, 0x01, 0x02, 0x01, 0xCB, 0x08, 0x00, 0x00, 0x01, 0x00, 0x00, 0x64, 0x00, 0x00, 0x00, 0x00, 0xF4, 0x01, 0x00, 0x00, 0x00 });
             RegisterSimulatedApplicationProperty(DeviceInfo.DeviceType, 0x10);
         }
 

@@ -25,6 +25,10 @@ namespace lanleLor.Base.ViewModels
     }
 
     public string ChannelsHeader { get; set; }
+    /// <summary>
+    /// The list shows the channels without their details (the light devices' navigation).
+    /// </summary>
+    public bool SimpleModeEnabled { get; set; }
     public int NumberOfChannels { get; set; }
     public virtual List<string> DeviceChannels { get { return _deviceChannels; } set
     {

@@ -7,6 +7,7 @@ using lanleLor.AnalogDevice.Model;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using Knx.Falcon;
+using Knx.Bus.Common;
 
 namespace lanleLor.Wss.Model
 {

@@ -9,7 +9,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using lanleLor.AnalogDevice.Communication.Parsers;
-using lanleLor.AnalogDevice.Events;
+using lanleLor.AnalogDevice.EventArgs;
 using lanleLor.AnalogDevice.ViewModels;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;

@@ -6,7 +6,7 @@
 using System.Linq;
 using System.Windows;
 using lanleLor.AnalogDevice.Communication.Parsers;
-using lanleLor.AnalogDevice.Events;
+using lanleLor.AnalogDevice.EventArgs;
 using lanleLor.AnalogDevice.Localization;
 using lanleLor.AnalogDevice.ViewModels;
 using lanleLor.Base.Device;

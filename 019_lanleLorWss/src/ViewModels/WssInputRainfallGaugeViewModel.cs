@@ -3,7 +3,7 @@
  * communication, schedules a refresh for this channel and opens the rainfall-gauge help.
  */
 using lanleLor.AnalogDevice.Communication.Parsers;
-using lanleLor.AnalogDevice.Events;
+using lanleLor.AnalogDevice.EventArgs;
 using lanleLor.AnalogDevice.ViewModels;
 using lanleLor.Base.Device;
 using lanleLor.Base.Interfaces;

@@ -2,7 +2,6 @@
  * Base for device tabs that keeps the device model in a read-only field, set once in the
  * constructor for subclasses to use.
  */
-using lanleLor.Base.Communication;
 using lanleLor.Base.ViewModels;
 using lanleLor.Wss.Model;
 using Microsoft.Practices.Prism.Events;

@@ -59,14 +59,14 @@ namespace lanleLor.Wzs.Firmware
                 telegramType = TelegramType.Short;
             }
 
-            // The chunk index decides the half: 0 is Lower, 1 is Higher, 2 is Lower again. For the
+            // The chunk index decides the half: 0 is Lower, 1 is Upper, 2 is Lower again. For the
             // 11-byte short block the chunks are 9 and 2 bytes, and the second is padded with
             // seven zeros.
             return bytesToBeSend.Partition(SingleTelegramSize)
                                       .Select((b, index) =>
                                                   {
                                                       byte[] data = b.ToArray();
-                                                      FirmwareBlockPart firmwareBlockPart = (index % 2 == 0) ? FirmwareBlockPart.Lower : FirmwareBlockPart.Higher;
+                                                      FirmwareBlockPart firmwareBlockPart = (index % 2 == 0) ? FirmwareBlockPart.Lower : FirmwareBlockPart.Upper;
                                                       if (data.Length == SingleTelegramSize)
                                                       {
                                                           return new Telegram(firmwareBlockPart, telegramType, data);

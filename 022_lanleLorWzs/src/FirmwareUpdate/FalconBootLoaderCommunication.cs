@@ -11,7 +11,7 @@ using lanleLor.Communication.Interfaces;
 using lanleLor.Communication.Operations;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.Wzs.Exceptions;
 using lanleLor.Wzs.FirmwareUpdate.States;
 using lanleLor.Wzs.Model;

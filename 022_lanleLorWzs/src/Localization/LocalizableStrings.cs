@@ -1,6 +1,7 @@
 /*
- * Loads the add-in's localized strings once from a XAML resource dictionary in this assembly and
- * offers a helper to read one entry as text.
+ * The add-in's strings. They come from Localization/LocalizableStrings.xaml, the dictionary the
+ * views merge through its pack URI; here it is read as plain XML from the embedded copy, so lookups
+ * work without loading WPF. GetValue reads one entry of a dictionary as text.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -9,11 +10,16 @@ namespace lanleLor.Wzs.Localization
 {
     public static class LocalizableStrings
     {
-        public static readonly ResourceDictionary Messages = new ResourceDictionary { Source = new System.Uri("pack://application:,,,/Extension.Wzs;component/Localization/LocalizableStrings.xaml", System.UriKind.RelativeOrAbsolute) };
+        internal static readonly LocalizedMessages Messages = new LocalizedMessages("lanleLor.Wzs.Localization.LocalizableStrings.xaml");
 
         public static string GetValue(this ResourceDictionary resourceDictionary, string key)
         {
             return resourceDictionary[key].ToString();
+        }
+
+        internal static string GetValue(this LocalizedMessages messages, string key)
+        {
+            return messages[key];
         }
     }
 }

@@ -14,16 +14,11 @@ using lanleLor.AnalogDevice.EventArgs;
 using lanleLor.AnalogDevice.Interfaces;
 using lanleLor.AnalogDevice.Model;
 using lanleLor.Base;
-using lanleLor.Base.CustomController;
 using lanleLor.Base.Interfaces;
 using lanleLor.Communication.Interfaces;
-using lanleLor.GUI.Components.Toolbar;
 using lanleLor.GUI.Interfaces;
-using lanleLor.GUI.Interfaces.Ribbon;
-using lanleLor.GUI.Interfaces.Tabs;
 using lanleLor.Utils;
 using lanleLor.Wzs.FirmwareUpdate;
-using Wzs.Icons;
 
 namespace lanleLor.Wzs.Model
 {

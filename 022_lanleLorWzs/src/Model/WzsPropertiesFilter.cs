@@ -9,7 +9,6 @@ using System;
 using System.Linq;
 using lanleLor.AnalogDevice;
 using lanleLor.AnalogDevice.Services;
-using lanleLor.Base.CustomController;
 using lanleLor.Communication.Interfaces;
 
 namespace lanleLor.Wzs.Model

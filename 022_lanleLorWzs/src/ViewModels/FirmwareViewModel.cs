@@ -20,7 +20,7 @@ using System.Windows.Threading;
 using Microsoft.Practices.Prism.Events;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.AnalogDevice.Interfaces;
 using lanleLor.Wzs.FirmwareUpdate;
 using lanleLor.Wzs.FirmwareUpdate.States;

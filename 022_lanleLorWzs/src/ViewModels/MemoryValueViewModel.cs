@@ -13,7 +13,7 @@ using System.Windows;
 using lanleLor.AnalogDevice;
 using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.Base.ViewModels;
-using lanleLor.GUI.Controls;
+using lanleLor.Base;
 using lanleLor.Wzs.Model;
 using lanleLor.Wzs.Localization;
 using System.Globalization;

@@ -10,7 +10,7 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows;
-using lanleLor.GUI.Controls;
+using lanleLor.Base;
 using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.AnalogDevice;
 using lanleLor.AnalogDevice.Interfaces;

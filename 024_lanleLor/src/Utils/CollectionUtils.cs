@@ -3,6 +3,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace lanleLor.Utils
 {
@@ -61,6 +62,17 @@ namespace lanleLor.Utils
         public static void AddOrReplace<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
         {
             dictionary[key] = value;
+        }
+
+        /// <summary>
+        /// Removes every item the predicate matches and returns how many were removed.
+        /// </summary>
+        public static int Remove<T>(this ICollection<T> collection, Func<T, bool> predicate)
+        {
+            var matches = collection.Where(predicate).ToList();
+            foreach (var item in matches)
+                collection.Remove(item);
+            return matches.Count;
         }
     }
 }

@@ -11,6 +11,7 @@ namespace lanleLor.Base.Interfaces.Communication
         Write,
         WriteAndRead,
 
-        WriteAndReadMultipleProperties
+        WriteAndReadMultipleProperties,
+        WriteReadCounter
     }
 }

@@ -1,0 +1,11 @@
+/*
+ * The channel information of the WS/S, under its own type.
+ */
+using lanleLor.AnalogDevice.Model;
+
+namespace lanleLor.Wss.Model
+{
+    public interface IWssChannelInformation : IChannelInformation
+    {
+    }
+}

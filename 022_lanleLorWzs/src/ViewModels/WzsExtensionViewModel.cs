@@ -1,0 +1,109 @@
+/*
+ * Builds the weather station's tab set: the general tab (time, GPS position, sensor), the value
+ * memories, one tab per sensor channel (temperature, wind speed, rain, PT1000) and the firmware
+ * tab. Channel data from the model goes to the channel tabs, logger configuration and data to the
+ * value-memory tab. The first tab starts selected.
+ */
+using System.Collections.Generic;
+using System.Linq;
+using lanleLor.AnalogDevice;
+using lanleLor.AnalogDevice.Communication.Parsers;
+using lanleLor.AnalogDevice.EventArgs;
+using lanleLor.AnalogDevice.Interfaces;
+using lanleLor.AnalogDevice.Services;
+using lanleLor.AnalogDevice.ViewModels;
+using lanleLor.Base.Interfaces;
+using lanleLor.Base.ViewModels;
+using lanleLor.Wzs.Firmware;
+using lanleLor.Wzs.FirmwareUpdate;
+using lanleLor.Wzs.Localization;
+using lanleLor.Wzs.Model;
+using Microsoft.Practices.Prism.Events;
+
+namespace lanleLor.Wzs.ViewModels
+{
+    public class WzsExtensionViewModel : ExtensionViewModelBase
+    {
+        public const byte TemperatureChannel = 0;
+        public const byte WindSpeedChannel = 3;
+        public const byte RainChannel = 4;
+        public const byte Pt1000Channel = 5;
+
+        private readonly IWzsModel _model;
+
+        public WzsExtensionViewModel(IWzsModel model, IWzsPropertiesFilter propertiesFilter, IConversionService conversionService,
+            IWzsScallingService scallingService, IAnalogDeviceValueSetter valueSetter, IThresholdValueSetter thresholdValueSetter,
+            IFirmwareProvider firmwareProvider, IFirmwareUpdateProgressLogger progressLogger, IChannelsListController channelsListController,
+            IEventAggregator eventAggregator, IHelpDisplayer helpDisplayer)
+        {
+            _model = model;
+            var servicesPack = new ServicesPack(conversionService, scallingService, thresholdValueSetter, valueSetter);
+
+            General = new WzsGeneralViewModel(model, propertiesFilter, conversionService, helpDisplayer)
+            {
+                Caption = AnalogDevice.Localization.LocalizableStrings.Messages["General"].ToString()
+            };
+            MemoryValues = new MemoryValueTabViewModel(model, propertiesFilter, scallingService, helpDisplayer);
+            ChannelsViewModels = new List<ChannelViewModelBase>
+            {
+                new TemperatureViewModel(TemperatureChannel, LocalizableStrings.Messages["Temperature"].ToString(), servicesPack, model),
+                new WindSpeedSensorViewModel(WindSpeedChannel, LocalizableStrings.Messages["WindSpeedSensor"].ToString(), servicesPack, model),
+                new RainViewModel(RainChannel, valueSetter, model, helpDisplayer) { Caption = LocalizableStrings.Messages["Rain"].ToString() },
+                new PT1000ViewModel(Pt1000Channel, LocalizableStrings.Messages["Pt1000"].ToString(), servicesPack, model, helpDisplayer)
+            };
+            Firmware = new FirmwareViewModelSelector(model, firmwareProvider, progressLogger, channelsListController, eventAggregator, helpDisplayer);
+
+            ExtensionTabsViewModels = new List<TabItemViewModelBase> { General, MemoryValues };
+            ExtensionTabsViewModels.AddRange(ChannelsViewModels);
+            ExtensionTabsViewModels.Add(Firmware);
+            CurrentViewModel = ExtensionTabsViewModels[0];
+
+            _model.ChannelDataUpdatedEvent += ModelChannelDataUpdated;
+            _model.LoggerConfigurationEvent += ModelLoggerConfigurationUpdated;
+            _model.LoggerDataEvent += ModelLoggerDataUpdated;
+        }
+
+        public WzsGeneralViewModel General { get; }
+
+        public MemoryValueTabViewModel MemoryValues { get; }
+
+        public List<ChannelViewModelBase> ChannelsViewModels { get; }
+
+        public FirmwareViewModelSelector Firmware { get; }
+
+        public override int Channel
+        {
+            get { return SelectedChannel; }
+            set
+            {
+                SelectedChannel = value;
+                CurrentViewModel = ExtensionTabsViewModels[value];
+                OnPropertyChanged(nameof(Channel));
+            }
+        }
+
+        private void ModelChannelDataUpdated(object sender, EventArgs<ChannelData> e)
+        {
+            foreach (var channelViewModel in ChannelsViewModels.Where(vm => vm.ChannelNumber == e.Data.Channel))
+                channelViewModel.ApplyChannelData(e.Data);
+        }
+
+        private void ModelLoggerConfigurationUpdated(object sender, EventArgs<LoggerConfiguration> e)
+        {
+            MemoryValues.ApplyLoggerConfiguration(e.Data);
+        }
+
+        private void ModelLoggerDataUpdated(object sender, EventArgs<LoggerData> e)
+        {
+            MemoryValues.ApplyLoggerData(e.Data);
+        }
+
+        public override void Dispose()
+        {
+            _model.ChannelDataUpdatedEvent -= ModelChannelDataUpdated;
+            _model.LoggerConfigurationEvent -= ModelLoggerConfigurationUpdated;
+            _model.LoggerDataEvent -= ModelLoggerDataUpdated;
+            ExtensionTabsViewModels.ForEach(tab => tab.Dispose());
+        }
+    }
+}
