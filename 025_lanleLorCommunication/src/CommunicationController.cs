@@ -4,8 +4,9 @@
  * to Stop: the most urgent first, cyclical ones again in every cycle, at most RefreshRate
  * operations per second (half as many at Slow speed). A request without an operation gets one from
  * the operation factory manager, for the access mode of its property, the grid mode and the
- * simulation mode. Every execution raises OperationExecuted and updates the connection statistics;
- * an operation that throws is reported to the application error manager as an Error result.
+ * simulation mode. Every execution raises OperationExecuted, with the operation's results and the
+ * channel it ran on, and updates the connection statistics; an operation that throws is reported to
+ * the application error manager as an Error result.
  */
 using System;
 using System.Collections.Concurrent;
@@ -161,6 +162,22 @@ namespace lanleLor.Communication
         {
             if (!PrioritizedExecutor.IsWaiting(waiting => waiting.Name == operationRequest.Name))
                 Schedule(operationRequest, priority, ExecutionMode.OneTime);
+        }
+
+        public void ScheduleOperationForSingleExecution(IEnumerable<IOperationRequest> operationRequests, bool highPriority)
+        {
+            foreach (var operationRequest in operationRequests)
+                ScheduleOperationForSingleExecution(operationRequest, highPriority ? Priority.High : Priority.Normal);
+        }
+
+        public void WriteProperty(DeviceInfoProperty property)
+        {
+            ScheduleOperationForImmediateExecution(new OperationRequest(property));
+        }
+
+        public void WriteProperty(IOperation operation)
+        {
+            ScheduleOperationForImmediateExecution(operation);
         }
 
         public ExecutionResult ScheduleAndWaitUntilExecuted(IOperation operation, Priority priority)
@@ -320,13 +337,15 @@ namespace lanleLor.Communication
                                 null, _gridMode, Communication.SimulationEnabled);
             var executionResult = ExecutionResult.Error;
             string message = null;
+            var channel = 0;
+            var results = new List<IOperationResult>();
             if (operation != null)
             {
                 try
                 {
                     _eventAggregator?.GetEvent<ExecutingPropertyEvent>().Publish(operation.Name);
-                    var results = operation.Execute(Communication.DeviceAccess, _connectionController?.SelectedChannel ?? 0,
-                        1000.0 / OperationsPerSecond).ToList();
+                    channel = _connectionController?.SelectedChannel ?? 0;
+                    results = operation.Execute(Communication.DeviceAccess, channel, 1000.0 / OperationsPerSecond).ToList();
                     executionResult = Combine(results);
                     if (results.Count > 0 && operation is Operation executedOperation)
                         executedOperation.Value = results[0].Value;
@@ -352,7 +371,7 @@ namespace lanleLor.Communication
                 UpdateStatistics();
                 PrioritizedExecutor.ReportExecuted(scheduled);
                 if (operation != null)
-                    OperationExecuted?.Invoke(this, new OperationExecutedEventArgs(operation, executionResult, message));
+                    OperationExecuted?.Invoke(this, new OperationExecutedEventArgs(operation, executionResult, message, results, channel));
             }
             finally
             {

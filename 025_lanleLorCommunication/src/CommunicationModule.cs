@@ -1,8 +1,8 @@
 /*
  * Registers the communication part: the operation factories and the (internal) factory manager
  * that picks among them, the communication filter service, the shared time-driven command queue,
- * the bus and simulated device accesses, the communication medium that switches between them, and
- * the service that creates the communication controller.
+ * the bus and simulated device accesses, the communication medium that switches between them, the
+ * service that creates the communication controller and the one that runs an operation right away.
  */
 using Autofac;
 using lanleLor.Base.Interfaces;
@@ -32,6 +32,7 @@ namespace lanleLor.Communication
             builder.RegisterType<OperationFactoryManager>().As<IOperationFactoryManager>().SingleInstance();
 
             builder.RegisterType<CommunicationFilterService>().As<ICommunicationFilterService>().SingleInstance();
+            builder.RegisterType<CommunicationService>().As<ICommunicationService>();
 
             builder.RegisterInstance(TimeDrivenCommandQueue.Instance).As<ITimeDrivenCommandQueue<ICommunicationCommand>>();
             builder.RegisterType<Falcon5DeviceAccess>().AsSelf().As<IDeviceAccess>().SingleInstance();

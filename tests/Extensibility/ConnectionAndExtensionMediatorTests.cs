@@ -92,6 +92,7 @@ namespace Tests.Extensibility
             public void ChangeCommunicationMedium() { }
             public void RestoreSettings() { }
             public void ForceImmediateDisconnection(string message) => CloseConnection();
+            public void RefreshProperties() { }
             public IEnumerable<string> ScanForAvailableDevices() => new string[0];
             public Task<IEnumerable<string>> ScanForAvailableDevicesAsync() => Task.FromResult(ScanForAvailableDevices());
         }

@@ -4,7 +4,9 @@
  * handles is connected calls Initialize(context, applicationVersion): the version is kept for
  * GetApplicationVersion, the overridable Initialize begins the extension's lifetime scope from the
  * program's container with the extension's module and its own data registered, and
- * ExtensionInitialized is raised. Unload runs the extension's UnloadExtension and ends the scope.
+ * ExtensionInitialized is raised. While the extension is initialized, every value the device
+ * answers is kept in its common data or its channels' data (filled first from the simulated device
+ * in simulation mode). Unload runs the extension's UnloadExtension and ends the scope.
  * In simulation mode the extension's simulated device comes from its simulation XML
  * (LoadSimulatedDevice) or is built in code, and answers the device type and version that the
  * connection reads from the application object.
@@ -57,6 +59,11 @@ namespace lanleLor.Extensibility
         /// </summary>
         protected CommonData _commonData;
         protected DataExtension _dataExtension;
+
+        /// <summary>
+        /// The controller whose executed operations fill the data, from Initialize to Unload.
+        /// </summary>
+        private ICommunicationController _communicationController;
 
         #endregion
 
@@ -143,8 +150,60 @@ namespace lanleLor.Extensibility
             LifetimeScope?.Dispose();
             LifetimeScope = lanleLorContext.Container.BeginLifetimeScope(RegisterExtensionComponents);
             HelpUtils = LifetimeScope.ResolveOptional<IHelpUtils>();
+            JoinDataToCommunication();
 
             InitializeChannelsList();
+        }
+
+        /// <summary>
+        /// The program registers the controller itself; where only its service is registered, the
+        /// service's controller is taken.
+        /// </summary>
+        private void JoinDataToCommunication()
+        {
+            LeaveCommunication();
+            _communicationController = LifetimeScope.ResolveOptional<ICommunicationController>()
+                                       ?? LifetimeScope.ResolveOptional<ICommunicationControllerService>()?.ControllerInstance;
+            if (_communicationController == null)
+                return;
+
+            _communicationController.OperationExecuted += StoreOperationResults;
+            if (_communicationController.Communication.SimulationEnabled && SimulatedDevice != null)
+            {
+                SimulatedDevice.GetCommonData(_commonData.ReadAsDictionary);
+                SimulatedDevice.GetChannelsData(_dataExtension.DataExt.Take(DeviceInfo.NumberOfInputChannels)
+                    .Select(data => (object)data.Read).ToList());
+            }
+        }
+
+        private void LeaveCommunication()
+        {
+            if (_communicationController != null)
+                _communicationController.OperationExecuted -= StoreOperationResults;
+            _communicationController = null;
+        }
+
+        /// <summary>
+        /// Each successful result's value under its property's name: a property without channels
+        /// in the common data, a channel property in the data of the channel the operation ran on
+        /// (a simulated read of all channels gives each channel its own value).
+        /// </summary>
+        private void StoreOperationResults(object sender, OperationExecutedEventArgs e)
+        {
+            var channels = _dataExtension.DataExt;
+            foreach (var result in e.Results.Where(result => result.Result == ExecutionResult.Success && result.Property != null))
+            {
+                var name = result.Property.Name;
+                if (result.Property.ChannelsAware == null || result.Property.ChannelsAware == "NoChannels")
+                    _commonData.ReadAsDictionary[name] = result.Value;
+                else if (e.Operation is SimulationReadFromAllChannelsOperation && result.Value is IList<object> values)
+                {
+                    for (var channel = 0; channel < Math.Min(values.Count, channels.Length); channel++)
+                        ((IDictionary<string, object>)(object)channels[channel].Read)[name] = values[channel];
+                }
+                else if (e.Channel < channels.Length)
+                    ((IDictionary<string, object>)(object)channels[e.Channel].Read)[name] = result.Value;
+            }
         }
 
         /// <summary>
@@ -287,6 +346,7 @@ namespace lanleLor.Extensibility
 
         public void Unload(IEventAggregator eventAggregator)
         {
+            LeaveCommunication();
             UnloadExtension(eventAggregator);
             LifetimeScope?.Dispose();
         }

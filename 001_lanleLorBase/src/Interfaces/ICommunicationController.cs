@@ -45,6 +45,13 @@ namespace lanleLor.Base.Interfaces
 		/// </summary>
 		void ScheduleOperationForSingleExecution(IOperation operation, Priority priority);
 		void ScheduleOperationForSingleExecution(IOperationRequest operationRequest, Priority priority);
+		void ScheduleOperationForSingleExecution(IEnumerable<IOperationRequest> operationRequests, bool highPriority);
+
+		/// <summary>
+		/// Writes at once, ahead of everything waiting.
+		/// </summary>
+		void WriteProperty(DeviceInfoProperty property);
+		void WriteProperty(IOperation operation);
 
 		ExecutionResult ScheduleAndWaitUntilExecuted(IOperation operation, Priority priority);
 		Task<ExecutionResult> ScheduleAndWaitUntilExecutedAsync(IEnumerable<IOperation> operations, Priority priority);

@@ -37,6 +37,10 @@ namespace lanleLor.Base.Interfaces
         void ReadOnlyMode(bool enable);
         void ChangeCommunicationMedium();
         void RestoreSettings();
+        /// <summary>
+        /// Starts (again) the reading of the device properties.
+        /// </summary>
+        void RefreshProperties();
         void ForceImmediateDisconnection(string message);
         IEnumerable<string> ScanForAvailableDevices();
         Task<IEnumerable<string>> ScanForAvailableDevicesAsync();

@@ -20,7 +20,7 @@ namespace Extension.Hvac.Extensions
     {
         static XcsExtensionBase()
         {
-            ResourceTools.AddResourceDictionary(@"pack://application:,,,/Extension.HVAC;component/Views/ExtensionView.xaml");
+            ResourceTools.AddResourceDictionary(@"pack://application:,,,/Extension.Hvac;component/Views/ExtensionView.xaml");
         }
 
         protected XcsExtensionBase(IBranding branding, ushort deviceType, string deviceFamily, string deviceName, System.Version minimumApplicationVersion) : base(branding, minimumApplicationVersion)

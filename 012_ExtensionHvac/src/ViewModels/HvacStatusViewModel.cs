@@ -224,7 +224,7 @@ public class HvacStatusViewModel : TabItemViewModelBase
         ChannelConfiguration = hvacDevice.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel);
         _helpDisplayer = helpDisplayer;
         DeviceFunction = ChannelConfiguration.Application.DeviceFunction;
-        CurrentRoomTemperatureVisibility = DeviceFunction == DeviceFunction.HeatingCooling
+        CurrentRoomTemperatureVisibility = DeviceFunction == DeviceFunction.ControllerDevice
             ? Visibility.Visible
             : Visibility.Collapsed;
         try
@@ -290,7 +290,7 @@ public class HvacStatusViewModel : TabItemViewModelBase
         
         // Window, dew-point and level monitoring status is shown only for the heating-cooling
         // function. Other functions always collapse these three rows.
-        if (DeviceFunction == DeviceFunction.HeatingCooling)
+        if (DeviceFunction == DeviceFunction.ControllerDevice)
         {
             WindowContactMonitoringStatusVisibility =
                 Device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel)
@@ -394,8 +394,8 @@ public class HvacStatusViewModel : TabItemViewModelBase
         Device.StopMonitoring();
         Device.StartMonitoringRtcSetPointAndMode(Channel);
         Device.StartMonitoringCyclialMonitoringStatus(Channel);
-        Device.StartMonitoringActuatingValues(Channel);
-        Device.StartMonitoringFan(Channel);
+        Device.StartMonitoringActuatingValues(Channel, 0);
+        Device.StartMonitoringFan(Channel, 0);
         var channelConfiguration = Device.DeviceConfiguration.ChannelsConfigurations.ElementAt(Channel);
         // The index counts disabled valves as well, so it keeps matching valve positions in the
         // configuration and in _purgeStatuses. With valves [enabled, disabled, enabled],

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using InputType = Extension.Hvac.Model.InputType;
 using Extension.Hvac.Localization;
 using Extension.Hvac.Model;
 using Extension.Hvac.Model.Configuration.Inputs;

@@ -600,6 +600,11 @@ namespace lanleLor.Application.lanleLorObjects
         }
         #endregion
 
+        public void RefreshProperties()
+        {
+            CommunicationController.StartAutomaticMode();
+        }
+
         public void RestoreSettings()
         {
             // Unlike InitializeSettings, this reads through the indexer and has no try block, so a

@@ -1,4 +1,3 @@
-using Extension.Hvac.Utils;
 
 namespace Extension.Hvac.Model.Configuration
 {

@@ -10,12 +10,12 @@ namespace Extension.Hvac.Model.Enums
         public bool Stage2Enabled { get; }
         public bool Stage3Enabled { get; }
 
-        public FanLimitiationMaskAttribute(bool offEnabled, bool stage1Enabled, bool stage2Enabled, bool stage3Enabled)
+        public FanLimitiationMaskAttribute(bool one, bool two, bool three, bool four)
         {
-            this.OffEnabled = offEnabled;
-            this.Stage1Enabled = stage1Enabled;
-            this.Stage2Enabled = stage2Enabled;
-            this.Stage3Enabled = stage3Enabled;
+            this.OffEnabled = one;
+            this.Stage1Enabled = two;
+            this.Stage2Enabled = three;
+            this.Stage3Enabled = four;
         }
     }
 }

@@ -8,7 +8,6 @@ using Extension.Hvac.Model;
 using Extension.Hvac.Model.Configuration.Outputs;
 using Extension.Hvac.Model.Enums;
 using lanleLor.Utils;
-using Knx.Falcon.ApplicationData.MasterData;
 
 namespace Extension.Hvac.ViewModels.Fans
 {

@@ -144,10 +144,10 @@ namespace Extension.Hvac.ViewModels.Properties
                 IsCoolingTurnedOn = value == HeatingOrCoolingMode.Cooling;
                 CoolingVisibility = value == HeatingOrCoolingMode.Cooling ? Visibility.Visible : Visibility.Collapsed;
                 var deviceFunction = Device.DeviceConfiguration.ChannelsConfigurations.ElementAt(Channel).Application.DeviceFunction;
-                AdditionalStageHeatingVisibility = _heatingOrCoolingMode == HeatingOrCoolingMode.Heating && deviceFunction == DeviceFunction.HvacDevice ? Visibility.Visible : Visibility.Collapsed;
-                AdditionalStageCoolingVisibility = _heatingOrCoolingMode == HeatingOrCoolingMode.Cooling && deviceFunction == DeviceFunction.HvacDevice ? Visibility.Visible : Visibility.Collapsed;
-                AdditionalOutputForHeatingVisibility = _heatingOrCoolingMode == HeatingOrCoolingMode.Heating && deviceFunction == DeviceFunction.HvacDevice && HeatingCoolingType == HeatingCoolingSystemType.TwoPipes ? Visibility.Visible : Visibility.Collapsed;
-                AdditionalOutputForCoolingVisibility = _heatingOrCoolingMode == HeatingOrCoolingMode.Cooling && deviceFunction == DeviceFunction.HvacDevice && HeatingCoolingType == HeatingCoolingSystemType.TwoPipes ? Visibility.Visible : Visibility.Collapsed;
+                AdditionalStageHeatingVisibility = _heatingOrCoolingMode == HeatingOrCoolingMode.Heating && deviceFunction == DeviceFunction.ControllerDevice ? Visibility.Visible : Visibility.Collapsed;
+                AdditionalStageCoolingVisibility = _heatingOrCoolingMode == HeatingOrCoolingMode.Cooling && deviceFunction == DeviceFunction.ControllerDevice ? Visibility.Visible : Visibility.Collapsed;
+                AdditionalOutputForHeatingVisibility = _heatingOrCoolingMode == HeatingOrCoolingMode.Heating && deviceFunction == DeviceFunction.ControllerDevice && HeatingCoolingType == HeatingCoolingSystemType.TwoPipes ? Visibility.Visible : Visibility.Collapsed;
+                AdditionalOutputForCoolingVisibility = _heatingOrCoolingMode == HeatingOrCoolingMode.Cooling && deviceFunction == DeviceFunction.ControllerDevice && HeatingCoolingType == HeatingCoolingSystemType.TwoPipes ? Visibility.Visible : Visibility.Collapsed;
                 OnPropertyChanged();
             }
         }

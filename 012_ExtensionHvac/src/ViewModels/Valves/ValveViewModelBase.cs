@@ -52,7 +52,7 @@ namespace Extension.Hvac.ViewModels.Valves
             PurgeCommand = new DelegateBasedCommand(() => { device.TriggerValvePurge(channel, valveIndex); });
             ResetFaultCommand = new DelegateBasedCommand(() => { device.ResetValveFault(channel, valveIndex); });
             if (device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).ValvesConfigurations
-                .ValvesPurgeConfigurations.ElementAt(valveIndex).PurgeMode == PurgeMode.Off)
+                .ValvesPurgeConfigurations.ElementAt(valveIndex).PurgeMode == Purge.Disabled)
             {
                 ((DelegateBasedCommand)PurgeCommand).CanExecuteFlag = false;
             }

@@ -38,7 +38,7 @@ namespace Extension.Hvac.ViewModels.Fans
             {
                 DefaultValue = 0,
                 RefreshType = Refreshtype.OnShow,
-                Range = new lanleLor.AnalogDevice.ViewModels.MinMax<int>(0, 100),
+                Range = new MinMax<int>(0, 100),
                 Unit = "%",
                 WriteValue = (int val) =>
                 {

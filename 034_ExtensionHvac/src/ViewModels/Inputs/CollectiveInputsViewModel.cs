@@ -37,7 +37,7 @@ namespace Extension.Hvac.ViewModels.Inputs
                 byte inputIndex = 0;
                 foreach (var inputConfiguration in channelConfiguration.InputConfigurations)
                 {
-                    if (inputConfiguration.InputType != Model.InputType.None) // don't monitor not used Inputs
+                    if (inputConfiguration.InputType != Model.InputType.Disabled) // don't monitor not used Inputs
                     {
                         _device.StartMonitoringInput(chIndex, inputIndex);
                     }

@@ -1,5 +1,4 @@
 using Extension.Hvac.Model.Enums;
-using Extension.Hvac.Utils;
 
 namespace Extension.Hvac.Model.Configuration.Inputs
 {

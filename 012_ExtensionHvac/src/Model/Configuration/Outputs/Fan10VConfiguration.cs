@@ -3,7 +3,6 @@ using lanleLor.Base.Interfaces.Communication;
 using Extension.Hvac.Interfaces;
 using Extension.Hvac.Model.Enums;
 using Knx.Falcon;
-using Extension.Hvac.Utils;
 
 namespace Extension.Hvac.Model.Configuration.Outputs
 {

@@ -2,7 +2,6 @@ using lanleLor.Base.Interfaces.Communication;
 using Knx.Falcon;
 using Extension.Hvac.Interfaces;
 using Extension.Hvac.Model.Enums;
-using Extension.Hvac.Utils;
 
 namespace Extension.Hvac.Model.Configuration.Outputs
 {

@@ -1,6 +1,5 @@
 using lanleLor.Base.Interfaces.Communication;
 using Extension.Hvac.Interfaces;
-using Extension.Hvac.Utils;
 
 namespace Extension.Hvac.Model.Configuration.Outputs
 {

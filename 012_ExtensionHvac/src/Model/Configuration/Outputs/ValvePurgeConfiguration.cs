@@ -1,7 +1,6 @@
 using lanleLor.Base.Interfaces.Communication;
 using Extension.Hvac.Interfaces;
 using Extension.Hvac.Model.Enums;
-using Extension.Hvac.Utils;
 
 namespace Extension.Hvac.Model.Configuration.Outputs
 {

@@ -1,7 +1,6 @@
 using System;
 using lanleLor.Base.Interfaces.Communication;
 using Extension.Hvac.Interfaces;
-using Extension.Hvac.Utils;
 
 namespace Extension.Hvac.Model.Configuration.Outputs
 {

@@ -3,7 +3,6 @@ using Extension.Hvac.Interfaces;
 using Extension.Hvac.Model.Enums;
 using lanleLor.Base.Interfaces.Communication;
 using Knx.Falcon;
-using Extension.Hvac.Utils;
 
 namespace Extension.Hvac.Model.Configuration.Outputs
 {

@@ -6,7 +6,6 @@ using Extension.DALI.Model;
 using Extension.LightDevices.Events;
 using Extension.LightDevices.Interfaces;
 using Extension.LightDevices.Model;
-using Extension.LightDevices.Model.LightControl;
 using lanleLor.Base;
 using lanleLor.Base.Device;
 using lanleLor.Base.Interfaces;
@@ -15,6 +14,7 @@ using lanleLor.Communication.PropertiesGenerator;
 using lanleLor.Talmevio.Events;
 using lanleLor.Utils;
 using Knx.Falcon;
+using Knx.Bus.Common;
 
 namespace Extension.LightDevices.Devices
 {

@@ -1,6 +1,6 @@
 namespace Extension.LightDevices.Events
 {
-    using DRAVEVIO.DALI.Model;
+    using Extension.DALI.Model;
     using lanleLor.Talmevio.Events;
     using Model;
     using static System.FormattableString;

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Xml.Serialization;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
-using Extension.DALI.ViewModel.Miscellaneous;
 using lanleLor.Base;
 using lanleLor.Base.Device;
 using lanleLor.Base.Logger;

@@ -2,19 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using DRAVEVIO.DALI.Communication;
-using DRAVEVIO.DALI.Configuration;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model.Configuration;
 using Extension.DALI.Communication;
 using Extension.DALI.Events;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
+using Extension.DALI.Devices;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using Microsoft.Practices.Prism.Events;
-using AdditionalFunctionStatus = DRAVEVIO.DALI.Model.AdditionalFunctionStatus;
+using AdditionalFunctionStatus = Extension.DALI.Model.AdditionalFunctionStatus;
 using HelpPage = Extension.DALI.Model.HelpPage;
-using SetLevelOrSwitchMode = DRAVEVIO.DALI.Model.SetLevelOrSwitchMode;
+using SetLevelOrSwitchMode = Extension.DALI.Model.SetLevelOrSwitchMode;
 
 namespace Extension.LightDevices.ViewModels
 {

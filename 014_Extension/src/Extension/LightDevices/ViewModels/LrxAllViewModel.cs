@@ -8,7 +8,7 @@ using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Events;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 
 namespace Extension.LightDevices.ViewModels
 {

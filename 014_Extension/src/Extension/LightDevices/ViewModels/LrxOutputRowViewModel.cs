@@ -4,7 +4,7 @@ using Extension.LightDevices.Events;
 using Extension.LightDevices.Interfaces;
 using Extension.LightDevices.Model;
 using lanleLor.Base;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 
 namespace Extension.LightDevices.ViewModels
 {
@@ -24,11 +24,11 @@ namespace Extension.LightDevices.ViewModels
                 if (Parent.CanToggleAdditionalFunction)
                 {
                     AdditionalFunctionActivateVisibility =
-                        ControlFunction != ControlFunction.None
+                        ControlFunction != ControlFunction.JustDimmer
                         && (value != AdditionalFunctionStatus.On || value == AdditionalFunctionStatus.Unknown)
                             ? Visibility.Visible : Visibility.Collapsed;
                     AdditionalFunctionDeactivateVisibility =
-                        ControlFunction != ControlFunction.None
+                        ControlFunction != ControlFunction.JustDimmer
                         && value != AdditionalFunctionStatus.Off && value != AdditionalFunctionStatus.Unknown
                             ? Visibility.Visible : Visibility.Collapsed;
                 }
@@ -73,7 +73,7 @@ namespace Extension.LightDevices.ViewModels
 
         protected string Render(AdditionalFunctionStatus status)
         {
-            if (ControlFunction == ControlFunction.None)
+            if (ControlFunction == ControlFunction.JustDimmer)
                 return "-";
             try
             {

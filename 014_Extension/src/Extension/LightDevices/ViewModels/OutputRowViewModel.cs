@@ -12,13 +12,14 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Extension.DALI;
 using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Localization;
 using lanleLor.Base;
 using lanleLor.GUI.Annotations;
 using lanleLor.Utils;
+using Status = lanleLor.Base.Status;
 
 namespace Extension.LightDevices.ViewModels
 {

@@ -152,7 +152,7 @@ namespace Extension.LightDevices.ViewModels
                 .ToArray();
             ControlFunction = device.Outputs.ElementAt(outputIndex).ControlFunction;
             LightControllerParametersEnabled = ControlFunction == ControlFunction.CntrlFunction;
-            FunctionControlVisibility = ControlFunction == ControlFunction.NoFuntion ? Visibility.Hidden : Visibility.Visible;
+            FunctionControlVisibility = ControlFunction == ControlFunction.JustDimmer ? Visibility.Hidden : Visibility.Visible;
             Caption = 'A'.Offset(outputIndex).ToString();
             Device = device;
             HelpDisplayer = helpDisplayer;
@@ -239,7 +239,7 @@ namespace Extension.LightDevices.ViewModels
                 return;
             if (e.ControlFunction != ControlFunction)
                 return;
-            FunctionStatus = e.Status == DRAVEVIO.DALI.Model.AdditionalFunctionStatus.FunctionActiveAndMixingStarted ? Status.ReadForSure : Status.ReadNotForSure;
+            FunctionStatus = e.Status == Extension.DALI.Model.AdditionalFunctionStatus.FunctionActiveAndMixingStarted ? Status.ReadForSure : Status.ReadNotForSure;
         }
 
         private void DeviceBrightnessValuesReceived(object sender, byte[] e)

@@ -17,7 +17,7 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication;
 using lanleLor.Communication.Commands;
 using lanleLor.Communication.Operations;
-using lanleLor.CommunicationModel;
+
 using lanleLor.Talmevio.Communication.Events;
 using Microsoft.Practices.Prism.Events;
 
@@ -396,7 +396,7 @@ namespace lanleLor.Talmevio.Communication.Operations
         protected static void WriteCommand(IDeviceAccess deviceAccess, object command, int elements,
             DeviceInfoProperty deviceInfoProperty)
         {
-            var writeCommand = new WritePropertyCommand(deviceAccess, deviceInfoProperty, 0, elements, command);
+            var writeCommand = new WritePropertyCommand(deviceAccess, deviceInfoProperty, 0, elements, lanleLor.Utils.ArrayUtils.ConvertToByteArray(command));
             TimeDrivenCommandQueue.Instance.Enqueue(writeCommand);
             writeCommand.WaitForExecution(5000);
         }
@@ -413,7 +413,7 @@ namespace lanleLor.Talmevio.Communication.Operations
                 Index = 1
             };
 
-            var writeCommand = new WritePropertyCommand(deviceAccess, deviceInfoProperty, 0, elements, command);
+            var writeCommand = new WritePropertyCommand(deviceAccess, deviceInfoProperty, 0, elements, lanleLor.Utils.ArrayUtils.ConvertToByteArray(command));
             TimeDrivenCommandQueue.Instance.Enqueue(writeCommand);
             writeCommand.WaitForExecution(5000);
         }

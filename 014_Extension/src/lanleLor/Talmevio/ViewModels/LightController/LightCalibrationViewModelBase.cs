@@ -22,7 +22,7 @@ using lanleLor.Base.ViewModels;
 using lanleLor.Communication;
 using lanleLor.Communication.Operations;
 using lanleLor.Communication.PropertiesGenerator;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 
 namespace lanleLor.Talmevio.ViewModels.LightController

@@ -26,7 +26,7 @@ using lanleLor.Talmevio.ViewModels.LightController;
 using Knx.Bus.Common;
 using Microsoft.Practices.Prism.Events;
 using System.ComponentModel;
-using lanleLor.Base.Dictionary;
+using Status = lanleLor.Base.Status;
 using lanleLor.Talmevio.Devices;
 
 
