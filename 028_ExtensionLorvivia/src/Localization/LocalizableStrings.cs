@@ -1,14 +1,12 @@
-using System;
-using System.Windows;
-
+/*
+ * The plug-in's strings. They come from Localization/LocalizableStrings.xaml, the dictionary the
+ * views merge through its pack URI; here it is read as plain XML from the embedded copy, so lookups
+ * work without loading WPF.
+ */
 namespace Extension.Lorvivia.Localization
 {
     public static class LocalizableStrings
     {
-        internal static readonly ResourceDictionary Messages = new ResourceDictionary
-        {
-            Source = new Uri("pack://application:,,,/Extension.Lorvivia;component/Localization/LocalizableStrings.xaml",
-                UriKind.RelativeOrAbsolute)
-        };
+        internal static readonly LocalizedMessages Messages = new LocalizedMessages("Extension.Lorvivia.Localization.LocalizableStrings.xaml");
     }
 }

@@ -318,19 +318,19 @@ namespace Extension.Lorvivia.ViewModel
 
             ForcedOperationButtonMetadata = new ButtonMetadata(new DelegateBasedCommand<bool>(b =>
             {
-                DeviceService service = b ? DeviceService.SetForceOperationEnabled : DeviceService.SetForceOperationDisabled;
+                DeviceService service = b ? DeviceService.ActivateForceOperation : DeviceService.DeactivateForceOperation;
                 _communicationController.Schedule(new[] { _requestsProvider.ExecuteDeviceService(service) }, lanleLor.Base.Priority.Low);
             }));
 
             WindowContactButtonMetadata = new ButtonMetadata(new DelegateBasedCommand<bool>(b =>
             {
-                DeviceService service = b ? DeviceService.SetWindowContactEnabled : DeviceService.SetWindowContactDisabled;
+                DeviceService service = b ? DeviceService.ActivateWindowContact : DeviceService.DeactivateWindowContact;
                 _communicationController.Schedule(new[] { _requestsProvider.ExecuteDeviceService(service) }, lanleLor.Base.Priority.Low);
             }));
 
             PresenceDetectionButtonMetadata = new ButtonMetadata(new DelegateBasedCommand<bool>(b =>
             {
-                DeviceService service = b ? DeviceService.SetPresenceEnabled : DeviceService.SetPresenceDisabled;
+                DeviceService service = b ? DeviceService.ActivatePresenceDetection : DeviceService.DeactivatePresenceDetection;
                 _communicationController.Schedule(new[] { _requestsProvider.ExecuteDeviceService(service) }, lanleLor.Base.Priority.Low);
             }));
 

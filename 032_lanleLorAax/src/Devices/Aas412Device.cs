@@ -1,7 +1,6 @@
 using lanleLor.Aax.Interfaces;
 using lanleLor.Aax.Model;
 using lanleLor.Base.Interfaces;
-using lanleLor.Base.Model;
 
 namespace lanleLor.Aax.Devices
 {

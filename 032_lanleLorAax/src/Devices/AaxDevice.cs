@@ -295,27 +295,27 @@ namespace lanleLor.Aax.Devices
         }
         
         /// <summary>
-        /// Range in the signal's own units for display: for example, Type0_5V gives 0 to 5,
-        /// Type2_20mA gives 4 to 20 and Off gives 0 to 0.
+        /// Range in the signal's own units for display: for example, Signal05V gives 0 to 5,
+        /// Signal420mA gives 4 to 20 and Unused gives 0 to 0.
         /// </summary>
         public Tuple<double, double> GetOutputPhysicalValuesRangeForRendering(int channelIndex)
         {
             var signalType = GetOutputType(channelIndex);
             switch (signalType)
             {
-                case SignalType.Type0_1V:
+                case SignalType.Signal01V:
                     return new Tuple<double, double>(0, 1);
-                case SignalType.Type0_5V:
+                case SignalType.Signal05V:
                     return new Tuple<double, double>(0, 5);
-                case SignalType.Type0_10V:
+                case SignalType.Signal010V:
                     return new Tuple<double, double>(0, 10);
-                case SignalType.Type1_10V:
+                case SignalType.Signal110V:
                     return new Tuple<double, double>(1, 10);
-                case SignalType.Type0_20mA:
+                case SignalType.Signal020mA:
                     return new Tuple<double, double>(0, 20);
-                case SignalType.Type2_20mA:
+                case SignalType.Signal420mA:
                     return new Tuple<double, double>(4, 20);
-                case SignalType.Off:
+                case SignalType.Unused:
                     return new Tuple<double, double>(0, 0);
                 default:
                     throw new ArgumentException($"Signal type {signalType} is not supported for AA/X devices.");
@@ -332,19 +332,19 @@ namespace lanleLor.Aax.Devices
             var signalType = GetOutputType(channelIndex);
             switch (signalType)
             {
-                case SignalType.Type0_1V:
+                case SignalType.Signal01V:
                     return new Tuple<double, double>(0, 10);
-                case SignalType.Type0_5V:
+                case SignalType.Signal05V:
                     return new Tuple<double, double>(0, 10);
-                case SignalType.Type0_10V:
+                case SignalType.Signal010V:
                     return new Tuple<double, double>(0, 10);
-                case SignalType.Type1_10V:
+                case SignalType.Signal110V:
                     return new Tuple<double, double>(0, 10);
-                case SignalType.Type0_20mA:
+                case SignalType.Signal020mA:
                     return new Tuple<double, double>(0, 10);
-                case SignalType.Type2_20mA:
+                case SignalType.Signal420mA:
                     return new Tuple<double, double>(0, 10);
-                case SignalType.Off:
+                case SignalType.Unused:
                     return new Tuple<double, double>(0, 0);
                 default:
                     throw new ArgumentException($"Signal type {signalType} is not supported for AA/X devices.");
@@ -394,13 +394,13 @@ namespace lanleLor.Aax.Devices
             // that ResetPhysicalValue also sends: scaled 0x1234 becomes 34 12 00 00.
             bytes.AddRange(BitConverter.GetBytes(scaledValue));
             bytes.AddRange(new byte[2]);
-            SetValue(CommandId.SetOutputValueCmdId, channelIndex, AccessType.Request, bytes.ToArray());
+            SetValue(CommandId.SetOutputValueCmdId, channelIndex, AccessType.ExclusiveAccess, bytes.ToArray());
         }
 
         public void ResetPhysicalValue(byte channelIndex)
         {
-            // Reset uses the same command id with AccessType.Reset and a zero payload.
-            SetValue(CommandId.SetOutputValueCmdId, channelIndex, AccessType.Reset, new byte[4]);
+            // Reset uses the same command id with AccessType.ResetExistingExclusiveAccess and a zero payload.
+            SetValue(CommandId.SetOutputValueCmdId, channelIndex, AccessType.ResetExistingExclusiveAccess, new byte[4]);
         }
         
         public void SetInputValue(object value, byte channelIndex)
@@ -409,12 +409,12 @@ namespace lanleLor.Aax.Devices
             // ArgumentOutOfRangeException if that channel's configuration has not been read. The
             // cast routes the call through the IConversionService member.
             var bytes = ((IConversionService)ConversionService).ConvertyValueToBytes(value, ChannelsConfigurations.ElementAt(channelIndex).ObjectDataType);
-            SetValue(CommandId.SetInputValueCmdId, channelIndex, AccessType.Request, bytes);
+            SetValue(CommandId.SetInputValueCmdId, channelIndex, AccessType.ExclusiveAccess, bytes);
         }
 
         public void ResetInputValue(byte channelIndex)
         {
-            SetValue(CommandId.SetInputValueCmdId, channelIndex, AccessType.Reset, new byte[4]);
+            SetValue(CommandId.SetInputValueCmdId, channelIndex, AccessType.ResetExistingExclusiveAccess, new byte[4]);
         }
 
         public void RecallScene(byte channelIndex, byte assignmentIndex)
@@ -434,7 +434,7 @@ namespace lanleLor.Aax.Devices
             // The encoded channel and assignment byte takes the channel position in the SetValue
             // header, and no payload follows because null is passed.
             var value = AnalogDevice.Utils.EncodeInputChannelAndThresholdNumber(channelIndex, assignmentIndex);
-            SetValue(CommandId.SetSceneValueCmdId, value, AccessType.Set, null);
+            SetValue(CommandId.SetSceneValueCmdId, value, AccessType.DirectAccess, null);
         }
         #endregion
         
@@ -581,12 +581,12 @@ namespace lanleLor.Aax.Devices
         public void SetAnalogInputValue(byte channelIndex, object value)
         {
             var bytes = ((IConversionService)ConversionService).ConvertyValueToBytes(value, ChannelsConfigurations.ElementAt(channelIndex).ObjectDataType);
-            SetValue(CommandId.SetInputValueCmdId, channelIndex, AccessType.Request, bytes);
+            SetValue(CommandId.SetInputValueCmdId, channelIndex, AccessType.ExclusiveAccess, bytes);
         }
         
         public void ResetAnalogInputValue(byte channelIndex)
         {
-            SetValue(CommandId.SetInputValueCmdId, channelIndex, AccessType.Reset, new byte[4]);
+            SetValue(CommandId.SetInputValueCmdId, channelIndex, AccessType.ResetExistingExclusiveAccess, new byte[4]);
         }
         #endregion
 

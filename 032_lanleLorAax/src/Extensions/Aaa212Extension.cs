@@ -10,7 +10,7 @@ namespace lanleLor.Aax.Extensions
         public const ushort DeviceType = 41125;
         public const string DeviceName = "AA/A 2.1.2";
 
-        public Aaa212Extension(IBranding branding) : base(branding, DeviceType, DeviceName, new Version("1.0"), "AaaApplicationName")
+        public Aaa212Extension(IBranding branding) : base(branding, DeviceType, DeviceName, new System.Version("1.0"), "AaaApplicationName")
         {
         }
 

@@ -10,7 +10,7 @@ namespace lanleLor.Aax.Extensions
         public const ushort DeviceType = 41126;
         public const string DeviceName = "AA/S 4.1.2";
 
-        public Aas412Extension(IBranding branding) : base(branding, DeviceType, DeviceName, new Version("1.0"), "AasApplicationName")
+        public Aas412Extension(IBranding branding) : base(branding, DeviceType, DeviceName, new System.Version("1.0"), "AasApplicationName")
         {
         }
 

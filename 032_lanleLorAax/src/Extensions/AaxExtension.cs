@@ -38,7 +38,7 @@ namespace lanleLor.Aax.Extensions
             ResourceTools.AddResourceDictionary("pack://application:,,,/Extension.Aax;component/View/GeneralView.xaml");
         }
 
-        protected AaxExtension(IBranding branding, ushort deviceType, string deviceName, Version minimumApplicationVersion, string applicationName) : base(branding, minimumApplicationVersion)
+        protected AaxExtension(IBranding branding, ushort deviceType, string deviceName, System.Version minimumApplicationVersion, string applicationName) : base(branding, minimumApplicationVersion)
         {
             DeviceInfo.DeviceType = deviceType;
             DeviceInfo.DeviceName = deviceName;
@@ -62,7 +62,7 @@ namespace lanleLor.Aax.Extensions
         /// <returns>Container for this extension.</returns>
         public override Module GetModule()
         {
-            return new AaxModule<TDev>();
+            return new AaxModule<TDev>(DeviceInfo);
         }
 
         /// <summary>

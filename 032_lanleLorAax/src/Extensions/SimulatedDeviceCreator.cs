@@ -1,4 +1,5 @@
 using lanleLor.Aax.Communication;
+using lanleLor.Aax.Model;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 
@@ -32,6 +33,15 @@ namespace lanleLor.Aax.Extensions
             simulatedDevice.RegisterSimulatedProperty(AaxCommand.RdChData.Render(1), new byte[] { 0x8F, 0x01, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
             simulatedDevice.RegisterSimulatedProperty(AaxCommand.RdChData.Render(2), new byte[] { 0x8F, 0x02, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
             simulatedDevice.RegisterSimulatedProperty(AaxCommand.RdChData.Render(3), new byte[] { 0x8F, 0x03, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
+
+            // Output A has scenes in use: its assigned scenes (from its scene configuration) are read
+            // when its tab is open; each answer is the scene number and its value in percent.
+            var outputAScenes = new byte[] { 0x12, 0x02, 0x03, 0x04, 0x16, 0x21, 0x00, 0x00, 0x10, 0x40 };
+            for (byte assignment = 1; assignment <= outputAScenes.Length; assignment++)
+            {
+                if (outputAScenes[assignment - 1] != 0)
+                    simulatedDevice.RegisterSimulatedProperty(AaxCommand.RdSceneData.Render(0, SceneAction.Read, assignment), new byte[] { 0x10, (byte)((assignment - 1) << 4), outputAScenes[assignment - 1], (byte)(assignment * 10), 0x00 });
+            }
 
             return simulatedDevice;
         }

@@ -1,12 +1,14 @@
 /*
  * Registers the conversion service, the device type and its extension view model, each as one
  * instance per lifetime scope, so everything resolved from the same scope shares one device
- * object.
+ * object. The device gets the extension's DeviceInfo when it is created (it tells AA/A from AA/S).
  */
 using Autofac;
 using lanleLor.Aax.Interfaces;
 using lanleLor.Aax.Model;
+using lanleLor.Aax.Devices;
 using lanleLor.Aax.ViewModels;
+using lanleLor.Base;
 
 namespace lanleLor.Aax.IoC
 {
@@ -15,11 +17,18 @@ namespace lanleLor.Aax.IoC
     /// </summary>
     public class AaxModule<TDev> : Module where TDev : IAaxDevice
     {
+        private readonly DeviceInfo _deviceInfo;
+
+        public AaxModule(DeviceInfo deviceInfo)
+        {
+            _deviceInfo = deviceInfo;
+        }
+
         protected override void Load(ContainerBuilder builder)
         {
             base.Load(builder);
             builder.RegisterType<AaxConversionService>().As<IAaxConversionService>().InstancePerLifetimeScope();
-            builder.RegisterType<TDev>().AsSelf().InstancePerLifetimeScope();
+            builder.RegisterType<TDev>().AsSelf().OnActivating(arg => ((AaxDevice)(object)arg.Instance).DeviceInfo = _deviceInfo).InstancePerLifetimeScope();
             builder.RegisterType<AaxExtensionViewModel<TDev>>().AsSelf().InstancePerLifetimeScope();
         }
     }

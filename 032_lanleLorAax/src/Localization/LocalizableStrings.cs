@@ -1,6 +1,8 @@
 /*
- * Loads the assembly's localized string dictionary once, when the class is first used, and offers
- * a lookup that returns an entry's text.
+ * Loads the assembly's localized strings once, when the class is first used, and offers a lookup
+ * that returns an entry's text. The strings come from Localization/LocalizableStrings.xaml, the
+ * dictionary the views merge through its pack URI; here it is read as plain XML from the embedded
+ * copy, so lookups work without loading WPF.
  */
 using System;
 using System.Windows;
@@ -12,7 +14,7 @@ namespace lanleLor.Aax.Localization
     /// </summary>
     public static class LocalizableStrings
     {
-        public static readonly ResourceDictionary Messages = new ResourceDictionary {Source = new Uri("pack://application:,,,/Extension.Aax;component/Localization/LocalizableStrings.xaml", UriKind.RelativeOrAbsolute)};
+        internal static readonly LocalizedMessages Messages = new LocalizedMessages("lanleLor.Aax.Localization.LocalizableStrings.xaml");
 
         /// <summary>
         /// Works on any ResourceDictionary and returns the entry's ToString for the given key.

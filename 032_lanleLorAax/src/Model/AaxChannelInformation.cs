@@ -39,7 +39,7 @@ namespace lanleLor.Aax.Model
                 case AnalogObjectDataType.BIT8_UNSIGNED: return new Tuple<double, double>(0, 255);
                 // This type is treated as a percentage, so its range is 0 to 100 rather than the
                 // full 0 to 255 of a byte.
-                case AnalogObjectDataType.BIT8_UNSIGNED_KNX_DPT_5_001: return new Tuple<double, double>(0, 100);
+                case AnalogObjectDataType.BIT8_DPT_5001: return new Tuple<double, double>(0, 100);
                 case AnalogObjectDataType.BIT16_SIGNED: return new Tuple<double, double>(short.MinValue, short.MaxValue);
                 case AnalogObjectDataType.BIT16_UNSIGNED: return new Tuple<double, double>(0, ushort.MaxValue);
                 // Both float types share a fixed range of -1000 to 1000 instead of their full

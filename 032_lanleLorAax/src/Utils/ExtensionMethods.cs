@@ -17,7 +17,7 @@ namespace lanleLor.Aax.Utils
             switch (aaxObjectDataType)
             {
                 case AaxObjectDataType.BIT8_UNSGINED_DPT_5_005: return AnalogObjectDataType.BIT8_UNSIGNED;
-                case AaxObjectDataType.BIT8_UNSGINED_DPT_5_001: return AnalogObjectDataType.BIT8_UNSIGNED_KNX_DPT_5_001;
+                case AaxObjectDataType.BIT8_UNSGINED_DPT_5_001: return AnalogObjectDataType.BIT8_DPT_5001;
                 case AaxObjectDataType.BIT8_SIGNED: return AnalogObjectDataType.BIT8_SIGNED;
                 case AaxObjectDataType.BIT16_UNSIGNED: return AnalogObjectDataType.BIT16_UNSIGNED;
                 case AaxObjectDataType.BIT16_SIGNED: return AnalogObjectDataType.BIT16_SIGNED;

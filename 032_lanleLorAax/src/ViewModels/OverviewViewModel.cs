@@ -64,7 +64,7 @@ namespace lanleLor.Aax.ViewModels
                 .Select(outputIndex =>
                     new SimpleOutputViewModel(outputIndex, device.GetOutputType(outputIndex), device)
                     {
-                        IsEnabled = device.GetOutputType(outputIndex) != SignalType.NotUsed
+                        IsEnabled = device.GetOutputType(outputIndex) != SignalType.Unused
                     })
                 .ToArray());
 
@@ -74,7 +74,7 @@ namespace lanleLor.Aax.ViewModels
 
             if (device.HasAdditionalPowerSupply)
             {
-                PowerSupplyStatus = device.PowerSupplyStatus == AnalogError.None
+                PowerSupplyStatus = device.PowerSupplyStatus == AnalogError.Ok
                     ? Status.Ok
                     : Status.NotOk;
                 OutputsAreEnabled = PowerSupplyStatus == Status.Ok;
@@ -87,7 +87,7 @@ namespace lanleLor.Aax.ViewModels
         public override void OnEnter()
         {
             base.OnEnter();
-            _helpDisplayer.DisplayHelp(_device.DeviceType == AaxDeviceType.Aaa212
+            _helpDisplayer.DisplayHelp(_device.DeviceType == Model.DeviceType.AAA
                 ? _helpDisplayer.HelpUtils.GetHelpSource("lanleLor.Aax.Help.AaaHelpOverview_{0}.html")
                 : _helpDisplayer.HelpUtils.GetHelpSource("lanleLor.Aax.Help.AasHelpOverview_{0}.html"));
             _device.ScheduleCyclicRefreshOfGeneralData();
@@ -95,7 +95,7 @@ namespace lanleLor.Aax.ViewModels
 
         public void Update(RdDevDataBase devData)
         {
-            PowerSupplyStatus = devData.MainsError == AnalogError.SensorFaultOrNoSupplyOrMainConduct ? Status.NotOk : Status.Ok;
+            PowerSupplyStatus = devData.MainsError == AnalogError.Error ? Status.NotOk : Status.Ok;
         }
 
         public void Update(AaxChannelData channelData)

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-using lanleLor.Aax.Enums;
 using lanleLor.Aax.Interfaces;
 using lanleLor.Aax.Model;
 using lanleLor.AnalogDevice.Communication.Parsers;

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Extension.Lorvivia.Communication;
+using Extension.Lorvivia.Extensions;
+using Extension.Lorvivia.Model;
+using Extension.Lorvivia.Model.Services;
+using Extension.Lorvivia.ViewModel;
+using lanleLor.Base;
+using lanleLor.Base.Interfaces;
+using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Communication.Commands;
+using lanleLor.Extensibility;
+using Microsoft.Practices.Prism.Events;
+using Xunit;
+
+namespace Tests.Lorvivia
+{
+    public class LorviviaJobsTests
+    {
+        /// <summary>
+        /// What the extension has read after connecting, as Load hands it to the view model.
+        /// </summary>
+        private static T ReadData<T>(IExtension extension, string field)
+        {
+            return (T)typeof(LorviviaExtension).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(extension);
+        }
+
+        [Fact]
+        public void ConnectingToTheSimulatedGateway_ReadsItsDbValuesEtsSettingsAndNames_AndTheOverviewShowsThem()
+        {
+            using (var gateway = new SimulatedGateway())
+            {
+                Assert.IsType<LorviviaExtension>(Assert.Single(gateway.ExtensionsManager.LoadedExtensions, extension => extension.DeviceInfo.DeviceType == LorviviaExtension.DeviceType));
+                Assert.Equal(MediationResult.Success, gateway.OpenConnectionStatus);
+                Assert.IsType<LorviviaExtension>(gateway.Extension);
+
+                Assert.Equal(ExecutionResult.Success, gateway.ReadAfterConnecting());
+
+                // Load hands what was read to the view model, which passes it to each tab that
+                // dispatches responses; the view model and the operation tab need WPF.
+                var overview = new OverviewViewModel(new HelpHost());
+                foreach (var db in ReadData<Dictionary<DbService, IEnumerable<byte>>>(gateway.Extension, "_deviceConfiguration"))
+                    overview.HandleResponse(Service.DbService, (byte)db.Key, db.Value);
+                foreach (var ets in ReadData<Dictionary<DeviceService, IEnumerable<byte>>>(gateway.Extension, "_etsConfiguration"))
+                    overview.HandleResponse(Service.DeviceService, (byte)ets.Key, ets.Value);
+
+                Assert.Equal("AIRWELL", overview.ManufacturerName);
+                Assert.Equal("RC4", overview.RemoteName);
+                Assert.Equal("Automatic, Min=1, Med=3, Max=5", overview.FanModes);
+                Assert.Equal(new byte[] { 1, 16, 33 }, ReadData<Dictionary<DeviceService, IEnumerable<byte>>>(gateway.Extension, "_etsConfiguration")[DeviceService.GetTempLimit]);
+            }
+        }
+
+        [Fact]
+        public void WhenTheGatewayDoesNotAnswer_TheExtensionStopsTheCommunication_AndDisconnects_BeforeItAsksForTheApplicationUpload()
+        {
+            using (var gateway = new SimulatedGateway())
+            {
+                gateway.ReadAfterConnecting();
+                Assert.True(gateway.ConnectionController.IsConnected);
+                // As Load does; the command queue asks it when a command has failed.
+                gateway.Controller.CommunicationSituationHandler = (ICommunicationSituationHandler)gateway.Extension;
+                var unanswered = new UnansweredCommand();
+                unanswered.Execute();
+                Assert.False(gateway.Controller.CommunicationSituationHandler.ShouldAttemptAgainAfterFailure(unanswered, 1));
+
+                // The message box is the host's WPF service, which the tests have not.
+                Assert.Throws<NullReferenceException>(() => gateway.Controller.CommunicationSituationHandler.ShouldContinueAfterFirstFailure(unanswered));
+
+                Assert.False(gateway.ConnectionController.IsConnected);
+                Assert.Null(gateway.ExtensionsManager.CurrentlyLoadedExtension);
+                Assert.Null(gateway.Controller.CommunicationSituationHandler);
+            }
+        }
+
+        /// <summary>
+        /// A gateway without its application gives no answer.
+        /// </summary>
+        private sealed class UnansweredCommand : CommunicationCommandBase
+        {
+            public UnansweredCommand() : base(null, new DeviceInfoProperty { Name = "Read.FunctionService.ReadStatus" })
+            {
+            }
+
+            protected override void ExecuteOnDevice()
+            {
+                throw new TimeoutException();
+            }
+        }
+
+        private sealed class HelpHost : IHelpDisplayer, IHelpUtils
+        {
+            public Uri Shown { get; private set; }
+
+            public IHelpUtils HelpUtils => this;
+
+            public void DisplayHelp(Uri helpUri) => Shown = helpUri;
+
+            public Uri GetHelpSource(string resourceName) => new Uri("help:" + resourceName);
+
+            public Uri GetHelpSource(string resourceName, Assembly assembly) => GetHelpSource(resourceName);
+        }
+    }
+}
