@@ -25,7 +25,7 @@ namespace lanleLor.Aes
         /// <summary>
         /// No file of the program names the AE/S device type; this number is used by no other extension.
         /// </summary>
-        public const ushort DeviceType = 41115;
+        public const ushort DeviceType = 41118;
         public const string DeviceName = "AE/S";
 
         private static bool _viewsAdded;

@@ -18,6 +18,10 @@ namespace Extension.DALI
         public const Int32 NumberOfBlockedRefreshesOnSwitch = 3;
         public const Int32 MaxNoOfGroups = 16;
         public const Int32 MaxNoOSlaves = 64;
+        /// <summary>DALI fade times in seconds by fade-time code (code n above 0 is 0.5 * sqrt(2^n)).</summary>
+        public static readonly double[] FadeTimes = Enumerable.Range(0, 16).Select(n => n == 0 ? 0 : Math.Round(0.5 * Math.Sqrt(Math.Pow(2, n)), 1)).ToArray();
+        /// <summary>Flashing periods in seconds by flashing-period code.</summary>
+        public static readonly double[] FlashingPeriods = { 0.5, 1, 2, 4 };
         public const Int32 NumberOfItemsInStatusResponse = 7;
         /// <summary>
         /// For the plain keys that follow, each string's text is exactly its constant's name, so

@@ -10,8 +10,8 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Talmevio.Communication;
 using Extension.DALI.Communication;
 using Extension.DALI.Model;
-using Extension.DALI.Model.Designer;
-using Extension.DALI.Services.Events;
+
+
 
 namespace lanleLor.Talmevio
 {

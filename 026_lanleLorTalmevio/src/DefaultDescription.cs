@@ -39,7 +39,7 @@ namespace lanleLor.Talmevio
         /// Takes the device name under either brand plus the application version; returns a
         /// non-null description or throws.
         /// </summary>
-        public static LightDeviceDescription FindDescription(string deviceName, Version applicationVersion)
+        public static LightDeviceDescription FindDescription(string deviceName, System.Version applicationVersion)
 	    {
 			// First match wins, in list order; the name is compared with both the primary and the
 			// second-brand name, so either brand's name finds the same entry.
@@ -86,7 +86,7 @@ namespace lanleLor.Talmevio
                             IsLightController = false,
                             HasAllView = true,
                             HasEmergencyLight = true,
-                            SupportedApplicationVersions = new[] { new Version(1, 0), new Version(1, 1), new Version(1, 2) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 0), new System.Version(1, 1), new System.Version(1, 2) },
                             IsFirmwareSupported = DeviceDescription.SupportedFrom(1, 7),
                             NumberOfGroups = 16,
                             HasDALIFirmware = true,
@@ -129,7 +129,7 @@ namespace lanleLor.Talmevio
                             IsLightController = false,
                             HasAllView = true,
                             HasEmergencyLight = true,
-                            SupportedApplicationVersions = new[] { new Version(1, 0), new Version(1, 1), new Version(1, 2) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 0), new System.Version(1, 1), new System.Version(1, 2) },
                             IsFirmwareSupported = DeviceDescription.SupportedFrom(1, 7),
                             NumberOfGroups = 16,
                             HasDALIFirmware = true,
@@ -173,7 +173,7 @@ namespace lanleLor.Talmevio
                             IsLightController = false,
                             HasAllView = true,
                             HasEmergencyLight = true,
-                            SupportedApplicationVersions = new[] { new Version(1, 0), new Version(1, 1) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 0), new System.Version(1, 1) },
                             IsFirmwareSupported = DeviceDescription.SupportedFrom(1, 7),
                             NumberOfGroups = 16,
                             HasDALIFirmware = true,
@@ -217,7 +217,7 @@ namespace lanleLor.Talmevio
                             IsLightController = false,
                             HasAllView = false,
                             NumberOfGroups = 0,//not really 0 but are represented in the slots like channels.
-                            SupportedApplicationVersions = new[] { new Version(1, 1), new Version(1, 2) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 1), new System.Version(1, 2) },
                             IsFirmwareSupported = DeviceDescription.AlwaysSupported,
                             AllViewParams = new AllViewParams(),
                             DaliParams = new DaliDeviceParams
@@ -250,7 +250,7 @@ namespace lanleLor.Talmevio
                             IsLightController = false,
                             HasAllView = true,
                             NumberOfGroups = 16,
-                            SupportedApplicationVersions = new[] { new Version(1, 3) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 3) },
                             IsFirmwareSupported = DeviceDescription.SupportedFrom(1, 8),
                             HasDALIFirmware = true,
                             AllViewParams = new AllViewParams
@@ -292,7 +292,7 @@ namespace lanleLor.Talmevio
 							IsDali = true,
                             IsLightController = true,
                             HasAllView = true,
-                            SupportedApplicationVersions = new[] { new Version(1, 4) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 4) },
                             IsFirmwareSupported = DeviceDescription.AlwaysSupported,
 						    NumberOfGroups = 16,
 						    AllViewParams = new AllViewParams
@@ -337,7 +337,7 @@ namespace lanleLor.Talmevio
 							IsLightController = true,
                             HasAllView = true,
                             NumberOfGroups = 8,
-                            SupportedApplicationVersions = new[] { new Version(1, 4) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 4) },
                             IsFirmwareSupported = DeviceDescription.AlwaysSupported,
 						    AllViewParams = new AllViewParams
 						    {
@@ -386,7 +386,7 @@ namespace lanleLor.Talmevio
 						    {
 							    NumberOfSensors = 2
 						    },
-                            SupportedApplicationVersions = new[] { new Version(1, 1), new Version(1, 2) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 1), new System.Version(1, 2) },
                             IsFirmwareSupported = DeviceDescription.AlwaysSupported,
 						    AllViewParams = new AllViewParams
 						    {
@@ -414,7 +414,7 @@ namespace lanleLor.Talmevio
 						    {
 							    NumberOfSensors = 4
 						    },
-                            SupportedApplicationVersions = new[] { new Version(1, 1), new Version(1, 2) },
+                            SupportedApplicationVersions = new[] { new System.Version(1, 1), new System.Version(1, 2) },
                             IsFirmwareSupported =  DeviceDescription.AlwaysSupported,
 						    AllViewParams = new AllViewParams
 						    {

@@ -10,8 +10,8 @@
 using Autofac;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Services;
-using Rensara.Communication;
-using Rensara.Communication.Model;
+
+
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Talmevio.Communication;
@@ -22,7 +22,7 @@ using lanleLor.Talmevio.ViewModels;
 using lanleLor.Talmevio.ViewModels.Dali;
 using lanleLor.Talmevio.ViewModels.LightController;
 using lanleLor.Talmevio.ViewModels.Navigation;
-using Knx.Bus.Common.Configuration;
+
 using System;
 using System.Reflection;
 

@@ -1,7 +1,7 @@
 /*
- * Defines the four indicator status values; Off is the enum's default.
+ * Defines the indicator status values; Off is the enum's default.
  */
 namespace lanleLor.GUI.Controls
 {
-    public enum Status {Off, Ok, Error, Warning}
+    public enum Status {Off, Ok, Error, Warning, On, Confirmed}
 }

@@ -175,6 +175,12 @@ namespace Extension.DALI.Communication
         MFC = ChannelStatus,
         APP_CONTROLLER_INFO = RequestDeviceInfoStatus,
         APP_CONTROLLER = 0x50,
-        GROUP = 0x51
+        GROUP = 0x51,
+        // Names the lanleLor.Talmevio loading captions use for the same requests
+        UseAddress = ItemConfig,
+        IsEcgValidProperty = ConvertersEnabled,
+        UsedAddrAvailability = RequestUsedAddresses,
+        RequestEmergencyCapabilities = EmergencyCapable,
+        UnknownReadProperty = EnabledSlaves
     }
 }

@@ -242,6 +242,29 @@ namespace Extension.DALI.Communication
             return result;
         }
 
+        public IOperation CreateSearchSlavesProperty(byte channel, bool setOrClearMonitoringFlag)
+        {
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new DaliRequestCreator().CreateSearchSlavesRequest(channel, setOrClearMonitoringFlag), PropertyDataType.PropTypeUnsignedByte)
+                .BuildOperation(Command.SearchSlaves.CreatePropertyName(channel));
+        }
+
+        public IOperation CreateTriggerEmergencyTest(byte channel, byte device, EmergencyTestTypes emergencyTestType)
+        {
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new DaliRequestCreator().CreateTriggerEmergencyTestRequest(channel, device, (EmergencyTestType)emergencyTestType), PropertyDataType.PropTypeUnsignedByte)
+                .BuildOperation(Command.TriggerEmergencyTest.CreatePropertyName(channel, device));
+        }
+
+        /// <summary>
+        /// Starts the new addressing; the new generation is polled until the gateway is done.
+        /// </summary>
+        public IOperation CreateStartNewDaliAddressing(byte channel, bool isDaliNewGeneration)
+        {
+            var builder = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new DaliRequestCreator().CreateStartNewAddressingRequest(channel), PropertyDataType.PropTypeUnsignedByte);
+            if (isDaliNewGeneration)
+                builder = builder.Pooling(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 1, CheckIfNotWorkInProgress(), 10, 500);
+            return builder.BuildOperation(Command.StartNewAddressing.CreatePropertyName(channel));
+        }
+
         public IOperation CreateSolveConflicts(byte channel, SolutionMode solutionMode)
         {
             var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { 0x08, (byte)Command.SolveAddressConflicts, channel, 0x00, (byte)solutionMode }, PropertyDataType.PropTypeUnsignedByte)

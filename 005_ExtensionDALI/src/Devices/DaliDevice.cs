@@ -1014,7 +1014,16 @@ namespace Extension.DALI.Devices
         {
             if (data != null)
             {
-                EmergencyCapabilitiesRead?.Invoke(this, new EmergencyCapabilitiesEventArgs(data.ToArray()));
+                var eventArgs = new EmergencyCapabilitiesEventArgs(data.ToArray());
+                if (eventArgs.Channel < OutputsInternal.Length)
+                {
+                    foreach (var capabilities in eventArgs.EmergencyCapabilities.Where(c => c.DeviceIndex < NumberOfBallastsPerOutput))
+                    {
+                        OutputsInternal[eventArgs.Channel].SlavesConfigurations.ElementAt(capabilities.DeviceIndex).EmergencyCapabilities = capabilities;
+                    }
+                }
+
+                EmergencyCapabilitiesRead?.Invoke(this, eventArgs);
             }
         }
 

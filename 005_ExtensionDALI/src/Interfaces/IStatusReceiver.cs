@@ -18,5 +18,6 @@ namespace Extension.DALI.Interfaces
         void OnSlaveConflict(Response slaveConflictsResponse, bool hasSlaveConflict);
         void OnChannelStatus(ChannelStatus channelStatus);
         void OnSlaveEnabled(byte channel, byte slaveIndex, bool isEnabled);
+        void OnFramingErrors(byte channel, IEnumerable<int> slavesFramingIndicatorsMap);
     }
 }

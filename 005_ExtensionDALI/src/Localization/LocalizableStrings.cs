@@ -1,13 +1,16 @@
 using System;
-using System.Windows;
 using lanleLor.Base.Logger;
 
 namespace Extension.DALI.Localization
 {
     public static class LocalizableStrings
     {
-        public static readonly ResourceDictionary Messages = new ResourceDictionary()
-            {Source = new Uri("pack://application:,,,/Extension.DALI;component/Localization/LocalizableStrings.xaml", UriKind.RelativeOrAbsolute)};
+        /// <summary>
+        /// The texts of Localization/LocalizableStrings.xaml, the dictionary WPF merges through
+        /// pack://application:,,,/Extension.DALI;component/Localization/LocalizableStrings.xaml; read here as plain XML
+        /// from the embedded copy, so extensions can look up their names without loading WPF.
+        /// </summary>
+        public static readonly LocalizedMessages Messages = new LocalizedMessages("Extension.DALI.Localization.LocalizableStrings.xaml");
 
         public static string GetText(string key)
         {

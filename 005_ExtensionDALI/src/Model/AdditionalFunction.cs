@@ -13,6 +13,9 @@ namespace Extension.DALI.Model
         ConversionMode,
         Undefined,
         Unknown,
-        StaircaseLighting = Staircase
+        StaircaseLighting = Staircase,
+        StaircaseLight = Staircase,
+        SlaveTimer = Slave,
+        Priority
     }
 }

@@ -24,6 +24,17 @@ namespace Extension.DALI.Model
         Off,
         On,
         Unavailable,
-        Unknown
+        Unknown,
+        Hidden,
+        LuminaireClosed,
+        NoVisible,
+        Actual,
+        Activated,
+        Disabled,
+        Available,
+        WarningDeactivating,
+        LightGray,
+        Orange,
+        NotSet
     }
 }

@@ -13,6 +13,7 @@ namespace Extension.DALI.Model
         Linear,
         Direct,
         None,
-        NotSet
+        NotSet,
+        Off
     }
 }

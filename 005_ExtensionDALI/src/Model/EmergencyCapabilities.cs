@@ -13,6 +13,8 @@ namespace Extension.DALI.Model
 
         public byte RawValue { get; }
 
+        public bool SwitchedMaintainedControlGear => (RawValue & 0x04) != 0;
+
         public bool AutoTest => (RawValue & 0x08) != 0;
 
         public bool AdjustableEmergencyLevel => (RawValue & 0x10) != 0;

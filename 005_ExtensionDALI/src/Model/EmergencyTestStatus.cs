@@ -11,6 +11,9 @@ namespace Extension.DALI.Model
         PerformPossible,
         DoneAndSuccessful,
         TestCompleted,
-        TestFailed
+        TestFailed,
+        Ready,
+        Done,
+        TestStoppedSuccessfully
     }
 }

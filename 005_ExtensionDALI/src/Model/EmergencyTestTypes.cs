@@ -22,6 +22,15 @@ namespace Extension.DALI.Model
         EnduranceTest = 0x0003,
 
         [Description("BatteryTest")]
-        BatteryRequest = 0x0004
+        BatteryRequest = 0x0004,
+        NoTest = Stop,
+        FunctionTestAsync = FunctionalTest,
+        PartialDurationTestAsync = PartialEnduranceTest,
+        DurationTestAsync = EnduranceTest,
+        BatteryDurationTestAsync = BatteryRequest,
+        Functional = FunctionalTest,
+        Partial = PartialEnduranceTest,
+        Duration = EnduranceTest,
+        ForcedFailure = BatteryRequest
     }
 }

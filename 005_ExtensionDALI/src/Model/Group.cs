@@ -8,6 +8,11 @@ namespace Extension.DALI.Model
 {
     public class Group
     {
+        /// <summary>
+        /// Index handed to the overview when it shows no particular group: the first output's groups.
+        /// </summary>
+        public const byte NoGroup = 0;
+
         public byte Channel{get;}
         public byte Number { get; }
 

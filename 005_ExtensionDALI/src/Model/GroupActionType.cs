@@ -10,6 +10,8 @@ namespace Extension.DALI.Model
         DeviceAddedToGroup,
         DeviceRemovedFromGroup,
         Activated,
-        Deactivated
+        Deactivated,
+        Add,
+        Remove
     }
 }

@@ -15,6 +15,7 @@ namespace Extension.DALI.Model
         /// </summary>
         SwitchOnOff,
         Set = SetLevel,
-        Switch = SwitchOnOff
+        Switch = SwitchOnOff,
+        SetIntensity = SetLevel
     }
 }

@@ -5,6 +5,8 @@ namespace Extension.DALI.Model
         AcceptGatewayValues,
         AcceptDeviceValues,
         AssignNewShortAddresses,
-        RemanufactureDevices
+        RemanufactureDevices,
+        GatewayValues = AcceptGatewayValues,
+        BallastValues = AcceptDeviceValues
     }
 }

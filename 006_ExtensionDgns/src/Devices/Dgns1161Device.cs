@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Extension.Dgs.Devices;
 using Extension.DALI.Devices;
+using Extension.Dgs.Model;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
@@ -45,7 +46,7 @@ namespace Extension.Dgns.Devices
             {
                 CommunicationController.Schedule(operationsToBeScheduledAsFirst, Priority.Highest, ExecutionMode.Cyclic);
             }
-            CommunicationController.Schedule(CreateOperations(outputIndex, readQueryActualLevel: true, readQueryActualFadeTime: true, readQueryActualFadeRate: true, readQueryActualArcLevel: true, readGroupsForOutput: false, readDali2Attributes: true, readQueryGearType: true, readQueryLabel: true, readScene0: false, readQueryLastKnownArcLevelOrError: false), Priority.Highest, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(CreateOperations(outputIndex, true, true, true, true, true, true, true, true, true, false), Priority.Highest, ExecutionMode.Cyclic);
         }
     }
 }

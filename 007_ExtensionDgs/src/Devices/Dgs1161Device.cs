@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Extension.DALI.Model;
+using Extension.Dgs.Model;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
@@ -43,9 +44,7 @@ namespace Extension.Dgs.Devices
             {
                 CommunicationController.Schedule(operationsToBeScheduledAsFirst, Priority.Low);
             }
-            CommunicationController.Schedule(CreateOperations(outputIndex, status: true, emergencyStatus: true, 
-                lightLevel: true, tXLevel: true, colorTemperature: false, 
-                colorCoordinates: true, colorRgbwaf: false, statusOfStaircaseFunction: true, rGBWAFControl: false, emergencyProgress: false), Priority.Low);
+            CommunicationController.Schedule(CreateOperations(outputIndex, true, true, true, true, true, true, true, true, true, false), Priority.Low);
         }
     }
 }

@@ -14,15 +14,13 @@ namespace Extension.Dgs.Devices
         public Dgs11Device(IHelpDisplayer helpDisplayer, ICommunicationController communicationController, IEventAggregator eventAggregator)
             : base(helpDisplayer, communicationController, eventAggregator, NumberOfOutputsConst, NumberOfGroupsPerOutputConst)
         {
-            HasDimmingMode = false;
+            Capabilities.HasDimmingMode = false;
         }
 
         public override void ScheduleCyclicRefreshOfDaliOutputData(byte outputIndex, IEnumerable<IOperation> operationsToBeScheduledAsFirst = null)
         {
             CommunicationController.Clear(false);
-            CommunicationController.Schedule(CreateOperations(outputIndex, status: true, emergencyStatus: true, lightLevel: true,
-                tXLevel: true, colorTemperature: false, colorCoordinates: false, colorRgbwaf: false, statusOfStaircaseFunction: true,
-                rGBWAFControl: false, emergencyProgress: false), Priority.Low);
+            CommunicationController.Schedule(CreateOperations(outputIndex, true, true, true, true, true, true, true, true, true, false), Priority.Low);
 
         }
     }

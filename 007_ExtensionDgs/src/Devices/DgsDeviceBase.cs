@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DRAVEVIO.DALI;
-using DRAVEVIO.DALI.Communication;
-using DRAVEVIO.DALI.Configuration;
-using DRAVEVIO.DALI.ExtensionMethods;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI;
+using Extension.DALI.Model.Configuration;
+using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Communication;
 using Extension.DALI.Devices;
 using Extension.DALI.Interfaces;
@@ -19,6 +17,7 @@ using lanleLor.Communication;
 using lanleLor.Communication.Operations;
 using lanleLor.Communication.PropertiesGenerator;
 using Knx.Falcon;
+using Knx.Bus.Common;
 using Microsoft.Practices.Prism.Events;
 
 namespace Extension.Dgs.Devices
@@ -175,7 +174,7 @@ namespace Extension.Dgs.Devices
         /// <returns></returns>
         public override IOperation CreateSelectGroupOperation(byte channel, byte group)
         {
-            var packets = new[]
+            var packets = new byte[]
                             {
                                 (byte)Command.SelectAddress, channel, 0x00, BrightnessUnselected,
                                 (byte) Command.SelectGroup, channel, group, BrightnessSelected
@@ -194,7 +193,7 @@ namespace Extension.Dgs.Devices
         public override IOperation CreateSetGroupLevelOperation(byte channel, byte group, byte level)
         {
             //Packete in definition Reihenfolge schreiben
-            var packets = new[] { (byte)Command.SetGroupLevel, channel, group, level, 0x00 };
+            var packets = new byte[] { (byte)Command.SetGroupLevel, channel, group, level, 0x00 };
 
             //Geschriebene Pakate mit dem Passenden command der ECU an die passende Communication object schicken
             return Builder
@@ -542,7 +541,15 @@ namespace Extension.Dgs.Devices
         }
 
 		#region Events
-        protected internal override void OnNameRead(byte outputIndex, byte itemIndex, IEnumerable<byte> data)
+        internal void OnDeviceConfigurationRead(IEnumerable<byte> data)
+        {
+            if (data != null && data.Any())
+            {
+                DeviceConfiguration = data.First();
+            }
+        }
+
+        protected override void OnNameRead(byte outputIndex, byte itemIndex, IEnumerable<byte> data)
         {
             if (data != null)
             {

@@ -2,6 +2,7 @@ using System;
 using Extension.Dgs.Devices;
 using Extension.Dgs.IoC;
 using Extension.Dgs.ViewModels;
+using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Utils;
 using lanleLor.Base;
@@ -27,10 +28,37 @@ namespace Extension.Dgs.Extensions
         {
             SimulatedDevice = new SimulatedDevice(Branding,_numberOfOutputs,DeviceInfo.DeviceType, this);
             SimulatedDeviceGenerator.GenerateSimulatedProperties(_numberOfOutputs, SimulatedDevice);
+            RegisterSimulatedGatewayAnswers();
             RegisterSimulatedApplicationProperty(DeviceInfo.DeviceType, 0x10);
             DeviceBrandingData.DeviceName = GetProductLine(Branding.CurrentBranding);
         }
 
+
+        /// <summary>
+        /// The DG/S answers its requests (parameters on property 202, command on 201) with a frame whose first
+        /// byte is the request with bit 7 set, which also ends the polling of 201: ballasts 0-59 and 64 in use,
+        /// no failures.
+        /// </summary>
+        private void RegisterSimulatedGatewayAnswers()
+        {
+            var requests = new[] { Command.RequestUsedAddresses, Command.RequestLampFailures, Command.RequestSlaveFailures,
+                Command.RequestSlaveCompare, Command.RequestOnOffSlaves, Command.RequestConflictSlaves };
+            for (byte channel = 0; channel < _numberOfOutputs; channel++)
+            {
+                foreach (var request in requests)
+                {
+                    var answer = new byte[10];
+                    answer[0] = (byte)((byte)request | 0x80);
+                    answer[1] = channel;
+                    if (request == Command.RequestUsedAddresses)
+                    {
+                        new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x0F, 0xFF, 0xFF }.CopyTo(answer, 2);
+                    }
+
+                    SimulatedDevice.Write(new DeviceInfoProperty { Name = request.CreatePropertyName(channel), ChannelsAware = "NoChannels" }, 0, answer);
+                }
+            }
+        }
 
         public override string GetProductRange(BrandingMode brandingMode)
         {

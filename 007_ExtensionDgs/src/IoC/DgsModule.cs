@@ -1,5 +1,5 @@
-using DRAVEVIO.DALI.Model;
 using Autofac;
+using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using Extension.DALI.ViewModels;

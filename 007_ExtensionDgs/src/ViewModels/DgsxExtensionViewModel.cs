@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Extension.DALI.Interfaces;
 using Extension.DALI.ViewModels;
 using Extension.LightDevices.ViewModels;
@@ -9,7 +9,7 @@ using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using Microsoft.Practices.Prism.Events;
-using Group = Extension.LightDevices.ViewModels.Group;
+using Group = Extension.DALI.Model.Group;
 
 namespace Extension.Dgs.ViewModels
 {
@@ -27,7 +27,7 @@ namespace Extension.Dgs.ViewModels
 
             if (daliDevice.NumberOfGroupsPerOutput != 0)
             {
-                ExtensionTabsViewModels.Add(new DaliAllViewModel(AllViewMode.Group, Group.NoGroup, daliDevice, dispatcherService, eventAggregator, helpDisplayer));
+                ExtensionTabsViewModels.Add(new DaliAllViewModel(AllViewMode.OnlyGroups, Group.NoGroup, daliDevice, dispatcherService, eventAggregator, helpDisplayer));
             }
             if (daliDevice.Capabilities.EmergencyLightsCapable)
             {

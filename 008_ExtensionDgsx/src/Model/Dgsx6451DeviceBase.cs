@@ -3,9 +3,8 @@ namespace Extension.Dgsx.Model
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using DRAVEVIO.DALI.Communication;
-	using DRAVEVIO.DALI.Configuration;
-	using DRAVEVIO.DALI.Model;
+	using Extension.DALI.Communication;
+	using Extension.DALI.Model.Configuration;
 	using Extension.DALI.Devices;
 	using Extension.DALI.Model;
 	using lanleLor.Base;
@@ -14,6 +13,7 @@ namespace Extension.Dgsx.Model
 	using lanleLor.Communication.Operations;
 	using lanleLor.Communication.PropertiesGenerator;
 	using Knx.Falcon;
+	using Knx.Bus.Common;
 	using Microsoft.Practices.Prism.Events;
 
 	/// <summary>
@@ -292,6 +292,48 @@ namespace Extension.Dgsx.Model
 				},
 				1)
 			.BuildOperation(Command.SetColorStatus.CreatePropertyName(output, itemIndex, groupOrDevice));
+		}
+
+		/// <summary>
+		/// Answer to the colour configuration request: [command, output, item (0x80 for a group), colour type].
+		/// </summary>
+		private void OnColorConfigRead(IEnumerable<byte> data)
+		{
+			var configuration = GetColorItemConfiguration(data);
+			if (configuration != null)
+			{
+				configuration.ColorConfig = new ColorConfig((ColorType)data.ElementAt(3));
+			}
+		}
+
+		/// <summary>
+		/// Answer to the colour status request: [command, output, item (0x80 for a group), colour values...].
+		/// </summary>
+		private void OnColorStatusRead(IEnumerable<byte> data)
+		{
+			var configuration = GetColorItemConfiguration(data);
+			if (configuration?.ColorConfig != null)
+			{
+				configuration.ColorConfig.Colors = data.Skip(3).ToArray();
+			}
+		}
+
+		private ConfigurationBase GetColorItemConfiguration(IEnumerable<byte> data)
+		{
+			if (data == null || data.Count() < 4 || data.ElementAt(1) >= NumberOfDaliOutputs)
+			{
+				return null;
+			}
+
+			var output = OutputsInternal[data.ElementAt(1)];
+			var item = data.ElementAt(2);
+			var index = item & 0x7F;
+			if ((item & 0x80) != 0)
+			{
+				return index < NumberOfGroupsPerOutput ? output.DaliGroups.ElementAt(index).GroupConfiguration : null;
+			}
+
+			return index < NumberOfBallastsPerOutput ? output.SlavesConfigurations.ElementAt(index) : null;
 		}
 
 		#endregion

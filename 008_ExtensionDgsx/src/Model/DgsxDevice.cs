@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DRAVEVIO.DALI.Communication;
-using DRAVEVIO.DALI.Configuration;
-using DRAVEVIO.DALI.Interfaces;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model.Configuration;
 using Extension.DALI.Communication;
 using Extension.DALI.Devices;
 using Extension.DALI.Interfaces;
@@ -16,6 +13,7 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.Operations;
 using lanleLor.Communication.PropertiesGenerator;
 using Knx.Falcon;
+using Knx.Bus.Common;
 using Microsoft.Practices.Prism.Events;
 
 namespace Extension.Dgsx.Model
@@ -204,6 +202,20 @@ namespace Extension.Dgsx.Model
             var op = new OperationBasedBuilder().
                 WriteProperty(CommunicationProperty, CommunicationObject, RequestCreator.CreateToggleBurnIn(channel, index, onOrOff, groupOrDevice),
                 PropertyDataType.UnsignedInt, 1).BuildOperation(Command.BurnIn.CreatePropertyName(channel, index, groupOrDevice), null);
+            CommunicationController.ScheduleOperationForImmediateExecution(op);
+        }
+
+        /// <summary>
+        /// Sends the colour of a ballast or group: the execute frame of the colour status command with the
+        /// item, the colour type and the colour values (R, G, B, W).
+        /// </summary>
+        public void SetColorValue(byte channel, byte index, GroupOrDevice groupOrDevice, ColorType colorType, byte[] colors)
+        {
+            var frame = RequestCreator.CreateExecute(Command.SetColorStatus,
+                new byte[] { channel, DaliRequestCreator.ToItemByte(index, groupOrDevice), (byte)colorType }.Concat(colors).ToArray());
+            var op = new OperationBasedBuilder()
+                .WriteProperty(CommunicationProperty, CommunicationObject, frame, PropertyDataType.UnsignedChar, 1)
+                .BuildOperation($"Write.{Command.SetColorStatus.CreatePropertyName(channel, index, groupOrDevice)}", null);
             CommunicationController.ScheduleOperationForImmediateExecution(op);
         }
 

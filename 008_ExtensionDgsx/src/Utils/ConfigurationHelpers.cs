@@ -1,7 +1,8 @@
 using System.Linq;
-using DRAVEVIO.DALI.Configuration;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model.Configuration;
+using Extension.DALI.Model;
 using Extension.DALI.Interfaces;
+using Extension.DALI.Devices;
 
 namespace Extension.Dgsx.Utils
 {

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DRAVEVIO.DALI.Communication;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Microsoft.Practices.Prism.Events;
 using Extension.DALI.Devices;
 using Extension.DALI.Interfaces;
@@ -15,6 +14,7 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.PropertiesGenerator;
 using Knx.Falcon;
+using Knx.Bus.Common;
 using Extension.DALI.Communication;
 
 namespace Extension.Dlrx.Devices

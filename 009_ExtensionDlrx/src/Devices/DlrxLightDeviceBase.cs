@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Microsoft.Practices.Prism.Events;
 using Extension.DALI.Interfaces;
 using Extension.LightDevices.Devices;
@@ -8,6 +8,7 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication.PropertiesGenerator;
 using Knx.Falcon;
+using Knx.Bus.Common;
 
 namespace Extension.Dlrx.Devices
 {
@@ -25,9 +26,9 @@ namespace Extension.Dlrx.Devices
         {
             ClearAllScheduledOperations();
 
-            CommunicationController.Schedule(CreateOperationForAllChannels(TalmevioPropertyForFunction.SwitchValues, TalmevioObjectForFunction.Switching, OnSwitchStatusesReceivedForAllChannes, NumberOfOutputs), Priority.High, ExecutionMode.Cyclic);
-            CommunicationController.Schedule(CreateOperationForAllChannels(TalmevioPropertyForFunction.BrightnessValues, TalmevioObjectForFunction.Switching, OnBrightnessValuesReceived, NumberOfOutputs), Priority.High, ExecutionMode.Cyclic);
-            CommunicationController.Schedule(CreateOperationForAllChannels(TalmevioPropertyForFunction.BarValues, TalmevioObjectForFunction.Switching, OnSensorsValuesReceived, NumberOfLightSensors), Priority.High, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(CreateOperationForAllChannels(TalmevioPropertyForFunction.OutputSwitch, TalmevioObjectForFunction.CurrentFunction, OnSwitchStatusesReceivedForAllChannes, NumberOfOutputs), Priority.High, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(CreateOperationForAllChannels(TalmevioPropertyForFunction.Brigntess, TalmevioObjectForFunction.CurrentFunction, OnBrightnessValuesReceived, NumberOfOutputs), Priority.High, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(CreateOperationForAllChannels(TalmevioPropertyForFunction.Sensor, TalmevioObjectForFunction.CurrentFunction, OnSensorsValuesReceived, NumberOfLightSensors), Priority.High, ExecutionMode.Cyclic);
             CommunicationController.Schedule(CreateStaircaseStatusRefreshOperation(), Priority.High, ExecutionMode.Cyclic);
             CommunicationController.Schedule(CreateSlaveStatusRefreshOperation(), Priority.High, ExecutionMode.Cyclic);
             CommunicationController.Schedule(CreateLightControlStatusRefreshOperation(), Priority.High, ExecutionMode.Cyclic);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Microsoft.Practices.Prism.Events;
 using Autofac;
 using Extension.DALI.Interfaces;
@@ -16,6 +16,7 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Base.ViewModels;
 using lanleLor.Communication.Operations;
 using lanleLor.Extensibility;
+using lanleLor.GUI.Utils;
 using Module = Autofac.Module;
 
 namespace Extension.Dlrx.Extensions
@@ -23,6 +24,15 @@ namespace Extension.Dlrx.Extensions
     public abstract class DlrxExtensionBase<TDev> : ExtensionBase where TDev : IDlrxDevice
     {
         protected const byte NumberOfDaliOutputs = 1;
+
+        /// <summary>
+        /// The views of the DALI tabs (Extension.DALI) and of the light-controller pages (built with the LR/S plug-in).
+        /// </summary>
+        static DlrxExtensionBase()
+        {
+            ResourceTools.AddResourceDictionary("pack://application:,,,/Extension.DALI;component/Views/Resources.xaml");
+            ResourceTools.AddResourceDictionary("pack://application:,,,/Extension.Talmevio;component/Views/ExtensionView.xaml");
+        }
 
         protected DlrxExtensionBase(IBranding branding, ushort deviceType, System.Version minimumApplicationVersion) : base (branding, minimumApplicationVersion)
         {
@@ -43,7 +53,12 @@ namespace Extension.Dlrx.Extensions
             brightness[0] = 1;
             brightness[1] = 2;
             brightness[2] = 3;
-            SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.CurrentBrightnessValues.CreateReadOperationNameForAllChannels(0x10), brightness);
+            SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.Brigntess.CreateReadOperationNameForAllChannels(0x10), brightness);
+
+            // The light-controller reads of the other pages: every output dims without control function, all switched off, sensors dark.
+            SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.CurrentFunction.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
+            SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.OutputSwitch.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
+            SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.Sensor.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using Extension.DALI.Model;
+using Extension.DALI.Communication;
 using Extension.Dlrx.Interfaces;
 using Extension.Dlrx.ViewModels;
 using Autofac;
@@ -15,7 +15,7 @@ namespace Extension.Dlrx.IoC
             
             builder.RegisterType<T>().AsSelf().InstancePerLifetimeScope();
             builder.RegisterType<LightDeviceSettings>().AsSelf().InstancePerLifetimeScope();
-            builder.Register<PropertiesToBeRefreshedProvider>(c => new PropertiesToBeRefreshedProvider(isRefreshOfSwitch: true, isRefreshBrightness: false)).As<IPropertiesToBeRefreshedProvider>().InstancePerLifetimeScope();
+            builder.Register<PropertiesToBeRefreshedProvider>(c => new PropertiesToBeRefreshedProvider(true, false)).As<IPropertiesToBeRefreshedProvider>().InstancePerLifetimeScope();
 
             builder.RegisterType<DlrxGeneralTabViewModel<T>>().AsSelf().InstancePerLifetimeScope();
             builder.RegisterType<DlrxDaliOutputsViewModel<T>>().AsSelf().InstancePerLifetimeScope();

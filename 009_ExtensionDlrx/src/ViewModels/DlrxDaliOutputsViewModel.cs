@@ -1,8 +1,6 @@
 using Extension.Dlrx.Interfaces;
 using Microsoft.Practices.Prism.Events;
 using Extension.DALI.Communication;
-using Extension.DALI.CustomEvents;
-using Extension.DALI.EventArguments;
 using Extension.DALI.Interfaces;
 using lanleLor.Base.Interfaces;
 using Extension.DALI.ViewModels;

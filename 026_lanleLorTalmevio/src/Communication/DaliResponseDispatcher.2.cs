@@ -18,7 +18,9 @@ using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using Extension.DALI.Model;
+using Extension.DALI.Model.Configuration;
 using lanleLor.Base;
+using Status = Extension.DALI.Model.Status;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
@@ -170,8 +172,8 @@ namespace lanleLor.Talmevio.Communication
             var firmwareVersion = $"1.{firmwareByte}";
 
             _eventAggregator.GetEvent<ShowDeviceDataAdditionalDataEvent>()
-                .Publish(new DeviceAdditionalData(LocalizableStrings.Messages["DaliFirmware"], firmwareVersion));
-            _channels.SetFirmwareVersion(new Version(1, (int) firmwareByte));
+                .Publish(new DeviceAdditionalData((string)LocalizableStrings.Messages["DaliFirmware"], firmwareVersion));
+            _channels.SetFirmwareVersion(new System.Version(1, (int) firmwareByte));
         }
 
         public void OnControlStatus(string propertyName)
@@ -285,7 +287,7 @@ namespace lanleLor.Talmevio.Communication
             var offset = (byte) ((configArray[1] & 0b11110000) >> 4);
             foreach (var confByte in configArray.Skip(2).ToArray())
             {
-                var configuration = new ItemConfiguration(GroupOrDevice.Group, channel, offset, (byte) confByte);
+                var configuration = new GroupConfiguration(channel, offset, (byte) confByte);
                 _configurationProvider.AddKnxGroupConfiguration(configuration);
             }
         }
@@ -361,8 +363,8 @@ namespace lanleLor.Talmevio.Communication
         {
             // Old-generation path: both lookups use the plain command names, and a missing key
             // gives null, which makes HandleSlaveConflicts return early.
-            var addressesWithConflict = GetUsedDeviceIds(nameof(Command.SlaveConflict));
-            var usedAddresses = GetUsedDeviceIds(nameof(Command.UsedAddress));
+            var addressesWithConflict = GetUsedDeviceIds(nameof(Command.SlaveConflicts));
+            var usedAddresses = GetUsedDeviceIds(nameof(Command.UsedAddresses));
 
             HandleSlaveConflicts(addressesWithConflict, usedAddresses);
         }
@@ -409,14 +411,14 @@ namespace lanleLor.Talmevio.Communication
             return rawValue.Skip(3)
                 .Select((rawByte, iterator) =>
                 {
-                    return new Status((byte) channel, (byte) (offset + iterator), (GroupOrDevice) groupOrDevice, rawByte);
+                    return Status.CreateStatusForNewDaliDevice((byte) channel, (byte) (offset + iterator), (GroupOrDevice) groupOrDevice, rawByte);
                 })
                 .ToList();
         }
 
         public void OnSlaveCompare()
         {
-            OnSlaveCompare(DaliTools.GetByteArray(nameof(Command.SlaveCompare)));
+            OnSlaveCompare(DaliTools.GetByteArray(nameof(Command.SlaveCompareResponse)));
         }
 
         public void OnLampFailures()
@@ -426,12 +428,12 @@ namespace lanleLor.Talmevio.Communication
 
         public void OnSlaveFailures()
         {
-            OnSlaveFailures(DaliTools.GetByteArray(nameof(Command.SlaveFailures)));
+            OnSlaveFailures(DaliTools.GetByteArray(nameof(Command.DeviceFailures)));
         }
 
         public void OnSlavesOnOff()
         {
-            OnSlavesOnOff(DaliTools.GetByteArray(nameof(Command.SlaveOnOff)));
+            OnSlavesOnOff(DaliTools.GetByteArray(nameof(Command.SlavesOnOff)));
         }
 
         public void OnGroupName(string propertyName, int group)
@@ -468,13 +470,13 @@ namespace lanleLor.Talmevio.Communication
                 return;
             }
 
-            var slaveFailures = GetUsedDevices(nameof(Command.SlaveFailures));
+            var slaveFailures = GetUsedDevices(nameof(Command.DeviceFailures));
             if (slaveFailures == null)
             {
                 return;
             }
 
-            var usedAddresses = GetUsedDevices(nameof(Command.UsedAddress));
+            var usedAddresses = GetUsedDevices(nameof(Command.UsedAddresses));
             if (usedAddresses == null)
             {
                 return;
@@ -494,7 +496,7 @@ namespace lanleLor.Talmevio.Communication
 
             // The compare result is sent only after the used-address notification, and only if its
             // entry exists.
-            var slaveCompare = GetUsedDevices(nameof(Command.SlaveCompare));
+            var slaveCompare = GetUsedDevices(nameof(Command.SlaveCompareResponse));
             if (slaveCompare == null)
             {
                 return;
@@ -615,7 +617,7 @@ namespace lanleLor.Talmevio.Communication
         }
 
 
-        [CommandHandler(Command.SlaveFailures)]
+        [CommandHandler(Command.DeviceFailures)]
         public void OnSlaveFailures(byte[] rawValue)
         {
             var usedDeviceIds = Response.GetUsedDeviceIds(rawValue);
@@ -633,7 +635,7 @@ namespace lanleLor.Talmevio.Communication
                 sr?.OnSlaveFailures(usedDeviceIds.Channel, usedDeviceIds.UsedDeviceIds));
         }
 
-        [CommandHandler(Command.Statuses)]
+        [CommandHandler(Command.ItemStatus)]
         public void OnStatuses(byte[] rawValue)
         {
             // New-generation frames are decoded from the bytes. Otherwise the high nibble of byte
@@ -650,10 +652,10 @@ namespace lanleLor.Talmevio.Communication
             }
         }
 
-        [CommandHandler(Command.SlaveTimer)]
+        [CommandHandler(Command.DeviceTimers)]
         public void OnSlaveTimer(byte[] slaveTimersBytes)
         {
-            if (!CheckIfResponseIsValid(slaveTimersBytes, Command.SlaveTimer))
+            if (!CheckIfResponseIsValid(slaveTimersBytes, Command.DeviceTimers))
                 return;
 
             // Layout: byte 1 channel, byte 2 slave index, bytes 3–6 operating hours as Int32 and
@@ -684,12 +686,12 @@ namespace lanleLor.Talmevio.Communication
             });
         }
 
-        [CommandHandler(Command.Levels)]
+        [CommandHandler(Command.ItemLevel)]
         public void OnLevels(byte[] rawData)
         {
             // The frame is validated before the generation check, so old-generation level reads
             // also need a valid first byte.
-            if (!CheckIfResponseIsValid(rawData, Command.Levels))
+            if (!CheckIfResponseIsValid(rawData, Command.ItemLevel))
                 return;
 
             if (!_deviceDescription.IsDaliNewGeneration)
@@ -769,10 +771,10 @@ namespace lanleLor.Talmevio.Communication
             }
         }
 
-        [CommandHandler(Command.Configuration)]
+        [CommandHandler(Command.ItemConfig)]
         public void OnConfiguration(byte[] configurationBytes)
         {
-            if (!CheckIfResponseIsValid(configurationBytes, Command.Configuration))
+            if (!CheckIfResponseIsValid(configurationBytes, Command.ItemConfig))
                 return;
 
             var channel = configurationBytes[1];
@@ -785,7 +787,7 @@ namespace lanleLor.Talmevio.Communication
             {
                 foreach (var configuration in configurationBytes.Skip(3)
                     .Select((confByte, iterator) =>
-                        new ItemConfiguration(GroupOrDevice.Device, channel, (byte) (iterator + offset), confByte)))
+                        new SlaveConfiguration(channel, (byte) (iterator + offset), confByte)))
                 {
                     // Device configurations with an index of 64 or more are dropped; group
                     // configurations are stored without a limit. For example, offset 60 with seven
@@ -800,17 +802,17 @@ namespace lanleLor.Talmevio.Communication
             {
                 foreach (var configuration in configurationBytes.Skip(3)
                     .Select((confByte, iterator) =>
-                        new ItemConfiguration(GroupOrDevice.Group, channel, (byte) (iterator + offset), confByte)))
+                        new GroupConfiguration(channel, (byte) (iterator + offset), confByte)))
                 {
                     _configurationProvider.AddKnxGroupConfiguration(configuration);
                 }
             }
         }
 
-        [CommandHandler(Command.EmergencyScheduleTimmings)]
+        [CommandHandler(Command.EmergencyScheduleTimings)]
         public void OnEmergencyScheduleTimmings(byte[] rawValue)
         {
-            if (!CheckIfResponseIsValid(rawValue, Command.EmergencyScheduleTimmings))
+            if (!CheckIfResponseIsValid(rawValue, Command.EmergencyScheduleTimings))
             {
                 return;
             }
@@ -821,10 +823,10 @@ namespace lanleLor.Talmevio.Communication
             _emergencyReceivers.ForEach(er => er?.OnEmergencyScheduleTimmings(emergencyScheduleTimmings));
         }
 
-        [CommandHandler(Command.ItemName)]
+        [CommandHandler(Command.RequestItemName)]
         public void OnItemName(byte[] bytesWithName)
         {
-            if (!CheckIfResponseIsValid(bytesWithName, Command.ItemName))
+            if (!CheckIfResponseIsValid(bytesWithName, Command.RequestItemName))
                 return;
 
             var channel = bytesWithName[1];
@@ -853,7 +855,7 @@ namespace lanleLor.Talmevio.Communication
             }
         }
 
-        [CommandHandler(Command.SlaveOnOff)]
+        [CommandHandler(Command.SlavesOnOff)]
         public void OnSlavesOnOff(byte[] rawValue)
         {
             var usedDevices = Response.GetUsedDevices(rawValue);
@@ -865,7 +867,7 @@ namespace lanleLor.Talmevio.Communication
         }
 
 
-        [CommandHandler(Command.UsedAddress)]
+        [CommandHandler(Command.UsedAddresses)]
         public void OnUsedAddresses(byte[] rawValue)
         {
             #region Old generation DALI handling
@@ -894,7 +896,7 @@ namespace lanleLor.Talmevio.Communication
             // channel.
             var lampFailures = GetUsedDevices(Command.LampFailures.CreatePropertyName(usedAddresses.Channel));
 
-            var deviceFailures = GetUsedDevices(Command.SlaveFailures.CreatePropertyName(usedAddresses.Channel));
+            var deviceFailures = GetUsedDevices(Command.DeviceFailures.CreatePropertyName(usedAddresses.Channel));
 
             // A missing failure entry is replaced by an empty response with 64 false flags, so
             // receivers always get three non-null responses for the same channel.
@@ -942,7 +944,7 @@ namespace lanleLor.Talmevio.Communication
                 sr?.OnLampFailures(lampFailures.Channel, lampFailures.UsedDeviceIds));
         }
 
-        [CommandHandler(Command.SlaveCompare)]
+        [CommandHandler(Command.SlaveCompareResponse)]
         public void OnSlaveCompare(byte[] rawValue)
         {
             var slaveCompare = Response.GetUsedDeviceIds(rawValue);
@@ -954,7 +956,7 @@ namespace lanleLor.Talmevio.Communication
             _statuesReceivers.ForEach(sr => sr?.OnSlaveCompare(slaveCompare.Channel, slaveCompare.UsedDeviceIds));
         }
 
-        [CommandHandler(Command.SlaveConflict)]
+        [CommandHandler(Command.SlaveConflicts)]
         public void OnSlaveConflict(byte[] rawValue)
         {
             if (!_deviceDescription.IsDaliNewGeneration)
@@ -971,7 +973,7 @@ namespace lanleLor.Talmevio.Communication
                 return;
             }
 
-            var usedAddresses = GetUsedDeviceIds(Command.UsedAddress.CreatePropertyName(addressesWithConflict.Channel));
+            var usedAddresses = GetUsedDeviceIds(Command.UsedAddresses.CreatePropertyName(addressesWithConflict.Channel));
 
             HandleSlaveConflicts(addressesWithConflict, usedAddresses);
         }

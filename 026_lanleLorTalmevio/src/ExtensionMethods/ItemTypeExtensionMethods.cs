@@ -18,7 +18,7 @@ namespace lanleLor.Talmevio.ExtensionMethods
                     return LocalizableStrings.Messages["Device2"].ToString();
                 case ItemType.Group:
                     return LocalizableStrings.Messages["GroupCapitalLetter"].ToString();
-                case ItemType.EmergencyLight:
+                case ItemType.EmergencyDevice:
                     return LocalizableStrings.Messages["Device2"].ToString();
                 default:
                     // Values not listed render as an empty string.
@@ -28,7 +28,7 @@ namespace lanleLor.Talmevio.ExtensionMethods
 
         public static bool IsDevice(this ItemType itemType)
         {
-            return itemType == ItemType.Device || itemType == ItemType.EmergencyLight;
+            return itemType == ItemType.Device || itemType == ItemType.EmergencyDevice;
         }
 
         public static bool IsGroup(this ItemType itemType)

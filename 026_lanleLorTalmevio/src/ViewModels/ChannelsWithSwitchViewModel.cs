@@ -67,7 +67,7 @@ namespace lanleLor.Talmevio.ViewModels
         {
             get
             {
-                if (DisplayNumber == DisplayNumber.FirstDisplayNumber)
+                if (DisplayNumber == DisplayNumber.First)
                 {
                     return ViewModel1;
                 }
@@ -81,11 +81,11 @@ namespace lanleLor.Talmevio.ViewModels
         public ChannelsWithSwitchViewModel(LightDeviceDescription lightDeviceDescription)
         {
             // Exactly one output gives Single; any other count, including 0 or 2, gives Double.
-            NumberOfOutputs = (lightDeviceDescription.DaliParams.NumberOfOutputs == 1) ? NumberOfOutputs.Single : NumberOfOutputs.Double;
+            NumberOfOutputs = (lightDeviceDescription.DaliParams.NumberOfOutputs == 1) ? NumberOfOutputs.One : NumberOfOutputs.Two;
             SwitchViewModels = new DelegateBasedCommand(() =>
             {
                 // Any value other than FirstDisplayNumber toggles to FirstDisplayNumber.
-                DisplayNumber = (DisplayNumber == DisplayNumber.FirstDisplayNumber) ? DisplayNumber.SecondDisplayNumber : DisplayNumber.FirstDisplayNumber;
+                DisplayNumber = (DisplayNumber == DisplayNumber.First) ? DisplayNumber.Second : DisplayNumber.First;
             });
         }
     }

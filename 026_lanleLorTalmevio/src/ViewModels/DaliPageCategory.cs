@@ -11,6 +11,11 @@ namespace lanleLor.Talmevio.ViewModels
         None,
 
         /// <summary>
+        /// No transition matches: the page stays as it is (the default, as None).
+        /// </summary>
+        NoChange = None,
+
+        /// <summary>
         /// Complete search page
         /// </summary>
         Complete,

@@ -13,11 +13,13 @@ using System.Linq;
 using System.Windows;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
+using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Model;
 using Extension.DALI.ViewModels;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.GUI.Controls;
+using Status = lanleLor.Base.Status;
 using lanleLor.Talmevio.Communication.Filter;
 using lanleLor.Talmevio.ExtensionMethods;
 using Microsoft.Practices.Prism;
@@ -153,7 +155,7 @@ namespace lanleLor.Talmevio.ViewModels
 
             // Kept raw on the row because SetEmergencyTestResult branches on them.
             vm.LastTestStatus = emergencyTestStatusOverview.EmergencyTestStatus;
-            vm.LastTestType = emergencyTestStatusOverview.EmergencyTestType;
+            vm.LastTestType = (EmergencyTestTypes)emergencyTestStatusOverview.EmergencyTestType;
 
             vm.LastTest = emergencyTestStatusOverview.EmergencyTestType.Render();
             vm.LastTestStatusRendered = emergencyTestStatusOverview.EmergencyTestStatus.Render();

@@ -13,10 +13,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Extension.DALI.Interfaces;
+using Extension.DALI.Communication;
 using Extension.DALI.Localization;
 using Extension.DALI.Model;
 using Extension.DALI.ViewModels;
 using lanleLor.Base;
+using Status = Extension.DALI.Model.Status;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
@@ -105,7 +107,7 @@ namespace lanleLor.Talmevio.ViewModels
             _daliItemsDataManager = daliItemsDataManager;
             // Built here rather than injected, and shared by every channel view model of this
             // device.
-            _propertiesToBeRefreshedProvider = new PropertiesToBeRefreshedProvider(_description);
+            _propertiesToBeRefreshedProvider = new PropertiesToBeRefreshedProvider(_description.IsDaliNewGeneration, _description.DaliParams?.IsOldCommunicationModel ?? false);
             _dispatcherService = dispatcherService;
             AddressesAndGroups = new List<DaliAddressesAndGroupsViewModel>();
 

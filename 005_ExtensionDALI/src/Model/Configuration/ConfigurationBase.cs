@@ -7,6 +7,11 @@ namespace Extension.DALI.Model.Configuration
         public byte Channel { get; protected set; }
         public byte Index { get; protected set; }
 
+        /// <summary>
+        /// Colour control of the item; null until the gateway has reported it.
+        /// </summary>
+        public ColorConfig ColorConfig { get; set; }
+
         public AdditionalFunction AdditionalFunction { get; protected set; }
 
         public bool BasisBrightnessEnabled { get; protected set; }

@@ -7,6 +7,11 @@ namespace Extension.DALI.Model.Configuration
         public bool EmergencyDeviceDiscovered { get; set; }
 
         /// <summary>
+        /// The emergency features last read for this ballast; null until they are read.
+        /// </summary>
+        public EmergencyCapabilities EmergencyCapabilities { get; set; }
+
+        /// <summary>
         /// Set when the gateway lists the ballast among those configured in ETS for colour control.
         /// </summary>
         public bool ColorControlEnabledInEts { get; set; }

@@ -1,5 +1,5 @@
-using DRAVEVIO.DALI.Configuration;
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model.Configuration;
+using Extension.DALI.Model;
 using Extension.DALI;
 using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Interfaces;
@@ -13,6 +13,8 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+
+using Status = Extension.DALI.Model.Status;
 
 namespace Extension.Dgsx.ViewModels.PureViewModels
 {

@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Model;
+using Extension.DALI.Model;
 using Extension.DALI;
 using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Interfaces;

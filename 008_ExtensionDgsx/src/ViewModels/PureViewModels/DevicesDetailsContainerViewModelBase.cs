@@ -9,7 +9,7 @@ using Microsoft.Practices.Prism.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using Extension.Dgsx.Utils;
-using DRAVEVIO.DALI.Configuration;
+using Extension.DALI.Model.Configuration;
 
 namespace Extension.Dgsx.ViewModels.PureViewModels
 {
@@ -26,7 +26,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             for (var i = 0; i < _daliDevice.NumberOfDaliOutputs; i++)
             {
                 OutputsViewModels.Items.Add(new OutputContainerItem(
-                    Extension.DALI.Model.StringUtils.CreateOutputLabel(i),
+                    Extension.DALI.Communication.StringUtils.CreateOutputLabel(i),
                     new DeviceDetailViewModel((byte)i, this, _daliDevice, eventAggregator, dispatcherService)));
             }
 
@@ -49,7 +49,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
         private void DaliDeviceNameRead(object sender, NameReadEventArgs e)
         {
             var deviceDetailViewModel = GetDeviceDetailViewModel(e.Channel);
-            if (e.GroupOrDevice == DRAVEVIO.DALI.Model.GroupOrDevice.Slave)
+            if (e.GroupOrDevice == Extension.DALI.Model.GroupOrDevice.Slave)
             {
                 deviceDetailViewModel.OnSlaveName(e.Index, e.Name);
             }
@@ -61,19 +61,19 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
 
         public OutputsContainerViewModel OutputsViewModels { get; }
 
-        private void DaliDeviceGroupStatusRead(object sender, DRAVEVIO.DALI.Model.StatusesEventArgs e)
+        private void DaliDeviceGroupStatusRead(object sender, Extension.DALI.Communication.StatusesEventArgs e)
         {
             var deviceDetailViewModel = GetDeviceDetailViewModel(e.Channel);
             deviceDetailViewModel.OnStatuses(e.Statuses);
         }
 
-        private void DgsxDeviceSlaveTimersRead(object sender, DRAVEVIO.DALI.Model.TimersEventArgs e)
+        private void DgsxDeviceSlaveTimersRead(object sender, Extension.DALI.Model.TimersEventArgs e)
         {
             var deviceDetailViewModel = GetDeviceDetailViewModel(e.Channel);
             deviceDetailViewModel.OnSlaveTimers(e.ItemIndex, e.OperatingHours, e.BurnInTime);
         }
 
-        private void DaliDeviceDeviceStatusRead(object sender, DRAVEVIO.DALI.Model.StatusesEventArgs e)
+        private void DaliDeviceDeviceStatusRead(object sender, Extension.DALI.Communication.StatusesEventArgs e)
         {
             if (e.Statuses == null)
             {
@@ -83,10 +83,10 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             deviceDetailViewModel.OnStatuses(e.Statuses);
         }
 
-        private void DaliDeviceOnLevelsRead(object sender, DRAVEVIO.DALI.Model.LevelsEventsArgs levelsEventsArgs)
+        private void DaliDeviceOnLevelsRead(object sender, Extension.DALI.Communication.LevelsEventsArgs levelsEventsArgs)
         {
             var deviceDetailViewModel = GetDeviceDetailViewModel(levelsEventsArgs.Channel);
-            if (levelsEventsArgs.GroupOrDevice == DRAVEVIO.DALI.Model.GroupOrDevice.Slave)
+            if (levelsEventsArgs.GroupOrDevice == Extension.DALI.Model.GroupOrDevice.Slave)
             {
                 deviceDetailViewModel.SetSlavesLevels(levelsEventsArgs.Levels, levelsEventsArgs.Offset);
             }
@@ -125,11 +125,11 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             deviceDetailViewModel.IsActive = true;
             if (detailItem != null)
             {
-                if (detailItem.Type == DRAVEVIO.DALI.Model.ItemType.Slave || detailItem.Type == DRAVEVIO.DALI.Model.ItemType.Emergency)
+                if (detailItem.Type == Extension.DALI.Model.ItemType.Slave || detailItem.Type == Extension.DALI.Model.ItemType.Emergency)
                 {
                     _daliDevice.ScheduleCyclicRefreshDetailedDeviceData((byte)OutputsViewModels.SelectedIndex, detailItem.Number);
                 }
-                else if (detailItem.Type == DRAVEVIO.DALI.Model.ItemType.Group)
+                else if (detailItem.Type == Extension.DALI.Model.ItemType.Group)
                 {
                     _daliDevice.ScheduleCyclicRefreshDetailedGroupData((byte)OutputsViewModels.SelectedIndex, detailItem.Number);
                 }
@@ -139,7 +139,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             {
                 if (item.Name == null)
                 {
-                    var groupOrDevice = item.Type == DRAVEVIO.DALI.Model.ItemType.Slave ? DRAVEVIO.DALI.Model.GroupOrDevice.Slave : DRAVEVIO.DALI.Model.GroupOrDevice.Group;
+                    var groupOrDevice = item.Type == Extension.DALI.Model.ItemType.Slave ? Extension.DALI.Model.GroupOrDevice.Slave : Extension.DALI.Model.GroupOrDevice.Group;
                     item.Name = _daliDevice.GetName(
                         selectedChannel,
                         item.Number,

@@ -8,6 +8,8 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using Microsoft.Practices.Prism.Events;
 
+using Status = lanleLor.Base.Status;
+
 namespace Extension.Dgsx.ViewModels.PureViewModels
 {
 	public class EmergencyDeviceRowViewModel : ViewModelBase

@@ -46,7 +46,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
 		private void DaliDeviceEmergencyCapabilitiesRead(object sender, EmergencyCapabilitiesEventArgs e)
 		{
 			for (byte i = 0; i < 4; i++) {
-				var inhibitModeSupported = (e.Data[i] >> 3 & 1) == 1;
+				var inhibitModeSupported = (e.EmergencyCapabilities[i].RawValue >> 3 & 1) == 1;
 				_emergencyOverviews[e.Channel].SetEmergencyCapabilities(e.Channel, (byte)(i + e.DeviceOffset), inhibitModeSupported);
 			}
 		}

@@ -17,6 +17,8 @@ using System.Windows.Threading;
 using Extension.DALI.ViewModels;
 using Extension.DALI.ExtensionMethods;
 
+using Status = lanleLor.Base.Status;
+
 namespace Extension.Dgsx.ViewModels.PureViewModels
 {
     public class EmergencyOverviewViewModel : DaliChannelViewModelBase

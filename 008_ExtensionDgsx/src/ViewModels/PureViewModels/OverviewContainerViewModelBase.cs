@@ -28,7 +28,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             for (int i = 0; i < daliDevice.NumberOfDaliOutputs; i++)
             {
                 string outputCaption = $"{LocalizableStrings.Messages["Output"]} {((char)('A').Offset(i))}";
-                DaliAllViewModel content = new DaliAllViewModel(AllViewMode.Overview, (byte)i, daliDevice, dispatcherService, eventAggregator, helpDisplayer);
+                DaliAllViewModel content = new DaliAllViewModel(AllViewMode.GroupsAndSlaves, (byte)i, daliDevice, dispatcherService, eventAggregator, helpDisplayer);
                 OutputsViewModels.Items.Add(new OutputContainerItem(outputCaption, content));
             }
             OutputsViewModels.SelectedIndexChangedEvent += OutputsViewModelsSelectedIndexChangedEvent;

@@ -9,6 +9,8 @@ using Extension.Dgsx.Interfaces;
 using lanleLor.Base;
 using lanleLor.Base.ViewModels;
 
+using Status = Extension.DALI.Model.Status;
+
 namespace Extension.Dgsx.ViewModels.PureViewModels
 {
     public class OverviewRowViewModel : ViewModelBase

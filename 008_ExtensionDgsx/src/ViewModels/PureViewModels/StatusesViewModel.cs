@@ -1,4 +1,4 @@
-using DRAVEVIO.DALI.Configuration;
+using Extension.DALI.Model.Configuration;
 using Extension.Dgsx.Interfaces;
 using lanleLor.Base;
 using lanleLor.Base.ViewModels;
@@ -61,7 +61,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             _daliDevice = daliDevice;
         }
 
-        internal void ProcessStatus(DRAVEVIO.DALI.Model.Status status, ConfigurationBase itemConfiguration)
+        internal void ProcessStatus(Extension.DALI.Model.Status status, ConfigurationBase itemConfiguration)
         {
             if (status.Channel != Channel)
             {

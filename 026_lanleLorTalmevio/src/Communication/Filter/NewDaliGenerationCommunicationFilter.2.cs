@@ -137,9 +137,9 @@ namespace lanleLor.Talmevio.Communication.Filter
             // These Select queries are lazy. They are enumerated only when AddRange copies them
             // into the list below.
             var readDeviceLevelProperties = deviceOffsets
-                .Select(doffset => _propertiesGenerator.CreateReadLevelProperty(doffset, channel, GroupOrDevice.Device));
+                .Select(doffset => _propertiesGenerator.CreateReadLevelOperation(doffset, channel, GroupOrDevice.Device));
             var readGroupLevelProperties = groupOffsets
-                .Select(goffset => _propertiesGenerator.CreateReadLevelProperty(goffset, channel, GroupOrDevice.Group));
+                .Select(goffset => _propertiesGenerator.CreateReadLevelOperation(goffset, channel, GroupOrDevice.Group));
 
             var readDeviceStatusProperties = deviceOffsets
                 .Select(deviceOffset => _propertiesGenerator.CreateReadStatus(channel, deviceOffset, GroupOrDevice.Device));
@@ -183,11 +183,11 @@ namespace lanleLor.Talmevio.Communication.Filter
             // address, failure and emergency-capable reads. The controller is not cleared here.
             communicationController.Schedule(new IOperation[]
                                                  {
-                                                     _propertiesGenerator.CreateReadLevelProperty(groupId, channel, GroupOrDevice.Group),
+                                                     _propertiesGenerator.CreateReadLevelOperation(groupId, channel, GroupOrDevice.Group),
                                                      _propertiesGenerator.CreateReadUsedAddresses(channel),
                                                      _propertiesGenerator.CreateRequestLampFailures(channel),
                                                      _propertiesGenerator.CreateRequestSlaveFailures(channel),
-                                                     _propertiesGenerator.CreateReadGroupStatusProperty(groupId,channel),
+                                                     _propertiesGenerator.CreateReadGroupStatusOperation(groupId,channel),
                                                      _propertiesGenerator.CreateRequestEmergencyCapable(channel)
                                                  }, Priority.Low, ExecutionMode.Refresh);
 
@@ -207,12 +207,12 @@ namespace lanleLor.Talmevio.Communication.Filter
             // of block read that the overview uses.
             communicationController.Schedule(new IOperation[]
                                                  {
-                                                     _propertiesGenerator.CreateReadDeviceStatusProperty(slaveNumber,channel),
-                                                     _propertiesGenerator.CreateReadLevelProperty(slaveNumber, channel,GroupOrDevice.Device),
+                                                     _propertiesGenerator.CreateReadDeviceStatusOperation(slaveNumber,channel),
+                                                     _propertiesGenerator.CreateReadLevelOperation(slaveNumber, channel,GroupOrDevice.Device),
                                                      _propertiesGenerator.CreateReadUsedAddresses(channel),
                                                      _propertiesGenerator.CreateRequestLampFailures(channel),
                                                      _propertiesGenerator.CreateRequestSlaveFailures(channel),
-                                                     _propertiesGenerator.CreateReadSlaveTimersProperty(slaveNumber,channel),
+                                                     _propertiesGenerator.CreateReadSlaveTimersOperation(slaveNumber,channel),
                                                      _propertiesGenerator.CreateReadStatus(channel,
                                                                                            _daliItemsDataManager
                                                                                                .CalculateOffset(slaveNumber,
@@ -233,7 +233,7 @@ namespace lanleLor.Talmevio.Communication.Filter
             // SelectMany flattens the several refreshable properties produced per device into one
             // list, in device order.
             propertiesNumberForRead.AddRange(emergencyCapableSlaves.SelectMany(
-                index => _propertiesGenerator.CreateRefreshablePropertiesForEmergencyDevice(channel, index)));
+                index => _propertiesGenerator.CreateReadAllEmergencyDeviceDataOperations(channel, (byte)index)));
 
             var communicationController = _communicationControllerService.ControllerInstance;
             communicationController.RemoveAllWithSpecifiedOrSmallerPriority(Priority.Low);
@@ -260,7 +260,7 @@ namespace lanleLor.Talmevio.Communication.Filter
         {
             _communicationControllerService.ControllerInstance
                                            .ScheduleOperationForSingleExecution(
-                                               _propertiesGenerator.CreateReadLevelProperty(number, channel, groupOrDevice),
+                                               _propertiesGenerator.CreateReadLevelOperation(number, channel, groupOrDevice),
                                                Priority.Low);
         }
 

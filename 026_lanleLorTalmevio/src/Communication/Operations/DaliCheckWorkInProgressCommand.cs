@@ -67,8 +67,8 @@ namespace lanleLor.Talmevio.Communication.Operations
             if (!_shouldBreakTheLoop && !_isClosingConnection)
             {
                 daliWorkInProgressEvent.Publish(IsTimeout(startTime)
-                                    ? DaliWorkInProgressEvent.ResponseStatus.WorkInProgressTimeout
-                                    : DaliWorkInProgressEvent.ResponseStatus.WorkDone);
+                                    ? DaliWorkInProgressEvent.ResponseStatus.Timeout
+                                    : DaliWorkInProgressEvent.ResponseStatus.ReceivedResponce);
             }
 
             // IsInitialized is left unset when the connection is closing.
@@ -97,7 +97,7 @@ namespace lanleLor.Talmevio.Communication.Operations
         {
             switch (CommunicationMode)
             {
-                case Talmevio.Interfaces.CommunicationModes.FourSteps:
+                case CommunicationModes.FourSteps:
                     return TryGetResponseInFourStepsMode(deviceAccess, out result);
                 default:
                     return TryGetResponseInTwoStepMode(deviceAccess, out result);

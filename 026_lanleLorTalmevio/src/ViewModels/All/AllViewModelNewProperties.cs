@@ -23,7 +23,7 @@ namespace lanleLor.Talmevio.ViewModels.All
         {
         }
 
-        public void Initialize(Version firmwareVersion)
+        public void Initialize(System.Version firmwareVersion)
         {
             Items.ForEach(i => i.Initialize(AllViewParams.HasEditablePropertiesInConfigurationMode(firmwareVersion)));
         }

@@ -213,7 +213,7 @@ namespace lanleLor.Talmevio.ViewModels.All
                 if (item != null)
                 {
                     var itemConfiguration = status.GroupOrDevice == GroupOrDevice.Device
-                        ? _configurationProvider.GetSlaveConfiguration(status.Channel, (byte)status.Number)
+                        ? (Extension.DALI.Model.Configuration.ConfigurationBase)_configurationProvider.GetSlaveConfiguration(status.Channel, (byte)status.Number)
                         : _configurationProvider.GetGroupConfiguration(status.Channel, (byte)status.Number);
                     // BurnIn is written only when the item's configuration has burn-in enabled. In
                     // every other case the row keeps its previous BurnIn value.

@@ -350,7 +350,7 @@ namespace lanleLor.Talmevio.ViewModels.All
                 // channel then number, so the argument orders differ on purpose between the two
                 // calls.
                 communicationControllerService.ControllerInstance.ScheduleOperationForImmediateExecution(
-                    new OperationRequest(generator.CreateReadLevelProperty((byte) Number, Channel, type)));
+                    new OperationRequest(generator.CreateReadLevelOperation((byte) Number, Channel, type)));
                 communicationControllerService.ControllerInstance.ScheduleOperationForImmediateExecution(
                     new OperationRequest(generator.CreateReadStatus(Channel, (byte) Number, type)));
 

@@ -6,7 +6,6 @@
  */
 using System.Collections.Generic;
 using System.Globalization;
-using Extension.DALI.Dispatch;
 using Extension.DALI.Model;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;

@@ -168,7 +168,7 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
             var row = Items.FirstOrDefault(i => i.Id == id);
             if (row == null) return;
             row.TestStatus.SetTestTypeAndStatus(
-                emergencyTestStatusOverview.EmergencyTestType,
+                (EmergencyTestTypes)emergencyTestStatusOverview.EmergencyTestType,
                 emergencyTestStatusOverview.EmergencyTestStatus
                 );
             // Only the Running status counts as active. SetEmergencyTestResult reads this flag, so

@@ -8,7 +8,6 @@
 using System.Windows;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
-using lanleLor.Talmevio.Models.LightController;
 using Microsoft.Practices.Prism.Events;
 using lanleLor.Utils;
 
@@ -49,8 +48,8 @@ namespace lanleLor.Talmevio.ViewModels.LightController
     {
       // Start is allowed exactly when writing to the device is; this value is copied only when the
       // write command reports a change.
-      EnableCalibration.CanExecuteFlag =
-        ConnectionController.Write.CanExecuteFlag;
+      ((DelegateBasedCommand)EnableCalibration).CanExecuteFlag =
+        ConnectionController.Write.CanExecute(null);
     }
 
     #endregion

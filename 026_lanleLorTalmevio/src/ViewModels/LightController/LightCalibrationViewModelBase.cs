@@ -14,7 +14,7 @@ using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Models;
 using lanleLor.Base.ViewModels;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.Base.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -30,6 +30,14 @@ namespace lanleLor.Talmevio.ViewModels.LightController
         }
 
         /// <summary>
+        /// Tells bindings that every property, the indexer included, may have changed.
+        /// </summary>
+        private void RefreshAllProperties()
+        {
+            this.OnPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
         /// An index at or past the array length returns null instead of throwing.
         /// </summary>
         public int? this[int i] => i >= this._dataExt.Length ? null : this._dataExt[i].Read.SensorValue;

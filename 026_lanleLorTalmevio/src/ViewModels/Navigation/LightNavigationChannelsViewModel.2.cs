@@ -30,7 +30,7 @@ namespace lanleLor.Talmevio.ViewModels.Navigation
     using lanleLor.Talmevio.ViewModels.LightController;
     using Microsoft.Practices.Prism.Events;
     using Extension.DALI.Interfaces;
-    using lanleLor.Log;
+    using lanleLor.Base.Logger;
 
     public class LightNavigationChannelsViewModel : ChannelsListViewModel, IDisposable
     {
@@ -215,7 +215,7 @@ namespace lanleLor.Talmevio.ViewModels.Navigation
 
         private void Initialize()
         {
-            CompositePresentationEventExtensionMethods.Publish(this._eventAggregator.GetEvent<BusyIndicatorEvent>(), true);
+            this._eventAggregator.GetEvent<BusyIndicatorEvent>().Publish(true);
 
             this.IsConfigurationMode = false;
 

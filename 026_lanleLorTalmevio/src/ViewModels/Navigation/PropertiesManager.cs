@@ -57,7 +57,7 @@ namespace lanleLor.Talmevio.ViewModels.Navigation
         /// <summary>
         /// Read when the DALI filter is built, so a change takes effect at the next DALI filtering.
         /// </summary>
-        public Version FirmwareVersion { get; set; }
+        public System.Version FirmwareVersion { get; set; }
 
         #region Public
 

@@ -10,6 +10,7 @@ using Extension.DALI.Model;
 using Extension.DALI.Devices;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Events;
 using AdditionalFunctionStatus = Extension.DALI.Model.AdditionalFunctionStatus;
 using HelpPage = Extension.DALI.Model.HelpPage;
@@ -127,7 +128,7 @@ namespace Extension.LightDevices.ViewModels
                 if (groupOrBallast != null)
                 {
                     var itemConfiguration = item.GroupOrDevice == GroupOrDevice.Group
-                        ? _daliDevice.Outputs.ElementAt(item.Channel).DaliGroups.ElementAt(item.Number).GroupConfiguration
+                        ? (ConfigurationBase)_daliDevice.Outputs.ElementAt(item.Channel).DaliGroups.ElementAt(item.Number).GroupConfiguration
                         : _daliDevice.Outputs.ElementAt(item.Channel).SlavesConfigurations.ElementAt(item.Number);
 
                     DispatcherService.Invoke(() =>
@@ -188,7 +189,7 @@ namespace Extension.LightDevices.ViewModels
 
                         if (channel?.SlaveTypeConfiguration == null)
                         {
-                            Logger.Logger.GetLogger().LogError($"No slave configuration for ballast {ballast} on channel {e.Channel}");
+                            lanleLor.Base.Logger.Logger.GetLogger().LogError($"No slave configuration for ballast {ballast} on channel {e.Channel}");
                             return;
                         }
 

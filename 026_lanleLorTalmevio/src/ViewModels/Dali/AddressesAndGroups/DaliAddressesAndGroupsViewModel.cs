@@ -19,6 +19,7 @@ using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using lanleLor.Base;
+using Status = Extension.DALI.Model.Status;
 using lanleLor.Base.Interfaces;
 using Extension.DALI.Model;
 using lanleLor.Talmevio.Communication;
@@ -26,7 +27,6 @@ using lanleLor.Talmevio.Communication.Events;
 using lanleLor.Talmevio.Communication.Filter;
 using lanleLor.Talmevio.ViewModels.Dali.Buttons;
 using Extension.DALI.ViewModels;
-using Extension.DALI.ViewModels.Custom.Interface;
 
 namespace lanleLor.Talmevio.ViewModels.Dali.AddressesAndGroups
 {

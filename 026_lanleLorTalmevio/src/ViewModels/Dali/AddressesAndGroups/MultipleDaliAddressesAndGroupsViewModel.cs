@@ -9,6 +9,7 @@
  */
 using System.Collections.Generic;
 using lanleLor.Base;
+using Status = Extension.DALI.Model.Status;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using lanleLor.Talmevio.Communication;

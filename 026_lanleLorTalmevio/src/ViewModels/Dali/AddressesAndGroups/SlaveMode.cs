@@ -19,5 +19,10 @@ namespace lanleLor.Talmevio.ViewModels.Dali.AddressesAndGroups
         /// Group addressing
         /// </summary>
         GroupAddressing,
+
+        /// <summary>
+        /// Slave channel (the ballast is assigned to a group as a slave)
+        /// </summary>
+        SlaveChannel,
     }
 }

@@ -99,7 +99,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
         /// continuationAction if given, then publishes false, so a failing action produces two
         /// false events.
         /// </summary>
-        protected void ExecuteInBackground(Action action, Action continuationAction)
+        protected void ExecuteInBackground(Action action, Action continuationAction = null)
         {
             var task = new System.Threading.Tasks.Task(() =>
             {

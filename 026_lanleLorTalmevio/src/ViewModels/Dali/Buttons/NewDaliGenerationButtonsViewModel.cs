@@ -14,7 +14,6 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
     using Base.Interfaces.Communication;
     using Communication;
     using Communication.Filter;
-    using Communication.Interfaces;
     using Extension.DALI.Communication;
     using Extension.DALI.Interfaces;
     using Extension.DALI.Localization;
@@ -27,7 +26,6 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
     using System.Windows;
     using System.Windows.Input;
     using Base.Events;
-    using Events;
     using AddressesAndGroups;
     using lanleLor.Communication.Operations;
 
@@ -122,7 +120,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
                 {
                     foreach (DaliAddressViewModel address in _parent.Addresses)
                     {
-                        address.SlaveModeState = address.BelongsToAnyGroup ? SlaveMode.Master : SlaveMode.Slave;
+                        address.SlaveModeState = address.BelongsToAnyGroup ? AddressesAndGroups.SlaveMode.SlaveAddressing : AddressesAndGroups.SlaveMode.GroupAddressing;
                     }
                 }
                 _eventAggregator.GetEvent<BusyIndicatorEvent>().Publish(false);

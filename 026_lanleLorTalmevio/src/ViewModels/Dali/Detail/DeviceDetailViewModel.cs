@@ -31,7 +31,7 @@ using lanleLor.Communication.Operations;
 using lanleLor.GUI.Controls;
 using lanleLor.Talmevio.Communication.Filter;
 using lanleLor.Talmevio.ExtensionMethods;
-using lanleLor.Log;
+using lanleLor.Base.Logger;
 using lanleLor.Utils;
 using Microsoft.Practices.Prism.Events;
 using Status = lanleLor.GUI.Controls.Status;
@@ -571,7 +571,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Detail
       // Device statuses read slave configuration and group statuses read group configuration.
       // Without a configuration nothing on screen changes and only an error is logged.
       var itemConfiguration = filtered.GroupOrDevice == GroupOrDevice.Device
-                                ? _configurationProvider.GetSlaveConfiguration(Channel, SelectedItem.Number)
+                                ? (Extension.DALI.Model.Configuration.ConfigurationBase)_configurationProvider.GetSlaveConfiguration(Channel, SelectedItem.Number)
                                 : _configurationProvider.GetGroupConfiguration(Channel, SelectedItem.Number);
 
       if (itemConfiguration != null)
@@ -585,7 +585,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Detail
     }
 
     [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Ignored for now")]
-    private void ProcessStatus(Extension.DALI.Model.Status status, ItemConfiguration itemConfiguration)
+    private void ProcessStatus(Extension.DALI.Model.Status status, Extension.DALI.Model.Configuration.ConfigurationBase itemConfiguration)
     {
       // Burn-in controls follow configuration, while the burn-in text follows the reported status.
       BurnInEnabled = itemConfiguration.BurnInEnabled;
@@ -769,7 +769,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Detail
           {
             deviceDetailsItem = new DeviceDetailItem(ItemType.Device, (byte)slavePos);
             Items.Add(deviceDetailsItem);
-            nameOfDevice = _configurationProvider.GetNameOfItem(Channel, (byte)slavePos, GroupOrDevice.Device);
+            nameOfDevice = _configurationProvider.GetNameOfItem(Channel, (byte)slavePos, GroupOrDevice.Device, false);
             if (nameOfDevice != null)
             {
               deviceDetailsItem.Name = nameOfDevice;
@@ -777,7 +777,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Detail
           }
           else
           {
-            nameOfDevice = _configurationProvider.GetNameOfItem(Channel, (byte)slavePos, GroupOrDevice.Device);
+            nameOfDevice = _configurationProvider.GetNameOfItem(Channel, (byte)slavePos, GroupOrDevice.Device, false);
             if (nameOfDevice != null)
             {
               deviceDetailsItem.Name = nameOfDevice;
@@ -947,7 +947,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Detail
                                                                        SelectedItem.Number,
                                                                        Channel,
                                                                        (byte)NewBrightness,
-                                                                       mode: SetLevelOrSwitchMode.SetIntensity);
+                                                                       setLevelOrSwitchMode: SetLevelOrSwitchMode.SetIntensity);
       // Queued for immediate execution; ActualValue is not touched here and changes only when the
       // next level report arrives.
       _communicationController.ScheduleOperationForImmediateExecution(new OperationRequest(operation));
@@ -973,7 +973,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Detail
                                                                  SelectedItem.Number,
                                                                  Channel,
                                                                  brightness,
-                                                                 mode: SetLevelOrSwitchMode.Switch);
+                                                                 setLevelOrSwitchMode: SetLevelOrSwitchMode.Switch);
       _communicationController.ScheduleOperationForImmediateExecution(new OperationRequest(operation));
       // Cleared as well, even though NewBrightness itself keeps the value the user picked.
       NewBrightnessChanged = false;

@@ -21,6 +21,7 @@ using System.Windows;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Localization;
 using Extension.DALI.Reports;
+using Extension.DALI.Reports.Generators;
 using Action = System.Action;
 
 namespace lanleLor.Talmevio.ViewModels.Dali.DeviceTab
@@ -157,9 +158,9 @@ namespace lanleLor.Talmevio.ViewModels.Dali.DeviceTab
 							_reportGenerator.MakeSureAllDataIsAvailable(lightDeviceDescription, daliItemsDataManager);
 
 							Status = LocalizableStrings.Messages["RenderingReport"].ToString();
-							// Text output is requested here regardless of the selected type.
+							// The generator picked for the output type renders the report.
 							_pathToRecentlyGeneratedReport = _reportGenerator.GenerateReport(lightDeviceDescription,
-								daliItemsDataManager, ReportOutputType.Txt);
+								daliItemsDataManager);
 
 							// because it generates too quickly and indeterminate progress bar
 							// does not spin

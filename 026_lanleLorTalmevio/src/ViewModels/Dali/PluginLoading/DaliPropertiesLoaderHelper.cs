@@ -130,28 +130,28 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
           int start = idx * 7 + 1;
           var end = Math.Min(idx*7 + 8, 64);
           var bits = String.Format("[{0}-{1}]", start, end);
-          dictionary.Add(ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)(idx * 7), GroupOrDevice.Device),
+          dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)(idx * 7), GroupOrDevice.Device),
                          String.Format(resources["ReadingSlaveConfiguration"].ToString(), bits, output));
         }
 
-        dictionary.Add(ExtensionMethods.CreatePropertyName(Command.IsEcgValidProperty, (byte)output),
+        dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.IsEcgValidProperty, (byte)output),
                        String.Format(resources["ReadingEnabledConverters"].ToString(), output));
         // Three group-configuration reads per output, at offsets 0, 7 and 14, each with a fixed
         // range label.
-        dictionary.Add(ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)0, GroupOrDevice.Group),
+        dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)0, GroupOrDevice.Group),
                        String.Format(resources["ReadingGroupsConfiguration"].ToString(), "[1-7]", output));
-        dictionary.Add(ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)7, GroupOrDevice.Group),
+        dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)7, GroupOrDevice.Group),
                        String.Format(resources["ReadingGroupsConfiguration"].ToString(), "[7-14]", output));
-        dictionary.Add(ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)14, GroupOrDevice.Group),
+        dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)14, GroupOrDevice.Group),
                        String.Format(resources["ReadingGroupsConfiguration"].ToString(), "[15-16]", output));
-        dictionary.Add(ExtensionMethods.CreatePropertyName(Command.UsedAddrAvailability, (byte)output),
+        dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UsedAddrAvailability, (byte)output),
                        String.Format(resources["ReadingUsedAddresses"].ToString(), output));
 
-        dictionary.Add(ExtensionMethods.CreatePropertyName(Command.RequestEmergencyCapabilities, (byte)output),
+        dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.RequestEmergencyCapabilities, (byte)output),
                        String.Format(resources["EmergencyCapable"].ToString(), output));
 
 
-        dictionary.Add(ExtensionMethods.CreatePropertyName(Command.UnknownReadProperty, (byte)output),
+        dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UnknownReadProperty, (byte)output),
          String.Format(resources["EnabledSlaves"].ToString(), output));
 
 
@@ -220,7 +220,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
     public IEnumerable<ReadPropertyDescription> GetChannelEnabledSlaves(IDictionary<string, string> captions)
     {
       var generator = new PropertiesGenerator(_description);
-      return Enumerable.Range(0, _description.DaliParams.NumberOfOutputs).Select(output => generator.CreateReadEnabledSlavesProperty((byte)output)).Select(prop => prop.Name).Select(s =>
+      return Enumerable.Range(0, _description.DaliParams.NumberOfOutputs).Select(output => generator.CreateReadEnabledSlavesOperation((byte)output)).Select(prop => prop.Name).Select(s =>
         new ReadPropertyDescription(s, false) { Caption = captions[s] });
     }
 

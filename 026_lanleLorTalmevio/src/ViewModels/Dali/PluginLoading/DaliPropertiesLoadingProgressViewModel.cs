@@ -20,7 +20,6 @@ using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
 using lanleLor.Talmevio.Communication;
-using lanleLor.Talmevio.ViewModels.Dali.MainApp;
 using lanleLor.Utils;
 using Microsoft.Practices.Prism.Events;
 

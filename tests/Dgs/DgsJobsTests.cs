@@ -1,0 +1,79 @@
+/*
+ * The DG/S and DGN/S DALI gateways through the program's own classes in simulation mode: one extension
+ * per device type and its initial reads, and the DALI library's general and outputs tab jobs as the
+ * gateway frames they send (parameters on property 202, command on property 201 of object 5).
+ */
+using System.Linq;
+using Extension.DALI.Communication;
+using Extension.DALI.Interfaces;
+using Extension.DALI.Model;
+using lanleLor.Base.Interfaces;
+using Xunit;
+
+namespace Tests.Dgs
+{
+    public class DgsJobsTests
+    {
+        [Theory]
+        [InlineData((ushort)0xA019, 2, 0)]
+        [InlineData((ushort)0xA057, 1, 16)]
+        [InlineData((ushort)0xA076, 1, 16)]
+        public void EachDeviceType_HasOneExtension_WhoseSimulatedDeviceAnswersTheInitialReads(ushort deviceType, int outputs, int groups)
+        {
+            using (var fixture = new GatewayFixture(deviceType, BrandingMode.Style1))
+            {
+                Assert.Single(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == deviceType);
+                var device = (IDaliDevice)fixture.Device;
+                Assert.Equal(outputs, device.Outputs.Count());
+                Assert.Equal(groups, device.Outputs.First().DaliGroups.Count());
+
+                fixture.ReadInitially();
+
+                Assert.Equal(60, device.Outputs.First().UsedAddresses.UsedDevicesIds.Count);
+                Assert.Empty(device.Outputs.First().LampFailures.UsedDevicesIds);
+            }
+        }
+
+        [Fact]
+        public void GeneralTab_DimmingMode_IsSentAsSetDimmingCommandWithTheBrightnessLevels()
+        {
+            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            {
+                var device = (IDaliDevice)fixture.Device;
+
+                device.SetDimmingMode(3, 2, DimmingMode.Dimming);
+
+                GatewayFixture.WaitUntil(() => fixture.Read("Obj5.Prop201") is byte[] command && command[0] == (byte)Command.SetDimming);
+                var parameters = (byte[])fixture.Read("Obj5.Prop202");
+                Assert.Equal(new[] { device.BrightnessSelected, device.BrightnessUnselected }, parameters.Take(2).ToArray());
+                Assert.Equal(3, parameters.Length);
+            }
+        }
+
+        [Fact]
+        public void OutputsTab_ReadsBallastsAndFailuresOfEveryOutputCyclically()
+        {
+            using (var fixture = new GatewayFixture(0xA019, BrandingMode.Style1))
+            {
+                var device = (IDaliDevice)fixture.Device;
+                var outputsRead = new System.Collections.Concurrent.ConcurrentBag<byte>();
+                device.UsedAddressesRead += (sender, e) => outputsRead.Add((byte)e.Channel);
+
+                device.ScheduleCyclicRefreshOfGeneralData();
+
+                GatewayFixture.WaitUntil(() => outputsRead.Count(c => c == 1) >= 2 && outputsRead.Contains((byte)0));
+            }
+        }
+
+        [Fact]
+        public void ToggleAdditionalFunction_OfAGroupWithoutOne_SendsNothing()
+        {
+            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            {
+                var device = (IDaliDevice)fixture.Device;
+
+                Assert.Empty(((Extension.DALI.Devices.DaliDevice)device).CreateToggleAdditionalOperation(0, 3, GroupOrDevice.Group, true).Execute(null, 0, 0));
+            }
+        }
+    }
+}

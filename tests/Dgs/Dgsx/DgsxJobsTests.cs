@@ -1,0 +1,67 @@
+/*
+ * The DGS/x gateways through the program's own classes in simulation mode: one extension per device type
+ * and its initial reads, and the detail, staircase, slave, operating hours, burn-in, colour and emergency
+ * commands as the execute frames they write to the gateway's function property (object 7, property 201).
+ */
+using System.Linq;
+using Extension.DALI.Communication;
+using Extension.DALI.Model;
+using Extension.Dgsx.Interfaces;
+using lanleLor.Base.Interfaces;
+using Xunit;
+
+namespace Tests.Dgsx
+{
+    public class DgsxJobsTests
+    {
+        [Theory]
+        [InlineData((ushort)0xA09A, 1)]
+        [InlineData((ushort)0xA09B, 2)]
+        public void EachDeviceType_HasOneExtension_WhoseSimulatedDeviceAnswersTheInitialReads(ushort deviceType, int outputs)
+        {
+            using (var fixture = new Dgs.GatewayFixture(deviceType))
+            {
+                Assert.Single(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == deviceType);
+                var device = (IDgsxDevice)fixture.Device;
+                Assert.Equal(outputs, device.NumberOfDaliOutputs);
+
+                fixture.ReadInitially();
+
+                Assert.Equal(60, device.Outputs.First().UsedAddresses.UsedDevicesIds.Count);
+            }
+        }
+
+        [Fact]
+        public void TwoOutputModel_IsNotOfferedUnderTheComBranding()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09B, BrandingMode.Com))
+            {
+                Assert.Null(fixture.Extension);
+                Assert.Contains(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == 0xA09A);
+            }
+        }
+
+        [Fact]
+        public void DetailCommands_AreWrittenAsExecuteFramesOfTheSelectedItem()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09B))
+            {
+                var device = (IDgsxDevice)fixture.Device;
+                void Expect(byte[] frame) => Dgs.GatewayFixture.WaitUntil(() => fixture.Read("Obj7.Prop201") is byte[] written && written.SequenceEqual(frame));
+
+                device.ToggleBurnIn(1, 3, GroupOrDevice.Group, true);
+                Expect(new byte[] { DaliRequestCreator.ExecuteCommand, (byte)Command.ActivateBurnIn, 1, 0x83, 1 });
+                device.SetOperatigHours(0, 5, GroupOrDevice.Device, 0x0102);
+                Expect(new byte[] { DaliRequestCreator.ExecuteCommand, (byte)Command.SetOperatingHours, 0, 5, 1, 2 });
+                device.ToggleStaircaseFunction(0, 2, false);
+                Expect(new byte[] { DaliRequestCreator.ExecuteCommand, (byte)Command.StairControl, 0, 0x82, 0 });
+                device.ToggleAdditionalFunction(0, 4, GroupOrDevice.Device, true);
+                Expect(new byte[] { DaliRequestCreator.ExecuteCommand, (byte)Command.FunctionControl, 0, 4, 1 });
+                device.SetColorValue(0, 1, GroupOrDevice.Group, ColorType.WhiteAndRgbW, new byte[] { 10, 20, 30, 40 });
+                Expect(new byte[] { DaliRequestCreator.ExecuteCommand, (byte)Command.SetColorStatus, 0, 0x81, (byte)ColorType.WhiteAndRgbW, 10, 20, 30, 40 });
+                device.TriggerEmergencyTest(1, 7, EmergencyTestType.FunctionTest);
+                Dgs.GatewayFixture.WaitUntil(() => fixture.Read("Obj7.Prop201") is byte[] written && written[1] == (byte)Command.TriggerEmergencyTest && written[2] == 1 && written[3] == 7);
+            }
+        }
+    }
+}

@@ -1,0 +1,66 @@
+/*
+ * The DLR/x light controllers through the program's own classes in simulation mode: one extension per
+ * device type, the initial reads of its DALI and light-controller parts, the DALI outputs tab's cyclic
+ * reads and the light-controller pages' status reads.
+ */
+using System.Linq;
+using Extension.Dlrx.Interfaces;
+using Extension.LightDevices.Devices;
+using Extension.LightDevices.Model;
+using Xunit;
+
+namespace Tests.Dgs
+{
+    public class DlrxJobsTests
+    {
+        [Theory]
+        [InlineData((ushort)0xA071, 8)]
+        [InlineData((ushort)0xA058, 16)]
+        public void EachDeviceType_HasOneExtension_WhoseSimulatedDeviceAnswersTheInitialReads(ushort deviceType, int outputs)
+        {
+            using (var fixture = new GatewayFixture(deviceType))
+            {
+                Assert.Single(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == deviceType);
+                var device = (IDlrxDevice)fixture.Device;
+                Assert.Equal(outputs, device.TalmevioDevice.NumberOfOutputs);
+
+                fixture.ReadInitially();
+
+                Assert.Equal(fixture.Extension.DeviceBrandingData.DeviceName, device.DaliDevice.DeviceName);
+                Assert.NotEmpty(device.DaliDevice.Outputs.First().UsedAddresses.UsedDevicesIds);
+                Assert.All(((XLrsxDevice)device.TalmevioDevice).Outputs.Take(8), o => Assert.Equal(ControlFunction.JustDimmer, o.ControlFunction));
+            }
+        }
+
+        [Fact]
+        public void DaliOutputsTab_ReadsTheBallastsOfTheOutputCyclically()
+        {
+            using (var fixture = new GatewayFixture(0xA071))
+            {
+                var dali = ((IDlrxDevice)fixture.Device).DaliDevice;
+                var reads = 0;
+                dali.UsedAddressesRead += (sender, e) => reads++;
+
+                dali.ScheduleCyclicRefreshOfGeneralData();
+
+                GatewayFixture.WaitUntil(() => reads >= 2);
+            }
+        }
+
+        [Fact]
+        public void LightControllerPages_ReadTheBrightnessOfAllOutputs()
+        {
+            using (var fixture = new GatewayFixture(0xA058))
+            {
+                var light = (XLrsxDevice)((IDlrxDevice)fixture.Device).TalmevioDevice;
+                byte[] brightness = null;
+                light.BrightnessValuesReceivedForAllChannels += (sender, values) => brightness = values;
+
+                light.ScheduleAllOutputsStatusRefresh();
+
+                GatewayFixture.WaitUntil(() => brightness != null);
+                Assert.Equal(new byte[] { 1, 2, 3 }, brightness.Take(3).ToArray());
+            }
+        }
+    }
+}
