@@ -48,6 +48,7 @@ namespace Tests.Lorvivia
 
                 Assert.Equal("AIRWELL", overview.ManufacturerName);
                 Assert.Equal("RC4", overview.RemoteName);
+                Assert.Equal("18...36°C", overview.TemperatureRange);
                 Assert.Equal("Automatic, Min=1, Med=3, Max=5", overview.FanModes);
                 Assert.Equal(new byte[] { 1, 16, 33 }, ReadData<Dictionary<DeviceService, IEnumerable<byte>>>(gateway.Extension, "_etsConfiguration")[DeviceService.GetTempLimit]);
             }

@@ -39,7 +39,11 @@ namespace lanleLor.Communication.PropertiesGenerator
 
         private static byte[] ReadBytes(IDeviceAccess deviceAccess, DeviceInfoProperty property)
         {
-            return deviceAccess.ReadPropertyValue(property, 0)?.ConvertToByteArray() ?? new byte[0];
+            var value = deviceAccess.ReadPropertyValue(property, 0);
+            // A plain number of the simulation data ("18", "41153") answers with the bytes it needs.
+            if (value is int number && number >= 0)
+                return number.ConvertToByteArray().SkipWhile((b, i) => b == 0 && i < 3).ToArray();
+            return value?.ConvertToByteArray() ?? new byte[0];
         }
 
         public IChainable WriteProperty(byte propertyNumber, byte objectId, byte[] value, PropertyDataType type = default(PropertyDataType), byte startIndex = 1)
