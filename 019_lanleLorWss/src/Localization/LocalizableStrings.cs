@@ -7,6 +7,6 @@ namespace lanleLor.Wss.Localization
 {
     internal class LocalizableStrings
     {
-        internal static readonly LocalizedMessages Messages = new LocalizedMessages("lanleLor.Wss.Localization.LocalizableStrings.xaml");
+        internal static readonly lanleLor.Base.Localization.LocalizedMessages Messages = new lanleLor.Base.Localization.LocalizedMessages(typeof(LocalizableStrings).Assembly, "lanleLor.Wss.Localization.LocalizableStrings.xaml");
     }
 }

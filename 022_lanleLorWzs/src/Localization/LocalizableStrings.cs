@@ -10,14 +10,14 @@ namespace lanleLor.Wzs.Localization
 {
     public static class LocalizableStrings
     {
-        internal static readonly LocalizedMessages Messages = new LocalizedMessages("lanleLor.Wzs.Localization.LocalizableStrings.xaml");
+        internal static readonly lanleLor.Base.Localization.LocalizedMessages Messages = new lanleLor.Base.Localization.LocalizedMessages(typeof(LocalizableStrings).Assembly, "lanleLor.Wzs.Localization.LocalizableStrings.xaml");
 
         public static string GetValue(this ResourceDictionary resourceDictionary, string key)
         {
             return resourceDictionary[key].ToString();
         }
 
-        internal static string GetValue(this LocalizedMessages messages, string key)
+        internal static string GetValue(this lanleLor.Base.Localization.LocalizedMessages messages, string key)
         {
             return messages[key];
         }

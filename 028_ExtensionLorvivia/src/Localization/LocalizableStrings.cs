@@ -7,6 +7,6 @@ namespace Extension.Lorvivia.Localization
 {
     public static class LocalizableStrings
     {
-        internal static readonly LocalizedMessages Messages = new LocalizedMessages("Extension.Lorvivia.Localization.LocalizableStrings.xaml");
+        internal static readonly lanleLor.Base.Localization.LocalizedMessages Messages = new lanleLor.Base.Localization.LocalizedMessages(typeof(LocalizableStrings).Assembly, "Extension.Lorvivia.Localization.LocalizableStrings.xaml");
     }
 }

@@ -14,7 +14,7 @@ namespace lanleLor.Aax.Localization
     /// </summary>
     public static class LocalizableStrings
     {
-        internal static readonly LocalizedMessages Messages = new LocalizedMessages("lanleLor.Aax.Localization.LocalizableStrings.xaml");
+        internal static readonly lanleLor.Base.Localization.LocalizedMessages Messages = new lanleLor.Base.Localization.LocalizedMessages(typeof(LocalizableStrings).Assembly, "lanleLor.Aax.Localization.LocalizableStrings.xaml");
 
         /// <summary>
         /// Works on any ResourceDictionary and returns the entry's ToString for the given key.

@@ -7,6 +7,6 @@ namespace lanleLor.Quasator.Localization
 {
     public static class LocalizableStrings
     {
-        internal static readonly LocalizedMessages Messages = new LocalizedMessages("lanleLor.Quasator.Localization.LocalizableStrings.xaml");
+        internal static readonly lanleLor.Base.Localization.LocalizedMessages Messages = new lanleLor.Base.Localization.LocalizedMessages(typeof(LocalizableStrings).Assembly, "lanleLor.Quasator.Localization.LocalizableStrings.xaml");
     }
 }

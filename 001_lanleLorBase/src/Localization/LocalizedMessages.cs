@@ -1,22 +1,22 @@
 /*
- * The strings of one embedded XAML string dictionary, by key (x:Key). A key that the dictionary
- * lacks is returned as it is.
+ * The strings of one embedded XAML string dictionary of an assembly, by key (x:Key), read as plain
+ * XML so that lookups work without WPF. A key that the dictionary lacks is returned as it is.
  */
 using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Linq;
 
-namespace lanleLor.Wzs.Localization
+namespace lanleLor.Base.Localization
 {
-    internal class LocalizedMessages
+    public class LocalizedMessages
     {
         private static readonly XNamespace XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
 
         private readonly Dictionary<string, string> _strings = new Dictionary<string, string>();
 
-        public LocalizedMessages(string resourceName)
+        public LocalizedMessages(Assembly assembly, string resourceName)
         {
-            using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
+            using (var stream = assembly.GetManifestResourceStream(resourceName))
             {
                 if (stream == null)
                 {
