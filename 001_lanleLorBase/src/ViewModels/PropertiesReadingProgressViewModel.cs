@@ -87,7 +87,7 @@ namespace lanleLor.Base.ViewModels
         /// the reading ends.
         /// </summary>
         public static PropertiesReadingProgressViewModel Execute(List<string> properties, IEventAggregator eventAggregator,
-            ICommandsManager commandsManager, bool isSimulation, bool showProgress)
+            ICommandsManager commandsManager, bool isSimulation, bool showProgress = true)
         {
             var progress = new PropertiesReadingProgressViewModel(properties, eventAggregator, isSimulation);
             if (showProgress && !isSimulation)
@@ -98,6 +98,25 @@ namespace lanleLor.Base.ViewModels
             progress.Start();
             foreach (var property in properties)
                 commandsManager.Execute(property);
+            return progress;
+        }
+
+        /// <summary>
+        /// Follows the listed properties while the actions run (the actions schedule them, e.g. a
+        /// reset that writes them); the progress is shown as in the other form.
+        /// </summary>
+        public static PropertiesReadingProgressViewModel Execute(List<string> properties, List<Action> actions,
+            IEventAggregator eventAggregator, bool isSimulation)
+        {
+            var progress = new PropertiesReadingProgressViewModel(properties, eventAggregator, isSimulation);
+            if (!isSimulation)
+            {
+                progress.Finished += (sender, args) => eventAggregator.GetEvent<BusyIndicatorViewModelEvent>().Publish(null);
+                eventAggregator.GetEvent<BusyIndicatorViewModelEvent>().Publish(progress);
+            }
+            progress.Start();
+            foreach (var action in actions)
+                action();
             return progress;
         }
 

@@ -2,7 +2,6 @@
  * Code-behind that only builds the layout declared in SvsView.xaml.
  */
 using lanleLor.Base.ViewModels;
-using lanleLor.GUI.Summary;
 using lanleLor.Svs.ViewModels;
 
 namespace lanleLor.Svs.Views
