@@ -131,6 +131,47 @@ namespace Tests.Hvac
         }
 
         [Fact]
+        public void StatusTabReadsRaiseTheCyclicalMonitoringAndActuatingValuesEvents()
+        {
+            var cyclical = new List<CyclicalMonitoringState>();
+            var actuating = new List<ActuatingValues>();
+            _fixture.Device.CyclicalMonitoringStateReceived += (s, e) => cyclical.Add(e);
+            _fixture.Device.ActuatingValuesReceived += (s, e) => actuating.Add(e);
+
+            _fixture.Device.StartMonitoringCyclialMonitoringStatus(2);
+            _fixture.Device.StartMonitoringActuatingValues(2, 0);
+            VcsFixture.WaitUntil(() => cyclical.Count > 0 && actuating.Count > 0);
+            _fixture.Device.StopMonitoring();
+
+            Assert.Equal(2, cyclical.Last().Channel);
+            Assert.False(cyclical.Last().WindowContact);
+            Assert.Equal("25%", actuating.Last().ActuatingValueHeatingBasicStageRendered);
+            Assert.False(actuating.Last().WindowOpen);
+        }
+
+        [Fact]
+        public void ControllerTabReadsRaiseTheComponentsAndOverwrittenValuesEvents()
+        {
+            var components = new List<ControllerComponents>();
+            var overwritten = new List<ControllerOverwrittenValues>();
+            _fixture.Device.ControllerComponentsValuesReceived += (s, e) => components.Add(e);
+            _fixture.Device.ControllerOverwrittenValuesReceived += (s, e) => overwritten.Add(e);
+
+            _fixture.Device.StartMonitoringControlValues(1);
+            _fixture.Device.StartMonitoringSepointsConfiguration(1);
+            _fixture.Device.StartMonitoringControllerOverwrittenValues(1);
+            VcsFixture.WaitUntil(() => components.Count > 0 && overwritten.Count > 0
+                && _fixture.Device.DeviceConfiguration.CoolingSetPointsConfiguration.SetPointProtection != 0);
+            _fixture.Device.StopMonitoring();
+
+            Assert.Equal(2.0, components.Last().PComponentHeating, 2);
+            Assert.Equal(150, components.Last().IComponentHeating);
+            Assert.Equal(21.0, _fixture.Device.DeviceConfiguration.HeatingSetPointsConfiguration.SetPointComfort, 2);
+            Assert.Equal(1, overwritten.Last().Channel);
+            Assert.False(overwritten.Last().SetPointOverwritten);
+        }
+
+        [Fact]
         public void SwitchingToReadWriteModeDisablesTheTabs()
         {
             var eventAggregator = new EventAggregator();

@@ -48,10 +48,12 @@ namespace Extension.Vcs.Extensions
         {
             simulatedDevice.RegisterSimulatedProperty("Read.ChangesetNumber", new byte[] { 0x00, 0x01 });
             simulatedDevice.RegisterSimulatedProperty("Read.ApplicationState", new byte[] { 0x01 });
-            // Heating and cooling setpoint parameters and the P/I components are read for channel 0.
-            Register(simulatedDevice, FunctionId.Ctrl, 0, 0, "RpfGetHeatSetpointParams", new byte[] { 0x00, 0xD0, 0x07, 0x08, 0x07, 0x98, 0x08 });
-            Register(simulatedDevice, FunctionId.Ctrl, 0, 0, "RpfGetCoolSetpointParams", new byte[] { 0x00, 0x60, 0x09, 0xC4, 0x09, 0x28, 0x0A });
-            Register(simulatedDevice, FunctionId.Ctrl, 0, 0, "RpfGetPiComponents", new byte[] { 0x00, 0x02, 0x00, 0x96, 0x00, 0x02, 0x00, 0x96, 0x00 });
+            // Heating and cooling setpoint parameters (comfort, standby, economy, protection in
+            // hundredths of °C: 21/19/17/7 and 24/26/28/35) and the P/I components (2.00 K and
+            // 150 min for heating and cooling) are read for channel 0.
+            Register(simulatedDevice, FunctionId.Ctrl, 0, 0, "RpfGetHeatSetpointParams", new byte[] { 0x00, 0x34, 0x08, 0x6C, 0x07, 0xA4, 0x06, 0xBC, 0x02 });
+            Register(simulatedDevice, FunctionId.Ctrl, 0, 0, "RpfGetCoolSetpointParams", new byte[] { 0x00, 0x60, 0x09, 0x28, 0x0A, 0xF0, 0x0A, 0xAC, 0x0D });
+            Register(simulatedDevice, FunctionId.Ctrl, 0, 0, "RpfGetPiComponents", new byte[] { 0x00, 0xC8, 0x00, 0x96, 0x00, 0xC8, 0x00, 0x96, 0x00 });
             for (byte channel = 0; channel < Vcs4x1Configuration.NumberOfChannels; channel++)
             {
                 // Room temperature 21.50 °C, setpoint 21.00 °C, comfort mode, heating.
