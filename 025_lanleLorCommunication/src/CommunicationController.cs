@@ -6,7 +6,8 @@
  * the operation factory manager, for the access mode of its property, the grid mode and the
  * simulation mode. Every execution raises OperationExecuted, with the operation's results and the
  * channel it ran on, and updates the connection statistics; an operation that throws is reported to
- * the application error manager as an Error result.
+ * the application error manager as an Error result. A scheduled operation that fails is put to the
+ * communication situation handler, which may have the rest dropped.
  */
 using System;
 using System.Collections.Concurrent;
@@ -20,6 +21,7 @@ using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Communication.Commands;
 using lanleLor.Communication.Operations;
 using Microsoft.Practices.Prism.Events;
 
@@ -376,6 +378,17 @@ namespace lanleLor.Communication
             finally
             {
                 Complete(request, executionResult);
+            }
+
+            // The command queue asks the situation handler about its failed commands; an operation
+            // scheduled as such (one an extension built) runs past the queue, so it is asked here.
+            var handler = _communicationSituationHandler;
+            if (executionResult != ExecutionResult.Success && request.Operation != null && handler != null)
+            {
+                var failedCommand = new ReadPropertyCommand(Communication.DeviceAccess, operation.DeviceInfoProperty);
+                failedCommand.Cancel(executionResult);
+                if (!handler.ShouldContinueAfterFirstFailure(failedCommand))
+                    Clear(false);
             }
         }
 

@@ -2,15 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Extension.Lorvivia.Communication;
 using Extension.Lorvivia.Extensions;
+using Extension.Lorvivia.Interfaces;
 using Extension.Lorvivia.Model;
 using Extension.Lorvivia.Model.Services;
 using Extension.Lorvivia.ViewModel;
 using lanleLor.Base;
+using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Communication.Commands;
 using lanleLor.Extensibility;
 using Microsoft.Practices.Prism.Events;
 using Xunit;
@@ -55,39 +57,29 @@ namespace Tests.Lorvivia
         }
 
         [Fact]
-        public void WhenTheGatewayDoesNotAnswer_TheExtensionStopsTheCommunication_AndDisconnects_BeforeItAsksForTheApplicationUpload()
+        public void WhenTheGatewayHasNoApplication_ItsFailedReadStopsTheCommunication_AndDisconnects()
         {
             using (var gateway = new SimulatedGateway())
             {
                 gateway.ReadAfterConnecting();
-                Assert.True(gateway.ConnectionController.IsConnected);
-                // As Load does; the command queue asks it when a command has failed.
+                // As Load does (Load needs WPF).
                 gateway.Controller.CommunicationSituationHandler = (ICommunicationSituationHandler)gateway.Extension;
-                var unanswered = new UnansweredCommand();
-                unanswered.Execute();
-                Assert.False(gateway.Controller.CommunicationSituationHandler.ShouldAttemptAgainAfterFailure(unanswered, 1));
+                var disconnected = new ManualResetEventSlim();
+                gateway.EventAggregator.GetEvent<DisconnectEvent>().Subscribe(e => disconnected.Set());
+                // Without its application the gateway leaves its function property unanswered.
+                gateway.Extension.SimulatedDevice.RegisterFunctionProperty("Obj7.Prop201", call => throw new TimeoutException());
 
-                // The message box is the host's WPF service, which the tests have not.
-                Assert.Throws<NullReferenceException>(() => gateway.Controller.CommunicationSituationHandler.ShouldContinueAfterFirstFailure(unanswered));
+                // What the operation tab (WPF) does when it is entered, with the controller its module registers.
+                var type = typeof(ILorviviaCommunicationController).Assembly.GetType("Extension.Lorvivia.Communication.LorviviaCommunicationController");
+                var lorviviaController = (ILorviviaCommunicationController)Activator.CreateInstance(type, gateway.Controller,
+                    new IResponseDispatcher[] { new OverviewViewModel(new HelpHost()) }, null, gateway.ConnectionController);
+                lorviviaController.EnableControlProperties();
 
+                // The message box comes after, from the host's WPF service, which the tests have not.
+                Assert.True(disconnected.Wait(TimeSpan.FromSeconds(10)));
                 Assert.False(gateway.ConnectionController.IsConnected);
-                Assert.Null(gateway.ExtensionsManager.CurrentlyLoadedExtension);
+                Assert.Equal(0, gateway.Controller.PrioritizedExecutor.NumberOfAllOperations);
                 Assert.Null(gateway.Controller.CommunicationSituationHandler);
-            }
-        }
-
-        /// <summary>
-        /// A gateway without its application gives no answer.
-        /// </summary>
-        private sealed class UnansweredCommand : CommunicationCommandBase
-        {
-            public UnansweredCommand() : base(null, new DeviceInfoProperty { Name = "Read.FunctionService.ReadStatus" })
-            {
-            }
-
-            protected override void ExecuteOnDevice()
-            {
-                throw new TimeoutException();
             }
         }
 

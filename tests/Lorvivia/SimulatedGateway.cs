@@ -37,7 +37,7 @@ namespace Tests.Lorvivia
         public SimulatedGateway()
         {
             var settings = new SettingsManager(_files.ConfigurationFile);
-            var eventAggregator = new EventAggregator();
+            var eventAggregator = EventAggregator = new EventAggregator();
             ConnectionController connectionController = null;
             CommunicationController controller = null;
             var builder = new ContainerBuilder();
@@ -69,6 +69,7 @@ namespace Tests.Lorvivia
         }
 
         public ExtensionsManager ExtensionsManager { get; }
+        public EventAggregator EventAggregator { get; }
         public MediationResult OpenConnectionStatus { get; }
         public IExtension Extension { get; }
         public CommunicationController Controller { get; }
