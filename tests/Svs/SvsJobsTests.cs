@@ -1,15 +1,19 @@
 /*
  * The SV/S power supply's jobs below its extension class (which needs WPF for its texts): the
- * device tab's general data refresh, run by the program's communication controller against the
- * power supply's simulated device, the counters reset through the connection's write, and the
- * status byte they rest on.
+ * device tab as the extension's Load resolves it from the extension's module, its general data
+ * refresh run by the program's communication controller against the power supply's simulated
+ * device, the counters reset through the connection's write, and the status byte they rest on.
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
+using Autofac;
 using lanleLor.Base;
+using lanleLor.Base.Interfaces;
 using lanleLor.Svs.Communication;
 using lanleLor.Svs.Device;
+using lanleLor.Svs.IoC;
 using lanleLor.Svs.ViewModels;
 using Tests.Lanvaza;
 using Xunit;
@@ -32,11 +36,18 @@ namespace Tests.Svs
         }
 
         [Fact]
-        public void EnteringTheDeviceTab_RefreshesTheGeneralDataFromThe640sDevice()
+        public void Loading_ShowsThe640sDeviceTabAndHelp_AndEnteringTheTabRefreshesItsGeneralData()
         {
             using (var supply = Connect())
             {
-                var tab = new SvsDeviceViewModel(new Svs30640Device(supply.Controller));
+                var builder = new ContainerBuilder();
+                builder.RegisterInstance(supply.Controller).As<ICommunicationController>();
+                var help = new Help();
+                builder.RegisterInstance(help).As<IHelpDisplayer>();
+                builder.RegisterModule(new SvsModule<Svs30640Device>());
+                var page = builder.Build().Resolve<SvsExtensionViewModel<Svs30640Device>>();
+                var tab = Assert.IsType<SvsDeviceViewModel>(page.CurrentViewModel);
+                Assert.EndsWith("SVSHelp_en-US-Device_640.html", help.Shown.LocalPath);
 
                 tab.OnEnter();
 
@@ -92,6 +103,17 @@ namespace Tests.Svs
             Assert.True(allWrong.SupplyVoltageError);
             Assert.True(allWrong.Overload);
             Assert.False(allWrong.TotalCurrentNominalCurrentIsOk);
+        }
+
+        private sealed class Help : IHelpDisplayer, ICultureInformationProvider
+        {
+            public Uri Shown { get; private set; }
+
+            public IHelpUtils HelpUtils => new lanleLor.Application.lanleLorObjects.HelpUtils(this);
+
+            public void DisplayHelp(Uri helpUri) => Shown = helpUri;
+
+            public CultureInfo GetCurrentCultureInfo() => new CultureInfo("en-US");
         }
     }
 }
