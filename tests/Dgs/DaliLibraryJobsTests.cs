@@ -1,12 +1,20 @@
 /*
  * The DALI library's tab commands run through a gateway as the program joins it (the DLR/A's DALI part in
  * simulation mode): each command reaches the gateway as its execute frame on the DALI function property
- * (object 5, property 201), [execute, command, parameters...].
+ * (object 5, property 201), [execute, command, parameters...]. The new addressing and the reports run
+ * through a DG/S, whose simulated gateway answers its polls, group memberships and group names.
  */
+using System.IO;
 using System.Linq;
 using Extension.DALI.Communication;
+using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
+using Extension.DALI.ViewModels;
+using Extension.Dali.Reports.Generators;
 using Extension.Dlrx.Interfaces;
+using lanleLor.Base;
+using lanleLor.Base.Interfaces;
+using lanleLor.Base.Interfaces.Communication;
 using Xunit;
 
 namespace Tests.Dgs
@@ -73,6 +81,73 @@ namespace Tests.Dgs
                 Expect(fixture, Execute, (byte)Command.TriggerEmergencyTest, 0, 4, (byte)EmergencyTestType.Stop);
                 dali.SetEmergencyLevel(0, 4, 150);
                 Expect(fixture, Execute, (byte)Command.SetEmergencyLevel, 0, 4, 150);
+            }
+        }
+
+        [Fact]
+        public void BinarySearch_SwitchesOnTheBallastsOfTheStepsRange_AsOneMaskFrame()
+        {
+            using (var fixture = new GatewayFixture(0xA071))
+            {
+                var dali = ((IDlrxDevice)fixture.Device).DaliDevice;
+
+                dali.SwitchOnOffBallasts(0, new BallastMaskEncoder().Encode(32, 47));
+
+                Expect(fixture, Execute, (byte)Command.SwitchBallasts, 0, 0, 0, 0, 0, 0xFF, 0xFF, 0, 0);
+            }
+        }
+
+        [Fact]
+        public void StartNewAddressing_TriggersTheGateway_AndPollsUntilItIsDone()
+        {
+            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            {
+                var device = (IDaliDevice)fixture.Device;
+                var results = new System.Collections.Concurrent.ConcurrentQueue<ExecutionResult>();
+                fixture.Controller.OperationExecuted += (sender, e) =>
+                {
+                    if (e.Operation.Name == Command.TriggerAddressing.CreatePropertyName(0))
+                        results.Enqueue(e.ExecutionResult);
+                };
+
+                device.StartNewAddressing(0);
+
+                GatewayFixture.WaitUntil(() => results.Any());
+                Assert.Equal(ExecutionResult.Success, results.Single());
+                Assert.Equal(new byte[] { (byte)Command.TriggerAddressing, 0, 0, 0, 0, 0, 0, 0, 0 }, fixture.Read("Obj5.Prop202"));
+                Assert.Equal(new[] { (byte)Command.ExecutePacket }, fixture.Read("Obj5.Prop201"));
+            }
+        }
+
+        [Fact]
+        public void ReportGeneration_WritesTextAndHtml_WithTheBallastsAndTheGroupsNamedByTheGateway()
+        {
+            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            {
+                var device = (IReportableDaliDevice)fixture.Device;
+                var reportsFolder = Path.Combine(Path.GetDirectoryName(typeof(IReportableDaliDevice).Assembly.Location), "reports");
+                var txt = new TxtReportGenerator("DaliReportTest");
+                var html = new HtmlReportGenerator("DaliReportTest", false);
+
+                txt.MakeSureAllDataIsAvailable(device);
+                var txtPath = txt.GenerateReport(device, new LocalizedStringProvider(), reportsFolder);
+                var htmlPath = html.GenerateReport(device, new LocalizedStringProvider(), reportsFolder);
+
+                try
+                {
+                    var text = File.ReadAllLines(txtPath);
+                    Assert.Contains(text, line => line.StartsWith("EVG6 (") && line.Contains("2 (Group 2)") && line.EndsWith("DALI DT 0"));
+                    Assert.Contains(text, line => line.StartsWith("Group 16 (Group 16)") && line.EndsWith("EVG61, EVG62, EVG63, EVG64, "));
+                    var page = File.ReadAllText(htmlPath);
+                    Assert.Contains("<td>Group 1 (Group 1)</td>", page);
+                    Assert.Contains(">EVG1, EVG2, EVG3, EVG4</td>", page);
+                    Assert.DoesNotContain("<!--Data-->", page);
+                }
+                finally
+                {
+                    File.Delete(txtPath);
+                    File.Delete(htmlPath);
+                }
             }
         }
     }

@@ -1,7 +1,8 @@
 /*
  * The DG/S and DGN/S DALI gateways through the program's own classes in simulation mode: one extension
- * per device type and its initial reads, and the DALI library's general and outputs tab jobs as the
- * gateway frames they send (parameters on property 202, command on property 201 of object 5).
+ * per device type and its initial reads, the DALI library's general and outputs tab jobs as the gateway
+ * frames they send (parameters on property 202, command on property 201 of object 5), and the reads of
+ * the overview tab (devices with groups) and of the emergency tab (emergency-capable devices).
  */
 using System.Linq;
 using Extension.DALI.Communication;
@@ -14,18 +15,24 @@ namespace Tests.Dgs
 {
     public class DgsJobsTests
     {
+        /// <summary>
+        /// The extension's view model adds the overview tab when the outputs have groups and the emergency tab
+        /// when the device is emergency capable.
+        /// </summary>
         [Theory]
-        [InlineData((ushort)0xA019, 2, 0)]
-        [InlineData((ushort)0xA057, 1, 16)]
-        [InlineData((ushort)0xA076, 1, 16)]
-        public void EachDeviceType_HasOneExtension_WhoseSimulatedDeviceAnswersTheInitialReads(ushort deviceType, int outputs, int groups)
+        [InlineData((ushort)0xA019, 2, 0, false)]
+        [InlineData((ushort)0xA057, 1, 16, false)]
+        [InlineData((ushort)0xA076, 1, 16, true)]
+        public void EachDeviceType_HasOneExtension_WhoseSimulatedDeviceAnswersTheInitialReads(ushort deviceType, int outputs, int groups, bool emergency)
         {
             using (var fixture = new GatewayFixture(deviceType, BrandingMode.Style1))
             {
                 Assert.Single(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == deviceType);
                 var device = (IDaliDevice)fixture.Device;
                 Assert.Equal(outputs, device.Outputs.Count());
+                Assert.Equal(groups, device.NumberOfGroupsPerOutput);
                 Assert.Equal(groups, device.Outputs.First().DaliGroups.Count());
+                Assert.Equal(emergency, device.Capabilities.EmergencyLightsCapable);
 
                 fixture.ReadInitially();
 
@@ -73,6 +80,43 @@ namespace Tests.Dgs
                 var device = (IDaliDevice)fixture.Device;
 
                 Assert.Empty(((Extension.DALI.Devices.DaliDevice)device).CreateToggleAdditionalOperation(0, 3, GroupOrDevice.Group, true).Execute(null, 0, 0));
+            }
+        }
+
+        [Fact]
+        public void OverviewTab_SwitchesAGroup_AndReadsTheLevelsAndStatusesOfTheGroupsCyclically()
+        {
+            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            {
+                var device = (IDaliDevice)fixture.Device;
+                var levels = 0;
+                var statuses = 0;
+                device.LevelsRead += (sender, e) => levels++;
+                device.GroupStatusRead += (sender, e) => statuses++;
+
+                device.SetGroupLevel(0, 3, 255);
+                GatewayFixture.WaitUntil(() => fixture.Read("Obj5.Prop202") is byte[] parameters
+                    && parameters.SequenceEqual(new byte[] { (byte)Command.SetGroupLevel, 0, 3, 255, 0 }));
+
+                device.ScheduleCyclicRefreshOfOverviewData(0);
+                GatewayFixture.WaitUntil(() => levels >= 4 && statuses >= 4);
+            }
+        }
+
+        [Fact]
+        public void EmergencyTab_ReadsWhichBallastsAreEmergencyConverters()
+        {
+            using (var fixture = new GatewayFixture(0xA076, BrandingMode.Style1))
+            {
+                var device = (IDaliDevice)fixture.Device;
+                var reads = 0;
+                device.EmergencyCapableRead += (sender, e) => reads++;
+
+                device.ScheduleCyclicRefreshOfEmergencyDevices(0);
+
+                GatewayFixture.WaitUntil(() => reads >= 2);
+                Assert.True(device.CheckIfDeviceIsEmergencyDeviceDiscoveredInRuntime(0, 63));
+                Assert.False(device.CheckIfDeviceIsEmergencyDeviceDiscoveredInRuntime(0, 0));
             }
         }
     }

@@ -1,7 +1,7 @@
 /*
  * The DLR/x light controllers through the program's own classes in simulation mode: one extension per
  * device type, the initial reads of its DALI and light-controller parts, the DALI outputs tab's cyclic
- * reads and the light-controller pages' status reads.
+ * reads and the light-controller pages' status reads, and the pages' outputs named after the DALI groups.
  */
 using System.Linq;
 using Extension.Dlrx.Interfaces;
@@ -60,6 +60,20 @@ namespace Tests.Dgs
 
                 GatewayFixture.WaitUntil(() => brightness != null);
                 Assert.Equal(new byte[] { 1, 2, 3 }, brightness.Take(3).ToArray());
+            }
+        }
+
+        [Fact]
+        public void LightControllerPages_NameTheirOutputsAfterTheDaliGroupNamesReadFromTheGateway()
+        {
+            using (var fixture = new GatewayFixture(0xA071))
+            {
+                var light = (XLrsxDevice)((IDlrxDevice)fixture.Device).TalmevioDevice;
+                Assert.Equal("G3", light.GetOutputName(2));
+
+                fixture.ReadInitially();
+
+                Assert.Equal("Group 3", light.GetOutputName(2));
             }
         }
     }

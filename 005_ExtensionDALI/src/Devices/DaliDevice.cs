@@ -167,7 +167,8 @@ namespace Extension.DALI.Devices
         }
 
         /// <summary>
-        /// The gateway answers a code above 126 (work in progress) while it still executes a command.
+        /// The gateway answers WorkInProgress (126) or WorkInProgressLong (125) while it still executes a command;
+        /// a code above 126 (its answer, bit 7 set) means it is done.
         /// </summary>
         protected Func<byte[], bool> CheckIfNotWorkInProgress()
         {
@@ -332,7 +333,8 @@ namespace Extension.DALI.Devices
             if (emergencyCapable && Capabilities.EmergencyLightsCapable)
                 operations.Add(CreateRequestEmergencyCapable(channel));
             if (groupMemberships)
-                operations.AddRange(Enumerable.Range(0, NumberOfGroupsPerOutput).Select(g => CreateReadGroupMembershipOperation(channel, (byte)g)));
+                operations.AddRange(Enumerable.Range(0, NumberOfGroupsPerOutput)
+                    .Select(g => CreateReadGroupMembershipOperation(channel, (byte)g, data => UpdateGroupMembership(channel, (byte)g, data))));
             if (slavesOnOff)
                 operations.Add(CreateReadSlaveOnOff(channel));
             if (deviceInfoStatus)
@@ -1044,13 +1046,30 @@ namespace Extension.DALI.Devices
             SlaveTypeRead?.Invoke(this, slaveType);
         }
 
+        /// <summary>
+        /// Stores a name read from the gateway in its group's or ballast's configuration, where GetName and
+        /// the reports take it from, and hands it on. Every gateway family's name answer ends here.
+        /// </summary>
         protected void OnNameRead(NameReadEventArgs nameReadEventArgs)
         {
+            if (nameReadEventArgs.Name != null && nameReadEventArgs.Channel < OutputsInternal.Length)
+            {
+                var daliOutput = OutputsInternal[nameReadEventArgs.Channel];
+                ConfigurationBase configuration = nameReadEventArgs.GroupOrDevice == GroupOrDevice.Group
+                    ? (ConfigurationBase)daliOutput.DaliGroups.ElementAtOrDefault(nameReadEventArgs.Index)?.GroupConfiguration
+                    : daliOutput.SlavesConfigurations.ElementAtOrDefault(nameReadEventArgs.Index);
+                if (configuration != null)
+                {
+                    configuration.Name = nameReadEventArgs.Name;
+                    configuration.NameReadIsScheduled = false;
+                }
+            }
+
             NameRead?.Invoke(this, nameReadEventArgs);
         }
 
         /// <summary>
-        /// Stores a name the gateway answered ([header, channel, item, name ...]) and hands it on.
+        /// A name the gateway answered: [header, channel, item, name ...].
         /// </summary>
         protected internal virtual void OnNameRead(byte outputIndex, byte itemIndex, IEnumerable<byte> data)
         {
@@ -1065,14 +1084,7 @@ namespace Extension.DALI.Devices
                 return;
             }
 
-            var nameReadEventArgs = new NameReadEventArgs(bytes);
-            var daliOutput = OutputsInternal[nameReadEventArgs.Channel];
-            ConfigurationBase configuration = nameReadEventArgs.GroupOrDevice == GroupOrDevice.Group
-                ? (ConfigurationBase)daliOutput.DaliGroups.ElementAt(nameReadEventArgs.Index).GroupConfiguration
-                : daliOutput.SlavesConfigurations.ElementAt(nameReadEventArgs.Index);
-            configuration.Name = nameReadEventArgs.Name;
-            configuration.NameReadIsScheduled = false;
-            OnNameRead(nameReadEventArgs);
+            OnNameRead(new NameReadEventArgs(bytes));
         }
 
         /// <summary>

@@ -66,6 +66,8 @@ namespace Extension.DALI.Utils
                     simulatedDevice.RegisterSimulatedProperty(Command.GROUP_16_TO_31.CreatePropertyName(i, j, GroupOrDevice.GROUP), new byte[10] { 0x8B, i, 0, 0, 0, 0, 0, 0, 0, 0 });
                     simulatedDevice.RegisterSimulatedProperty(Command.RANDOM_ADDRESS_H_M.CreatePropertyName(i, j, GroupOrDevice.GROUP),
                         new byte[10] { 0xF5, i, j, 6, 0, 0, 0, 0, 0, 0 });
+                    simulatedDevice.RegisterSimulatedProperty(Command.RANDOM_ADDRESS_H_M.CreatePropertyName(i, j, GroupOrDevice.DEVICE),
+                        new byte[10] { 0xF5, i, j, 6, 0, 0, 0, 0, 0, 0 });
                     simulatedDevice.RegisterSimulatedProperty(Command.DTR.CreatePropertyName(i, j, GroupOrDevice.GROUP),
                         new byte[10] { 0xDD, i, 0, 0, 0, 0, 0, 0, 0, 0 });
                     simulatedDevice.RegisterSimulatedProperty(Command.QUERY_INSTANCE_TYPE.CreatePropertyName(i, j, GroupOrDevice.GROUP),

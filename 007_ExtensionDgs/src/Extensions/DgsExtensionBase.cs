@@ -3,6 +3,7 @@ using Extension.Dgs.Devices;
 using Extension.Dgs.IoC;
 using Extension.Dgs.ViewModels;
 using Extension.DALI.Communication;
+using Extension.DALI.Model;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Utils;
 using lanleLor.Base;
@@ -37,7 +38,8 @@ namespace Extension.Dgs.Extensions
         /// <summary>
         /// The DG/S answers its requests (parameters on property 202, command on 201) with a frame whose first
         /// byte is the request with bit 7 set, which also ends the polling of 201: ballasts 0-59 and 64 in use,
-        /// no failures.
+        /// no failures. A new addressing ends at once; the group of index n is named "Group n+1" and
+        /// holds ballasts 4n to 4n+3.
         /// </summary>
         private void RegisterSimulatedGatewayAnswers()
         {
@@ -56,6 +58,21 @@ namespace Extension.Dgs.Extensions
                     }
 
                     SimulatedDevice.Write(new DeviceInfoProperty { Name = request.CreatePropertyName(channel), ChannelsAware = "NoChannels" }, 0, answer);
+                }
+
+                SimulatedDevice.Write(new DeviceInfoProperty { Name = Command.TriggerAddressing.CreatePropertyName(channel), ChannelsAware = "NoChannels" }, 0,
+                    new[] { (byte)((byte)Command.ExecutePacket | 0x80) });
+                for (byte group = 0; group < 16; group++)
+                {
+                    var name = new byte[40];
+                    System.Text.Encoding.ASCII.GetBytes($"Group {group + 1}").CopyTo(name, 0);
+                    SimulatedDevice.Write(new DeviceInfoProperty { Name = $"Ch{channel}.ReadGroup.{group}.Name", ChannelsAware = "NoChannels" }, 0, name);
+
+                    var members = new byte[10];
+                    members[0] = (byte)((byte)Command.GroupAddressMembership | 0x80);
+                    members[1] = channel;
+                    members[2 + group / 2] = group % 2 == 0 ? (byte)0xF0 : (byte)0x0F;
+                    SimulatedDevice.Write(new DeviceInfoProperty { Name = Command.GroupAddressMembership.CreatePropertyName(channel, group, GroupOrDevice.Group), ChannelsAware = "NoChannels" }, 0, members);
                 }
             }
         }

@@ -307,14 +307,15 @@ namespace Extension.Dgsx.Model
 		}
 
 		/// <summary>
-		/// Answer to the colour status request: [command, output, item (0x80 for a group), colour values...].
+		/// Answer to the colour status request: [command, output, item (0x80 for a group), colour type, colour values...],
+		/// laid out as the colour is sent (SetColorValue).
 		/// </summary>
 		private void OnColorStatusRead(IEnumerable<byte> data)
 		{
 			var configuration = GetColorItemConfiguration(data);
 			if (configuration?.ColorConfig != null)
 			{
-				configuration.ColorConfig.Colors = data.Skip(3).ToArray();
+				configuration.ColorConfig.Colors = data.Skip(4).ToArray();
 			}
 		}
 

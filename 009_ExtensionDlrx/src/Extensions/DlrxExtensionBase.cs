@@ -59,6 +59,17 @@ namespace Extension.Dlrx.Extensions
             SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.CurrentFunction.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
             SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.OutputSwitch.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
             SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.Sensor.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
+
+            // The names of the DALI groups, which the light-controller pages show as their outputs' names.
+            for (byte output = 0; output < NumberOfDaliOutputs; output++)
+            {
+                for (byte group = 0; group < 16; group++)
+                {
+                    var name = new byte[40];
+                    System.Text.Encoding.ASCII.GetBytes($"Group {group + 1}").CopyTo(name, 0);
+                    SimulatedDevice.RegisterSimulatedProperty($"Ch{output}.ReadGroup.{group}.Name", name);
+                }
+            }
         }
 
         /// <summary>

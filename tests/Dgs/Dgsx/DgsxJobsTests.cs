@@ -1,7 +1,8 @@
 /*
  * The DGS/x gateways through the program's own classes in simulation mode: one extension per device type
- * and its initial reads, and the detail, staircase, slave, operating hours, burn-in, colour and emergency
- * commands as the execute frames they write to the gateway's function property (object 7, property 201).
+ * and its initial reads, the detail, staircase, slave, operating hours, burn-in, colour and emergency
+ * commands as the execute frames they write to the gateway's function property (object 7, property 201),
+ * and the reads of an overview row's refresh and of the details tab.
  */
 using System.Linq;
 using Extension.DALI.Communication;
@@ -61,6 +62,43 @@ namespace Tests.Dgsx
                 Expect(new byte[] { DaliRequestCreator.ExecuteCommand, (byte)Command.SetColorStatus, 0, 0x81, (byte)ColorType.WhiteAndRgbW, 10, 20, 30, 40 });
                 device.TriggerEmergencyTest(1, 7, EmergencyTestType.FunctionTest);
                 Dgs.GatewayFixture.WaitUntil(() => fixture.Read("Obj7.Prop201") is byte[] written && written[1] == (byte)Command.TriggerEmergencyTest && written[2] == 1 && written[3] == 7);
+            }
+        }
+
+        [Fact]
+        public void OverviewRefresh_ReadsTheLevelAndStatusOfTheRowsBallastAtOnce()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09A))
+            {
+                var device = (IDgsxDevice)fixture.Device;
+                LevelsEventsArgs levels = null;
+                StatusesEventArgs statuses = null;
+                device.LevelsRead += (sender, e) => levels = e;
+                device.DeviceStatusRead += (sender, e) => statuses = e;
+
+                device.ImmediatelyRefreshDeviceProperties(0, 5);
+
+                Dgs.GatewayFixture.WaitUntil(() => levels != null && statuses != null);
+                Assert.Equal(GroupOrDevice.Device, levels.GroupOrDevice);
+            }
+        }
+
+        [Fact]
+        public void DetailsTab_ReadsTheStatusesAndTheTimersOfTheSelectedBallast()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09A))
+            {
+                var device = (IDgsxDevice)fixture.Device;
+                TimersEventArgs timers = null;
+                var statuses = 0;
+                device.TimersRead += (sender, e) => timers = e;
+                device.DeviceStatusRead += (sender, e) => statuses++;
+
+                device.ScheduleCyclicRefreshDetailedDeviceData(0, 5);
+
+                Dgs.GatewayFixture.WaitUntil(() => timers != null && statuses > 0);
+                Assert.Equal(5, timers.ItemIndex);
+                Assert.Equal(6, timers.OperatingHours);
             }
         }
     }
