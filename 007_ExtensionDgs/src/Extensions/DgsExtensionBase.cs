@@ -8,6 +8,7 @@ using Extension.DALI.Interfaces;
 using Extension.DALI.Utils;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
+using lanleLor.GUI.Utils;
 using Autofac;
 using Extension.DALI.Extension;
 using Microsoft.Practices.Prism.Events;
@@ -17,6 +18,11 @@ namespace Extension.Dgs.Extensions
     public abstract class DgsExtensionBase<TDev> : DaliExtensionBase<TDev> where  TDev : IDaliDevice 
     {
         private readonly byte _numberOfOutputs;
+
+        static DgsExtensionBase()
+        {
+            ResourceTools.AddResourceDictionary("pack://application:,,,/Extension.LightDevices;component/Views/All/DgsxOverview.xaml");
+        }
 
         protected DgsExtensionBase(IBranding branding, byte numberOfOutputs, ushort deviceType, Version minimumApplicationVersion) : base(branding, minimumApplicationVersion)
         {

@@ -28,6 +28,7 @@ namespace Extension.Dgsx.Extensions
         static DgsxExtensionBase()
         {
             ResourceTools.AddResourceDictionary("pack://application:,,,/Extension.Dgsx;component/Views/Views.xaml");
+            ResourceTools.AddResourceDictionary("pack://application:,,,/Extension.LightDevices;component/Views/All/DgsxOverview.xaml");
         }
 
         protected DgsxExtensionBase(IBranding branding, ushort deviceType, byte numberOfOutputs, Version minimumApplicationVersion)

@@ -139,7 +139,12 @@ namespace lanleLor.Communication.PropertiesGenerator
             var property = _lastProperty ?? new DeviceInfoProperty { ChannelsAware = "NoChannels" };
             property.Name = name;
             property.Refresh = executionMode.IsCyclical();
-            property.PropertiesAccess = new PropertiesAccessModeDirect();
+            // A chain that ends in a write builds a property that writes its Data and reads nothing
+            // back (a request without a value is otherwise taken for a read); one that ends in a
+            // read is read directly.
+            property.PropertiesAccess = _lastProperty != null && !_readProperties.Contains(_lastProperty)
+                ? (PropertiesAccessModeBase)new WriteOnlyAccess()
+                : new PropertiesAccessModeDirect();
             return property;
         }
 
