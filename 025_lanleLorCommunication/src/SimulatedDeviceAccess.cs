@@ -76,9 +76,14 @@ namespace lanleLor.Communication
             return Device.Read(property.Name)?.ConvertToByteArray();
         }
 
+        /// <summary>
+        /// Bytes come back as a new array on every read, as a device answers each read with a new
+        /// frame, so the data a cyclic read stores reports the change.
+        /// </summary>
         public object ReadPropertyValue(DeviceInfoProperty property, int channel)
         {
-            return Device.Read(property, (byte)channel);
+            var value = Device.Read(property, (byte)channel);
+            return value is byte[] bytes ? (byte[])bytes.Clone() : value;
         }
 
         public object ReadPropertyValueFromAllChannels(DeviceInfoProperty property)

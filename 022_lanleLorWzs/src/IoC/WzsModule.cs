@@ -37,6 +37,10 @@ namespace lanleLor.Wzs.IoC
             // one.
             builder.Register(c => _extension).As<IExtension>();
             builder.RegisterType<ThresholdValueSetter<WzsDeviceDescriptor>>().As<IThresholdValueSetter>().InstancePerLifetimeScope();
+            // The property names and device-info properties the threshold setter and the
+            // properties filter build on, for this device's descriptor.
+            builder.RegisterType<AnalogDeviceInfoPropertiesGenerator<WzsDeviceDescriptor>>().InstancePerLifetimeScope();
+            builder.RegisterType<AnalogDevicePropertiesNamesGenerator<WzsDeviceDescriptor>>().InstancePerLifetimeScope();
 
             // Both bootloader implementations are registered only as their concrete types, so they
             // resolve by class, as a new instance each time.
