@@ -1,9 +1,9 @@
 /*
  * Keeps the scheduled elements and hands out the next one to execute: the most urgent first, in
  * scheduling order within one priority. One-time elements are handed out once; cyclical ones stay
- * and are handed out once in every cycle, and a new cycle starts when the previous one is through.
- * An element scheduled for immediate execution goes before everything else. Thread safe; the
- * events are raised outside the lock.
+ * and are handed out once in every cycle (those a filter leaves out excepted), and a new cycle
+ * starts when the previous one is through. An element scheduled for immediate execution goes
+ * before everything else. Thread safe; the events are raised outside the lock.
  */
 using System;
 using System.Collections.Generic;
@@ -20,6 +20,7 @@ namespace lanleLor.Base
 		private readonly List<PrioritizedExecutorEventArgs<T>> _oneTime = new List<PrioritizedExecutorEventArgs<T>>();
 		private readonly List<PrioritizedExecutorEventArgs<T>> _cyclical = new List<PrioritizedExecutorEventArgs<T>>();
 		private readonly List<PrioritizedExecutorEventArgs<T>> _currentCycle = new List<PrioritizedExecutorEventArgs<T>>();
+		private readonly List<PrioritizedExecutorEventArgs<T>> _filteredOut = new List<PrioritizedExecutorEventArgs<T>>();
 		private int _numberOperationsExecutions;
 
 		#endregion
@@ -120,10 +121,20 @@ namespace lanleLor.Base
 					_immediate.RemoveAt(0);
 					return true;
 				}
-				if (_currentCycle.Count == 0)
-					_currentCycle.AddRange(_cyclical);
-
 				var oneTime = _oneTime.FirstOrDefault();
+				if (_currentCycle.Count == 0)
+				{
+					// Between two cycles the waiting one-time element goes first, whatever its
+					// priority, so cyclical elements never starve a less urgent one.
+					if (oneTime != null)
+					{
+						_oneTime.RemoveAt(0);
+						next = oneTime;
+						return true;
+					}
+					_currentCycle.AddRange(_cyclical.Except(_filteredOut));
+				}
+
 				var cyclical = _currentCycle.FirstOrDefault();
 				if (oneTime != null && (cyclical == null || oneTime.Priority >= cyclical.Priority))
 				{
@@ -140,6 +151,25 @@ namespace lanleLor.Base
 				next = null;
 				return false;
 			}
+		}
+
+		/// <summary>
+		/// Leaves the cyclical elements that the filter does not return out of the cycles. Each
+		/// filter is applied to all scheduled cyclical elements, so it may take back what an earlier
+		/// one left out; elements scheduled later are not filtered. With restartCycle the cycle in
+		/// progress is dropped, so the narrowed one starts at once.
+		/// </summary>
+		public void FilterCyclical(Func<IEnumerable<T>, IEnumerable<T>> filter, bool restartCycle)
+		{
+			lock (_lock)
+			{
+				var kept = new HashSet<T>(filter(_cyclical.Select(e => e.Element)));
+				_filteredOut.Clear();
+				_filteredOut.AddRange(_cyclical.Where(e => !kept.Contains(e.Element)));
+				if (restartCycle)
+					_currentCycle.Clear();
+			}
+			ElementsChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		public void ReportExecuted(PrioritizedExecutorEventArgs<T> executed)
@@ -175,7 +205,7 @@ namespace lanleLor.Base
 		{
 			lock (_lock)
 			{
-				foreach (var list in new[] { _oneTime, _cyclical, _currentCycle })
+				foreach (var list in new[] { _oneTime, _cyclical, _currentCycle, _filteredOut })
 					list.RemoveAll(e => e.Priority <= priority);
 			}
 			ElementsChanged?.Invoke(this, EventArgs.Empty);
@@ -189,6 +219,7 @@ namespace lanleLor.Base
 				_oneTime.Clear();
 				_cyclical.Clear();
 				_currentCycle.Clear();
+				_filteredOut.Clear();
 				_numberOperationsExecutions = 0;
 			}
 			AllElementsRemoved?.Invoke(this, EventArgs.Empty);

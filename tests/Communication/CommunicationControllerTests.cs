@@ -70,7 +70,7 @@ namespace Tests.Communication
         }
 
         [Fact]
-        public void CyclicalOperationsRunInEveryCycle_WhileMoreUrgentOneTimeOperationsGoFirst()
+        public void CyclicalOperationsRunInEveryCycle_MoreUrgentOneTimeOperationsFirst_LessUrgentOnesBetweenCycles()
         {
             var executor = new PrioritizedExecutor<string>();
             executor.Schedule(new[] { "a", "b" }, Priority.Normal, ExecutionMode.Cyclic);
@@ -79,7 +79,7 @@ namespace Tests.Communication
 
             var taken = Enumerable.Range(0, 6).Select(i => executor.TryGetNext(out var next) ? next.Element : null).ToArray();
 
-            Assert.Equal(new[] { "once", "a", "b", "a", "b", "a" }, taken);
+            Assert.Equal(new[] { "once", "later", "a", "b", "a", "b" }, taken);
             executor.RemoveAllWithSpecifiedOrSmallerPriority(Priority.Normal);
             Assert.False(executor.TryGetNext(out _));
             Assert.False(executor.HasCyclicalElements);

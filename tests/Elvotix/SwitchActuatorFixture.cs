@@ -4,7 +4,8 @@
  * program's simulated device filled by the extension's SimulatedDeviceGenerator, reached through
  * the simulated device access and the communication controller of the communication module, and
  * the extension's own module (SasModule<T>) on a lifetime scope of that container, with the
- * host's menu, help and message services as plain recorders.
+ * host's menu, help and message services as plain recorders; every function property call
+ * that reaches the simulated device is recorded (Frames).
  */
 using System;
 using System.Collections.Generic;
@@ -29,6 +30,7 @@ namespace Tests.Elvotix
         public SwitchActuatorFixture(ushort deviceType, int numberOfOutputs, Action<int, SimulatedDevice> generateSimulatedDevice)
         {
             Host = new SimulatedActuator(deviceType, numberOfOutputs, generateSimulatedDevice);
+            RecordFrames(Host.SimulatedDevice);
             ExtensionsManager = new ExtensionsManager(new ContainerBuilder().Build(), new TestBranding(), AppDomain.CurrentDomain.BaseDirectory);
             ExtensionsManager.SetMatchingExtension(Host);
 
@@ -57,7 +59,7 @@ namespace Tests.Elvotix
             {
                 scope.RegisterInstance(Controller).As<ICommunicationController>();
                 scope.RegisterInstance(new EventAggregator()).As<IEventAggregator>();
-                scope.RegisterInstance(new HostServices()).As<IMenuItemsManager>().As<IHelpDisplayer>();
+                scope.RegisterInstance(Menus).As<IMenuItemsManager>().As<IHelpDisplayer>();
                 scope.RegisterModule(module);
                 // The host's message box service needs WPF: the device gets none.
                 scope.RegisterType<T>().InstancePerLifetimeScope().AsSelf().WithParameter(new TypedParameter(typeof(IMessageBoxService), null));
@@ -70,6 +72,16 @@ namespace Tests.Elvotix
         public ILifetimeScope Scope { get; }
         public ICommunicationController Controller { get; }
         public List<OperationExecutedEventArgs> Executed { get; } = new List<OperationExecutedEventArgs>();
+
+        /// <summary>
+        /// Every function property call that reached the simulated device: (property id, request).
+        /// </summary>
+        public List<Tuple<byte, byte[]>> Frames { get; } = new List<Tuple<byte, byte[]>>();
+
+        /// <summary>
+        /// The host's menu, holding what the extension adds to it.
+        /// </summary>
+        public HostServices Menus { get; } = new HostServices();
 
         public T Device => Scope.Resolve<T>();
 
@@ -93,6 +105,19 @@ namespace Tests.Elvotix
                 return Executed.Any(predicate);
         }
 
+        /// <summary>
+        /// Waits for the call to property whose request is [0, service, length, channel, data...].
+        /// </summary>
+        public void WaitForFrame(byte property, byte service, ushort channelIndex, params byte[] data)
+        {
+            var expected = Extension.Elvotix.Utils.RequestUtils.BuildRequestPayload(service, (byte)(2 + data.Length), channelIndex, data);
+            WaitUntil(() =>
+            {
+                lock (Frames)
+                    return Frames.Any(frame => frame.Item1 == property && frame.Item2.SequenceEqual(expected));
+            });
+        }
+
         public void WaitUntil(Func<bool> condition)
         {
             var deadline = DateTime.Now.AddSeconds(10);
@@ -101,6 +126,23 @@ namespace Tests.Elvotix
                 if (DateTime.Now > deadline)
                     throw new TimeoutException("The simulated device did not get there in time.");
                 System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        private void RecordFrames(SimulatedDevice simulatedDevice)
+        {
+            var calls = (Dictionary<string, Func<byte[], byte[]>>)typeof(SimulatedDevice)
+                .GetField("_functionProperties", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(simulatedDevice);
+            foreach (var name in calls.Keys.ToList())
+            {
+                var answer = calls[name];
+                var property = byte.Parse(name.Substring(name.IndexOf("Prop") + 4));
+                calls[name] = request =>
+                {
+                    lock (Frames)
+                        Frames.Add(Tuple.Create(property, request));
+                    return answer(request);
+                };
             }
         }
 
@@ -131,14 +173,18 @@ namespace Tests.Elvotix
             }
         }
 
-        private class HostServices : IMenuItemsManager, IHelpDisplayer
+        public class HostServices : IMenuItemsManager, IHelpDisplayer
         {
+            public List<MenuViewModel> Items { get; } = new List<MenuViewModel>();
+
             public void Add(MenuViewModel menuItem)
             {
+                Items.Add(menuItem);
             }
 
             public void Remove(MenuViewModel menuItem)
             {
+                Items.Remove(menuItem);
             }
 
             public void DisplayHelp(Uri helpUri)

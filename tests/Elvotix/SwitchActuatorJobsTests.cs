@@ -101,5 +101,60 @@ namespace Tests.Elvotix
                 Assert.Equal(4, measurements.Count);
             }
         }
+    
+
+        /// <summary>
+        /// The parameter tabs add the host's "Revoke" menu; revoking sends the client session's
+        /// revoke, and the next write starts a new session before it is sent.
+        /// </summary>
+        [Fact]
+        public void RevokingChanges_RevokesTheClientSession_AndTheNextWriteStartsANewOne()
+        {
+            using (var fixture = new SwitchActuatorFixture<Sas4622>(Sas4622.DeviceTypeSas, Sas4622.NumberOfOutputsSas, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSas))
+            {
+                fixture.ConnectAndReadParameters();
+                fixture.Device.AddRevokeMenu();
+                Assert.IsType<Extension.Elvotix.ViewModels.RevokeMenuContentViewModel>(Assert.Single(fixture.Menus.Items).Content);
+
+                fixture.ParameterServices.RevokeSession();
+                fixture.WaitForFrame(0xD0, (byte)Command.RequestClientSession, 0, (byte)ClientSessionControl.RevokeClientSession);
+                lock (fixture.Frames)
+                    fixture.Frames.Clear();
+                Assert.True(fixture.ParameterServices.GetService<ISwitchingService>().SetBlock(fixture.Device.GetSwitchShutterChannelIndex(0), false));
+
+                fixture.WaitUntil(() => fixture.Frames.Count >= 2);
+                lock (fixture.Frames)
+                {
+                    Assert.Equal(new byte[] { 0, (byte)Command.RequestClientSession, 3, 0, 0, (byte)ClientSessionControl.StartClientSession }, fixture.Frames[0].Item2);
+                    Assert.Equal(0xDA, fixture.Frames[1].Item1);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The extension's screen starts reading the logic channels' parameters in the background;
+        /// a logic item whose channel is not read yet has it read first.
+        /// </summary>
+        [Fact]
+        public void BackgroundParameterReading_ReadsEveryLogicChannel()
+        {
+            using (var fixture = new SwitchActuatorFixture<Sahs81071>(Sahs81071.DeviceTypeSahs, Sahs81071.NumberOfOutputsSahs, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSahs))
+            {
+                fixture.ConnectAndReadParameters();
+                var logic = fixture.ParameterServices.GetService<ISahLogicService>();
+                var channels = Enumerable.Range(0, 8).Select(output => fixture.Device.GetSahLogicChannelIndex((byte)output)).ToList();
+
+                fixture.ParameterServices.StartBackgroundParametersReading();
+                fixture.ParameterServices.ForceBackgroundReadingForChannel(channels.Last());
+
+                // Each logic channel's parameters are asked for (service 6, "read needed parameters") and kept.
+                fixture.WaitUntil(() =>
+                {
+                    lock (fixture.Frames)
+                        return channels.All(channel => fixture.Frames.Any(frame => frame.Item1 == 0xD1 && frame.Item2[1] == 6 && frame.Item2[4] == channel));
+                });
+                fixture.WaitUntil(() => channels.All(logic.HasAllParameters));
+            }
+        }
     }
 }

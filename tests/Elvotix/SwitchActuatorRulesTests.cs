@@ -11,6 +11,9 @@ using Extension.Elvotix.Description.Xml.Processing.Dependencies;
 using Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator;
 using Extension.Elvotix.Description.Xml.Processing.Dependencies.Operands;
 using Extension.Elvotix.Description.Xml.Processing.Dependencies.Operators;
+using Autofac;
+using Extension.Elvotix.Description.Models;
+using Extension.Elvotix.Interfaces;
 using Extension.Elvotix.Utils;
 using Xunit;
 
@@ -60,6 +63,83 @@ namespace Tests.Elvotix
             Assert.True(evaluator.Evaluate(Dependency(Unsigned(1), Unsigned(1), new OperatorEqual(), Unsigned(0), Unsigned(0), new OperatorEqual(), new OperatorAnd())));
             Assert.False(evaluator.Evaluate(Dependency(Unsigned(1), Unsigned(1), new OperatorEqual(), Unsigned(2), Unsigned(0), new OperatorEqual(), new OperatorAnd())));
             Assert.Throws<ArgumentException>(() => evaluator.Evaluate(Dependency(Unsigned(1))));
+        }
+    
+
+        /// <summary>
+        /// The description each range reads ({range}{outputs}.xml with the common functions and
+        /// parameters files): its own functions, parameters named by the parameters file, and no
+        /// description (the pipeline stops) for a device the tool ships no definition of.
+        /// </summary>
+        [Fact]
+        public void TheDescriptionOfEachRange_HoldsItsFunctionsAndNamedParameters_AndAMissingOneStopsThePipeline()
+        {
+            using (var fixture = new SwitchActuatorFixture<Extension.Elvotix.Devices.Sahs.Sahs81071>(0, 8, (outputs, device) => { }))
+            {
+                var provider = fixture.Scope.Resolve<IDeviceDescriptionProvider>();
+                string[] Functions(string range, byte outputs) => provider.GetDeviceDescription(range, outputs, new Version("1.0"), DescriptionSource.ProvidedWithTool,
+                    "Extension.Sahs.Description.Xml.Files", "Extension.Sahs.Description.Xml.Files.DeviceDefinitions", typeof(IDeviceDescriptionProvider).Assembly)
+                    .Functions.Select(function => function.Id).ToArray();
+
+                Assert.Contains("0xE001", Functions("S", 4));
+                Assert.DoesNotContain("0xE005", Functions("S", 4));
+                Assert.Contains("0xE017", Functions("P", 4));
+                Assert.Contains("0xE019", Functions("P", 4));
+                Assert.Contains("0xE005", Functions("H", 8));
+                var switching = provider.DeviceDescription.Functions.Single(function => function.Id == "0xE001");
+                Assert.Equal("FID_SAHSWITCH_CHANNEL", switching.FunctionInfo.Handle);
+                Assert.Equal("PID_SAHSWITCH_CHANNEL_ENABLE_CENTRAL_SWITCHING", switching.Parameters.All().Single(parameter => parameter.Index == "0x0B").ParameterInfo.Handle);
+
+                Assert.Throws<ApplicationException>(() => Functions("H", 3));
+            }
+        }
+    
+
+        /// <summary>
+        /// The 2-byte exponent form of a logic threshold (11-bit mantissa, 4-bit exponent) and its
+        /// reading back, as the energy history is read: small values stay, large ones keep their
+        /// magnitude with the low bits lost.
+        /// </summary>
+        [Fact]
+        public void AThresholdsExponentForm_ReadsBackToItsValue()
+        {
+            Assert.Equal(0x07FF, ExponentValueUtils.CalculateUShortExponentValue(0x07FF));
+            Assert.Equal(3000, ExponentValueUtils.ConvertFloat16ToInt(0x0DDC));
+            Assert.Equal(100000 & ~0x3F, ExponentValueUtils.ConvertFloat16ToInt(ExponentValueUtils.CalculateUShortExponentValue(100000)));
+        }
+    
+
+        /// <summary>
+        /// A command checks its input's dependency first: the referenced channel parameter is read
+        /// from the device and the condition evaluated; a command whose input the ETS settings
+        /// disable is not sent (the screen then tells "not enabled in ETS").
+        /// </summary>
+        [Fact]
+        public void ACommandWhoseInputTheParametersDisable_IsNotSent_AndOneTheyEnableIs()
+        {
+            using (var fixture = new SwitchActuatorFixture<Extension.Elvotix.Devices.Sas.Sas4622>(Extension.Elvotix.Devices.Sas.Sas4622.DeviceTypeSas, 4, Extension.Elvotix.Simulation.SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSas))
+            {
+                fixture.ConnectAndReadParameters();
+                var channel = fixture.Device.GetSwitchShutterChannelIndex(0);
+                var switching = fixture.Device.DeviceDescriptionProvider.DeviceDescription.Functions.Single(function => function.Id == "0xE001");
+                var blinkingActive = new Operand(OperandType.OperandChannelParameterValueUnsigned, null) { NodeName = "operandChannelParameterValueUnsigned", Index = "0x05" };
+                var required = new Operand(OperandType.OperandChannelParameterValueUnsigned, 1UL);
+                switching.Dependencies.Add(new Dependency { Index = "0x01", DependencyInfo = new DependencyInfo { DependencyObjects = { blinkingActive, required, new OperatorEqual() } } });
+                switching.Inputs.Single(input => input.PairingInfo.Handle == "AL_SAHSWITCH_CHANNEL_BLINKING").DependencyIndex = "0x01";
+                var service = fixture.ParameterServices.GetService<Extension.Elvotix.Communication.Services.Interfaces.ISwitchingService>();
+
+                // The simulated device's parameter 5 ("blinking active") reads 0.
+                Assert.False(service.ToggleBlinking(channel, true));
+                required.Value = 0UL;
+                Assert.True(service.ToggleBlinking(channel, false));
+
+                fixture.WaitForFrame(0xDA, 0x86, channel, 0x01, 1, 0);
+                lock (fixture.Frames)
+                {
+                    Assert.Contains(fixture.Frames, frame => frame.Item1 == 0xD1 && frame.Item2.Skip(1).SequenceEqual(new byte[] { 1, 4, 0, (byte)channel, 0x05, 4 }));
+                    Assert.DoesNotContain(fixture.Frames, frame => frame.Item1 == 0xDA && frame.Item2.Skip(5).SequenceEqual(new byte[] { 0x01, 1, 1 }));
+                }
+            }
         }
     }
 }

@@ -122,6 +122,7 @@ namespace Extension.Elvotix.Extensions
         protected override void UnloadExtension(IEventAggregator eventAggregator)
         {
             LifetimeScope?.Dispose();
+            _communicationController.CommunicationSituationHandler = null;
         }
 
         public override string GetProductRange(BrandingMode brandingMode)

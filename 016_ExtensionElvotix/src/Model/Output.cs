@@ -186,7 +186,7 @@ namespace Extension.Elvotix.Model
                         _shortFramesTotalEnergyPeriodsDictionary.Add(1, sequenceDay1);
                         var sequenceDay2 = dataDay1To3.Skip(6).Take(2);
                         _shortFramesTotalEnergyPeriodsDictionary.Add(2, sequenceDay2);
-                        var sequenceDay3 = dataDay1To3.Skip(6).Take(2);
+                        var sequenceDay3 = dataDay1To3.Skip(8).Take(2);
                         _shortFramesTotalEnergyPeriodsDictionary.Add(3, sequenceDay3);
 
                         UpdateTotalMeterValuesForShortFrames(indexForTodayInCircularBuffer);
@@ -198,7 +198,7 @@ namespace Extension.Elvotix.Model
                         _shortFramesTotalEnergyPeriodsDictionary.Add(4, sequenceDay1);
                         var sequenceDay2 = dataDay4To6.Skip(6).Take(2);
                         _shortFramesTotalEnergyPeriodsDictionary.Add(5, sequenceDay2);
-                        var sequenceDay3 = dataDay4To6.Skip(6).Take(2);
+                        var sequenceDay3 = dataDay4To6.Skip(8).Take(2);
                         _shortFramesTotalEnergyPeriodsDictionary.Add(6, sequenceDay3);
 
                         UpdateTotalMeterValuesForShortFrames(indexForTodayInCircularBuffer);

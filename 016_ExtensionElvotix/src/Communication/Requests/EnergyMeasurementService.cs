@@ -763,7 +763,7 @@ namespace Extension.Elvotix.Communication.Requests
                                                                                 channelIndex,
                                                                                 inputIndex));
 
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
 
             return dependencySuccess;
         }
@@ -788,7 +788,7 @@ namespace Extension.Elvotix.Communication.Requests
                                                                                 channelIndex,
                                                                                 inputIndex));
 
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
 
             return dependencySuccess;
         }
@@ -812,7 +812,7 @@ namespace Extension.Elvotix.Communication.Requests
                    .BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.WriteInputs,
                                                                                 channelIndex,
                                                                                 channelId));
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
         }
         public void SetInOperationOverloadThreshold(Byte channelIndex, Single limit, Boolean current)
         {
@@ -834,7 +834,7 @@ namespace Extension.Elvotix.Communication.Requests
                    .BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.WriteInputs,
                                                                                 channelIndex,
                                                                                 channelId));
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
         }
         public void SetUnderloadInOperationThreshold(Byte channelIndex, Single limit, Boolean current)
         {
@@ -857,7 +857,7 @@ namespace Extension.Elvotix.Communication.Requests
                                                                                 channelIndex,
                                                                                 channelId));
 
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
         }
         public void SetStandbyUnderloadThreshold(Byte channelIndex, Single limit, Boolean current)
         {
@@ -880,7 +880,7 @@ namespace Extension.Elvotix.Communication.Requests
                                                                                 channelIndex,
                                                                                 channelId));
 
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
         }
         public void SetVoltage(Byte channelIndex, Single voltage)
         {
@@ -898,7 +898,7 @@ namespace Extension.Elvotix.Communication.Requests
                    .BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.WriteInputs,
                                                                                 channelIndex,
                                                                                 channelId));
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
         }
         public void SetPowerFactorCosPhi(Byte channelIndex, Single powerFactor)
         {
@@ -916,7 +916,7 @@ namespace Extension.Elvotix.Communication.Requests
                    .BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.WriteInputs,
                                                                                 channelIndex,
                                                                                 channelId));
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
         }
         public void StartStopIntermediateMeter(Byte channelIndex, Boolean startIntermediateMeter)
         {
@@ -932,7 +932,7 @@ namespace Extension.Elvotix.Communication.Requests
                    .BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.WriteInputs,
                                                                                 channelIndex,
                                                                                 channelId));
-            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(operation, Priority.Low, ExecutionMode.Single);
         }
         bool IService.IsSimulatedDevice()
         {

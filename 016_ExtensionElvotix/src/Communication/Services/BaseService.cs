@@ -68,7 +68,7 @@ namespace Extension.Elvotix.Communication.Services
 
         public IFramesService FramesService { get; }
 
-        public List<ReadAllChannelParametersArgs> ReadAllChannelParameters { get; }
+        public List<ReadAllChannelParametersArgs> ReadAllChannelParameters { get; private set; }
 
         #endregion
 
@@ -215,8 +215,10 @@ namespace Extension.Elvotix.Communication.Services
         {
             if (args.Data == null)
                 return;
-            ReadAllChannelParameters.RemoveAll(x => x.ChannelIndex == args.ChannelIndex && x.BatchIndex == args.BatchIndex);
-            ReadAllChannelParameters.Add(args);
+            // A new list for each answer (read on the controller's thread): a reader on another thread,
+            // such as a logic item asking HasAllParameters during the background reading, enumerates a whole one.
+            ReadAllChannelParameters = ReadAllChannelParameters.Where(x => x.ChannelIndex != args.ChannelIndex || x.BatchIndex != args.BatchIndex)
+                .Concat(new[] { args }).ToList();
             ChannelParametersEvent?.Invoke(this, args);
         }
 
