@@ -7,7 +7,9 @@
  * simulation mode. Every execution raises OperationExecuted, with the operation's results and the
  * channel it ran on, and updates the connection statistics; an operation that throws is reported to
  * the application error manager as an Error result. A scheduled operation that fails is put to the
- * communication situation handler, which may have the rest dropped.
+ * communication situation handler, which may have the rest dropped. A published property filter
+ * narrows which of the scheduled cyclical reads run: at once (the cycle in progress is dropped), or
+ * from the next cycle when it is the filter event that does not reset the communication.
  */
 using System;
 using System.Collections.Concurrent;
@@ -71,6 +73,8 @@ namespace lanleLor.Communication
                 _wakeUp.Set();
             };
             ApplyRate();
+            _eventAggregator?.GetEvent<FilterPropertiesWithPredicateEvent>().Subscribe(filter => FilterRefreshableProperties(filter, true));
+            _eventAggregator?.GetEvent<FilterPropertiesWithPredicateEventAndNotResettingCommunication>().Subscribe(filter => FilterRefreshableProperties(filter, false));
         }
 
         #region Properties
@@ -236,6 +240,19 @@ namespace lanleLor.Communication
             _gridMode = allChannelsReading;
             if (resetCommunication)
                 Clear(false);
+        }
+
+        /// <summary>
+        /// The filter is given the properties of the cyclical requests; requests without a
+        /// property are kept.
+        /// </summary>
+        private void FilterRefreshableProperties(FilterListDelegate filter, bool resetQueue)
+        {
+            PrioritizedExecutor.FilterCyclical(requests =>
+            {
+                var kept = new HashSet<DeviceInfoProperty>(filter(requests.Select(r => r.DeviceInfoProperty).Where(p => p != null)));
+                return requests.Where(r => r.DeviceInfoProperty == null || kept.Contains(r.DeviceInfoProperty));
+            }, resetQueue);
         }
 
         public void SetCommunicationSpeed(CommunicationSpeed communicationSpeed)

@@ -2,13 +2,24 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Threading;
+using Autofac;
 using lanleLor.Aes;
 using lanleLor.AnalogDevice;
+using lanleLor.AnalogDevice.Communication.AccessModes;
+using lanleLor.AnalogDevice.Communication.Operations;
 using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.AnalogDevice.Model;
 using lanleLor.Base;
+using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Communication;
+using lanleLor.Communication.Operations;
+using lanleLor.Extensibility;
+using lanleLor.Wzs;
+using Tests.Communication;
+using Tests.Extensibility;
 using Xunit;
 
 namespace Tests.Analog
@@ -119,6 +130,27 @@ namespace Tests.Analog
                 Assert.Equal(55f, aes.Device.ConversionService.ConvertBytesToValue(arithmetic.AirthmeticResult, AnalogObjectDataType.BIT32_FLOAT));
                 Assert.True(results.Single(data => data.CalculationInstance == 1).CompareResult);
             }
+        }
+
+        [Fact]
+        public void OnTheBus_TheWeatherStationsDescribedAnalogAccessModes_GetTheAnalogDeviceOperationsFromTheProgramsFactories()
+        {
+            var builder = new ContainerBuilder();
+            builder.RegisterModule<CommunicationModule>();
+            builder.RegisterInstance(new RecordingErrorManager()).As<IApplicationErrorManager>();
+            var container = builder.Build();
+            var programFolder = Path.GetDirectoryName(new Uri(typeof(AesJobsTests).Assembly.CodeBase).LocalPath);
+            var extensionsManager = new ExtensionsManager(container, new TestBranding(), programFolder);
+            extensionsManager.LoadExtensions();
+            var extension = extensionsManager.SetMatchingExtension(WzsExtension.DeviceType);
+
+            extension.Initialize(new lanleLorContext(container), "1.0");
+
+            var factories = container.Resolve<IOperationFactoryManager>();
+            IOperation OperationOnTheBus(DeviceInfoProperty property) =>
+                factories.GetOperation(new OperationRequest(property), property.PropertiesAccessMode, extension.DeviceInfo, false, false);
+            Assert.IsType<SetReadDataIdBasedOperation>(OperationOnTheBus(extension.DeviceInfo.Properties.Single(p => p.Name == "RdDevData")));
+            Assert.IsType<SetConfReadIdBasedOperation>(OperationOnTheBus(extension.DeviceInfo.Properties.First(p => p.PropertiesAccessMode is SetConfReadIdAccessMode)));
         }
     }
 }

@@ -6,8 +6,11 @@
  */
 using System.Collections.Generic;
 using System.Linq;
+using Autofac;
 using lanleLor.Base;
+using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Communication.Impl;
 using lanleLor.Communication.Operations;
 using Xunit;
 
@@ -86,6 +89,33 @@ namespace Tests.Communication
         }
 
         [Fact]
+        public void PublishedPropertyFilters_NarrowTheCyclicalReads_AndALaterFilterTakesBackWhatAnEarlierLeftOut()
+        {
+            using (var fixture = new CommunicationFixture())
+            {
+                var controller = fixture.Controller;
+                controller.Schedule(new IOperationRequest[]
+                {
+                    new OperationRequest(fixture.Property("Counter", "Direct")),
+                    new OperationRequest(fixture.Property("Temperature", "Direct"))
+                }, Priority.Normal, ExecutionMode.Cyclical);
+                var filterService = new CommunicationFilterService(fixture.Events);
+
+                filterService.FilterRefreshablePropertiesAndResetQueueImmediately(property => property.Name == "Counter");
+                controller.StartAutomaticMode();
+                fixture.WaitUntil(() => fixture.ExecutedFor("Counter").Length >= 3);
+                Assert.Empty(fixture.ExecutedFor("Temperature"));
+
+                filterService.FilterRefreshableProperties(property => property.Name == "Temperature");
+                fixture.WaitUntil(() => fixture.ExecutedFor("Temperature").Length >= 2);
+                var counterReads = fixture.ExecutedFor("Counter").Length;
+                fixture.WaitUntil(() => fixture.ExecutedFor("Temperature").Length >= 4);
+                Assert.Equal(counterReads, fixture.ExecutedFor("Counter").Length);
+                Assert.Equal(2, controller.PrioritizedExecutor.NumberOfAllOperations);
+            }
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task SingleExecutionSkipsAnOperationThatIsStillWaiting_AndClearEndsTheWaitWithNothing()
         {
             using (var fixture = new CommunicationFixture())
@@ -138,6 +168,62 @@ namespace Tests.Communication
                 var read = new OperationRequest(fixture.Property("Counter", "Direct"));
                 Assert.Equal(ExecutionResult.Error, fixture.Controller.ScheduleAndWaitUntilAllExecuted(new IOperationRequest[] { read }, Priority.Normal));
             }
+        }
+
+        [Fact]
+        public void OnTheBus_AnIndirectReadGivesThePartOfTheAnswerAtByteIndex_UnderMaskMovedToBitZero_ABytesRangeLowByteFirst()
+        {
+            using (var fixture = new CommunicationFixture(simulation: false))
+            {
+                var factories = fixture.Container.Resolve<IOperationFactoryManager>();
+                var device = new AnsweringDevice(new byte[] { 0x50, 1, 0, 0xFB, 0x07, 0x01, 0, 0, 0 });
+                object ReadOnTheBus(string byteIndex, string mask)
+                {
+                    var property = new DeviceInfoProperty { Name = "Status", ObjectId = 5, PropertyId = 201, ChannelsAware = "SingleChannel",
+                        PropertiesAccess = "Indirect", Elements = 9, Data = "0x50, 0x01", ByteIndex = byteIndex, Mask = mask };
+                    var operation = factories.GetOperation(new OperationRequest(property), property.PropertiesAccessMode, fixture.Extension.DeviceInfo, false, false);
+                    return Assert.Single(operation.Execute(device, 0, 0)).Value;
+                }
+
+                Assert.Equal(2, ReadOnTheBus("3", "0x0C"));
+                Assert.Equal(0x000107FB, ReadOnTheBus("3-6", null));
+                Assert.Equal(new[] { "write 0x50,0x01", "write 0x50,0x01" }, device.Writes);
+            }
+        }
+
+        /// <summary>
+        /// A device on the bus that answers every property read with the same bytes.
+        /// </summary>
+        private sealed class AnsweringDevice : IDeviceAccess
+        {
+            private readonly byte[] _answer;
+
+            public AnsweringDevice(byte[] answer)
+            {
+                _answer = answer;
+            }
+
+            public List<string> Writes { get; } = new List<string>();
+
+            public object ReadPropertyValue(DeviceInfoProperty property, int channel) => _answer;
+
+            public void WriteProperty(DeviceInfoProperty property, int channel, byte[] data)
+            {
+                lock (Writes)
+                    Writes.Add("write " + string.Join(",", data.Select(b => $"0x{b:X2}")));
+            }
+
+            public Knx.Falcon.IndividualAddress IndividualAddress => null;
+            public OpenConnectionResult OpenConnection(ConnectionConfiguration connectionConfiguration, string address) => null;
+            public OpenConnectionResult OpenConnection(IConnectionInterface connectionInterface, string address) => null;
+            public void CloseConnection() { }
+            public byte[] ReadProperty(DeviceInfoProperty property, int startIndex, int numberOfElements) => _answer;
+            public object ReadPropertyValueFromAllChannels(DeviceInfoProperty property) => _answer;
+            public byte[] ReadMemory(uint startAddress, int count) => throw new System.NotSupportedException();
+            public bool GetProgrammingMode() => false;
+            public Knx.Falcon.BusConnectionState TestConnection(Knx.Falcon.ConnectorParameters connectorParameters) => default(Knx.Falcon.BusConnectionState);
+            public System.Threading.Tasks.Task<System.TimeSpan> MasterResetAsync(IConnectionInterface connectionInterface, string address) =>
+                System.Threading.Tasks.Task.FromResult(System.TimeSpan.Zero);
         }
 
         private class RecordingOperation : Operation

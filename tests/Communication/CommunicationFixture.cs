@@ -42,7 +42,7 @@ namespace Tests.Communication
 
             var service = Container.Resolve<ICommunicationControllerService>();
             service.CreateCommunicationContoller(Communication, Container.Resolve<IOperationFactoryManager>(), Statistics,
-                new EventAggregator(), Errors, Container.Resolve<ITimeDrivenCommandQueue<ICommunicationCommand>>(), null, null, null, null);
+                Events, Errors, Container.Resolve<ITimeDrivenCommandQueue<ICommunicationCommand>>(), null, null, null, null);
             Controller = service.ControllerInstance;
             Controller.RefreshRate = 200;
             Controller.OperationExecuted += (sender, e) =>
@@ -59,6 +59,7 @@ namespace Tests.Communication
         public ICommunicationController Controller { get; }
         public ConnectionStatistics Statistics { get; } = new ConnectionStatistics();
         public RecordingErrorManager Errors { get; } = new RecordingErrorManager();
+        public EventAggregator Events { get; } = new EventAggregator();
         public List<OperationExecutedEventArgs> Executed { get; } = new List<OperationExecutedEventArgs>();
 
         public DeviceInfoProperty Property(string name, string access)

@@ -4,7 +4,8 @@
  * handles is connected calls Initialize(context, applicationVersion): the version is kept for
  * GetApplicationVersion, the overridable Initialize begins the extension's lifetime scope from the
  * program's container with the extension's module and its own data registered, and
- * ExtensionInitialized is raised. While the extension is initialized, every value the device
+ * ExtensionInitialized is raised; the access modes and operation factories that module registers
+ * are handed to the program's. While the extension is initialized, every value the device
  * answers is kept in its common data or its channels' data (filled first from the simulated device
  * in simulation mode). Unload runs the extension's UnloadExtension and ends the scope.
  * In simulation mode the extension's simulated device comes from its simulation XML
@@ -150,6 +151,9 @@ namespace lanleLor.Extensibility
             LifetimeScope?.Dispose();
             LifetimeScope = lanleLorContext.Container.BeginLifetimeScope(RegisterExtensionComponents);
             HelpUtils = LifetimeScope.ResolveOptional<IHelpUtils>();
+            // The access modes and operation factories the extension's module registers.
+            PropertiesAccessModeBase.RegisterAccessModes(LifetimeScope.Resolve<IEnumerable<IPropertiesAccessMode>>());
+            LifetimeScope.ResolveOptional<IOperationFactoryManager>()?.AddOperationFactories(LifetimeScope.Resolve<IEnumerable<IOperationFactory>>());
             JoinDataToCommunication();
 
             InitializeChannelsList();

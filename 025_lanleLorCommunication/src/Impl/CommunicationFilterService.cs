@@ -1,8 +1,8 @@
 /*
- * Sends property filters through the Prism event aggregator. Each method publishes a
- * FilterPropertiesWithPredicateEvent whose payload is a function that narrows a sequence of
- * properties with the caller's predicate. Subscribers decide which sequence that function is
- * applied to.
+ * Sends property filters through the Prism event aggregator: a function that narrows a sequence of
+ * properties with the caller's predicate. FilterRefreshableProperties publishes it as the event that
+ * does not reset the communication, FilterRefreshablePropertiesAndResetQueueImmediately as
+ * FilterPropertiesWithPredicateEvent. The communication controller narrows its cyclical reads by it.
  */
 using lanleLor.Base.Events;
 using lanleLor.Communication.Interfaces;
@@ -25,7 +25,7 @@ namespace lanleLor.Communication.Impl
         {
             // Where is lazy, so the predicate runs only when a subscriber enumerates the filtered
             // sequence.
-            _eventAggregator.GetEvent<FilterPropertiesWithPredicateEvent>().Publish(
+            _eventAggregator.GetEvent<FilterPropertiesWithPredicateEventAndNotResettingCommunication>().Publish(
             source => source.Where(predicate)
             );
         }

@@ -1,6 +1,6 @@
 /*
  * Reads an indirect property for all channels: the request bytes (the property's comma-separated
- * Data) are written first, then the whole property is read back.
+ * Data) are written first, then the whole property is read back; the value is its part at ByteIndex.
  */
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
@@ -24,7 +24,7 @@ namespace lanleLor.Communication.Operations
                 return new[] { OperationResult.GetEmpty(DeviceInfoProperty, OperationResultFailCause.None, writeCommand.Result) };
 
             var readCommand = Read(deviceAccess, Mode.Normal, 0);
-            return new[] { new OperationResult(DeviceInfoProperty, readCommand.Value, readCommand.Result) };
+            return new[] { new OperationResult(DeviceInfoProperty, ValueAtByteIndex(readCommand.Value), readCommand.Result) };
         }
     }
 }

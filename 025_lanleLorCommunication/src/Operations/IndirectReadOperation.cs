@@ -1,6 +1,6 @@
 /*
  * Reads an indirect property: the request bytes (the property's comma-separated Data) are written
- * to the property first, then the property is read back for the answer.
+ * to the property first, then the property is read back for the answer (its part at ByteIndex).
  */
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
@@ -24,7 +24,7 @@ namespace lanleLor.Communication.Operations
                 return new[] { OperationResult.GetEmpty(DeviceInfoProperty, OperationResultFailCause.None, writeCommand.Result) };
 
             var readCommand = Read(deviceAccess, Mode.Normal, Offset(channel));
-            return new[] { new OperationResult(DeviceInfoProperty, readCommand.Value, readCommand.Result) };
+            return new[] { new OperationResult(DeviceInfoProperty, ValueAtByteIndex(readCommand.Value), readCommand.Result) };
         }
     }
 }
