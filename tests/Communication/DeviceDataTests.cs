@@ -1,7 +1,8 @@
 /*
  * The device's values as the extension keeps them: filled from the simulated device when the
  * extension is initialized, then from each operation the communication controller runs (common,
- * single-channel and all-channels properties), until the extension is unloaded; and the service
+ * single-channel and all-channels properties), until the extension is unloaded (which ends its
+ * scheduled reads); and the service
  * that runs an operation right away.
  */
 using System.Collections.Generic;
@@ -18,7 +19,7 @@ namespace Tests.Communication
     public class DeviceDataTests
     {
         [Fact]
-        public void WhatTheDeviceAnswers_IsKeptInTheExtensionsCommonAndChannelData_UntilUnload()
+        public void WhatTheDeviceAnswers_IsKeptInTheExtensionsCommonAndChannelData_UntilUnload_WhichEndsItsScheduledReads()
         {
             using (var fixture = new CommunicationFixture())
             {
@@ -48,7 +49,9 @@ namespace Tests.Communication
                 fixture.Controller.ScheduleAndWaitUntilAllExecuted(new IOperationRequest[] { new OperationRequest(temperature) }, Priority.Normal);
                 Assert.Equal(new byte[] { 23 }, channels[1]["Temperature"]);
 
+                fixture.Controller.Schedule(new OperationRequest(counter), Priority.Normal, ExecutionMode.Cyclical);
                 extension.Unload(null);
+                Assert.False(fixture.Controller.HasCyclicalOperations);
                 extension.SimulatedDevice.Write(counter, 0, new byte[] { 1, 46 });
                 fixture.Controller.ScheduleAndWaitUntilAllExecuted(new IOperationRequest[] { new OperationRequest(counter) }, Priority.Normal);
                 Assert.Equal(new byte[] { 1, 45 }, common["Counter"]);

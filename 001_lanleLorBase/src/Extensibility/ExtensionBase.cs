@@ -7,7 +7,8 @@
  * ExtensionInitialized is raised; the access modes and operation factories that module registers
  * are handed to the program's. While the extension is initialized, every value the device
  * answers is kept in its common data or its channels' data (filled first from the simulated device
- * in simulation mode). Unload runs the extension's UnloadExtension and ends the scope.
+ * in simulation mode). Unload ends the device's scheduled operations, runs the extension's
+ * UnloadExtension and ends the scope.
  * In simulation mode the extension's simulated device comes from its simulation XML
  * (LoadSimulatedDevice) or is built in code, and answers the device type and version that the
  * connection reads from the application object.
@@ -350,6 +351,8 @@ namespace lanleLor.Extensibility
 
         public void Unload(IEventAggregator eventAggregator)
         {
+            // The device's scheduled reads end with it, so none runs against the next device.
+            _communicationController?.Clear(false);
             LeaveCommunication();
             UnloadExtension(eventAggregator);
             LifetimeScope?.Dispose();
