@@ -19,7 +19,6 @@ using lanleLor.Base;
 using lanleLor.Base.ViewModels;
 using lanleLor.Extensibility;
 using lanleLor.GUI.Utils;
-using lanleLor.Lanvaza.Communication;
 using lanleLor.Lanvaza.IoC;
 using lanleLor.Lanvaza.Localization;
 using lanleLor.Lanvaza.ValueConverters;
@@ -267,12 +266,12 @@ namespace lanleLor.Lanvaza
                     _dataExtension.DataExt[i].Read);
                 _dataExtension.DataExt[i].Read.SceneNumber = Unavailable;
 
-                // The requests the old panel's up, stop and down buttons write through the
-                // connection's Write, for this channel.
+                // The values the old panel's up, stop and down buttons write through the
+                // connection's Write; the description's request carries them to the channel.
                 var write = _dataExtension.DataExt[i].Write;
-                write.MoveUp = OperationCreator.CreateRequest((byte)i, 0, LanvazaOperation.Operation1, ObjectIndex.MoveUp);
-                write.MoveDown = OperationCreator.CreateRequest((byte)i, 1, LanvazaOperation.Operation1, ObjectIndex.MoveDown);
-                write.Stop = OperationCreator.CreateRequest((byte)i, 0, LanvazaOperation.Operation1, ObjectIndex.Stop);
+                write.MoveUp = 0;
+                write.MoveDown = 1;
+                write.Stop = 0;
             }
 
             // The device type, formatted as two uppercase hex digits, selects the localized name;

@@ -76,12 +76,8 @@ namespace Tests.Lanvaza
         }
 
         [Fact]
-        public void TheOldPanelsUpStopAndDown_AreTheSameRequestsForTheConnectionsWrite()
+        public void TheOldPanelsWrites_AreValuesOfTheDescription()
         {
-            Assert.Equal(new byte[] { 0x0A, 10 + 60, 0, 0, 0, 0, 0 }, OperationCreator.CreateRequest(2, 0, LanvazaOperation.Operation1, ObjectIndex.MoveUp));
-            Assert.Equal(new byte[] { 0x0A, 11, 0, 0, 0, 0, 0 }, OperationCreator.CreateRequest(0, 0, LanvazaOperation.Operation1, ObjectIndex.Stop));
-            Assert.Equal(new byte[] { 0x0A, 10 + 210, 0, 1, 0, 0, 0 }, OperationCreator.CreateRequest(7, 1, LanvazaOperation.Operation1, ObjectIndex.MoveDown));
-
             // The connection's Write looks the names the panel passes up in the loaded description.
             var writable = Description().Properties.Where(p => p.WriteOnly && p.ChannelsAware == "SingleChannel").Select(p => p.Name);
             Assert.Subset(new System.Collections.Generic.HashSet<string>(writable), new System.Collections.Generic.HashSet<string> { "MoveUp", "Stop", "MoveDown", "CallScene" });

@@ -1,4 +1,7 @@
 using Autofac;
+using lanleLor.Base;
+using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Lanvaza.Communication;
 using lanleLor.Lanvaza.ExtensionViewModels;
 using lanleLor.Lanvaza.ViewModels;
 
@@ -15,6 +18,9 @@ namespace lanleLor.Lanvaza.IoC
 			builder.RegisterType<LanvazaScenesOldViewModel>();
 			builder.RegisterType<LanvazaScenesNewViewModel>();
 			builder.RegisterType<LanvazaDetailedParamsViewModel>();
+			// How the description's values reach the device on the bus.
+			builder.RegisterType<LanvazaRequestAccess>().As<IPropertiesAccessMode>();
+			builder.RegisterType<LanvazaRequestOperationFactory>().As<IOperationFactory>();
 		}
 	}
 }

@@ -162,7 +162,17 @@ namespace lanleLor.Application.lanleLorObjects
                 _logger.LogWarning("Property {0} cannot be written: no value was set for it", propertyName);
                 return;
             }
-            _communication.DeviceAccess.WriteProperty(property, channel, value.ConvertToByteArray());
+            // On the bus the value goes as the property's access mode says (the operation the
+            // program's factories build, e.g. a request around it); the simulated device takes it
+            // as it is.
+            var operation = ConnectionMode == ConnectionMode.SimulationMode
+              ? null
+              : extension.LifetimeScope.ResolveOptional<IOperationFactoryManager>()?.GetOperation(
+                  new lanleLor.Communication.Operations.OperationRequest(property, value), property.PropertiesAccessMode, extension.DeviceInfo, false, false);
+            if (operation != null)
+                operation.Execute(_communication.DeviceAccess, channel, 0);
+            else
+                _communication.DeviceAccess.WriteProperty(property, channel, value.ConvertToByteArray());
         }
 
         #region Private members
