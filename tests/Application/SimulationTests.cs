@@ -20,7 +20,7 @@ namespace Tests.Application
         /// simulation mode, the simulated devices registered for the simulation tab; the address is
         /// the one the user picks there, the test device's.
         /// </summary>
-        private static string RegisterSimulatedDevices(IExtensionsManager extensionsManager, IRegisteredSimulatedDevices registeredSimulatedDevices)
+        internal static string RegisterSimulatedDevices(IExtensionsManager extensionsManager, IRegisteredSimulatedDevices registeredSimulatedDevices)
         {
             extensionsManager.LoadExtensions();
             var testDeviceExtension = extensionsManager.LoadedExtensions.OfType<TestDeviceExtension>().Single();

@@ -5,7 +5,8 @@
  * GetApplicationVersion, the overridable Initialize begins the extension's lifetime scope from the
  * program's container with the extension's module and its own data registered, and
  * ExtensionInitialized is raised; the access modes and operation factories that module registers
- * are handed to the program's. While the extension is initialized, every value the device
+ * are handed to the program's, and the output picked in the extension's channel list becomes the
+ * program's selected channel. While the extension is initialized, every value the device
  * answers is kept in its common data or its channels' data (filled first from the simulated device
  * in simulation mode). Unload ends the device's scheduled operations, runs the extension's
  * UnloadExtension and ends the scope.
@@ -67,6 +68,12 @@ namespace lanleLor.Extensibility
         /// </summary>
         private ICommunicationController _communicationController;
 
+        /// <summary>
+        /// The program's connection, which takes the channel list's selection.
+        /// </summary>
+        private IConnectionController _connectionController;
+        private ChannelsListViewModel _channelsListViewModel;
+
         #endregion
 
         #region Constructors
@@ -99,7 +106,19 @@ namespace lanleLor.Extensibility
 
         public ViewModelBase ViewModel { get; protected set; }
 
-        public ChannelsListViewModel ChannelsListViewModel { get; protected set; }
+        /// <summary>
+        /// The output the user picks here is the program's selected channel (see Initialize).
+        /// </summary>
+        public ChannelsListViewModel ChannelsListViewModel
+        {
+            get { return _channelsListViewModel; }
+            protected set
+            {
+                _channelsListViewModel = value;
+                if (value != null && _connectionController != null)
+                    JoinChannelsListToConnection();
+            }
+        }
 
         public SimulatedDevice SimulatedDevice { get; protected set; }
 
@@ -158,6 +177,28 @@ namespace lanleLor.Extensibility
             JoinDataToCommunication();
 
             InitializeChannelsList();
+            _connectionController = LifetimeScope.ResolveOptional<IConnectionController>();
+            if (ChannelsListViewModel != null && _connectionController != null)
+                JoinChannelsListToConnection();
+        }
+
+        /// <summary>
+        /// Hands the list's selection (0 = first output) to the connection, now and on each change;
+        /// a list with only a number of channels shows them numbered from 1. Kept apart, as the
+        /// list is a WPF type.
+        /// </summary>
+        private void JoinChannelsListToConnection()
+        {
+            var channelsList = ChannelsListViewModel;
+            var connectionController = _connectionController;
+            if (channelsList.DeviceChannels == null)
+                channelsList.DeviceChannels = Enumerable.Range(1, channelsList.NumberOfChannels).Select(channel => channel.ToString()).ToList();
+            connectionController.SelectedChannel = channelsList.SelectedChannel;
+            if (channelsList.ConnectionController == connectionController)
+                return;
+
+            channelsList.ConnectionController = connectionController;
+            channelsList.SelectedChannelChanged += (sender, channel) => connectionController.SelectedChannel = channel;
         }
 
         /// <summary>

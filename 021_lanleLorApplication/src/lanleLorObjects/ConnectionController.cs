@@ -142,6 +142,27 @@ namespace lanleLor.Application.lanleLorObjects
             _dispatcherService = dispatcherService;
             Write = new DelegateBasedCommand<string>(name => WritePropertyOfLoadedExtension(name, SelectedChannel, false));
             CommonWrite = new DelegateBasedCommand<string>(name => WritePropertyOfLoadedExtension(name, 0, true));
+            _extensionsManager.ExtensionLoaded += OnExtensionLoaded;
+        }
+
+        /// <summary>
+        /// A device with an application object gets its extension initialized after it is chosen,
+        /// one without before; either way the extension's channel data then follows SelectedChannel.
+        /// </summary>
+        private void OnExtensionLoaded(object sender, IExtension extension)
+        {
+            if (extension == null)
+                return;
+            if (DeviceHasAnApplicationObject)
+                extension.ExtensionInitialized += OnExtensionInitialized;
+            else
+                OnExtensionInitialized(extension, EventArgs.Empty);
+        }
+
+        private void OnExtensionInitialized(object sender, EventArgs e)
+        {
+            ((IExtension)sender).ExtensionInitialized -= OnExtensionInitialized;
+            (sender as ExtensionBase)?.LifetimeScope?.ResolveOptional<DataExtension>()?.SubscribeTo(ref SelectedChannelChanged);
         }
 
         private void WritePropertyOfLoadedExtension(string propertyName, int channel, bool common)
