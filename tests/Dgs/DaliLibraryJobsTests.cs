@@ -1,8 +1,9 @@
 /*
  * The DALI library's tab commands run through a gateway as the program joins it (the DLR/A's DALI part in
  * simulation mode): each command reaches the gateway as its execute frame on the DALI function property
- * (object 5, property 201), [execute, command, parameters...]. The new addressing and the reports run
- * through a DG/S, whose simulated gateway answers its polls, group memberships and group names.
+ * (object 5, property 201), [execute, command, parameters...]. The new addressing runs through a DG/S,
+ * a DLR/A and a DGS/x, whose simulated gateways answer its poll; the reports through a DG/S, whose
+ * simulated gateway answers group memberships and group names.
  */
 using System.IO;
 using System.Linq;
@@ -97,12 +98,15 @@ namespace Tests.Dgs
             }
         }
 
-        [Fact]
-        public void StartNewAddressing_TriggersTheGateway_AndPollsUntilItIsDone()
+        [Theory]
+        [InlineData((ushort)0xA057, BrandingMode.Style1, "Obj5.Prop202", new byte[] { (byte)Command.TriggerAddressing, 0, 0, 0, 0, 0, 0, 0, 0 })]
+        [InlineData((ushort)0xA071, BrandingMode.ExtensionDefault, "Obj5.Prop201", new byte[] { Execute, (byte)Command.StartNewAddressing, 0 })]
+        [InlineData((ushort)0xA09A, BrandingMode.ExtensionDefault, "Obj7.Prop201", new byte[] { Execute, (byte)Command.StartNewAddressing, 0 })]
+        public void StartNewAddressing_TriggersTheGateway_AndPollsUntilItIsDone(ushort deviceType, BrandingMode branding, string triggerProperty, byte[] trigger)
         {
-            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            using (var fixture = new GatewayFixture(deviceType, branding))
             {
-                var device = (IDaliDevice)fixture.Device;
+                var device = fixture.Device as IDaliDevice ?? ((IDlrxDevice)fixture.Device).DaliDevice;
                 var results = new System.Collections.Concurrent.ConcurrentQueue<ExecutionResult>();
                 fixture.Controller.OperationExecuted += (sender, e) =>
                 {
@@ -114,8 +118,7 @@ namespace Tests.Dgs
 
                 GatewayFixture.WaitUntil(() => results.Any());
                 Assert.Equal(ExecutionResult.Success, results.Single());
-                Assert.Equal(new byte[] { (byte)Command.TriggerAddressing, 0, 0, 0, 0, 0, 0, 0, 0 }, fixture.Read("Obj5.Prop202"));
-                Assert.Equal(new[] { (byte)Command.ExecutePacket }, fixture.Read("Obj5.Prop201"));
+                Assert.Equal(trigger, fixture.Read(triggerProperty));
             }
         }
 

@@ -38,6 +38,7 @@ namespace Extension.DALI.Utils
 
                 simulatedDevice.RegisterSimulatedProperty(Command.SETUP_EMERGENCY.CreatePropertyName(i), new byte[10] { 0xDC, i, 0, 0, 0, 0, 0, 0, 0, 0xFF });
                 simulatedDevice.RegisterSimulatedProperty(Command.GET_SERIAL.CreatePropertyName(i), new byte[10] { 0xED, i, 0, 0, 0, 0, 0xFF, 0, 0, 0 });
+                simulatedDevice.RegisterSimulatedProperty(Command.StartNewAddressing.CreatePropertyName(i), new byte[10] { 0xF1, i, 0, 0, 0, 0, 0, 0, 0, 0 });
 
                 simulatedDevice.RegisterSimulatedProperty(Command.POWER_CYCLES_INFO.CreatePropertyName(i),
                                                           new byte[10] { 0xE3, i, 0, 0, 0, 0, 0, 0, 15, 15 });
