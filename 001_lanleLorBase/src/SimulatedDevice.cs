@@ -51,6 +51,12 @@ namespace lanleLor.Base
     private readonly Dictionary<string, byte[]> _simulatedProperties = new Dictionary<string, byte[]>();
     private readonly Dictionary<string, Func<byte[], byte[]>> _functionProperties = new Dictionary<string, Func<byte[], byte[]>>();
     private readonly Dictionary<string, byte[]> _functionAnswers = new Dictionary<string, byte[]>();
+    /// <summary>
+    /// Values written to an object's property at a start index (on a channel), keyed by
+    /// WrittenAddress: a later read of the same place answers them, whatever name the read goes by
+    /// (a builder names its write by the property, its read by the operation).
+    /// </summary>
+    private readonly Dictionary<string, object> _writtenValues = new Dictionary<string, object>();
     public SimulatedDevice()
     {
     }
@@ -240,6 +246,8 @@ namespace lanleLor.Base
     public void Reset()
     {
       ProgrammingMode = false;
+      lock (_writtenValues)
+        _writtenValues.Clear();
       if (_deviceInfo != null)
       {
         Initialize(_deviceInfo, _branding, _extension);
@@ -303,8 +311,18 @@ namespace lanleLor.Base
     }
 
 
+    private static string WrittenAddress(DeviceInfoProperty deviceInfoProperty, byte channel)
+    {
+      return $"{FunctionPropertyName(deviceInfoProperty)}.Index{deviceInfoProperty.Index}.Ch{channel}";
+    }
+
     public object Read(DeviceInfoProperty deviceInfoProperty, byte channel)
     {
+      lock (_writtenValues)
+      {
+        if (_writtenValues.TryGetValue(WrittenAddress(deviceInfoProperty, channel), out var written))
+          return written;
+      }
       if (_simulatedProperties.TryGetValue(deviceInfoProperty.Name, out var bytes))
         return bytes;
       if (_functionAnswers.TryGetValue(FunctionPropertyName(deviceInfoProperty), out var functionAnswer))
@@ -347,8 +365,10 @@ namespace lanleLor.Base
     }
 
     /// <summary>
-    /// Stores the value where Read looks for it, so a later Read returns it. A value registered
-    /// under the same name is replaced as well.
+    /// Stores the value where Read looks for it, so a later Read returns it: under its name and,
+    /// for a write of data (WriteOnly: no answer is read after it), at its object, property, start
+    /// index and channel; a request, which its answer follows, leaves that place to the answer. A
+    /// value registered under the same name is replaced as well.
     /// </summary>
     public void Write(DeviceInfoProperty deviceInfoProperty, byte channel, object value)
     {
@@ -356,6 +376,16 @@ namespace lanleLor.Base
       {
         value = answer(request);
         _functionAnswers[FunctionPropertyName(deviceInfoProperty)] = (byte[])value;
+      }
+      else if (deviceInfoProperty.PropertyId != 0)
+      {
+        lock (_writtenValues)
+        {
+          if (deviceInfoProperty.WriteOnly)
+            _writtenValues[WrittenAddress(deviceInfoProperty, channel)] = value;
+          else
+            _writtenValues.Remove(WrittenAddress(deviceInfoProperty, channel));
+        }
       }
       if (_simulatedProperties.ContainsKey(deviceInfoProperty.Name) && value is byte[] bytes)
         _simulatedProperties[deviceInfoProperty.Name] = bytes;

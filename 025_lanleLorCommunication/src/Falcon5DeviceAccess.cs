@@ -82,8 +82,10 @@ namespace lanleLor.Communication
         {
             using (var bus = new KnxBus(connectorParameters?.ToString()))
             {
+                // The test passes when the interface connects and is closed again.
                 bus.Connect();
-                return BusConnectionState.Connected;
+                bus.Disconnect();
+                return bus.IsConnected ? BusConnectionState.Connected : BusConnectionState.Closed;
             }
         }
 

@@ -29,18 +29,11 @@ namespace Tests.Application
         [Fact]
         public void SelectingTheSecondChannel_MakesTheConnectedExtensionsDataThatChannels()
         {
-            using (var files = new ApplicationTestFiles())
+            using (var program = new SimulatedProgram())
             {
-                var connection = new Connection(files, ExtensionsManagerTests.CreateManager(new ContainerBuilder().Build()));
-                var address = SimulationTests.RegisterSimulatedDevices(connection.ExtensionsManager, new RegisteredSimulatedDevices());
-                connection.SimulationMode.SelectedDevice = address;
-                connection.SimulationMode.Enable();
-                connection.Controller.OpenConnection(address);
-
-                // As the mediator does for a device with an application object.
-                var extension = (ExtensionBase)connection.ExtensionsManager.SetMatchingExtension(connection.Controller.DeviceType);
-                extension.Initialize(connection.Context, connection.Controller.ApplicationVersion);
-                connection.Controller.SelectedChannel = 1;
+                program.Connect("", "TD/S 2.1").Wait();
+                var extension = (ExtensionBase)program.Extension;
+                program.ConnectionController.SelectedChannel = 1;
 
                 Assert.Equal(SecondChannelTemperature, Convert.ToInt32(extension.LifetimeScope.Resolve<DataExtension>().Data.Read.Temperature));
             }

@@ -25,8 +25,8 @@ namespace Tests.Quasator
                 Assert.Equal("1.2", meter.ApplicationVersion);
                 Assert.True(meter.Extension.CheckApplicationVersion(meter.ApplicationVersion, out _));
                 Assert.Equal(hasSwitches, meter.Device.HasSwitches);
-
-                Assert.Equal(ExecutionResult.Success, meter.ReadInitially());
+                Assert.Equal(MediationResult.Success, meter.Result.MediationResult);
+                Assert.Equal(ExecutionResult.Success, meter.AfterConnectResult);
 
                 var configurations = meter.Device.MeterConfigurations;
                 Assert.Equal(new[] { StartType.OneBit, StartType.Time, StartType.OneBit, StartType.Time }, configurations.Select(c => c.StartType).ToArray());
@@ -40,7 +40,6 @@ namespace Tests.Quasator
         {
             using (var meter = new SimulatedEnergyMeter(QuasatorExtension.DeviceType))
             {
-                meter.ReadInitially();
                 var executed = meter.RecordExecuted();
                 var resetting = new ResetingMetersViewModel(meter.Device);
 
@@ -58,7 +57,6 @@ namespace Tests.Quasator
         {
             using (var meter = new SimulatedEnergyMeter(QuasatorExtension.DeviceType))
             {
-                meter.ReadInitially();
                 var executed = meter.RecordExecuted();
 
                 meter.Device.SwitchOutput(1, true, data => { });
@@ -72,7 +70,6 @@ namespace Tests.Quasator
         {
             using (var meter = new SimulatedEnergyMeter(QuasatorExtension.DeviceType))
             {
-                meter.ReadInitially();
                 var executed = meter.RecordExecuted();
 
                 meter.Device.StartMeter(Meter.Total);
@@ -83,34 +80,29 @@ namespace Tests.Quasator
         }
 
         /// <summary>
-        /// The device keeps what is written where the start and stop parameters are read (the
-        /// simulated device under the meter's object), so the written bytes must decode to the
-        /// values given.
+        /// What is written reads back through the meter's own start and stop parameter reads.
         /// </summary>
         [Fact]
-        public void TimeDurationAndLimit_AreWrittenAsTheStartAndStopParametersAreReadBack()
+        public void TimeDurationAndLimit_AreWritten_AndTheStartAndStopParametersReadThemBack()
         {
             using (var meter = new SimulatedEnergyMeter(QuasatorExtension.DeviceType))
             {
-                meter.ReadInitially();
                 var executed = meter.RecordExecuted();
-                var configurations = meter.Device.MeterConfigurations;
-                var simulated = meter.Extension.SimulatedDevice;
+                var parameters = new BlockingCollection<StartOrStopParameters>();
+                meter.Device.StartOrStopParametersReceived += (sender, e) => parameters.Add(e);
 
                 meter.Device.WriteTime(Meter.A, new DateTime(2026, 1, 5, 6, 45, 0), 3);
                 Assert.Equal(new[] { "SetTime.A:Success" }, SimulatedEnergyMeter.Take(executed, 1));
-                var time = new StartOrStopParameters(StartOrStop.Start, Meter.A, configurations[1], (byte[])simulated.Read("Obj7.Prop206"));
-                Assert.Equal(Tuple.Create((byte)3, new TimeSpan(6, 45, 0)), time.CurrentTime);
+                meter.Device.WriteDuration(Meter.A, TimeSpan.FromMinutes(135));
+                Assert.Equal(new[] { "SetDuration.A.To135minutes:Success" }, SimulatedEnergyMeter.Take(executed, 1));
+                meter.Device.WriteLimit(Meter.C, 7.25);
+                Assert.Equal(new[] { $"SetStopLimit{Meter.C}To{7.25}kWh:Success" }, SimulatedEnergyMeter.Take(executed, 1));
 
-                meter.Device.WriteDuration(Meter.A, TimeSpan.FromMinutes(300));
-                Assert.Equal(new[] { "SetDuration.A.To300minutes:Success" }, SimulatedEnergyMeter.Take(executed, 1));
-                var duration = new StartOrStopParameters(StartOrStop.Stop, Meter.A, configurations[1], (byte[])simulated.Read("Obj7.Prop206"));
-                Assert.Equal(TimeSpan.FromMinutes(300), duration.Duration);
-
-                meter.Device.WriteLimit(Meter.C, 12.5);
-                Assert.Equal(new[] { $"SetStopLimit{Meter.C}To{12.5}kWh:Success" }, SimulatedEnergyMeter.Take(executed, 1));
-                var limit = new StartOrStopParameters(StartOrStop.Stop, Meter.C, configurations[3], (byte[])simulated.Read("Obj9.Prop206"));
-                Assert.Equal(12.5, limit.Limit);
+                meter.Device.ScheduleOverviewDataRefresh();
+                var read = SimulatedEnergyMeter.Take(parameters, 8);
+                Assert.Contains(read, p => p.Meter == Meter.A && p.StartOrStop == StartOrStop.Start && p.CurrentTime.Equals(Tuple.Create((byte)3, new TimeSpan(6, 45, 0))));
+                Assert.Contains(read, p => p.Meter == Meter.A && p.StartOrStop == StartOrStop.Stop && p.Duration == TimeSpan.FromMinutes(135));
+                Assert.Contains(read, p => p.Meter == Meter.C && p.StartOrStop == StartOrStop.Stop && p.Limit == 7.25);
             }
         }
 
@@ -119,7 +111,6 @@ namespace Tests.Quasator
         {
             using (var meter = new SimulatedEnergyMeter(QuasatorExtension.DeviceType))
             {
-                meter.ReadInitially();
                 var device = meter.Device;
                 var meterValues = new BlockingCollection<MeterValue>();
                 var meterStatuses = new BlockingCollection<MeterStatusAndIntermediateValue>();

@@ -1,69 +1,38 @@
 /*
- * An energy meter as the program joins it in simulation mode: the extensions manager finds the
- * meters' extensions in the program folder, the program sets up their simulated devices, the
- * communication controller talks to the simulated device of the chosen type, and the extension is
- * initialized from the program's container, so its device comes from the extension's own module.
- * The steps after that (the progress screen and Load, whose view models hold WPF types) need WPF.
+ * An energy meter connected as a user connects it in simulation mode: picked in the program's
+ * simulation list and connected through the mediator (see SimulatedProgram), with its after-connect
+ * reads run; its device comes from the extension's own module.
  */
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using Autofac;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Communication;
 using lanleLor.Extensibility;
 using lanleLor.Quasator.Devices;
-using Microsoft.Practices.Prism.Events;
-using Tests.Extensibility;
+using Tests.Application;
 
 namespace Tests.Quasator
 {
     internal sealed class SimulatedEnergyMeter : IDisposable
     {
         public static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+        private readonly SimulatedProgram _program = new SimulatedProgram();
 
         public SimulatedEnergyMeter(ushort deviceType)
         {
-            CommunicationController controller = null;
-            var builder = new ContainerBuilder();
-            builder.Register(context => controller).As<ICommunicationController>().ExternallyOwned();
-            builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
-            var container = builder.Build();
-
-            var programFolder = Path.GetDirectoryName(new Uri(typeof(SimulatedEnergyMeter).Assembly.CodeBase).LocalPath);
-            ExtensionsManager = new ExtensionsManager(container, new TestBranding(), programFolder);
-            ExtensionsManager.LoadExtensions();
-            foreach (var extension in ExtensionsManager.LoadedExtensions)
-                extension.InitializeSimulationMode();
-
-            var communication = new KnxCommunication(null, new SimulatedDeviceAccess(ExtensionsManager));
-            communication.EnableSimulation();
-            Controller = controller = new CommunicationController(communication, null, null, new EventAggregator(), null, TimeDrivenCommandQueue.Instance, null);
+            Result = _program.Connect(deviceType).Result;
             Controller.RefreshRate = 200;
-
-            Extension = ExtensionsManager.SetMatchingExtension(deviceType);
-            ApplicationVersion = ExtensionBase.GetApplicationVersion(Extension.SimulatedDevice.Read(ExtensionBase.ApplicationPropertyName));
-            Extension.Initialize(new lanleLorContext(container), ApplicationVersion);
-            communication.DeviceAccess.OpenConnection((IConnectionInterface)null, Extension.SimulatedDevice.Address);
-            Controller.StartAutomaticMode();
-            var deviceClass = Extension.GetType().BaseType.GetGenericArguments()[0];
-            Device = (IEnergyDevice)((ExtensionBase)Extension).LifetimeScope.Resolve(deviceClass);
         }
 
-        public ExtensionsManager ExtensionsManager { get; }
-        public IExtension Extension { get; }
-        public string ApplicationVersion { get; }
-        public CommunicationController Controller { get; }
-        public IEnergyDevice Device { get; }
-
-        public ExecutionResult ReadInitially()
-        {
-            return Controller.ScheduleAndWaitUntilAllExecuted(Extension.GetOperationRequestsToBeExecutedAfterConnecting().ToList(), Priority.Normal);
-        }
+        public MediationResultWithDescription Result { get; }
+        public ExecutionResult? AfterConnectResult => _program.AfterConnectResult;
+        public ExtensionsManager ExtensionsManager => _program.ExtensionsManager;
+        public IExtension Extension => _program.Extension;
+        public string ApplicationVersion => _program.ConnectionController.ApplicationVersion;
+        public ICommunicationController Controller => _program.CommunicationController;
+        public IEnergyDevice Device => (IEnergyDevice)_program.Device;
 
         /// <summary>
         /// Names and results of the operations the controller executes from now on.
@@ -85,7 +54,7 @@ namespace Tests.Quasator
 
         public void Dispose()
         {
-            Controller.Stop();
+            _program.Dispose();
         }
     }
 }

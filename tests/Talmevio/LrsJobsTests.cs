@@ -25,8 +25,6 @@ namespace Tests.Talmevio
                 Assert.True(fixture.Extension.CheckApplicationVersion("1.1", out _));
                 Assert.False(fixture.Extension.CheckApplicationVersion("1.0", out _));
 
-                fixture.ReadInitially();
-
                 Assert.Equal(outputs, fixture.Device.NumberOfOutputs);
                 Assert.All(fixture.Device.Outputs, o => Assert.Equal(ControlFunction.CntrlFunction, o.ControlFunction));
             }
@@ -38,7 +36,6 @@ namespace Tests.Talmevio
             using (var fixture = new LrsFixture(0xA050))
             {
                 var device = fixture.Device;
-                fixture.ReadInitially();
 
                 device.SwitchOnOutput(2);
                 LrsFixture.WaitUntil(() => fixture.Written(6, 0xD4) != null);
@@ -48,9 +45,14 @@ namespace Tests.Talmevio
                 LrsFixture.WaitUntil(() => fixture.Written(6, 0xD6) != null);
                 Assert.Equal(new byte[] { 200 }, fixture.Written(6, 0xD6));
 
+                SetPointReadEventArgs setPoint = null;
+                device.SetPointReceived += (s, e) => setPoint = e;
                 device.WriteSetPoint(1, 77);
                 LrsFixture.WaitUntil(() => fixture.Written(9, 0xDD) != null);
                 Assert.Equal(new byte[] { 77, 0 }, fixture.Written(9, 0xDD));
+                device.ScheduleOutputStatusRefresh(1);
+                LrsFixture.WaitUntil(() => setPoint != null);
+                Assert.Equal(77, setPoint.SetPoint[0]);
 
                 device.WriteDayLightCompensationFactor(1, 30);
                 LrsFixture.WaitUntil(() => fixture.Written(9, 0xE1) != null);
@@ -94,7 +96,6 @@ namespace Tests.Talmevio
             using (var fixture = new LrsFixture(0xA049))
             {
                 var device = fixture.Device;
-                fixture.ReadInitially();
                 byte[] switches = null, brightness = null, sensors = null;
                 SetPointReadEventArgs setPoint = null;
                 CurrentSetPointReadEventArgs currentSetPoint = null;

@@ -330,13 +330,20 @@ namespace lanleLor.Extensibility
         }
 
         /// <summary>
-        /// The description's properties marked to be read when the connection starts.
+        /// The description's properties marked to be read when the connection starts, each with
+        /// the operation the program's factories build for its access mode (the busy screen
+        /// schedules the requests' operations).
         /// </summary>
         public virtual IEnumerable<IOperationRequest> GetOperationRequestsToBeExecutedAfterConnecting()
         {
+            var operationFactoryManager = LifetimeScope?.ResolveOptional<IOperationFactoryManager>();
+            var simulationMode = _communicationController?.Communication.SimulationEnabled ?? false;
             return (DeviceInfo.Properties ?? new DeviceInfoProperty[0])
                 .Where(p => p.ReadOnConnectionInit)
-                .Select(p => (IOperationRequest)new OperationRequest(p))
+                .Select(p => new OperationRequest(p))
+                .Select(request => operationFactoryManager?.GetOperation(request, request.DeviceInfoProperty.PropertiesAccessMode, DeviceInfo, false, simulationMode) is IOperation operation
+                    ? new OperationRequest(operation)
+                    : request)
                 .ToArray();
         }
 
@@ -507,25 +514,26 @@ namespace lanleLor.Extensibility
 
         /// <summary>
         /// Gives the simulated device, if the extension has one, the application object with the
-        /// extension's device type and minimum version (1.0 when it names none).
+        /// extension's device type and version 1.0 (raised to the minimum, see below).
         /// </summary>
         public virtual void InitializeSimulationMode()
         {
             if (SimulatedDevice == null)
                 return;
 
-            var version = _minimumApplicationVersion == null
-                ? (byte)0x10
-                : (byte)((_minimumApplicationVersion.Major << 4) | (_minimumApplicationVersion.Minor & 0x0F));
-            RegisterSimulatedApplicationProperty(DeviceInfo.DeviceType, version);
+            RegisterSimulatedApplicationProperty(DeviceInfo.DeviceType, 0x10);
         }
 
         /// <summary>
         /// The application object as the device sends it: manufacturer (2 bytes), device type
         /// (2 bytes, high first) and the version byte (major and minor in its nibbles, 0x10 = 1.0).
+        /// The program's own simulated device runs a version the extension accepts: a version
+        /// below the extension's minimum is raised to it (a device on the bus is still checked).
         /// </summary>
         protected void RegisterSimulatedApplicationProperty(ushort deviceType, byte applicationVersion)
         {
+            if (_minimumApplicationVersion != null)
+                applicationVersion = Math.Max(applicationVersion, (byte)((_minimumApplicationVersion.Major << 4) | (_minimumApplicationVersion.Minor & 0x0F)));
             SimulatedDevice.RegisterSimulatedProperty(ApplicationPropertyName,
                 new byte[] { 0x00, ManufacturerCode, (byte)(deviceType >> 8), (byte)(deviceType & 0xFF), applicationVersion });
         }

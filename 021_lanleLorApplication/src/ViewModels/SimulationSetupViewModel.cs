@@ -112,6 +112,9 @@ namespace lanleLor.Application.ViewModels
                          group.Devices.Any(deviceAddress => deviceAddress.ToLowerInvariant().Contains(filter));
         }
         /// <inheritdoc />
+        protected override bool NeedsConnectionInterface => false;
+
+        /// <inheritdoc />
         protected override void ShowPanel(IExtension extension)
         {
             UiPresenter.Show(PanelStates.PhysicalDevicesBrowser);

@@ -21,6 +21,10 @@ namespace lanleLor.Communication.PropertiesGenerator
     {
         private readonly List<Func<IDeviceAccess, byte[], byte[]>> _steps = new List<Func<IDeviceAccess, byte[], byte[]>>();
         private readonly List<DeviceInfoProperty> _readProperties = new List<DeviceInfoProperty>();
+        /// <summary>
+        /// The chain's property exchanges in order, reads and writes.
+        /// </summary>
+        private readonly List<DeviceInfoProperty> _exchanges = new List<DeviceInfoProperty>();
         private DeviceInfoProperty _lastProperty;
 
         private static DeviceInfoProperty Property(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, byte startIndex)
@@ -51,6 +55,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             var property = Property(propertyNumber, objectId, (byte)value.Length, type, startIndex);
             property.Data = string.Join(",", value);
             _lastProperty = property;
+            _exchanges.Add(property);
             _steps.Add((deviceAccess, last) =>
             {
                 deviceAccess.WriteProperty(property, 0, value);
@@ -69,6 +74,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             var property = Property(propertyNumber, objectId, numberOfElements, type, startIndex);
             _lastProperty = property;
             _readProperties.Add(property);
+            _exchanges.Add(property);
             _steps.Add((deviceAccess, last) =>
             {
                 var data = ReadBytes(deviceAccess, property);
@@ -102,6 +108,8 @@ namespace lanleLor.Communication.PropertiesGenerator
             // operation's name; the call itself is written under the property's own name.
             var answerProperty = Property(propertyNumber, objectId, (byte)request.Length, default(PropertyDataType), 1);
             _readProperties.Add(answerProperty);
+            _exchanges.Add(property);
+            _exchanges.Add(answerProperty);
             _steps.Add((deviceAccess, last) =>
             {
                 deviceAccess.WriteProperty(property, 0, request);
@@ -119,6 +127,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             var property = Property(propertyNumber, objectId, numberOfElements, type, startIndex);
             _lastProperty = property;
             _readProperties.Add(property);
+            _exchanges.Add(property);
             _steps.Add((deviceAccess, last) =>
             {
                 for (var attempt = 1; ; attempt++)
@@ -136,6 +145,7 @@ namespace lanleLor.Communication.PropertiesGenerator
 
         public DeviceInfoProperty Build(string name, ExecutionMode executionMode = ExecutionMode.OneTime)
         {
+            MarkDataWrites();
             var property = _lastProperty ?? new DeviceInfoProperty { ChannelsAware = "NoChannels" };
             property.Name = name;
             property.Refresh = executionMode.IsCyclical();
@@ -154,7 +164,22 @@ namespace lanleLor.Communication.PropertiesGenerator
             // a simulated device answers the chain's reads under that name.
             foreach (var property in _readProperties)
                 property.Name = name;
+            MarkDataWrites();
             return new ChainOperation(name, _steps.ToList(), treatDataAsValid, dataHandler);
+        }
+
+        /// <summary>
+        /// A write that nothing in the chain reads after it stores data, which a later read of the
+        /// same place gets back (WriteOnly); one followed by a read is a request that the read
+        /// answers.
+        /// </summary>
+        private void MarkDataWrites()
+        {
+            for (var i = 0; i < _exchanges.Count; i++)
+            {
+                if (!_readProperties.Contains(_exchanges[i]))
+                    _exchanges[i].WriteOnly = !_exchanges.Skip(i + 1).Any(_readProperties.Contains);
+            }
         }
 
         private class ChainOperation : Operation

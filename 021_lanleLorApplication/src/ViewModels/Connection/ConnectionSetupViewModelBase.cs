@@ -153,11 +153,18 @@ namespace lanleLor.Application.ViewModels.Connection
         }
 
         /// <summary>
-        /// Does nothing, and shows nothing, when no connection interface is selected.
+        /// Whether connecting goes through the selected connection interface; a simulated device
+        /// needs none.
+        /// </summary>
+        protected virtual bool NeedsConnectionInterface => true;
+
+        /// <summary>
+        /// Does nothing, and shows nothing, when no connection interface is selected and one is
+        /// needed.
         /// </summary>
         protected virtual async void InternalConnect()
         {
-            if (ConnectionController.SelectedConnectionInterface == null)
+            if (NeedsConnectionInterface && ConnectionController.SelectedConnectionInterface == null)
             {
                 return;
             }
