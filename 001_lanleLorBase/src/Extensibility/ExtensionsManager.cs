@@ -2,8 +2,9 @@
  * Finds the program's device plug-ins and keeps the one that handles the connected device.
  * LoadExtensions looks at every assembly in the program's folder that references this framework,
  * creates each concrete extension class through the program's container (so a constructor gets the
- * program's IBranding and whatever else it asks for), calls OnCreate and keeps the extensions that
- * the current branding supports. The mediator then picks the extension for a device type, or an
+ * program's IBranding and whatever else it asks for), calls OnCreate, gives an extension without a
+ * product range one from its range and line names, and keeps the extensions that the current
+ * branding supports. The mediator then picks the extension for a device type, or an
  * extension it found by asking each one; ExtensionLoaded announces the choice, and null once the
  * extension is unloaded.
  */
@@ -13,6 +14,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Autofac;
+using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Logger;
 
@@ -72,6 +74,9 @@ namespace lanleLor.Extensibility
                 {
                     var extension = (IExtension)extensionsScope.Resolve(extensionType);
                     extension.OnCreate();
+                    if (extension.DeviceBrandingData.ProductRange == null)
+                        extension.DeviceBrandingData.ProductRange = new ProductRange(extension.GetProductRange(_branding.CurrentBranding))
+                            { Products = { new ProductLine(extension.GetProductLine(_branding.CurrentBranding)) } };
                     if (extension.IsSupportedInCurrentBranding(_branding.CurrentBranding))
                         extensions.Add(extension);
                 }
