@@ -29,8 +29,8 @@ namespace Tests.Quasator
                 Assert.Equal(ExecutionResult.Success, meter.AfterConnectResult);
 
                 var configurations = meter.Device.MeterConfigurations;
-                Assert.Equal(new[] { StartType.OneBit, StartType.Time, StartType.OneBit, StartType.Time }, configurations.Select(c => c.StartType).ToArray());
-                Assert.Equal(new[] { StopType.OneBit, StopType.Duration, StopType.OneBit, StopType.Limit }, configurations.Select(c => c.StopType).ToArray());
+                Assert.Equal(new[] { StartType.Time, StartType.Time, StartType.OneBit, StartType.Time }, configurations.Select(c => c.StartType).ToArray());
+                Assert.Equal(new[] { StopType.OneBit, StopType.Duration, StopType.Time, StopType.Limit }, configurations.Select(c => c.StopType).ToArray());
                 Assert.All(configurations, c => Assert.True(c.IntermediateMeterIsEnabled));
             }
         }
@@ -65,22 +65,34 @@ namespace Tests.Quasator
             }
         }
 
+        /// <summary>
+        /// A 1-bit stop writes the stop parameter also of a meter that starts at a time (the total
+        /// meter), whose start time stays; the start and stop parameters read them back.
+        /// </summary>
         [Fact]
-        public void StartingAndStoppingAMeterStartedByOneBit_WritesItsStartAndStopBits()
+        public void StartingAndStoppingByOneBit_WritesTheStartAndStopBits_AndLeavesTheStartTime()
         {
             using (var meter = new SimulatedEnergyMeter(QuasatorExtension.DeviceType))
             {
                 var executed = meter.RecordExecuted();
+                var parameters = new BlockingCollection<StartOrStopParameters>();
+                meter.Device.StartOrStopParametersReceived += (sender, e) => parameters.Add(e);
 
-                meter.Device.StartMeter(Meter.Total);
+                meter.Device.StartMeter(Meter.B);
                 meter.Device.StopMeter(Meter.Total);
 
-                Assert.Equal(new[] { "StartIntermediateMeter.Total:Success", "StartIntermediateMeter.Total:Success" }, SimulatedEnergyMeter.Take(executed, 2));
+                Assert.Equal(new[] { "StartIntermediateMeter.B:Success", "StartIntermediateMeter.Total:Success" }, SimulatedEnergyMeter.Take(executed, 2));
+                meter.Device.ScheduleOverviewDataRefresh();
+                var read = SimulatedEnergyMeter.Take(parameters, 8);
+                Assert.Contains(read, p => p.Meter == Meter.B && p.StartOrStop == StartOrStop.Start);
+                Assert.Contains(read, p => p.Meter == Meter.Total && p.StartOrStop == StartOrStop.Stop);
+                Assert.Contains(read, p => p.Meter == Meter.Total && p.StartOrStop == StartOrStop.Start && p.CurrentTime.Equals(Tuple.Create((byte)0, new TimeSpan(6, 0, 0))));
             }
         }
 
         /// <summary>
-        /// What is written reads back through the meter's own start and stop parameter reads.
+        /// What is written reads back through the meter's own start and stop parameter reads; a
+        /// stop time leaves the start as it was.
         /// </summary>
         [Fact]
         public void TimeDurationAndLimit_AreWritten_AndTheStartAndStopParametersReadThemBack()
@@ -91,8 +103,10 @@ namespace Tests.Quasator
                 var parameters = new BlockingCollection<StartOrStopParameters>();
                 meter.Device.StartOrStopParametersReceived += (sender, e) => parameters.Add(e);
 
-                meter.Device.WriteTime(Meter.A, new DateTime(2026, 1, 5, 6, 45, 0), 3);
+                meter.WriteTime(StartOrStop.Start, Meter.A, new DateTime(2026, 1, 5, 6, 45, 0), 3);
                 Assert.Equal(new[] { "SetTime.A:Success" }, SimulatedEnergyMeter.Take(executed, 1));
+                meter.WriteTime(StartOrStop.Stop, Meter.B, new DateTime(2026, 1, 5, 19, 15, 0), 2);
+                Assert.Equal(new[] { "SetTime.B:Success" }, SimulatedEnergyMeter.Take(executed, 1));
                 meter.Device.WriteDuration(Meter.A, TimeSpan.FromMinutes(135));
                 Assert.Equal(new[] { "SetDuration.A.To135minutes:Success" }, SimulatedEnergyMeter.Take(executed, 1));
                 meter.Device.WriteLimit(Meter.C, 7.25);
@@ -102,6 +116,8 @@ namespace Tests.Quasator
                 var read = SimulatedEnergyMeter.Take(parameters, 8);
                 Assert.Contains(read, p => p.Meter == Meter.A && p.StartOrStop == StartOrStop.Start && p.CurrentTime.Equals(Tuple.Create((byte)3, new TimeSpan(6, 45, 0))));
                 Assert.Contains(read, p => p.Meter == Meter.A && p.StartOrStop == StartOrStop.Stop && p.Duration == TimeSpan.FromMinutes(135));
+                Assert.Contains(read, p => p.Meter == Meter.B && p.StartOrStop == StartOrStop.Stop && p.CurrentTime.Equals(Tuple.Create((byte)2, new TimeSpan(19, 15, 0))));
+                Assert.DoesNotContain(read, p => p.Meter == Meter.B && p.StartOrStop == StartOrStop.Start);
                 Assert.Contains(read, p => p.Meter == Meter.C && p.StartOrStop == StartOrStop.Stop && p.Limit == 7.25);
             }
         }

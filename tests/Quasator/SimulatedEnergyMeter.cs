@@ -6,11 +6,13 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Windows.Input;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Extensibility;
 using lanleLor.Quasator.Devices;
+using lanleLor.Quasator.Model;
 using Tests.Application;
 
 namespace Tests.Quasator
@@ -42,6 +44,19 @@ namespace Tests.Quasator
             var executed = new BlockingCollection<string>();
             Controller.OperationExecuted += (sender, e) => executed.Add($"{e.Operation.Name}:{e.ExecutionResult}");
             return executed;
+        }
+
+        /// <summary>
+        /// Writes a meter's start or stop time through the time view model the metering page's meter
+        /// view model builds for a start or stop by time (that view model holds a WPF Visibility).
+        /// </summary>
+        public void WriteTime(StartOrStop mode, Meter meter, DateTime time, byte day)
+        {
+            var type = typeof(IEnergyDevice).Assembly.GetType("lanleLor.Quasator.ViewModels.Metrics.QuasatorTimeStartStopViewModel");
+            var viewModel = Activator.CreateInstance(type, mode, meter, Device);
+            type.GetProperty("Time").SetValue(viewModel, time);
+            type.GetProperty("SelectedDay").SetValue(viewModel, day);
+            ((ICommand)type.GetProperty("WriteTime").GetValue(viewModel)).Execute(null);
         }
 
         public static List<T> Take<T>(BlockingCollection<T> items, int count)

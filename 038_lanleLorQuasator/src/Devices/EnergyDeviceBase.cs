@@ -164,7 +164,7 @@ namespace lanleLor.Quasator.Devices
 
             var outputConfiguration = GetOutputConfiguration(meter);
             var desiredState = startOrStop ? StartOrStop.Start : StartOrStop.Stop;
-            if (outputConfiguration.StartType == StartType.OneBit)
+            if (startOrStop ? outputConfiguration.StartType == StartType.OneBit : outputConfiguration.StopType == StopType.OneBit)
             {
                 operation = _builder
                     .WriteProperty(MetersOperationsPropId, GetObjectNumberForMeterStartOrStop(meter), QuasatorProperties.On, PropertyDataType.NE_FL, GetStartIndexForMeterStart(meter, desiredState))
@@ -328,12 +328,12 @@ namespace lanleLor.Quasator.Devices
 
         #endregion
 
-        public void WriteTime(Meter meter, DateTime time, byte selectedDay)
+        public void WriteTime(Meter meter, DateTime time, byte selectedDay, StartOrStop startOrStop)
         {
             var newDate = QuasatorUtils.Time2BytesConverter(time, selectedDay);
             var objectIdx = GetObjectNumberForMeterStartOrStop(meter);
             var operation = _builder
-                    .WriteProperty(MetersOperationsPropId, objectIdx, newDate, PropertyDataType.NE_FL, GetStartIndexForMeterStart(meter, StartOrStop.Start))
+                    .WriteProperty(MetersOperationsPropId, objectIdx, newDate, PropertyDataType.NE_FL, GetStartIndexForMeterStart(meter, startOrStop))
                     .BuildOperation(Operation.SetTime.Render(meter));
 
             _communicationController.ScheduleOperationForImmediateExecution(operation);

@@ -27,7 +27,7 @@ namespace lanleLor.Quasator.Devices
         void StartMeter(Meter meter);
         void StopMeter(Meter meter);
         void SwitchOutput(byte switchIndex, bool desiredState, Action<IEnumerable<byte>> actionCallbackOnSwitchState);
-        void WriteTime(Meter meter, DateTime time, byte selectedDay);
+        void WriteTime(Meter meter, DateTime time, byte selectedDay, StartOrStop startOrStop);
         void WriteDuration(Meter meter, TimeSpan duration);
         void WriteLimit(Meter meter, double limit);
 

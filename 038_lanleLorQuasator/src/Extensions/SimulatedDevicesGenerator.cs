@@ -21,7 +21,7 @@ namespace lanleLor.Quasator.Extensions
             var device = new SimulatedDevice(branding, 1, deviceType,extension);
            // Registers one fixed byte block under the key rendered from the configuration
            // operation.
-           device.RegisterSimulatedProperty(Operation.ReadConfiguraiton.Render(), new byte[]{ 0x21, 0x11, 0x00, 0x00 , 0x00, 0x00, 0x00, 0x00 , 0x00, 0x00, 0x81, 0x42, 0x00, 0x00, 0x00, 0x00 , 0x00, 0x00, 0x00, 0x00 , 0x81, 0x11, 0x00, 0x00 , 0x00, 0x00, 0x00, 0x00 , 0x00, 0x00, 0x01, 0x32, 0x00, 0x00 , 0x00, 0x00, 0x00, 0x00 , 0x00, 0x00 });
+           device.RegisterSimulatedProperty(Operation.ReadConfiguraiton.Render(), new byte[]{ 0x21, 0x12, 0x00, 0x00 , 0x00, 0x00, 0x00, 0x00 , 0x00, 0x00, 0x81, 0x42, 0x00, 0x00, 0x00, 0x00 , 0x00, 0x00, 0x00, 0x00 , 0x81, 0x21, 0x00, 0x00 , 0x00, 0x00, 0x00, 0x00 , 0x00, 0x00, 0x01, 0x32, 0x00, 0x00 , 0x00, 0x00, 0x00, 0x00 , 0x00, 0x00 });
 
             // Each sub-meter gets one entry per value type, keyed by rendering the detailed-data
             // operation with the sub-meter index and the type, and every block is four bytes long.
@@ -60,8 +60,10 @@ namespace lanleLor.Quasator.Extensions
             // The metering and status pages' reads. Meter values are kWh x 1000, high byte first;
             // the value-and-status blocks add the started flag after the intermediate value. The
             // start and stop parameters follow the configuration block above: meter A starts at a
-            // time (Monday 06:30) and stops after a duration (90 minutes), meter C starts at a time
-            // (every day 07:00) and stops at a limit (10 kWh).
+            // time (Monday 06:30) and stops after a duration (90 minutes), meter B starts by its bit
+            // and stops at a time (Friday 18:00), meter C starts at a time (every day 07:00) and
+            // stops at a limit (10 kWh), the total meter starts at a time (every day 06:00) and
+            // stops by its bit.
             device.RegisterSimulatedProperty(Operation.ReadMeterTotalValue.Render(Meter.A), new byte[]{ 0x00, 0x00, 0x30, 0x39 });
             device.RegisterSimulatedProperty(Operation.ReadMeterTotalValue.Render(Meter.B), new byte[]{ 0x00, 0x00, 0x01, 0xf4 });
             device.RegisterSimulatedProperty(Operation.ReadMeterTotalValue.Render(Meter.C), new byte[]{ 0x00, 0x00, 0x00, 0x00 });
@@ -74,6 +76,8 @@ namespace lanleLor.Quasator.Extensions
             device.RegisterSimulatedProperty(Operation.ReadStopMeterParameters.Render(Meter.A), new byte[]{ 0x00, 0x5a, 0x00, 0x00 });
             device.RegisterSimulatedProperty(Operation.ReadStartMeterParameters.Render(Meter.C), new byte[]{ 0x07, 0x00, 0x00, 0x00 });
             device.RegisterSimulatedProperty(Operation.ReadStopMeterParameters.Render(Meter.C), new byte[]{ 0x00, 0x00, 0x27, 0x10 });
+            device.RegisterSimulatedProperty(Operation.ReadStopMeterParameters.Render(Meter.B), new byte[]{ 0xb2, 0x00, 0x00, 0x00 });
+            device.RegisterSimulatedProperty(Operation.ReadStartMeterParameters.Render(Meter.Total), new byte[]{ 0x06, 0x00, 0x00, 0x00 });
 
             device.RegisterSimulatedProperty(Operation.ReadSwitchStatus.Render(0), new byte[]{ 0x01, 0x00, 0x00, 0x00 });
             device.RegisterSimulatedProperty(Operation.ReadSwitchStatus.Render(1), new byte[]{ 0x00, 0x00, 0x00, 0x00 });

@@ -93,7 +93,7 @@ namespace lanleLor.Quasator.ViewModels.Metrics
 
         private void WriteTimeCommand()
         {
-            Device.WriteTime(Meter, Time, SelectedDay);
+            Device.WriteTime(Meter, Time, SelectedDay, _startOrStop);
         }
     }
 }
