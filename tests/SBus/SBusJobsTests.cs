@@ -118,5 +118,33 @@ namespace Tests.SBus
                 File.Delete(file);
             }
         }
+
+        /// <summary>
+        /// An import naming a component this bus does not have is told through the tab's message
+        /// box service. That service's contract names WPF types, so the tab here is built without
+        /// one (see SBusProgram): telling the user surfaces as the call on it, which a valid import
+        /// (above) never makes.
+        /// </summary>
+        [Fact]
+        public void ImportingACsvNamingAnUnknownComponent_TellsTheUser()
+        {
+            var file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllLines(file, new[] { "1. Strand", "No.;Cable length [m];System component;Power consumption [mA];Current at the beginning [mA];Voltage drop [V];Voltage on component [V]",
+                    "1;5;Controller;40;40;0;24", "2;3;Toaster;800;800;0;24" });
+                var program = new SBusProgram();
+                program.FileDialogs.FileName = file;
+
+                var told = Assert.Throws<NullReferenceException>(() => program.Current.ImportCommand.Execute(null));
+
+                Assert.Equal("Import", told.TargetSite.Name);
+                Assert.Equal(new[] { "Controller", "Toaster" }, program.SelectedStrand.ComponentsRows.Select(r => r.Name).ToArray());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

@@ -1,7 +1,8 @@
 /*
  * The S-Bus tab as the program's container builds it from SBusModule, with the program's file
  * dialogs answered by the test (a chosen file). The tab is resolved without the message box and
- * help services, which the tested jobs never call: their contracts use WPF types.
+ * help services: their contracts use WPF types, so no stand-in for them loads under Mono (a job
+ * that tells the user something throws at that call here).
  */
 using Autofac;
 using lanleLor.Base.Interfaces;

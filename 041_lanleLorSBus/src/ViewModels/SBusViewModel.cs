@@ -6,6 +6,7 @@ using lanleLor.Base;
 using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
+using lanleLor.SBus.Localization;
 using Microsoft.Practices.Prism.Events;
 
 namespace lanleLor.SBus.ViewModels
@@ -13,8 +14,9 @@ namespace lanleLor.SBus.ViewModels
     /// <summary>
     /// The planning of one bus type: its strands editor and its overview. Components are added
     /// through the new-component dialog; the strands and the overview are exported to and imported
-    /// from a CSV file. The standard location (one file per bus) is where the export dialog starts
-    /// and what the tab loads when the program starts.
+    /// from a CSV file, and an imported component this bus does not have is reported. The standard
+    /// location (one file per bus) is where the export dialog starts and what the tab loads when the
+    /// program starts.
     /// </summary>
     public class SBusViewModel : ViewModelBase
     {
@@ -87,6 +89,10 @@ namespace lanleLor.SBus.ViewModels
             if (_loadFileDialogService.ShowDialog(GetStandardLocation(BusNumber), ".csv", CsvFilter) == true)
             {
                 ImportFromCsv(_loadFileDialogService.FileName);
+                if (!StrandsViewModel.Validate())
+                {
+                    _messageBoxService.ShowError("UnknownComponentsImported".Localized(), "SBusLabel".Localized());
+                }
             }
         }
 
