@@ -5,6 +5,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Runtime.Serialization;
 
 namespace CookComputing.XmlRpc
 {
@@ -56,6 +57,10 @@ namespace CookComputing.XmlRpc
 		}
 	}
 
+	/// <summary>
+	/// Serializable, so that the proxy can hand it back to the caller.
+	/// </summary>
+	[Serializable]
 	public class XmlRpcFaultException : Exception
 	{
 		public XmlRpcFaultException(int faultCode, string faultString) : base(faultString)
@@ -64,8 +69,21 @@ namespace CookComputing.XmlRpc
 			FaultString = faultString;
 		}
 
+		protected XmlRpcFaultException(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+			FaultCode = info.GetInt32(nameof(FaultCode));
+			FaultString = info.GetString(nameof(FaultString));
+		}
+
 		public int FaultCode { get; }
 
 		public string FaultString { get; }
+
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue(nameof(FaultCode), FaultCode);
+			info.AddValue(nameof(FaultString), FaultString);
+		}
 	}
 }

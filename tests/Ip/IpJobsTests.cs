@@ -1,8 +1,8 @@
 /*
  * The jobs of the IP devices tab through the services its module registers: the tab's registration,
  * the search (simulated IPR/S devices; a real search on this machine), the device actions, the
- * unicast groups, the simulated batch firmware update and the traffic capture (no capture devices
- * here). The tab's view model itself holds WPF types and is not loaded here.
+ * unicast groups, the simulated batch firmware update, the firmware update over XML-RPC of a device
+ * on this machine and the traffic capture (no capture devices here). The tab's view model itself holds WPF types and is not loaded here.
  */
 using System;
 using System.Collections.Generic;
@@ -15,6 +15,7 @@ using System.Threading;
 using Autofac;
 using Autofac.Core;
 using lanleLor.Base.Interfaces;
+using lanleLor.Ip.Communication;
 using lanleLor.Ip.Devices;
 using lanleLor.Ip.Devices.FirmwareUpdaters;
 using lanleLor.Ip.Firmware.Firmwares;
@@ -221,6 +222,53 @@ namespace Tests.Ip
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// The updater the batch update takes for a device that is not simulated, against a device
+        /// on this machine.
+        /// </summary>
+        private static IFirmwareUpdater UpdateOverXmlRpc(LocalXmlRpcDevice device)
+        {
+            var program = new IpProgram(simulation: false);
+            program.Settings[Iprs3xxOperationsFactory.PortSetting] = device.Port.ToString();
+            program.Settings[FirmwareUpdateNotificationReceiverHttpHostFactory.PortBaseSetting] = LocalXmlRpcDevice.FreePort().ToString();
+            var updater = program.Container.Resolve<IFirmwareUpdaterProvider>().GetFirmwareUpdater(device.Device);
+            var file = Path.Combine(Path.GetTempPath(), $"Iprs311_9.{Guid.NewGuid().GetHashCode() & 0xFFFF}.0.fwu");
+            File.WriteAllBytes(file, new byte[5000]);
+            try
+            {
+                updater.Update(device.Device, FileFirmware.FromFile(file));
+                return updater;
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpdateOverXmlRpc_AnswersEveryNotificationOfTheDevice_AndFinishes()
+        {
+            using (var device = new LocalXmlRpcDevice())
+            {
+                var updater = UpdateOverXmlRpc(device);
+
+                Assert.Equal(FirmwareUpdaterState.Finished, updater.FirmwareUpdaterState);
+                Assert.All(device.Notified.Result, answer => Assert.Contains("<i4>0</i4>", answer));
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpdateOverXmlRpc_EndsWithTheFaultTheDeviceReturns()
+        {
+            using (var device = new LocalXmlRpcDevice("Update refused"))
+            {
+                var updater = UpdateOverXmlRpc(device);
+
+                Assert.Equal(FirmwareUpdaterState.Error, updater.FirmwareUpdaterState);
+                Assert.Equal("Update refused", Assert.Single(updater.Messages).Message);
             }
         }
 

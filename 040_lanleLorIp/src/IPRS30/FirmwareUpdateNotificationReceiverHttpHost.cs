@@ -1,6 +1,8 @@
 /*
  * The HTTP end point (http://<local address>:<port>/) a device posts its update notifications to:
- * each request body goes to the notification service, whose answer is sent back.
+ * each request body goes to the notification service, whose answer is sent back. Stopped while it
+ * answers (the updater stops it from the notification that ends the update), it stops once the
+ * answer is written.
  */
 using System;
 using System.IO;
@@ -16,6 +18,8 @@ namespace lanleLor.Ip.IPRS30
     {
         private readonly Iprs3NotificationReceiverService _service;
         private HttpListener _listener;
+        private volatile bool _answering;
+        private volatile bool _stopWhenAnswered;
 
         public FirmwareUpdateNotificationReceiverHttpHost(Iprs3NotificationReceiverService service, IPEndPoint endPoint)
         {
@@ -57,6 +61,7 @@ namespace lanleLor.Ip.IPRS30
                 }
                 try
                 {
+                    _answering = true;
                     string request;
                     using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                     {
@@ -64,19 +69,30 @@ namespace lanleLor.Ip.IPRS30
                     }
                     var response = Encoding.UTF8.GetBytes(_service.HandleRequest(request));
                     context.Response.ContentType = "text/xml";
-                    context.Response.OutputStream.Write(response, 0, response.Length);
-                    context.Response.Close();
+                    context.Response.Close(response, true);
                 }
                 catch (Exception e)
                 {
                     Logger.GetLogger().LogError(e, "Failed to answer an update notification");
+                }
+                finally
+                {
+                    _answering = false;
+                }
+                if (_stopWhenAnswered)
+                {
+                    listener.Close();
                 }
             }
         }
 
         public void Stop()
         {
-            if (_listener != null && _listener.IsListening)
+            if (_answering)
+            {
+                _stopWhenAnswered = true;
+            }
+            else if (_listener != null && _listener.IsListening)
             {
                 _listener.Stop();
             }
@@ -85,7 +101,10 @@ namespace lanleLor.Ip.IPRS30
         public void Dispose()
         {
             Stop();
-            _listener?.Close();
+            if (!_stopWhenAnswered)
+            {
+                _listener?.Close();
+            }
         }
     }
 }
