@@ -2,12 +2,15 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
+using Autofac.Core;
 using lanleLor.Aax.Extensions;
 using lanleLor.Aax.Model;
+using lanleLor.Aax.ViewModels;
 using lanleLor.Aax.ViewModels.Outputs;
 using lanleLor.AnalogDevice.Model;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Extensibility;
 using Xunit;
 
 namespace Tests.Aax
@@ -16,18 +19,26 @@ namespace Tests.Aax
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
+        /// <summary>
+        /// Load then shows the view model the extension's module gives for the device: the
+        /// actuator's own class, which the view's template names (the view model holds WPF types).
+        /// </summary>
         [Theory]
-        [InlineData(Aaa212Extension.DeviceType, typeof(Aaa212Extension), DeviceType.AAA, 2)]
-        [InlineData(Aas412Extension.DeviceType, typeof(Aas412Extension), DeviceType.AAS, 4)]
-        public void ConnectingToTheSimulatedActuator_FindsItsOneExtension_AndReadsTheConfigurationOfEachOutput(ushort deviceType, Type extensionType, DeviceType actuator, int outputs)
+        [InlineData(Aaa212Extension.DeviceType, typeof(Aaa212Extension), DeviceType.AAA, 2, typeof(AaaExtensionViewModel))]
+        [InlineData(Aas412Extension.DeviceType, typeof(Aas412Extension), DeviceType.AAS, 4, typeof(AasExtensionViewModel))]
+        public void ConnectingToTheSimulatedActuator_FindsItsOneExtension_ReadsTheConfigurationOfEachOutput_AndGivesItsOwnViewModel(ushort deviceType, Type extensionType, DeviceType actuator, int outputs, Type viewModel)
         {
             using (var aax = new SimulatedAax(deviceType))
             {
                 Assert.IsType(extensionType, Assert.Single(aax.ExtensionsManager.LoadedExtensions, extension => extension.DeviceInfo.DeviceType == deviceType));
+                var shown = new TypedService(typeof(AaxExtensionViewModel<>).MakeGenericType(aax.Device.GetType()));
+                Assert.True(((ExtensionBase)aax.Extension).LifetimeScope.ComponentRegistry.TryGetRegistration(shown, out var registration));
+                Assert.Equal(viewModel, registration.Activator.LimitType);
                 Assert.NotNull(aax.Extension.SimulatedDevice);
                 Assert.Equal(actuator, aax.Device.DeviceType);
 
-                Assert.Equal(ExecutionResult.Success, aax.ReadInitially());
+                Assert.Equal(MediationResult.Success, aax.Result.MediationResult);
+                Assert.Equal(ExecutionResult.Success, aax.AfterConnectResult);
 
                 Assert.Equal(outputs, aax.Device.ReadConfigOverview.NumberOfChannelInstances);
                 Assert.Equal(outputs, aax.Device.ChannelsConfigurations.Count());
@@ -43,7 +54,6 @@ namespace Tests.Aax
         {
             using (var aax = new SimulatedAax(Aas412Extension.DeviceType))
             {
-                aax.ReadInitially();
                 // Output B reports a short circuit.
                 aax.Extension.SimulatedDevice.Write(new DeviceInfoProperty { Name = "Ch1.RdStateData" }, 0, new byte[] { 0x91, 0x01, 0x04, 0x00, 0x00, 0x00, 0x00, 0x00 });
                 var overview = Enumerable.Range(0, 4).Select(output => new SimpleOutputViewModel(output, aax.Device.GetOutputType(output), aax.Device)).ToArray();
@@ -73,7 +83,6 @@ namespace Tests.Aax
         {
             using (var aax = new SimulatedAax(Aaa212Extension.DeviceType))
             {
-                aax.ReadInitially();
 
                 aax.Device.RecallScene(0, 2);
                 Assert.Equal(new[] { "Ch0.Recall.2:Success" }, aax.TakeExecuted(1));
@@ -107,7 +116,6 @@ namespace Tests.Aax
         {
             using (var aax = new SimulatedAax(Aas412Extension.DeviceType))
             {
-                aax.ReadInitially();
                 var scenes = new ConcurrentDictionary<byte, RdSceneData>();
                 aax.Device.SceneDataUpdatedEvent += (sender, e) => scenes[e.Data.AssignedScene] = e.Data;
 

@@ -1,24 +1,18 @@
 /*
- * An AA/A or AA/S as the program joins it in simulation mode: the extensions manager finds the
- * extensions in the program folder, the extension builds its simulated device (as the welcome
- * screen has every extension do), the communication controller talks to it, and the extension is
- * initialized from the program's container, so its device comes from the extension's own module.
- * Load and the extension's view models need WPF.
+ * An AA/A or AA/S connected as a user connects it in simulation mode: picked in the program's
+ * simulation list and connected through the mediator (see SimulatedProgram), with its after-connect
+ * reads run; its device comes from the extension's own module. Load and the extension's view
+ * models need WPF.
  */
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using Autofac;
 using lanleLor.Aax.Interfaces;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Communication;
 using lanleLor.Extensibility;
-using Microsoft.Practices.Prism.Events;
-using Tests.Extensibility;
+using Tests.Application;
 
 namespace Tests.Aax
 {
@@ -26,44 +20,21 @@ namespace Tests.Aax
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
         private readonly BlockingCollection<string> _executed = new BlockingCollection<string>();
+        private readonly SimulatedProgram _program = new SimulatedProgram();
 
         public SimulatedAax(ushort deviceType)
         {
-            CommunicationController controller = null;
-            var builder = new ContainerBuilder();
-            builder.Register(context => controller).As<ICommunicationController>().ExternallyOwned();
-            builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
-            var container = builder.Build();
-
-            var programFolder = Path.GetDirectoryName(new Uri(typeof(SimulatedAax).Assembly.CodeBase).LocalPath);
-            ExtensionsManager = new ExtensionsManager(container, new TestBranding(), programFolder);
-            ExtensionsManager.LoadExtensions();
-
-            var communication = new KnxCommunication(null, new SimulatedDeviceAccess(ExtensionsManager));
-            communication.EnableSimulation();
-            Controller = controller = new CommunicationController(communication, null, null, new EventAggregator(), null, TimeDrivenCommandQueue.Instance, null);
+            Result = _program.Connect(deviceType).Result;
             Controller.RefreshRate = 200;
             Controller.OperationExecuted += (sender, e) => _executed.Add($"{e.Operation.Name}:{e.ExecutionResult}");
-
-            Extension = ExtensionsManager.SetMatchingExtension(deviceType);
-            Extension.InitializeSimulationMode();
-            Extension.Initialize(new lanleLorContext(container), "1.0");
-            communication.DeviceAccess.OpenConnection((IConnectionInterface)null, Extension.SimulatedDevice.Address);
-            Controller.StartAutomaticMode();
-            Device = (IAaxDevice)((ExtensionBase)Extension).LifetimeScope.Resolve(Extension.GetType().BaseType.GetGenericArguments()[0]);
         }
 
-        public ExtensionsManager ExtensionsManager { get; }
-        public IExtension Extension { get; }
-        public CommunicationController Controller { get; }
-        public IAaxDevice Device { get; }
-
-        public ExecutionResult ReadInitially()
-        {
-            var result = Controller.ScheduleAndWaitUntilAllExecuted(Extension.GetOperationRequestsToBeExecutedAfterConnecting().ToList(), Priority.Normal);
-            while (_executed.TryTake(out _)) { }
-            return result;
-        }
+        public MediationResultWithDescription Result { get; }
+        public ExecutionResult? AfterConnectResult => _program.AfterConnectResult;
+        public ExtensionsManager ExtensionsManager => _program.ExtensionsManager;
+        public IExtension Extension => _program.Extension;
+        public ICommunicationController Controller => _program.CommunicationController;
+        public IAaxDevice Device => (IAaxDevice)_program.Device;
 
         /// <summary>
         /// Names and results of the next operations the controller executes.
@@ -86,7 +57,7 @@ namespace Tests.Aax
 
         public void Dispose()
         {
-            Controller.Stop();
+            _program.Dispose();
         }
     }
 }

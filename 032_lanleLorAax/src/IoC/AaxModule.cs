@@ -1,7 +1,8 @@
 /*
- * Registers the conversion service, the device type and its extension view model, each as one
- * instance per lifetime scope, so everything resolved from the same scope shares one device
- * object. The device gets the extension's DeviceInfo when it is created (it tells AA/A from AA/S).
+ * Registers the conversion service, the device type and its extension view model (AA/A's or
+ * AA/S's own class), each as one instance per lifetime scope, so everything resolved from the same
+ * scope shares one device object. The device gets the extension's DeviceInfo when it is created (it
+ * tells AA/A from AA/S).
  */
 using Autofac;
 using lanleLor.Aax.Interfaces;
@@ -29,7 +30,9 @@ namespace lanleLor.Aax.IoC
             base.Load(builder);
             builder.RegisterType<AaxConversionService>().As<IAaxConversionService>().InstancePerLifetimeScope();
             builder.RegisterType<TDev>().AsSelf().OnActivating(arg => ((AaxDevice)(object)arg.Instance).DeviceInfo = _deviceInfo).InstancePerLifetimeScope();
-            builder.RegisterType<AaxExtensionViewModel<TDev>>().AsSelf().InstancePerLifetimeScope();
+            // Each device type's extension view model is its own class, which the view's template names.
+            builder.RegisterType<AaaExtensionViewModel>().As<AaxExtensionViewModel<Aaa212Device>>().InstancePerLifetimeScope();
+            builder.RegisterType<AasExtensionViewModel>().As<AaxExtensionViewModel<Aas412Device>>().InstancePerLifetimeScope();
         }
     }
 }
