@@ -3,6 +3,7 @@
  * simulation mode: the initial reads, the light-controller page's commands per output, the light
  * calibration and the status and sensor reads.
  */
+using System;
 using System.Linq;
 using Extension.LightDevices.Events;
 using Extension.LightDevices.Model;
@@ -27,6 +28,8 @@ namespace Tests.Talmevio
 
                 Assert.Equal(outputs, fixture.Device.NumberOfOutputs);
                 Assert.All(fixture.Device.Outputs, o => Assert.Equal(ControlFunction.CntrlFunction, o.ControlFunction));
+                // a dimmer-only output has no function the device could switch: its page hides the function row
+                Assert.Throws<InvalidOperationException>(() => fixture.Device.ActivateFunction(ControlFunction.JustDimmer, 0));
             }
         }
 
