@@ -1,5 +1,8 @@
 using System.Globalization;
 using System.IO;
+using Extension.DALI;
+using Extension.LightDevices.Devices;
+using Extension.Uds.Devices;
 using lanleLor.Aes;
 using lanleLor.Application.lanleLorObjects;
 using lanleLor.Base.Interfaces;
@@ -24,6 +27,19 @@ namespace Tests.Application
             Assert.EndsWith("AesHelpGeneral_en-US.html", source.LocalPath);
             Assert.True(File.Exists(source.LocalPath));
             Assert.Null(new HelpUtils(new GermanCulture()).GetHelpSource("lanleLor.Nowhere.Help_{0}.html"));
+        }
+
+        [Fact]
+        public void TheLightControllersPages_AreFoundUnderTheNamesTheirTabsAskFor()
+        {
+            typeof(IUdsDevice).ToString();
+            typeof(XLrsxDevice).ToString();
+            var help = new HelpUtils(new GermanCulture());
+
+            // the UD/S overview tab, the LR/S overview tab (in the DALI library) and an LR/S output tab
+            Assert.EndsWith("UdsHelp_en-US.html", help.GetHelpSource("Extension.Uds.Help.UdsHelp_{0}.html")?.LocalPath);
+            Assert.EndsWith("DLRSHelp_all_en-US.html", help.GetHelpSource("Extension.DALI.Help.DLRSHelp_all_{0}.html", typeof(DlrsConsts).Assembly)?.LocalPath);
+            Assert.EndsWith("DLRSHelp_G1-Gx-controller_en-US.html", help.GetHelpSource("Extension.LightDevices.Help.DLRSHelp_G1-Gx-controller_{0}.html")?.LocalPath);
         }
     }
 }
