@@ -1,74 +1,38 @@
 /*
- * A UD/S dimmer actuator connected the way the program connects it in simulation mode: the
- * extensions manager finds the UD/S extensions in the program folder, the extension for the device
- * type fills its simulated device, the simulated device access opens it, the communication
- * controller comes from the program's service, and the extension is initialized from the container
- * that hands the controller to its device.
+ * A UD/S dimmer actuator connected as a user connects it in simulation mode: picked in the
+ * program's simulation list and connected through the mediator (see SimulatedProgram), so the
+ * version is the one the simulated device answers and the after-connect reads have run. The UD/S
+ * loads only under the brands its extension names, so the program runs under one of them.
  */
 using System;
-using System.Linq;
 using System.Threading;
-using Autofac;
 using Extension.Uds.Devices;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
-using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Communication;
 using lanleLor.Extensibility;
-using Microsoft.Practices.Prism.Events;
-using Tests.Communication;
-using Tests.Extensibility;
+using Tests.Application;
 
 namespace Tests.Dali
 {
     public sealed class UdsFixture : IDisposable
     {
+        private readonly SimulatedProgram _program = new SimulatedProgram(BrandingMode.ExtensionDefault);
+
         public UdsFixture(ushort deviceType)
         {
-            var testAssemblyDirectory = System.IO.Path.GetDirectoryName(new Uri(typeof(UdsFixture).Assembly.CodeBase).LocalPath);
-            ExtensionsManager = new ExtensionsManager(new ContainerBuilder().Build(),
-                new TestBranding { CurrentBranding = BrandingMode.ExtensionDefault }, testAssemblyDirectory);
-            ExtensionsManager.LoadExtensions();
-            Extension = ExtensionsManager.SetMatchingExtension(deviceType);
-            if (Extension == null)
-                return;
-            Extension.InitializeSimulationMode();
-
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<CommunicationModule>();
-            builder.RegisterInstance(ExtensionsManager).As<IExtensionsManager>();
-            builder.RegisterInstance(new RecordingErrorManager()).As<IApplicationErrorManager>();
-            builder.Register(c => c.Resolve<ICommunicationControllerService>().ControllerInstance).As<ICommunicationController>().SingleInstance();
-            Container = builder.Build();
-
-            var communication = Container.Resolve<ICommunication>();
-            communication.EnableSimulation();
-            communication.DeviceAccess.OpenConnection(new ConnectionInterface(), Extension.SimulatedDevice.Address);
-            var service = Container.Resolve<ICommunicationControllerService>();
-            service.CreateCommunicationContoller(communication, Container.Resolve<IOperationFactoryManager>(), new ConnectionStatistics(),
-                new EventAggregator(), Container.Resolve<IApplicationErrorManager>(), Container.Resolve<ITimeDrivenCommandQueue<ICommunicationCommand>>(), null, null, null, null);
-            Controller = Container.Resolve<ICommunicationController>();
-            Controller.RefreshRate = 200;
-            Controller.StartAutomaticMode();
-
-            Extension.Initialize(new lanleLorContext(Container), "1.0");
+            var result = _program.Connect(deviceType).Result;
+            if (result.MediationResult != MediationResult.Success)
+                throw new InvalidOperationException($"The simulated UD/S did not connect: {result.MediationResult}");
+            _program.CommunicationController.RefreshRate = 200;
         }
 
-        public ExtensionsManager ExtensionsManager { get; }
-        public IExtension Extension { get; }
-        public IContainer Container { get; }
-        public ICommunicationController Controller { get; }
-
-        public IUdsDevice Device => (IUdsDevice)((ExtensionBase)Extension).LifetimeScope.Resolve(Extension.GetType().BaseType.GetGenericArguments()[0]);
+        public ExtensionsManager ExtensionsManager => _program.ExtensionsManager;
+        public IExtension Extension => _program.Extension;
 
         /// <summary>
-        /// What the program does after connecting: the extension's initial reads, once each.
+        /// The device the extension's view model drives, from the extension's lifetime scope.
         /// </summary>
-        public void ReadInitially()
-        {
-            foreach (var request in Extension.GetOperationRequestsToBeExecutedAfterConnecting())
-                Controller.ScheduleAndWaitUntilExecuted(request.Operation, Priority.High);
-        }
+        public IUdsDevice Device => (IUdsDevice)_program.Device;
 
         /// <summary>
         /// The last frame the device got on its function property (object 7, property 201).
@@ -88,9 +52,7 @@ namespace Tests.Dali
 
         public void Dispose()
         {
-            Controller?.Stop();
-            Controller?.Clear();
-            Container?.Dispose();
+            _program.Dispose();
         }
     }
 }

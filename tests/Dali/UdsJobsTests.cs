@@ -29,8 +29,6 @@ namespace Tests.Dali
                 Assert.Single(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == deviceType);
                 Assert.True(fixture.Extension.CheckApplicationVersion("1.0", out _));
 
-                fixture.ReadInitially();
-
                 var configuration = fixture.Device.DeviceConfiguration;
                 Assert.Equal(channels, configuration.NumberOfLogicalChannels);
                 Assert.True(configuration.ChannelConfigurations[0].IsChannelEnabled);
@@ -42,7 +40,6 @@ namespace Tests.Dali
         {
             using (var fixture = new UdsFixture(0x4A24))
             {
-                fixture.ReadInitially();
                 var device = fixture.Device;
                 var channelStatuses = new List<ChannelStatus>();
                 OutputsStatuses outputs = null;
