@@ -2,7 +2,8 @@
  * Builds the weather station's tab set: the general tab (time, GPS position, sensor), the value
  * memories, one tab per sensor channel (temperature, wind speed, rain, PT1000) and the firmware
  * tab. Channel data from the model goes to the channel tabs, logger configuration and data to the
- * value-memory tab. The first tab starts selected.
+ * value-memory tab. The first tab starts selected; choosing a tab tied to channels (a channel tab,
+ * the firmware tab) lets only those channels' reads through the properties filter.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -24,12 +25,17 @@ namespace lanleLor.Wzs.ViewModels
 {
     public class WzsExtensionViewModel : ExtensionViewModelBase
     {
-        public const byte TemperatureChannel = 0;
-        public const byte WindSpeedChannel = 3;
+        /// <summary>
+        /// The inputs as the channel information (wind speed 7) and the value memories' sources
+        /// (temperature 5, wind speed 7, PT1000 8) number them.
+        /// </summary>
+        public const byte TemperatureChannel = 5;
+        public const byte WindSpeedChannel = 7;
         public const byte RainChannel = 4;
-        public const byte Pt1000Channel = 5;
+        public const byte Pt1000Channel = 8;
 
         private readonly IWzsModel _model;
+        private readonly IWzsPropertiesFilter _propertiesFilter;
 
         public WzsExtensionViewModel(IWzsModel model, IWzsPropertiesFilter propertiesFilter, IConversionService conversionService,
             IWzsScallingService scallingService, IAnalogDeviceValueSetter valueSetter, IThresholdValueSetter thresholdValueSetter,
@@ -37,6 +43,7 @@ namespace lanleLor.Wzs.ViewModels
             IEventAggregator eventAggregator, IHelpDisplayer helpDisplayer)
         {
             _model = model;
+            _propertiesFilter = propertiesFilter;
             var servicesPack = new ServicesPack(conversionService, scallingService, thresholdValueSetter, valueSetter);
 
             General = new WzsGeneralViewModel(model, propertiesFilter, conversionService, helpDisplayer)
@@ -78,6 +85,8 @@ namespace lanleLor.Wzs.ViewModels
             {
                 SelectedChannel = value;
                 CurrentViewModel = ExtensionTabsViewModels[value];
+                if (CurrentViewModel is IChannelAssociatedElement channelTab)
+                    _propertiesFilter.ActivateReadChannelRelatedProperties(channelTab.GetAssociatedAnalogInputChannels());
                 OnPropertyChanged(nameof(Channel));
             }
         }
