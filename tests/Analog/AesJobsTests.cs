@@ -52,8 +52,7 @@ namespace Tests.Analog
             using (var aes = new SimulatedAes())
             {
                 Assert.IsType<AesExtension>(aes.Extension);
-
-                Assert.Equal(ExecutionResult.Success, aes.ReadInitially());
+                Assert.Equal(ExecutionResult.Success, aes.AfterConnectResult);
 
                 var inputs = aes.Device.AnalogInputChannelConfigurations;
                 Assert.Equal(new[] { SignalType.Voltage10V, SignalType.PlatinumResistanceThermometerPt100, SignalType.FloatingPointInterrogation, SignalType.Unused },
@@ -76,7 +75,6 @@ namespace Tests.Analog
         {
             using (var aes = new SimulatedAes())
             {
-                aes.ReadInitially();
                 var executed = RecordExecuted(aes);
 
                 aes.Device.SetAnalogInputValue(2, 12.5);
@@ -91,7 +89,6 @@ namespace Tests.Analog
         {
             using (var aes = new SimulatedAes())
             {
-                aes.ReadInitially();
                 var executed = RecordExecuted(aes);
 
                 aes.Device.SetThresholdValue(0, 1, ThresholdPosition.Lower, 15, AnalogObjectDataType.BIT32_FLOAT);
@@ -106,7 +103,6 @@ namespace Tests.Analog
         {
             using (var aes = new SimulatedAes())
             {
-                aes.ReadInitially();
                 var channels = new BlockingCollection<ChannelData>();
                 var thresholds = new BlockingCollection<ThresholdData>();
                 var calculations = new BlockingCollection<CalculationData>();

@@ -1,64 +1,37 @@
 /*
- * The AE/S as the program joins it in simulation mode: the extensions manager finds the AE/S
- * extension in the program folder, the communication controller talks to the extension's simulated
- * device, and the extension is initialized from the program's container, so its device comes from
- * the extension's own module. The steps after that (the progress screen and Load) need WPF.
+ * The AE/S connected as a user connects it in simulation mode: picked in the program's simulation
+ * list and connected through the mediator (see SimulatedProgram), with its after-connect reads run;
+ * its device comes from the extension's own module. Load (the view models) needs WPF.
  */
 using System;
-using System.IO;
-using System.Linq;
-using Autofac;
-using lanleLor.Aes;
 using lanleLor.Aes.Model;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Communication;
 using lanleLor.Extensibility;
-using Microsoft.Practices.Prism.Events;
-using Tests.Extensibility;
+using Tests.Application;
 
 namespace Tests.Analog
 {
     internal sealed class SimulatedAes : IDisposable
     {
+        private readonly SimulatedProgram _program = new SimulatedProgram();
+
         public SimulatedAes()
         {
-            CommunicationController controller = null;
-            var builder = new ContainerBuilder();
-            builder.Register(context => controller).As<ICommunicationController>().ExternallyOwned();
-            builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
-            var container = builder.Build();
-
-            var programFolder = Path.GetDirectoryName(new Uri(typeof(SimulatedAes).Assembly.CodeBase).LocalPath);
-            ExtensionsManager = new ExtensionsManager(container, new TestBranding(), programFolder);
-            ExtensionsManager.LoadExtensions();
-
-            var communication = new KnxCommunication(null, new SimulatedDeviceAccess(ExtensionsManager));
-            communication.EnableSimulation();
-            Controller = controller = new CommunicationController(communication, null, null, new EventAggregator(), null, TimeDrivenCommandQueue.Instance, null);
+            Result = _program.Connect("AE/S", "AE/S").Result.MediationResult;
             Controller.RefreshRate = 200;
-
-            Extension = ExtensionsManager.SetMatchingExtension(AesExtension.DeviceType);
-            Extension.Initialize(new lanleLorContext(container), "1.0");
-            communication.DeviceAccess.OpenConnection((IConnectionInterface)null, Extension.SimulatedDevice.Address);
-            Controller.StartAutomaticMode();
-            Device = ((ExtensionBase)Extension).LifetimeScope.Resolve<IAesDevice>();
         }
 
-        public ExtensionsManager ExtensionsManager { get; }
-        public IExtension Extension { get; }
-        public CommunicationController Controller { get; }
-        public IAesDevice Device { get; }
-
-        public ExecutionResult ReadInitially()
-        {
-            return Controller.ScheduleAndWaitUntilAllExecuted(Extension.GetOperationRequestsToBeExecutedAfterConnecting().ToList(), Priority.Normal);
-        }
+        public MediationResult Result { get; }
+        public ExecutionResult? AfterConnectResult => _program.AfterConnectResult;
+        public IExtension Extension => _program.Extension;
+        public ICommunicationController Controller => _program.CommunicationController;
+        public IAesDevice Device => (IAesDevice)_program.Device;
 
         public void Dispose()
         {
-            Controller.Stop();
+            _program.Dispose();
         }
     }
 }

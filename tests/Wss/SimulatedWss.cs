@@ -1,67 +1,48 @@
 /*
- * The WS/S as the program joins it in simulation mode: the extensions manager finds the WS/S
- * extension in the program folder, the extension sets up its simulated device (as the welcome
- * screen does when simulation is chosen), the communication controller talks to it, and the
- * extension is initialized from the program's container, so its device comes from the extension's
- * own module. The steps after that (the progress screen and Load) need WPF.
+ * The WS/S connected as a user connects it in simulation mode: picked in the program's simulation
+ * list and connected through the mediator (see SimulatedProgram), with its after-connect reads run;
+ * its device comes from the extension's own module. Load (the view models) needs WPF. The
+ * simulated device can be set up before connecting.
  */
 using System;
-using System.IO;
 using System.Linq;
-using Autofac;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Communication;
 using lanleLor.Extensibility;
 using lanleLor.Wss.Model;
-using Microsoft.Practices.Prism.Events;
-using Tests.Extensibility;
+using Tests.Application;
 
 namespace Tests.Wss
 {
     internal sealed class SimulatedWss : IDisposable
     {
         public const ushort DeviceType = 41116;
+        private readonly SimulatedProgram _program = new SimulatedProgram();
 
         public SimulatedWss()
         {
-            CommunicationController controller = null;
-            var builder = new ContainerBuilder();
-            builder.Register(context => controller).As<ICommunicationController>().ExternallyOwned();
-            builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
-            var container = builder.Build();
-
-            var programFolder = Path.GetDirectoryName(new Uri(typeof(SimulatedWss).Assembly.CodeBase).LocalPath);
-            ExtensionsManager = new ExtensionsManager(container, new TestBranding(), programFolder);
-            ExtensionsManager.LoadExtensions();
-
-            var communication = new KnxCommunication(null, new SimulatedDeviceAccess(ExtensionsManager));
-            communication.EnableSimulation();
-            Controller = controller = new CommunicationController(communication, null, null, new EventAggregator(), null, TimeDrivenCommandQueue.Instance, null);
-            Controller.RefreshRate = 200;
-
-            Extension = ExtensionsManager.SetMatchingExtension(DeviceType);
-            Extension.InitializeSimulationMode();
-            Extension.Initialize(new lanleLorContext(container), "1.0");
-            communication.DeviceAccess.OpenConnection((IConnectionInterface)null, Extension.SimulatedDevice.Address);
-            Controller.StartAutomaticMode();
-            Device = ((ExtensionBase)Extension).LifetimeScope.Resolve<IWssDevice>();
+            Extension = _program.ExtensionsManager.LoadedExtensions.Single(e => e.DeviceInfo.DeviceType == DeviceType);
         }
 
-        public ExtensionsManager ExtensionsManager { get; }
         public IExtension Extension { get; }
-        public CommunicationController Controller { get; }
-        public IWssDevice Device { get; }
+        public ICommunicationController Controller => _program.CommunicationController;
+        public IWssDevice Device => (IWssDevice)_program.Device;
 
-        public ExecutionResult ReadInitially()
+        /// <summary>
+        /// Picks the WS/S in the simulation list and connects as Simulate does; the after-connect
+        /// reads' result.
+        /// </summary>
+        public ExecutionResult? Connect()
         {
-            return Controller.ScheduleAndWaitUntilAllExecuted(Extension.GetOperationRequestsToBeExecutedAfterConnecting().ToList(), Priority.Normal);
+            _program.Connect(DeviceType).Wait();
+            Controller.RefreshRate = 200;
+            return _program.AfterConnectResult;
         }
 
         public void Dispose()
         {
-            Controller.Stop();
+            _program.Dispose();
         }
     }
 }

@@ -34,8 +34,7 @@ namespace Tests.Wss
             using (var wss = new SimulatedWss())
             {
                 Assert.IsType<WssExtension>(wss.Extension);
-
-                Assert.Equal(ExecutionResult.Success, wss.ReadInitially());
+                Assert.Equal(ExecutionResult.Success, wss.Connect());
 
                 // The per-input tabs are chosen from these: a rainfall gauge, a rain sensor,
                 // another sensor and an unused input.
@@ -59,7 +58,7 @@ namespace Tests.Wss
         {
             using (var wss = new SimulatedWss())
             {
-                wss.ReadInitially();
+                wss.Connect();
                 ChannelData channelData = null;
                 ThresholdData thresholdData = null;
                 LogicData logicData = null;
@@ -107,7 +106,7 @@ namespace Tests.Wss
                     wss.Extension.SimulatedDevice.Write(new DeviceInfoProperty { Name = lanleLor.AnalogDevice.Model.Operation.ReadAnalogInputData.Render(input) }, 0,
                         dataType == AnalogObjectDataType.BIT8_UNSIGNED ? new byte[] { 143, input, 0, 1, 0, 1, 0, 0, 0 } : new byte[] { 143, input, 0, 0, 0, 0x0C, 0x1A, 0, 0 });
                 }
-                Assert.Equal(ExecutionResult.Success, wss.ReadInitially());
+                Assert.Equal(ExecutionResult.Success, wss.Connect());
                 var configuration = (WssChannelConfiguration)wss.Device.ChannelsConfigurations.ElementAt(input);
                 Assert.Equal(AnalogNoYes.Used, configuration.ChannelInUse);
                 if (signalType >= 0)
@@ -129,7 +128,7 @@ namespace Tests.Wss
         {
             using (var wss = new SimulatedWss())
             {
-                wss.ReadInitially();
+                wss.Connect();
 
                 // Input c: a PT100 signal, measuring 0 to 100, sending 0 and 256 x 0.1 at the limits.
                 var customData = new SensorsCustomDataViewModel(wss.Device, 2);

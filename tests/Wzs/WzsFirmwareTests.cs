@@ -47,6 +47,7 @@ namespace Tests.Wzs
         {
             using (var wzs = new SimulatedWzs())
             {
+                wzs.Connect();
                 Assert.IsType<WzsExtension>(wzs.Extension);
                 var bootLoader = wzs.Scope.Resolve<IBootLoaderCommunicationProvider>().GetBootLoaderCommunication();
                 Assert.IsType<DemoBootLoaderCommunication>(bootLoader);

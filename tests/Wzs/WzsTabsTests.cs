@@ -16,7 +16,8 @@ namespace Tests.Wzs
 {
     /// <summary>
     /// The weather station's tabs read the model the extension view model is built on, resolved
-    /// from the extension's scope after connecting; the tabs themselves hold WPF types.
+    /// from the extension's scope after connecting, with the properties filter the view model
+    /// gets set as entering the tab sets it; the tabs themselves hold WPF types.
     /// </summary>
     public class WzsTabsTests
     {
@@ -63,6 +64,8 @@ namespace Tests.Wzs
             {
                 wzs.Connect();
                 var model = wzs.Scope.Resolve<IWzsModel>();
+                // What MemoryValueTabViewModel.OnEnter does.
+                wzs.Scope.Resolve<IWzsPropertiesFilter>().ActivateLoggerProperties();
                 LoggerConfiguration configuration = null;
                 LoggerData storedValue = null;
                 model.LoggerConfigurationEvent += (sender, e) => { if (e.Data.InstanceNumber == 0) configuration = e.Data; };
@@ -71,7 +74,8 @@ namespace Tests.Wzs
                 WaitUntil(() => configuration != null && storedValue != null);
 
                 Assert.Equal(AnalogInstanceUse.InUse, configuration.InUse);
-                Assert.Equal(5, configuration.SampleChannel);
+                // Value memory 1 keeps the channel the temperature tab shows (RenderSource: 5, temperature).
+                Assert.Equal(WzsExtensionViewModel.TemperatureChannel, configuration.SampleChannel);
                 Assert.Equal(10, configuration.StoreCycle);
                 Assert.True(storedValue.ItemValid);
                 Assert.Equal(21, storedValue.Value);
@@ -80,8 +84,10 @@ namespace Tests.Wzs
         }
 
         /// <summary>
-        /// What a channel tab shows of its input's data (ChannelViewModelBase.ApplyChannelData):
-        /// the value decoded by the input's data type, then scaled.
+        /// Entering a channel tab lets the reads of its channels through the filter (the extension
+        /// view model passes the tab's GetAssociatedAnalogInputChannels, its own channel); what the
+        /// tab shows of its input's data (ChannelViewModelBase.ApplyChannelData): the value decoded
+        /// by the input's data type, then scaled.
         /// </summary>
         [Theory]
         [InlineData(WzsExtensionViewModel.TemperatureChannel, 21.5)]
@@ -95,9 +101,12 @@ namespace Tests.Wzs
                 wzs.Connect();
                 var model = wzs.Scope.Resolve<IWzsModel>();
                 ChannelData channelData = null;
-                model.ChannelDataUpdatedEvent += (sender, e) => { if (e.Data.Channel == channel) channelData = e.Data; };
+                var reads = 0;
+                model.ChannelDataUpdatedEvent += (sender, e) => { if (e.Data.Channel == channel) { channelData = e.Data; reads++; } };
+                wzs.Scope.Resolve<IWzsPropertiesFilter>().ActivateReadChannelRelatedProperties(new[] { channel });
 
-                WaitUntil(() => channelData != null);
+                // At most one read comes from the cycle that began before the filter was set.
+                WaitUntil(() => reads >= 2);
 
                 var configuration = model.ChannelsConfigurations.ElementAt(channel);
                 Assert.Equal(AnalogNoYes.Yes, configuration.ChannelInUse);
