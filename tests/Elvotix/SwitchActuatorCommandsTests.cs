@@ -8,11 +8,10 @@ using System;
 using System.Linq;
 using Extension.Elvotix.Communication;
 using Extension.Elvotix.Communication.Services.Interfaces;
-using Extension.Elvotix.Devices.Sahs;
-using Extension.Elvotix.Devices.SasProfessional;
+using Extension.Elvotix.Extensions.Sahs;
+using Extension.Elvotix.Extensions.SasProfessional;
 using Extension.Elvotix.Model;
 using Extension.Elvotix.Model.Shutter;
-using Extension.Elvotix.Simulation;
 using Xunit;
 
 namespace Tests.Elvotix
@@ -23,16 +22,16 @@ namespace Tests.Elvotix
         private const byte DataWrite = 0xDA;
         private const byte WriteInput = 0x86;
 
-        private static SwitchActuatorFixture<Sahs81071> ConnectSahs()
+        private static SwitchActuatorFixture ConnectSahs()
         {
-            var fixture = new SwitchActuatorFixture<Sahs81071>(Sahs81071.DeviceTypeSahs, Sahs81071.NumberOfOutputsSahs, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSahs);
+            var fixture = new SwitchActuatorFixture(typeof(Sahs81071Extension));
             fixture.ConnectAndReadParameters();
             return fixture;
         }
 
-        private static SwitchActuatorFixture<Sas41652> ConnectSasProfessional()
+        private static SwitchActuatorFixture ConnectSasProfessional()
         {
-            var fixture = new SwitchActuatorFixture<Sas41652>(Sas41652.DeviceTypeSas, Sas41652.NumberOfOutputsSas, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSasProfessional);
+            var fixture = new SwitchActuatorFixture(typeof(Sas41652Extension));
             fixture.ConnectAndReadParameters();
             return fixture;
         }

@@ -1,15 +1,17 @@
 /*
- * A switch actuator connected as the program joins it, below the extension object (whose static
- * constructor merges its WPF view dictionary into the application and so cannot run here): the
- * program's simulated device filled by the extension's SimulatedDeviceGenerator, reached through
- * the simulated device access and the communication controller of the communication module, and
- * the extension's own module (SasModule<T>) on a lifetime scope of that container, with the
- * host's menu, help and message services as plain recorders; every function property call
- * that reaches the simulated device is recorded (Frames).
+ * A switch actuator connected as the program joins it, below its screen: the extension class the
+ * extensions manager would create for the device type (the message box service, a WPF type here,
+ * left out), its simulated device built by its own InitializeSimulationMode and reached through the
+ * simulated device access and the communication controller of the communication module, and the
+ * extension's own module (GetModule) on a lifetime scope of that container, which the extension
+ * takes as its own, with the host's menu, help and message services as plain recorders.
+ * ConnectAndReadParameters runs the after-connect step as the busy screen does; every function
+ * property call that reaches the simulated device is recorded (Frames).
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Autofac;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
@@ -25,14 +27,14 @@ using Tests.Extensibility;
 
 namespace Tests.Elvotix
 {
-    public sealed class SwitchActuatorFixture<T> : IDisposable where T : SasDevice
+    public sealed class SwitchActuatorFixture : IDisposable
     {
-        public SwitchActuatorFixture(ushort deviceType, int numberOfOutputs, Action<int, SimulatedDevice> generateSimulatedDevice)
+        private readonly Type _deviceType;
+
+        public SwitchActuatorFixture(Type extensionType)
         {
-            Host = new SimulatedActuator(deviceType, numberOfOutputs, generateSimulatedDevice);
-            RecordFrames(Host.SimulatedDevice);
+            _deviceType = extensionType.BaseType.GetGenericArguments().Single();
             ExtensionsManager = new ExtensionsManager(new ContainerBuilder().Build(), new TestBranding(), AppDomain.CurrentDomain.BaseDirectory);
-            ExtensionsManager.SetMatchingExtension(Host);
 
             var builder = new ContainerBuilder();
             builder.RegisterModule<CommunicationModule>();
@@ -54,19 +56,25 @@ namespace Tests.Elvotix
                     Executed.Add(e);
             };
 
-            var module = (Module)Activator.CreateInstance(typeof(SasDevice).Assembly.GetType("Extension.Elvotix.IoC.SasModule`1").MakeGenericType(typeof(T)));
+            // As the welcome screen fills the simulation list and the mediator picks the extension.
+            Host = (ExtensionBase)Activator.CreateInstance(extensionType, new TestBranding(), Controller, null, null);
+            Host.InitializeSimulationMode();
+            RecordFrames(Host.SimulatedDevice);
+            ExtensionsManager.SetMatchingExtension(Host);
+
             Scope = Container.BeginLifetimeScope(scope =>
             {
                 scope.RegisterInstance(Controller).As<ICommunicationController>();
                 scope.RegisterInstance(new EventAggregator()).As<IEventAggregator>();
                 scope.RegisterInstance(Menus).As<IMenuItemsManager>().As<IHelpDisplayer>();
-                scope.RegisterModule(module);
+                scope.RegisterModule(Host.GetModule());
                 // The host's message box service needs WPF: the device gets none.
-                scope.RegisterType<T>().InstancePerLifetimeScope().AsSelf().WithParameter(new TypedParameter(typeof(IMessageBoxService), null));
+                scope.RegisterType(_deviceType).InstancePerLifetimeScope().AsSelf().WithParameter(new TypedParameter(typeof(IMessageBoxService), null));
             });
+            typeof(ExtensionBase).GetProperty(nameof(ExtensionBase.LifetimeScope)).SetValue(Host, Scope);
         }
 
-        public SimulatedActuator Host { get; }
+        public ExtensionBase Host { get; }
         public ExtensionsManager ExtensionsManager { get; }
         public IContainer Container { get; }
         public ILifetimeScope Scope { get; }
@@ -83,20 +91,27 @@ namespace Tests.Elvotix
         /// </summary>
         public HostServices Menus { get; } = new HostServices();
 
-        public T Device => Scope.Resolve<T>();
+        public SasDevice Device => (SasDevice)Scope.Resolve(_deviceType);
 
         public ISahParameterServices ParameterServices => Scope.Resolve<ISahParameterServices>();
 
         /// <summary>
-        /// What the extension does after connecting: the device reads its description and
-        /// channels, then its parameters are read.
+        /// The after-connect step as the busy screen runs it: the extension's requests taken (the
+        /// device reads its description and channels), its own step run, the requests' operations
+        /// (its parameters) scheduled and waited for; a step that does not end fails.
         /// </summary>
         public void ConnectAndReadParameters()
         {
-            var initialize = typeof(SasDevice).GetMethod("Initialize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            initialize.Invoke(Device, null);
-            var requests = Device.GetOperationRequestsToBeExecutedAfterConnecting().ToList();
-            Controller.ScheduleAndWaitUntilAllExecuted(requests, Priority.High);
+            var afterConnect = Task.Run(async () =>
+            {
+                var operationRequests = Host.GetOperationRequestsToBeExecutedAfterConnecting().ToArray();
+                await Host.PerformInitializationAfterConnectionIsEstablishedAsync(Controller, null);
+                return await Controller.ScheduleAndWaitUntilExecutedAsync(operationRequests.Select(or => or.Operation), Priority.Normal);
+            });
+            if (!afterConnect.Wait(TimeSpan.FromSeconds(30)))
+                throw new TimeoutException("The after-connect step did not end.");
+            if (afterConnect.Result != ExecutionResult.Success)
+                throw new InvalidOperationException($"The after-connect reads ended with {afterConnect.Result}.");
         }
 
         public bool WasExecuted(Func<OperationExecutedEventArgs, bool> predicate)
@@ -152,25 +167,6 @@ namespace Tests.Elvotix
             Controller.Clear();
             Scope.Dispose();
             Container.Dispose();
-        }
-
-        /// <summary>
-        /// Holds the simulated device the way the connected extension holds it for the device access.
-        /// </summary>
-        public class SimulatedActuator : ExtensionBase
-        {
-            public SimulatedActuator(ushort deviceType, int numberOfOutputs, Action<int, SimulatedDevice> generateSimulatedDevice)
-                : base(new TestBranding())
-            {
-                DeviceInfo.DeviceType = deviceType;
-                DeviceInfo.DeviceName = "Switch actuator";
-                SimulatedDevice = new SimulatedDevice(Branding, 0, deviceType, this);
-                generateSimulatedDevice(numberOfOutputs, SimulatedDevice);
-            }
-
-            public override void Load()
-            {
-            }
         }
 
         public class HostServices : IMenuItemsManager, IHelpDisplayer

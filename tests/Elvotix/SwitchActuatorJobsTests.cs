@@ -9,11 +9,10 @@ using System.Linq;
 using Extension.Elvotix.Communication;
 using Extension.Elvotix.Communication.Services.Interfaces;
 using Extension.Elvotix.Devices;
-using Extension.Elvotix.Devices.Sahs;
-using Extension.Elvotix.Devices.Sas;
-using Extension.Elvotix.Devices.SasProfessional;
+using Extension.Elvotix.Extensions.Sahs;
+using Extension.Elvotix.Extensions.Sas;
+using Extension.Elvotix.Extensions.SasProfessional;
 using Extension.Elvotix.Model;
-using Extension.Elvotix.Simulation;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Extensibility;
@@ -25,10 +24,11 @@ namespace Tests.Elvotix
     {
         /// <summary>
         /// ExtensionsManager takes every non-abstract extension class of the plug-in; each is
-        /// bound to its device class, whose type must be its own.
+        /// bound to its device class, whose type must be its own. Each connects to the simulated
+        /// device its extension builds, and the after-connect reads end.
         /// </summary>
         [Fact]
-        public void EachOfThe29ActuatorTypes_HasExactlyOneExtension()
+        public void EachOfThe29ActuatorTypes_HasExactlyOneExtension_AndConnectsToItsSimulatedDevice()
         {
             Type[] types;
             try
@@ -51,12 +51,17 @@ namespace Tests.Elvotix
 
             Assert.Equal(29, extensions.Count);
             Assert.Equal(29, deviceTypes.Distinct().Count());
+            foreach (var extension in extensions)
+            {
+                using (var fixture = new SwitchActuatorFixture(extension))
+                    fixture.ConnectAndReadParameters();
+            }
         }
 
         [Fact]
         public void ConnectingToASimulatedSas_ReadsTheDescriptionChannelsAndSwitchingParameters()
         {
-            using (var fixture = new SwitchActuatorFixture<Sas4622>(Sas4622.DeviceTypeSas, Sas4622.NumberOfOutputsSas, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSas))
+            using (var fixture = new SwitchActuatorFixture(typeof(Sas4622Extension)))
             {
                 fixture.ConnectAndReadParameters();
 
@@ -70,7 +75,7 @@ namespace Tests.Elvotix
         [Fact]
         public void ConnectingToASimulatedSahs_FindsItsShutterAndSwitchingOutputs_AndBothTakeTheirCommands()
         {
-            using (var fixture = new SwitchActuatorFixture<Sahs81071>(Sahs81071.DeviceTypeSahs, Sahs81071.NumberOfOutputsSahs, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSahs))
+            using (var fixture = new SwitchActuatorFixture(typeof(Sahs81071Extension)))
             {
                 fixture.ConnectAndReadParameters();
 
@@ -92,7 +97,7 @@ namespace Tests.Elvotix
         [Fact]
         public void ConnectingToASimulatedSasProfessional_ReadsTheEnergyMeasurementOfEachOutput()
         {
-            using (var fixture = new SwitchActuatorFixture<Sas41652>(Sas41652.DeviceTypeSas, Sas41652.NumberOfOutputsSas, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSasProfessional))
+            using (var fixture = new SwitchActuatorFixture(typeof(Sas41652Extension)))
             {
                 fixture.ConnectAndReadParameters();
 
@@ -110,7 +115,7 @@ namespace Tests.Elvotix
         [Fact]
         public void RevokingChanges_RevokesTheClientSession_AndTheNextWriteStartsANewOne()
         {
-            using (var fixture = new SwitchActuatorFixture<Sas4622>(Sas4622.DeviceTypeSas, Sas4622.NumberOfOutputsSas, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSas))
+            using (var fixture = new SwitchActuatorFixture(typeof(Sas4622Extension)))
             {
                 fixture.ConnectAndReadParameters();
                 fixture.Device.AddRevokeMenu();
@@ -138,7 +143,7 @@ namespace Tests.Elvotix
         [Fact]
         public void BackgroundParameterReading_ReadsEveryLogicChannel()
         {
-            using (var fixture = new SwitchActuatorFixture<Sahs81071>(Sahs81071.DeviceTypeSahs, Sahs81071.NumberOfOutputsSahs, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSahs))
+            using (var fixture = new SwitchActuatorFixture(typeof(Sahs81071Extension)))
             {
                 fixture.ConnectAndReadParameters();
                 var logic = fixture.ParameterServices.GetService<ISahLogicService>();

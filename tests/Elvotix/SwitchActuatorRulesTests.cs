@@ -74,7 +74,7 @@ namespace Tests.Elvotix
         [Fact]
         public void TheDescriptionOfEachRange_HoldsItsFunctionsAndNamedParameters_AndAMissingOneStopsThePipeline()
         {
-            using (var fixture = new SwitchActuatorFixture<Extension.Elvotix.Devices.Sahs.Sahs81071>(0, 8, (outputs, device) => { }))
+            using (var fixture = new SwitchActuatorFixture(typeof(Extension.Elvotix.Extensions.Sahs.Sahs81071Extension)))
             {
                 var provider = fixture.Scope.Resolve<IDeviceDescriptionProvider>();
                 string[] Functions(string range, byte outputs) => provider.GetDeviceDescription(range, outputs, new Version("1.0"), DescriptionSource.ProvidedWithTool,
@@ -117,7 +117,7 @@ namespace Tests.Elvotix
         [Fact]
         public void ACommandWhoseInputTheParametersDisable_IsNotSent_AndOneTheyEnableIs()
         {
-            using (var fixture = new SwitchActuatorFixture<Extension.Elvotix.Devices.Sas.Sas4622>(Extension.Elvotix.Devices.Sas.Sas4622.DeviceTypeSas, 4, Extension.Elvotix.Simulation.SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSas))
+            using (var fixture = new SwitchActuatorFixture(typeof(Extension.Elvotix.Extensions.Sas.Sas4622Extension)))
             {
                 fixture.ConnectAndReadParameters();
                 var channel = fixture.Device.GetSwitchShutterChannelIndex(0);

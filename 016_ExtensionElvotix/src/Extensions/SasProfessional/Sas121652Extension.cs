@@ -4,7 +4,7 @@ namespace Extension.Elvotix.Extensions.SasProfessional
 {
     using Devices.SasProfessional;
 
-    public class Sas121652Extension : SasExtensionBase<Sas121652>
+    public class Sas121652Extension : SasProfessionalExtensionBase<Sas121652>
     {
         #region Constructors
 

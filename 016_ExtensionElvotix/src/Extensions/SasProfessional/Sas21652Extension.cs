@@ -4,7 +4,7 @@ namespace Extension.Elvotix.Extensions.SasProfessional
 {
     using Devices.SasProfessional;
 
-    public class Sas21652Extension : SasExtensionBase<Sas21652>
+    public class Sas21652Extension : SasProfessionalExtensionBase<Sas21652>
     {
         #region Constructors
 

@@ -4,7 +4,7 @@ namespace Extension.Elvotix.Extensions.SasProfessional
 {
     using Devices.SasProfessional;
 
-    public class Sas41652Extension : SasExtensionBase<Sas41652>
+    public class Sas41652Extension : SasProfessionalExtensionBase<Sas41652>
     {
         #region Constructors
 

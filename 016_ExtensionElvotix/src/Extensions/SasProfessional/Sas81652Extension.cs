@@ -4,7 +4,7 @@ namespace Extension.Elvotix.Extensions.SasProfessional
 {
     using Devices.SasProfessional;
 
-    public class Sas81652Extension : SasExtensionBase<Sas81652>
+    public class Sas81652Extension : SasProfessionalExtensionBase<Sas81652>
     {
         #region Constructors
 
