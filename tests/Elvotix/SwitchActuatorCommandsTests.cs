@@ -105,7 +105,8 @@ namespace Tests.Elvotix
         }
 
         /// <summary>
-        /// Shading output tab: the toggles and the sun positions of a shutter output.
+        /// Shading output tab: the toggles and the sun positions of a shutter output; its shutter
+        /// control moves to the height and slat position entered (50 % and 25 %, as device values).
         /// </summary>
         [Fact]
         public void ShadingOutputToggles_WriteTheShuttersAutomaticInputs()
@@ -121,6 +122,8 @@ namespace Tests.Elvotix
                 Assert.True(shutter.SetSun(channel, true));
                 Assert.True(shutter.SetHeightForSun(channel, 200));
                 Assert.True(shutter.SetSlatForSun(channel, 100));
+                Assert.True(shutter.MoveToHeightPosition(channel, 128));
+                Assert.True(shutter.MoveToSlatPosition(channel, 64));
 
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x0C, 1, 1);
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x10, 1, 0);
@@ -128,6 +131,8 @@ namespace Tests.Elvotix
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x0D, 1, 1);
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x0E, 1, 200);
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x0F, 1, 100);
+                fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x06, 1, 128);
+                fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x07, 1, 64);
             }
         }
 
