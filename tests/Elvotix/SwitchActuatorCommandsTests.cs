@@ -267,5 +267,31 @@ namespace Tests.Elvotix
                     Assert.Single(fixture.Frames, frame => frame.Item1 == DataWrite && frame.Item2.Skip(3).Take(3).SequenceEqual(new byte[] { 0, output, 0x03 }));
             }
         }
+
+        /// <summary>
+        /// Energy tab charts: what an output's monitoring reads for them from the simulated device,
+        /// its current and power (4-byte values last) and its total and intermediate meter
+        /// histories (7 and 3 periods, today's index last), in the lengths the output decodes.
+        /// </summary>
+        [Fact]
+        public void EnergyCharts_ReadTheOutputsCurrentPowerAndMeterHistories()
+        {
+            using (var fixture = ConnectSasProfessional())
+            {
+                var energy = fixture.ParameterServices.GetService<IEnergyMeasurementService>();
+                var output = fixture.Device.GetEnergyMeasurementChannelIndex(0);
+                byte[] current = null, power = null, total = null, intermediate = null;
+
+                energy.GetCurrent(output, data => current = data);
+                energy.GetPower(output, data => power = data, lanleLor.Base.ExecutionMode.ShortAddress);
+                energy.GetTotalEnergyPeriodConsumptionGroup(output, data => total = data);
+                energy.GetIntermediateMeterPeriodConsumptionGroup(output, data => intermediate = data);
+                fixture.WaitUntil(() => current != null && power != null && total != null && intermediate != null);
+
+                Assert.True(current.Length >= 4 + 4 && power.Length >= 4 + 4);
+                Assert.True(total.Length >= 4 + 7 * 2 + 1 && total.Last() < 7);
+                Assert.True(intermediate.Length >= 4 + 3 * 8 + 1 && intermediate.Last() < 3);
+            }
+        }
     }
 }
