@@ -8,11 +8,10 @@ using System;
 using System.Linq;
 using Extension.Elvotix.Communication;
 using Extension.Elvotix.Communication.Services.Interfaces;
-using Extension.Elvotix.Devices.Sahs;
-using Extension.Elvotix.Devices.SasProfessional;
+using Extension.Elvotix.Extensions.Sahs;
+using Extension.Elvotix.Extensions.SasProfessional;
 using Extension.Elvotix.Model;
 using Extension.Elvotix.Model.Shutter;
-using Extension.Elvotix.Simulation;
 using Xunit;
 
 namespace Tests.Elvotix
@@ -23,16 +22,16 @@ namespace Tests.Elvotix
         private const byte DataWrite = 0xDA;
         private const byte WriteInput = 0x86;
 
-        private static SwitchActuatorFixture<Sahs81071> ConnectSahs()
+        private static SwitchActuatorFixture ConnectSahs()
         {
-            var fixture = new SwitchActuatorFixture<Sahs81071>(Sahs81071.DeviceTypeSahs, Sahs81071.NumberOfOutputsSahs, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSahs);
+            var fixture = new SwitchActuatorFixture(typeof(Sahs81071Extension));
             fixture.ConnectAndReadParameters();
             return fixture;
         }
 
-        private static SwitchActuatorFixture<Sas41652> ConnectSasProfessional()
+        private static SwitchActuatorFixture ConnectSasProfessional()
         {
-            var fixture = new SwitchActuatorFixture<Sas41652>(Sas41652.DeviceTypeSas, Sas41652.NumberOfOutputsSas, SimulatedDeviceGenerator.GenerateSimulatedPropertiesForSasProfessional);
+            var fixture = new SwitchActuatorFixture(typeof(Sas41652Extension));
             fixture.ConnectAndReadParameters();
             return fixture;
         }
@@ -106,7 +105,8 @@ namespace Tests.Elvotix
         }
 
         /// <summary>
-        /// Shading output tab: the toggles and the sun positions of a shutter output.
+        /// Shading output tab: the toggles and the sun positions of a shutter output; its shutter
+        /// control moves to the height and slat position entered (50 % and 25 %, as device values).
         /// </summary>
         [Fact]
         public void ShadingOutputToggles_WriteTheShuttersAutomaticInputs()
@@ -122,6 +122,8 @@ namespace Tests.Elvotix
                 Assert.True(shutter.SetSun(channel, true));
                 Assert.True(shutter.SetHeightForSun(channel, 200));
                 Assert.True(shutter.SetSlatForSun(channel, 100));
+                Assert.True(shutter.MoveToHeightPosition(channel, 128));
+                Assert.True(shutter.MoveToSlatPosition(channel, 64));
 
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x0C, 1, 1);
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x10, 1, 0);
@@ -129,6 +131,8 @@ namespace Tests.Elvotix
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x0D, 1, 1);
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x0E, 1, 200);
                 fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x0F, 1, 100);
+                fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x06, 1, 128);
+                fixture.WaitForFrame(DataWrite, WriteInput, channel, 0x07, 1, 64);
             }
         }
 
@@ -261,6 +265,32 @@ namespace Tests.Elvotix
                 System.Threading.Thread.Sleep(1000);
                 lock (fixture.Frames)
                     Assert.Single(fixture.Frames, frame => frame.Item1 == DataWrite && frame.Item2.Skip(3).Take(3).SequenceEqual(new byte[] { 0, output, 0x03 }));
+            }
+        }
+
+        /// <summary>
+        /// Energy tab charts: what an output's monitoring reads for them from the simulated device,
+        /// its current and power (4-byte values last) and its total and intermediate meter
+        /// histories (7 and 3 periods, today's index last), in the lengths the output decodes.
+        /// </summary>
+        [Fact]
+        public void EnergyCharts_ReadTheOutputsCurrentPowerAndMeterHistories()
+        {
+            using (var fixture = ConnectSasProfessional())
+            {
+                var energy = fixture.ParameterServices.GetService<IEnergyMeasurementService>();
+                var output = fixture.Device.GetEnergyMeasurementChannelIndex(0);
+                byte[] current = null, power = null, total = null, intermediate = null;
+
+                energy.GetCurrent(output, data => current = data);
+                energy.GetPower(output, data => power = data, lanleLor.Base.ExecutionMode.ShortAddress);
+                energy.GetTotalEnergyPeriodConsumptionGroup(output, data => total = data);
+                energy.GetIntermediateMeterPeriodConsumptionGroup(output, data => intermediate = data);
+                fixture.WaitUntil(() => current != null && power != null && total != null && intermediate != null);
+
+                Assert.True(current.Length >= 4 + 4 && power.Length >= 4 + 4);
+                Assert.True(total.Length >= 4 + 7 * 2 + 1 && total.Last() < 7);
+                Assert.True(intermediate.Length >= 4 + 3 * 8 + 1 && intermediate.Last() < 3);
             }
         }
     }
