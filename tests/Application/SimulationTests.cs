@@ -66,8 +66,8 @@ namespace Tests.Application
         }
 
         /// <summary>
-        /// The switch actuators' extensions hold WPF types, so they join the simulation list only
-        /// where WPF is.
+        /// The switch actuators' extensions take the host's message box service (a WPF type), so
+        /// they join the simulation list only where WPF is.
         /// </summary>
         [WindowsPresentationFact]
         public async Task SwitchActuatorsFromTheSimulationList_Connect()
