@@ -1,11 +1,11 @@
 /*
  * The program as a user meets it in simulation mode, below its windows: the container holds the
  * core and program services as ServiceLocator registers them (without the user interface module,
- * whose panels are WPF types, and without the WPF error manager and message box), the host's
- * panel presenter, help panel and dispatcher are plain stand-ins, the extensions are loaded from
- * the program folder and the simulation list is filled as the welcome screen fills it. Connect
- * picks an address from that list and connects as the simulation tab's Simulate does: simulation
- * mode on, then the mediator.
+ * whose panels are WPF types, and without the WPF error manager; the message box only where WPF
+ * is), the host's panel presenter, help panel and dispatcher are plain stand-ins, the extensions
+ * are loaded from the program folder and the simulation list is filled as the welcome screen fills
+ * it. Connect picks an address from that list and connects as the simulation tab's Simulate does:
+ * simulation mode on, then the mediator.
  */
 using System;
 using System.Collections.Generic;
@@ -61,6 +61,8 @@ namespace Tests.Application
             builder.RegisterType<ConnectionsManagerService>().As<IConnectionsManagerService>().As<IConnectionsScanner>().SingleInstance();
             builder.RegisterType<RegisteredSimulatedDevices>().As<IRegisteredSimulatedDevices>().SingleInstance();
             builder.RegisterInstance(Presenter).As<IUIPresenter>();
+            if (Type.GetType("System.Windows.Visibility, PresentationCore, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") != null)
+                RegisterMessageBox(builder);
             Container = builder.Build();
 
             ExtensionsManager = Container.Resolve<ExtensionsManager>();
@@ -68,6 +70,14 @@ namespace Tests.Application
             foreach (var extension in ExtensionsManager.LoadedExtensions)
                 extension.InitializeSimulationMode();
             Container.Resolve<IRegisteredSimulatedDevices>().RegisterSimulatedDevices(ExtensionsManager.LoadedExtensions);
+        }
+
+        /// <summary>
+        /// The host's message box, where WPF is (the switch actuators' extensions take it).
+        /// </summary>
+        private static void RegisterMessageBox(ContainerBuilder builder)
+        {
+            builder.RegisterType<lanleLor.GUI.MessageBoxService>().As<IMessageBoxService>().SingleInstance();
         }
 
         public IContainer Container { get; }
