@@ -99,12 +99,12 @@ namespace Tests.Dgs
         }
 
         [Theory]
-        [InlineData((ushort)0xA057, BrandingMode.Style1, "Obj5.Prop202", new byte[] { (byte)Command.TriggerAddressing, 0, 0, 0, 0, 0, 0, 0, 0 })]
-        [InlineData((ushort)0xA071, BrandingMode.ExtensionDefault, "Obj5.Prop201", new byte[] { Execute, (byte)Command.StartNewAddressing, 0 })]
-        [InlineData((ushort)0xA09A, BrandingMode.ExtensionDefault, "Obj7.Prop201", new byte[] { Execute, (byte)Command.StartNewAddressing, 0 })]
-        public void StartNewAddressing_TriggersTheGateway_AndPollsUntilItIsDone(ushort deviceType, BrandingMode branding, string triggerProperty, byte[] trigger)
+        [InlineData((ushort)0xA057, "Obj5.Prop202", new byte[] { (byte)Command.TriggerAddressing, 0, 0, 0, 0, 0, 0, 0, 0 })]
+        [InlineData((ushort)0xA071, "Obj5.Prop201", new byte[] { Execute, (byte)Command.StartNewAddressing, 0 })]
+        [InlineData((ushort)0xA09A, "Obj7.Prop201", new byte[] { Execute, (byte)Command.StartNewAddressing, 0 })]
+        public void StartNewAddressing_TriggersTheGateway_AndPollsUntilItIsDone(ushort deviceType, string triggerProperty, byte[] trigger)
         {
-            using (var fixture = new GatewayFixture(deviceType, branding))
+            using (var fixture = new GatewayFixture(deviceType))
             {
                 var device = fixture.Device as IDaliDevice ?? ((IDlrxDevice)fixture.Device).DaliDevice;
                 var results = new System.Collections.Concurrent.ConcurrentQueue<ExecutionResult>();
@@ -125,7 +125,7 @@ namespace Tests.Dgs
         [Fact]
         public void ReportGeneration_WritesTextAndHtml_WithTheBallastsAndTheGroupsNamedByTheGateway()
         {
-            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            using (var fixture = new GatewayFixture(0xA057))
             {
                 var device = (IReportableDaliDevice)fixture.Device;
                 var reportsFolder = Path.Combine(Path.GetDirectoryName(typeof(IReportableDaliDevice).Assembly.Location), "reports");

@@ -16,25 +16,27 @@ namespace Tests.Dgs
     public class DgsJobsTests
     {
         /// <summary>
-        /// The extension's view model adds the overview tab when the outputs have groups and the emergency tab
+        /// Each gateway is offered in the simulation list under its product line in the program's brand
+        /// (DG/S 1.1 as 6197/41 under the brand of numbers) and connects with its after-connect reads done. The
+        /// extension's view model adds the overview tab when the outputs have groups and the emergency tab
         /// when the device is emergency capable.
         /// </summary>
         [Theory]
-        [InlineData((ushort)0xA019, 2, 0, false)]
-        [InlineData((ushort)0xA057, 1, 16, false)]
-        [InlineData((ushort)0xA076, 1, 16, true)]
-        public void EachDeviceType_HasOneExtension_WhoseSimulatedDeviceAnswersTheInitialReads(ushort deviceType, int outputs, int groups, bool emergency)
+        [InlineData((ushort)0xA019, BrandingMode.DRAVEVIO, "DG/S", "DG/S 1.1", 2, 0, false)]
+        [InlineData((ushort)0xA019, BrandingMode.MELMENEX, "6197", "6197/41", 2, 0, false)]
+        [InlineData((ushort)0xA057, BrandingMode.DRAVEVIO, "DG/S", "DG/S 1.16.1", 1, 16, false)]
+        [InlineData((ushort)0xA076, BrandingMode.DRAVEVIO, "DG/S", "DGN/S 1.16.1", 1, 16, true)]
+        public void EachGateway_IsOfferedUnderItsName_AndConnects(ushort deviceType, BrandingMode branding, string group, string name, int outputs, int groups, bool emergency)
         {
-            using (var fixture = new GatewayFixture(deviceType, BrandingMode.Style1))
+            using (var fixture = new GatewayFixture(deviceType, branding))
             {
-                Assert.Single(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == deviceType);
+                Assert.Contains(name, fixture.SimulationList.Single(g => g.Group == group).Devices);
+                Assert.Equal(name, fixture.Extension.SimulatedDevice.Address);
                 var device = (IDaliDevice)fixture.Device;
                 Assert.Equal(outputs, device.Outputs.Count());
                 Assert.Equal(groups, device.NumberOfGroupsPerOutput);
                 Assert.Equal(groups, device.Outputs.First().DaliGroups.Count());
                 Assert.Equal(emergency, device.Capabilities.EmergencyLightsCapable);
-
-                fixture.ReadInitially();
 
                 Assert.Equal(60, device.Outputs.First().UsedAddresses.UsedDevicesIds.Count);
                 Assert.Empty(device.Outputs.First().LampFailures.UsedDevicesIds);
@@ -44,7 +46,7 @@ namespace Tests.Dgs
         [Fact]
         public void GeneralTab_DimmingMode_IsSentAsSetDimmingCommandWithTheBrightnessLevels()
         {
-            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            using (var fixture = new GatewayFixture(0xA057))
             {
                 var device = (IDaliDevice)fixture.Device;
 
@@ -60,7 +62,7 @@ namespace Tests.Dgs
         [Fact]
         public void OutputsTab_ReadsBallastsAndFailuresOfEveryOutputCyclically()
         {
-            using (var fixture = new GatewayFixture(0xA019, BrandingMode.Style1))
+            using (var fixture = new GatewayFixture(0xA019))
             {
                 var device = (IDaliDevice)fixture.Device;
                 var outputsRead = new System.Collections.Concurrent.ConcurrentBag<byte>();
@@ -75,7 +77,7 @@ namespace Tests.Dgs
         [Fact]
         public void ToggleAdditionalFunction_OfAGroupWithoutOne_SendsNothing()
         {
-            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            using (var fixture = new GatewayFixture(0xA057))
             {
                 var device = (IDaliDevice)fixture.Device;
 
@@ -86,7 +88,7 @@ namespace Tests.Dgs
         [Fact]
         public void OverviewTab_SwitchesAGroup_AndReadsTheLevelsAndStatusesOfTheGroupsCyclically()
         {
-            using (var fixture = new GatewayFixture(0xA057, BrandingMode.Style1))
+            using (var fixture = new GatewayFixture(0xA057))
             {
                 var device = (IDaliDevice)fixture.Device;
                 var levels = 0;
@@ -106,7 +108,7 @@ namespace Tests.Dgs
         [Fact]
         public void EmergencyTab_ReadsWhichBallastsAreEmergencyConverters()
         {
-            using (var fixture = new GatewayFixture(0xA076, BrandingMode.Style1))
+            using (var fixture = new GatewayFixture(0xA076))
             {
                 var device = (IDaliDevice)fixture.Device;
                 var reads = 0;

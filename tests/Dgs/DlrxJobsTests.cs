@@ -24,8 +24,6 @@ namespace Tests.Dgs
                 var device = (IDlrxDevice)fixture.Device;
                 Assert.Equal(outputs, device.TalmevioDevice.NumberOfOutputs);
 
-                fixture.ReadInitially();
-
                 Assert.Equal(fixture.Extension.DeviceBrandingData.DeviceName, device.DaliDevice.DeviceName);
                 Assert.NotEmpty(device.DaliDevice.Outputs.First().UsedAddresses.UsedDevicesIds);
                 Assert.All(((XLrsxDevice)device.TalmevioDevice).Outputs.Take(8), o => Assert.Equal(ControlFunction.JustDimmer, o.ControlFunction));
@@ -69,10 +67,6 @@ namespace Tests.Dgs
             using (var fixture = new GatewayFixture(0xA071))
             {
                 var light = (XLrsxDevice)((IDlrxDevice)fixture.Device).TalmevioDevice;
-                Assert.Equal("G3", light.GetOutputName(2));
-
-                fixture.ReadInitially();
-
                 Assert.Equal("Group 3", light.GetOutputName(2));
             }
         }

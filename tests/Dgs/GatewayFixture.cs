@@ -1,81 +1,91 @@
 /*
- * A DALI gateway or light controller connected the way the program connects it in simulation mode: the
- * extensions manager finds the extensions in the program folder, the extension for the device type
- * fills its simulated device, the simulated device access opens it, the communication controller comes
- * from the program's service. The extension's lifetime scope holds the program's container and the
- * device its module registers; the module's view models need WPF (not there under Mono), so the scope
- * is begun here without them and the jobs run from the device the view models would be handed.
+ * A DALI gateway or light controller connected as a user connects it in simulation mode: picked in the
+ * program's simulation list and connected through the mediator (see SimulatedProgram), so the device type
+ * and the application version are the ones the connection read from the simulated device. Where WPF is
+ * missing, the mediator stops inside extension.Initialize, as the gateways' modules register WPF view
+ * models; the steps the program takes from there are then run here as written, because WPF is missing:
+ * the extension's lifetime scope is begun from the program's container (its controllers, connection,
+ * help panel and event aggregator) with the module's device but without its view models; then the
+ * mediator's version check with the connection's ApplicationVersion, LoadVersionDependantProperties and
+ * the communication speed for simulation, then what the busy screen's Start does (ExtensionInitializationProgressViewModel): the after-connect
+ * requests taken, the extension's own after-connect step run, the requests' operations scheduled and
+ * waited for. A refusal or a failed after-connect read ends the connection in the program, so it fails
+ * the fixture here. The extension's Load (its view model) needs WPF.
  */
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Autofac;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
-using lanleLor.Communication;
 using lanleLor.Extensibility;
-using Microsoft.Practices.Prism.Events;
-using Tests.Communication;
-using Tests.Extensibility;
+using Tests.Application;
 
 namespace Tests.Dgs
 {
     public sealed class GatewayFixture : IDisposable
     {
-        public GatewayFixture(ushort deviceType, BrandingMode branding = BrandingMode.ExtensionDefault)
+        private readonly SimulatedProgram _program;
+
+        public GatewayFixture(ushort deviceType, BrandingMode branding = BrandingMode.DRAVEVIO)
         {
-            var testAssemblyDirectory = System.IO.Path.GetDirectoryName(new Uri(typeof(GatewayFixture).Assembly.CodeBase).LocalPath);
-            ExtensionsManager = new ExtensionsManager(new ContainerBuilder().Build(), new TestBranding { CurrentBranding = branding }, testAssemblyDirectory);
-            ExtensionsManager.LoadExtensions();
-            Extension = ExtensionsManager.SetMatchingExtension(deviceType);
-            if (Extension == null)
+            _program = new SimulatedProgram(branding);
+            if (ExtensionsManager.LoadedExtensions.All(e => e.DeviceInfo.DeviceType != deviceType))
                 return;
-            Extension.InitializeSimulationMode();
 
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<CommunicationModule>();
-            builder.RegisterInstance(ExtensionsManager).As<IExtensionsManager>();
-            builder.RegisterInstance(new RecordingErrorManager()).As<IApplicationErrorManager>();
-            builder.Register(c => c.Resolve<ICommunicationControllerService>().ControllerInstance).As<ICommunicationController>().SingleInstance();
-            Container = builder.Build();
-
-            var communication = Container.Resolve<ICommunication>();
-            communication.EnableSimulation();
-            communication.DeviceAccess.OpenConnection(new ConnectionInterface(), Extension.SimulatedDevice.Address);
-            var service = Container.Resolve<ICommunicationControllerService>();
-            service.CreateCommunicationContoller(communication, Container.Resolve<IOperationFactoryManager>(), new ConnectionStatistics(),
-                new EventAggregator(), Container.Resolve<IApplicationErrorManager>(), Container.Resolve<ITimeDrivenCommandQueue<ICommunicationCommand>>(), null, null, null, null);
-            Controller = Container.Resolve<ICommunicationController>();
-            Controller.RefreshRate = 200;
-            Controller.StartAutomaticMode();
-
-            Scope = Container.BeginLifetimeScope(scope =>
+            var result = _program.Connect(deviceType).Result;
+            if (Extension?.DeviceInfo.DeviceType != deviceType)
+                throw new InvalidOperationException($"Connecting 0x{deviceType:X4} from the simulation list opened {Extension?.DeviceInfo.DeviceType}");
+            if (_program.StoppedAtWpf == null)
             {
-                scope.RegisterInstance(Controller).As<ICommunicationController>();
-                scope.RegisterInstance(new EventAggregator()).As<IEventAggregator>();
-                scope.RegisterInstance(Help).As<IHelpDisplayer>();
-                scope.RegisterInstance(ConnectedDevice.Create("2.0")).As<IConnectionController>();
-                scope.RegisterType(DeviceType).AsSelf().InstancePerLifetimeScope();
+                if (result.MediationResult != MediationResult.Success)
+                    throw new InvalidOperationException($"The simulated gateway did not connect: {result.MediationResult}");
+                return;
+            }
+
+            var extension = (ExtensionBase)Extension;
+            var connection = _program.ConnectionController;
+            var scope = _program.Container.BeginLifetimeScope(builder =>
+            {
+                builder.RegisterInstance(extension).As<IExtension>().ExternallyOwned();
+                builder.RegisterType(DeviceType).AsSelf().InstancePerLifetimeScope();
             });
-            typeof(ExtensionBase).GetProperty(nameof(ExtensionBase.LifetimeScope)).SetValue(Extension, Scope);
+            typeof(ExtensionBase).GetProperty(nameof(ExtensionBase.LifetimeScope)).SetValue(extension, scope);
+            if (!extension.CheckApplicationVersion(connection.ApplicationVersion, out var message))
+                throw new InvalidOperationException(message);
+            extension.LoadVersionDependantProperties(System.Version.Parse(connection.ApplicationVersion));
+
+            Controller.SetCommunicationSpeed(Controller.Communication.SimulationEnabled ? CommunicationSpeed.Normal : CommunicationSpeed.Slow);
+            var operationRequests = extension.GetOperationRequestsToBeExecutedAfterConnecting().ToArray();
+            extension.PerformInitializationAfterConnectionIsEstablishedAsync(Controller, null).Wait();
+            var failed = new List<string>();
+            EventHandler<OperationExecutedEventArgs> recordFailed = (sender, e) =>
+            {
+                if (e.ExecutionResult != ExecutionResult.Success)
+                    lock (failed)
+                        failed.Add($"{e.Operation.Name}:{e.ExecutionResult}");
+            };
+            Controller.OperationExecuted += recordFailed;
+            var afterConnectResult = Controller.ScheduleAndWaitUntilExecutedAsync(operationRequests.Select(or => or.Operation), Priority.Normal).Result;
+            Controller.OperationExecuted -= recordFailed;
+            if (afterConnectResult != ExecutionResult.Success)
+                throw new InvalidOperationException($"The after-connect reads ended {afterConnectResult}: {string.Join(", ", failed)}");
+            Controller.RefreshRate = 200;
         }
 
-        public ILifetimeScope Scope { get; }
-
-        public RecordingHelp Help { get; } = new RecordingHelp();
-
-        public ExtensionsManager ExtensionsManager { get; }
-        public IExtension Extension { get; }
-        public IContainer Container { get; }
-        public ICommunicationController Controller { get; }
+        public ExtensionsManager ExtensionsManager => _program.ExtensionsManager;
+        public IExtension Extension => _program.Extension;
+        public ICommunicationController Controller => _program.CommunicationController;
+        public IEnumerable<SimulatedDevicesGroup> SimulationList => _program.SimulationList;
 
         /// <summary>
         /// The device the extension's container hands to its view models (the extension's type argument).
         /// </summary>
-        public object Device => Resolve(DeviceType);
+        public object Device => _program.Device;
 
-        public Type DeviceType
+        private Type DeviceType
         {
             get
             {
@@ -84,17 +94,6 @@ namespace Tests.Dgs
                     type = type.BaseType;
                 return type.GetGenericArguments()[0];
             }
-        }
-
-        public object Resolve(Type type) => Scope.Resolve(type);
-
-        /// <summary>
-        /// What the program does after connecting: the extension's initial reads, once each.
-        /// </summary>
-        public void ReadInitially()
-        {
-            foreach (var request in Extension.GetOperationRequestsToBeExecutedAfterConnecting())
-                Controller.ScheduleAndWaitUntilExecuted(request.Operation, Priority.High);
         }
 
         public object Read(string propertyName) => Extension.SimulatedDevice.Read(propertyName);
@@ -110,49 +109,9 @@ namespace Tests.Dgs
             }
         }
 
-        /// <summary>
-        /// The program's help panel: remembers the page it was asked to show.
-        /// </summary>
-        public sealed class RecordingHelp : IHelpDisplayer
-        {
-            public IHelpUtils HelpUtils => null;
-            public Uri Shown { get; private set; }
-
-            public void DisplayHelp(Uri helpUri) => Shown = helpUri;
-        }
-
-        /// <summary>
-        /// The program's connection as the device sees it: only the application version read when connecting;
-        /// every other member answers its default.
-        /// </summary>
-        public sealed class ConnectedDevice : System.Runtime.Remoting.Proxies.RealProxy
-        {
-            private readonly string _applicationVersion;
-
-            private ConnectedDevice(string applicationVersion) : base(typeof(IConnectionController))
-            {
-                _applicationVersion = applicationVersion;
-            }
-
-            public static IConnectionController Create(string applicationVersion) =>
-                (IConnectionController)new ConnectedDevice(applicationVersion).GetTransparentProxy();
-
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
-            {
-                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
-                var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                object result = call.MethodName == "get_ApplicationVersion" ? _applicationVersion
-                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         public void Dispose()
         {
-            Controller?.Stop();
-            Controller?.Clear();
-            Scope?.Dispose();
-            Container?.Dispose();
+            _program.Dispose();
         }
     }
 }

@@ -49,7 +49,7 @@ namespace Extension.DALI.Communication
                 var expected = (byte)expectedResponseHeader;
                 var result = (bytes.Length == ResponseLength) && (bytes[0] == expected);
                 if (!result)
-                    Logger.GetLogger().LogWarning($"Expected response header: {expected:X2}, current: {bytes[0]:X2}");
+                    Logger.GetLogger().LogWarning($"Expected response header: {expected:X2}, current: {bytes.FirstOrDefault():X2}");
                 return result;
             };
         }

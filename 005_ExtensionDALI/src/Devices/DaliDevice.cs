@@ -312,32 +312,34 @@ namespace Extension.DALI.Devices
         }
 
         /// <summary>
-        /// The reads of one output, each one switched on by its flag.
+        /// The reads of one output, each one switched on by its flag: used addresses, lamp failures, ballast failures,
+        /// ballast compare, conflicts, output status, emergency converters, group memberships, ballasts on/off and the
+        /// device's info status. The flags are named as the DG/S models pass them.
         /// </summary>
-        public IEnumerable<IOperation> CreateOperations(byte channel, bool usedAddresses, bool lampFailures, bool slaveFailures, bool slaveCompare,
-            bool slaveConflicts, bool channelStatus, bool emergencyCapable, bool groupMemberships, bool slavesOnOff, bool deviceInfoStatus)
+        public IEnumerable<IOperation> CreateOperations(byte channel, bool status, bool emergencyStatus, bool lightLevel, bool tXLevel,
+            bool colorTemperature, bool colorCoordinates, bool colorRgbwaf, bool statusOfStaircaseFunction, bool rGBWAFControl, bool emergencyProgress)
         {
             var operations = new List<IOperation>();
-            if (usedAddresses)
+            if (status)
                 operations.Add(CreateReadUsedAddresses(channel));
-            if (lampFailures)
+            if (emergencyStatus)
                 operations.Add(CreateRequestLampFailures(channel));
-            if (slaveFailures)
+            if (lightLevel)
                 operations.Add(CreateRequestSlaveFailures(channel));
-            if (slaveCompare)
+            if (tXLevel)
                 operations.Add(CreateRequestSlaveCompare(channel));
-            if (slaveConflicts && NumberOfGroupsPerOutput > 0)
+            if (colorTemperature && NumberOfGroupsPerOutput > 0)
                 operations.Add(CreateRequestSlaveConflicts(channel));
-            if (channelStatus)
+            if (colorCoordinates)
                 operations.Add(CreateRequestChannelStatus(channel));
-            if (emergencyCapable && Capabilities.EmergencyLightsCapable)
+            if (colorRgbwaf && Capabilities.EmergencyLightsCapable)
                 operations.Add(CreateRequestEmergencyCapable(channel));
-            if (groupMemberships)
+            if (statusOfStaircaseFunction)
                 operations.AddRange(Enumerable.Range(0, NumberOfGroupsPerOutput)
                     .Select(g => CreateReadGroupMembershipOperation(channel, (byte)g, data => UpdateGroupMembership(channel, (byte)g, data))));
-            if (slavesOnOff)
+            if (rGBWAFControl)
                 operations.Add(CreateReadSlaveOnOff(channel));
-            if (deviceInfoStatus)
+            if (emergencyProgress)
                 operations.Add(CreateReadDeviceInfoStatusOperation());
             return operations;
         }
@@ -610,8 +612,9 @@ namespace Extension.DALI.Devices
             CommunicationController.RemoveAllWithSpecifiedOrSmallerPriority(Priority.Monitoring);
             CommunicationController.Schedule(CreateRequestEmergencyCapable(channel), Priority.Monitoring, ExecutionMode.Cyclic);
 
+            // An emergency answer holds four converters from its offset.
             var emergencyDevices = OutputsInternal[channel].GetEmergencyDevicesDiscoveredInRuntime().Select(sc => sc.Index).ToList();
-            foreach (var offset in emergencyDevices.Select(d => (byte)(d / ItemsInOnePackage * ItemsInOnePackage)).Distinct())
+            foreach (var offset in emergencyDevices.Select(d => (byte)(d / 4 * 4)).Distinct())
             {
                 CommunicationController.Schedule(CreateReadEmergencyLevelOperation(offset, channel), Priority.Monitoring, ExecutionMode.Cyclic);
                 CommunicationController.Schedule(CreateReadEmergencyTestStatus(offset, channel), Priority.Monitoring, ExecutionMode.Cyclic);

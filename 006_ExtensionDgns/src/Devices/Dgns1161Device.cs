@@ -46,7 +46,15 @@ namespace Extension.Dgns.Devices
             {
                 CommunicationController.Schedule(operationsToBeScheduledAsFirst, Priority.Highest, ExecutionMode.Cyclic);
             }
-            CommunicationController.Schedule(CreateOperations(outputIndex, true, true, true, true, true, true, true, true, true, false), Priority.Highest, ExecutionMode.Cyclic);
+            CommunicationController.Schedule(CreateOperations(outputIndex, readQueryActualLevel: true, readQueryActualFadeTime: true, readQueryActualFadeRate: true, readQueryActualArcLevel: true, readGroupsForOutput: false, readDali2Attributes: true, readQueryGearType: true, readQueryLabel: true, readScene0: false, readQueryLastKnownArcLevelOrError: false), Priority.Highest, ExecutionMode.Cyclic);
+        }
+
+        // DaliDevice.CreateOperations under the names this model gives its flags.
+        private new IEnumerable<IOperation> CreateOperations(byte channel, bool readQueryActualLevel, bool readQueryActualFadeTime, bool readQueryActualFadeRate, bool readQueryActualArcLevel,
+            bool readGroupsForOutput, bool readDali2Attributes, bool readQueryGearType, bool readQueryLabel, bool readScene0, bool readQueryLastKnownArcLevelOrError)
+        {
+            return base.CreateOperations(channel, readQueryActualLevel, readQueryActualFadeTime, readQueryActualFadeRate, readQueryActualArcLevel,
+                readGroupsForOutput, readDali2Attributes, readQueryGearType, readQueryLabel, readScene0, readQueryLastKnownArcLevelOrError);
         }
     }
 }

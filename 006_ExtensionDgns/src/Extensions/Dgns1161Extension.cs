@@ -24,7 +24,7 @@ namespace Extension.Dgns.Extensions
             {
             default:
                 return string.Empty;
-            case BrandingMode.NEW_STRING:
+            case BrandingMode.DRAVEVIO:
             case BrandingMode.VX:
                 return "DGN/S 1.16.1";
             }

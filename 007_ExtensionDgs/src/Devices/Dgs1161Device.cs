@@ -44,7 +44,9 @@ namespace Extension.Dgs.Devices
             {
                 CommunicationController.Schedule(operationsToBeScheduledAsFirst, Priority.Low);
             }
-            CommunicationController.Schedule(CreateOperations(outputIndex, true, true, true, true, true, true, true, true, true, false), Priority.Low);
+            CommunicationController.Schedule(CreateOperations(outputIndex, status: true, emergencyStatus: true, 
+                lightLevel: true, tXLevel: true, colorTemperature: false, 
+                colorCoordinates: true, colorRgbwaf: false, statusOfStaircaseFunction: true, rGBWAFControl: false, emergencyProgress: false), Priority.Low);
         }
     }
 }

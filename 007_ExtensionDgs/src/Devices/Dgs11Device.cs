@@ -20,7 +20,9 @@ namespace Extension.Dgs.Devices
         public override void ScheduleCyclicRefreshOfDaliOutputData(byte outputIndex, IEnumerable<IOperation> operationsToBeScheduledAsFirst = null)
         {
             CommunicationController.Clear(false);
-            CommunicationController.Schedule(CreateOperations(outputIndex, true, true, true, true, true, true, true, true, true, false), Priority.Low);
+            CommunicationController.Schedule(CreateOperations(outputIndex, status: true, emergencyStatus: true, lightLevel: true,
+                tXLevel: true, colorTemperature: false, colorCoordinates: false, colorRgbwaf: false, statusOfStaircaseFunction: true,
+                rGBWAFControl: false, emergencyProgress: false), Priority.Low);
 
         }
     }

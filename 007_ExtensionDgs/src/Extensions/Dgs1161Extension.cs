@@ -21,10 +21,10 @@ namespace Extension.Dgs.Extensions
         {
             switch (brandingMode)
             {
-                case BrandingMode.Style1:
+                case BrandingMode.DRAVEVIO:
                     return "DG/S 1.16.1";
 
-                case BrandingMode.Style2:
+                case BrandingMode.MELMENEX:
                     return "6197/44";
             }
 

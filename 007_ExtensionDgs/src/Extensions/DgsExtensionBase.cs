@@ -44,8 +44,10 @@ namespace Extension.Dgs.Extensions
         /// <summary>
         /// The DG/S answers its requests (parameters on property 202, command on 201) with a frame whose first
         /// byte is the request with bit 7 set, which also ends the polling of 201: ballasts 0-59 and 64 in use,
-        /// no failures. A new addressing ends at once; the group of index n is named "Group n+1" and
-        /// holds ballasts 4n to 4n+3.
+        /// no failures. A new addressing ends at once, and so does adding a ballast to a group or removing it;
+        /// the group of index n is named "Group n+1" and holds ballasts 4n to 4n+3; the configurations of
+        /// groups 0-7 and 8-15 (a byte each after the header) name no additional function. The memory read
+        /// answers DALI firmware 1.16.
         /// </summary>
         private void RegisterSimulatedGatewayAnswers()
         {
@@ -68,6 +70,18 @@ namespace Extension.Dgs.Extensions
 
                 SimulatedDevice.Write(new DeviceInfoProperty { Name = Command.TriggerAddressing.CreatePropertyName(channel), ChannelsAware = "NoChannels" }, 0,
                     new[] { (byte)((byte)Command.ExecutePacket | 0x80) });
+                for (byte ballast = 0; ballast < 64; ballast++)
+                {
+                    foreach (var command in new[] { Command.AddGroupDevice, Command.RemoveGroupDevice })
+                        SimulatedDevice.Write(new DeviceInfoProperty { Name = command.CreatePropertyName(channel, ballast, GroupOrDevice.Group), ChannelsAware = "NoChannels" }, 0,
+                            new[] { (byte)((byte)command | 0x80) });
+                }
+                foreach (var segment in new[] { GroupsSegment.Lower, GroupsSegment.Upper })
+                {
+                    var configurations = new byte[9];
+                    configurations[0] = (byte)((byte)Command.StatusOfAllGroupsLower | 0x80);
+                    SimulatedDevice.Write(new DeviceInfoProperty { Name = Command.StatusOfAllGroupsLower.CreatePropertyName(channel, (byte)segment, GroupOrDevice.Group), ChannelsAware = "NoChannels" }, 0, configurations);
+                }
                 for (byte group = 0; group < 16; group++)
                 {
                     var name = new byte[40];
@@ -81,11 +95,14 @@ namespace Extension.Dgs.Extensions
                     SimulatedDevice.Write(new DeviceInfoProperty { Name = Command.GroupAddressMembership.CreatePropertyName(channel, group, GroupOrDevice.Group), ChannelsAware = "NoChannels" }, 0, members);
                 }
             }
+
+            SimulatedDevice.Write(new DeviceInfoProperty { Name = Command.FlashChecksum.CreatePropertyName(), ChannelsAware = "NoChannels" }, 0,
+                new byte[] { (byte)((byte)Command.FlashChecksum | 0x80), 0, 0, 0, 0, 16, 0, 0, 0 });
         }
 
         public override string GetProductRange(BrandingMode brandingMode)
         {
-            if (brandingMode == BrandingMode.Style2)
+            if (brandingMode == BrandingMode.MELMENEX)
             {
                 return "6197";
             }

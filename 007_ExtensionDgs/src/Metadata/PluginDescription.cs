@@ -8,7 +8,7 @@ namespace Extension.Dgs.Metadata
     {
         public string GetPluginDescription(BrandingMode mode)
         {
-            if (mode == BrandingMode.Style2)
+            if (mode == BrandingMode.MELMENEX)
             {
                 return "6197 i-bus® Tool";
             }

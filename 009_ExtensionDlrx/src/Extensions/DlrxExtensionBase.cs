@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Extension.DALI.Communication;
 using Extension.DALI.Model;
 using Microsoft.Practices.Prism.Events;
 using Autofac;
@@ -59,6 +60,10 @@ namespace Extension.Dlrx.Extensions
             SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.CurrentFunction.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
             SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.OutputSwitch.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
             SimulatedDevice.RegisterSimulatedProperty(TalmevioPropertyForFunction.Sensor.CreateReadOperationNameForAllChannels(0x10), new byte[8]);
+
+            // The DALI part's automatic addressing (property 220) is off and its monitoring parameters (219) are cleared.
+            SimulatedDevice.RegisterSimulatedProperty(Command.ListenDistributeAutomaticAddressingCommand.ToString(), new byte[1]);
+            SimulatedDevice.RegisterSimulatedProperty(Command.ListenDistributeDeviceMonitoringParametersCommand.ToString(), new byte[1]);
 
             // The names of the DALI groups, which the light-controller pages show as their outputs' names.
             for (byte output = 0; output < NumberOfDaliOutputs; output++)

@@ -26,8 +26,6 @@ namespace Tests.Dgsx
                 var device = (IDgsxDevice)fixture.Device;
                 Assert.Equal(outputs, device.NumberOfDaliOutputs);
 
-                fixture.ReadInitially();
-
                 Assert.Equal(60, device.Outputs.First().UsedAddresses.UsedDevicesIds.Count);
             }
         }
