@@ -1,14 +1,17 @@
 /*
  * The DALI rules the gateway tabs rest on: decoding the gateway's answers (ballast bit maps, names,
- * levels), the switch mask and dimming mode codes it is sent, the binary search for a ballast and the
- * level to percent conversion.
+ * levels) and refusing an empty one, the switch mask and dimming mode codes it is sent, the binary
+ * search for a ballast and the level to percent conversion.
  */
 using System.Linq;
 using Extension.DALI.Communication;
+using Extension.DALI.Devices;
 using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Model;
 using Extension.DALI.Utils;
+using Extension.Dlrx.Interfaces;
 using lanleLor.Base;
+using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Utils;
 using Xunit;
 
@@ -41,18 +44,20 @@ namespace Tests.Dali
             Assert.Equal(new byte[] { 10, 20 }, levels.Levels);
         }
 
+        /// <summary>
+        /// An answer the gateway does not give (an empty read) is refused as its operation's error, not reported
+        /// to the user as a failure of the program.
+        /// </summary>
         [Fact]
-        public void SimulatedGateway_AnswersTheReadsOfTheDaliDevice_UnderTheirNames()
+        public void AnEmptyAnswer_IsRefused_WithoutAnApplicationError()
         {
-            var simulatedDevice = new SimulatedDevice();
-            SimulatedDeviceGenerator.GenerateSimulatedProperties(2, simulatedDevice);
+            using (var fixture = new Dgs.GatewayFixture(0xA071))
+            {
+                var dali = (DaliDevice)((IDlrxDevice)fixture.Device).DaliDevice;
 
-            var usedAddresses = (byte[])simulatedDevice.Read(Command.ReadUsedAddressesResponse.CreatePropertyName(1));
-            Assert.Equal((byte)Command.ReadUsedAddressesResponse, usedAddresses[0]);
-            Assert.Equal(1, new CommunicationEvent(1, usedAddresses).Channel);
-            Assert.Equal(60, new CommunicationEvent(1, usedAddresses).UsedDevicesIds.Count);
-            var status = (byte[])simulatedDevice.Read(Command.ReadStatus.CreatePropertyName(0, 7, GroupOrDevice.Group));
-            Assert.Equal((byte)Command.ReadStatus, status[0]);
+                Assert.Equal(ExecutionResult.Error, fixture.Controller.ScheduleAndWaitUntilExecuted(dali.CreateReadSlaveConfigProperty(3, 0), Priority.High));
+                Assert.Empty(fixture.ErrorManager.ApplicationErrors);
+            }
         }
 
         [Fact]

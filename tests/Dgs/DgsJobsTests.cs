@@ -1,14 +1,19 @@
 /*
- * The DG/S and DGN/S DALI gateways through the program's own classes in simulation mode: one extension
- * per device type and its initial reads, the DALI library's general and outputs tab jobs as the gateway
- * frames they send (parameters on property 202, command on property 201 of object 5), and the reads of
- * the overview tab (devices with groups) and of the emergency tab (emergency-capable devices).
+ * The DG/S and DGN/S DALI gateways connected from the simulation list (GatewayFixture): each offered under
+ * its name and connected with its after-connect reads done, the DALI library's general, outputs and
+ * addresses and groups tab jobs as the gateway frames they send (parameters on property 202, command on
+ * property 201 of object 5) and the reads they schedule, and the reads of the overview tab (devices with
+ * groups) and of the emergency tab (emergency-capable devices).
  */
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using Extension.DALI.Communication;
+using Extension.DALI.Devices;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using lanleLor.Base.Interfaces;
+using lanleLor.Base.Interfaces.Communication;
 using Xunit;
 
 namespace Tests.Dgs
@@ -105,20 +110,86 @@ namespace Tests.Dgs
             }
         }
 
+        /// <summary>
+        /// The emergency tab reads which ballasts are emergency converters; for those found (56-63, as the overview
+        /// asks again when they appear) it reads their levels and test statuses four to an answer, and each test result.
+        /// </summary>
         [Fact]
-        public void EmergencyTab_ReadsWhichBallastsAreEmergencyConverters()
+        public void EmergencyTab_ReadsTheLevelsTestStatusesAndResultsOfTheEmergencyConverters()
         {
             using (var fixture = new GatewayFixture(0xA076))
             {
                 var device = (IDaliDevice)fixture.Device;
-                var reads = 0;
-                device.EmergencyCapableRead += (sender, e) => reads++;
+                var levels = new ConcurrentDictionary<int, byte>();
+                var statuses = new ConcurrentDictionary<int, byte>();
+                var results = new ConcurrentDictionary<int, byte[]>();
+                var found = false;
+                device.EmergencyCapableRead += (sender, e) =>
+                {
+                    if (!found && (found = e.UsedDevicesIds.Any()))
+                        device.ScheduleCyclicRefreshOfEmergencyDevices(0);
+                };
+                device.EmergenycLevelsRead += (sender, e) => { for (var i = 0; i < 4; i++) levels[e.DeviceOffset + i] = e.Levels[i]; };
+                device.EmergencyTestStatusRead += (sender, e) => { for (var i = 0; i < 4; i++) statuses[e.DeviceOffset + i] = e.Data[i]; };
+                device.EmergencyTestResultRead += (sender, e) => results[e.Device] = e.TestData;
 
                 device.ScheduleCyclicRefreshOfEmergencyDevices(0);
 
-                GatewayFixture.WaitUntil(() => reads >= 2);
-                Assert.True(device.CheckIfDeviceIsEmergencyDeviceDiscoveredInRuntime(0, 63));
+                var converters = Enumerable.Range(56, 8).ToArray();
+                GatewayFixture.WaitUntil(() => converters.All(c => levels.ContainsKey(c) && statuses.ContainsKey(c) && results.ContainsKey(c)));
+                Assert.Equal(converters, levels.Keys.OrderBy(c => c));
                 Assert.False(device.CheckIfDeviceIsEmergencyDeviceDiscoveredInRuntime(0, 0));
+            }
+        }
+
+        /// <summary>
+        /// A ballast dragged onto a group on the addresses and groups tab, and off it again: the gateway ends both.
+        /// </summary>
+        [Fact]
+        public void GroupsTab_AddsABallastToAGroupAndRemovesIt()
+        {
+            using (var fixture = new GatewayFixture(0xA057))
+            {
+                var device = (IDaliDevice)fixture.Device;
+                var results = new ConcurrentQueue<string>();
+                var names = new[] { Command.AddGroupDevice.CreatePropertyName(0, 62, GroupOrDevice.Group), Command.RemoveGroupDevice.CreatePropertyName(0, 62, GroupOrDevice.Group) };
+                fixture.Controller.OperationExecuted += (sender, e) =>
+                {
+                    if (names.Contains(e.Operation.Name))
+                        results.Enqueue($"{e.Operation.Name}:{e.ExecutionResult}");
+                };
+
+                device.AddToGroup(0, 62, 15);
+                device.RemoveFromGroup(0, 62, 15);
+
+                GatewayFixture.WaitUntil(() => results.Count == 2);
+                Assert.Equal(names.Select(name => $"{name}:{ExecutionResult.Success}"), results);
+            }
+        }
+
+        /// <summary>
+        /// The addresses and groups tab reads an output as each model selects it: none reads its ballasts on/off,
+        /// DG/S 1.1 no output status, DG/S 1.16.1 and DGN/S no group conflicts, DGN/S its emergency converters.
+        /// </summary>
+        [Theory]
+        [InlineData((ushort)0xA019, false, false)]
+        [InlineData((ushort)0xA057, true, false)]
+        [InlineData((ushort)0xA076, true, true)]
+        public void AddressesAndGroupsTab_ReadsTheOutputAsTheModelSelects(ushort deviceType, bool outputStatus, bool emergencyConverters)
+        {
+            using (var fixture = new GatewayFixture(deviceType))
+            {
+                var device = (DaliDevice)fixture.Device;
+                var scheduled = new List<string>();
+                fixture.Controller.PrioritizedExecutor.ElementScheduled += (sender, e) => scheduled.Add(e.Element.Operation.Name);
+
+                device.ScheduleCyclicRefreshOfDaliOutputData(0);
+
+                Assert.Contains(device.CreateReadUsedAddresses(0).Name, scheduled);
+                Assert.DoesNotContain(device.CreateReadSlaveOnOff(0).Name, scheduled);
+                Assert.DoesNotContain(device.CreateRequestSlaveConflicts(0).Name, scheduled);
+                Assert.Equal(outputStatus, scheduled.Contains(device.CreateRequestChannelStatus(0).Name));
+                Assert.Equal(emergencyConverters, scheduled.Contains(device.CreateRequestEmergencyCapable(0).Name));
             }
         }
     }

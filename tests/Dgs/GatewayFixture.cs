@@ -79,6 +79,7 @@ namespace Tests.Dgs
         public IExtension Extension => _program.Extension;
         public ICommunicationController Controller => _program.CommunicationController;
         public IEnumerable<SimulatedDevicesGroup> SimulationList => _program.SimulationList;
+        public Communication.RecordingErrorManager ErrorManager => _program.ErrorManager;
 
         /// <summary>
         /// The device the extension's container hands to its view models (the extension's type argument).

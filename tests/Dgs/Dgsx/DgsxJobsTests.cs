@@ -7,6 +7,7 @@
 using System.Linq;
 using Extension.DALI.Communication;
 using Extension.DALI.Model;
+using Extension.DALI.Model.Configuration;
 using Extension.Dgsx.Interfaces;
 using lanleLor.Base.Interfaces;
 using Xunit;
@@ -97,6 +98,37 @@ namespace Tests.Dgsx
                 Dgs.GatewayFixture.WaitUntil(() => timers != null && statuses > 0);
                 Assert.Equal(5, timers.ItemIndex);
                 Assert.Equal(6, timers.OperatingHours);
+            }
+        }
+
+        /// <summary>
+        /// The details tab reads the colour configuration and status of the item picked (group 2, ballast 5), which
+        /// land on that item; the colour control then writes a colour of the item's colour type to it
+        /// (ColorControlViewModel.SetColorLogic, a WPF type: white 0 for a white and RGB item).
+        /// </summary>
+        [Fact]
+        public void DetailsTab_ColourOfGroup2AndBallast5_IsReadFromAndWrittenToThem()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09A))
+            {
+                var device = (IDgsxDevice)fixture.Device;
+                foreach (var (index, groupOrDevice, itemByte) in new[] { ((byte)1, GroupOrDevice.Group, (byte)0x81), ((byte)5, GroupOrDevice.Device, (byte)5) })
+                {
+                    var output = device.Outputs.First();
+                    var configuration = groupOrDevice == GroupOrDevice.Group ? output.DaliGroups.ElementAt(index).GroupConfiguration : (ConfigurationBase)output.SlavesConfigurations.ElementAt(index);
+                    if (groupOrDevice == GroupOrDevice.Group)
+                        device.ScheduleCyclicRefreshDetailedGroupData(0, index);
+                    else
+                        device.ScheduleCyclicRefreshDetailedDeviceData(0, index);
+                    Dgs.GatewayFixture.WaitUntil(() => configuration.ColorConfig?.Colors.Length > 0);
+                    Assert.Equal(ColorType.WhiteAndRgb, configuration.ColorConfig.ColorType);
+
+                    device.SetColorValue(0, index, groupOrDevice, configuration.ColorConfig.ColorType, new byte[] { 10, 20, 30, 0 });
+                    Dgs.GatewayFixture.WaitUntil(() => fixture.Read("Obj7.Prop201") is byte[] written
+                        && written.SequenceEqual(new byte[] { DaliRequestCreator.ExecuteCommand, (byte)Command.SetColorStatus, 0, itemByte, (byte)ColorType.WhiteAndRgb, 10, 20, 30, 0 }));
+                }
+
+                Assert.Null(device.Outputs.First().SlavesConfigurations.ElementAt(1).ColorConfig);
             }
         }
     }
