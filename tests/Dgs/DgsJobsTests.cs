@@ -112,7 +112,8 @@ namespace Tests.Dgs
 
         /// <summary>
         /// The emergency tab reads which ballasts are emergency converters; for those found (56-63, as the overview
-        /// asks again when they appear) it reads their levels and test statuses four to an answer, and each test result.
+        /// asks again when they appear) it reads their levels, test statuses and capabilities four to an answer, and
+        /// each test result.
         /// </summary>
         [Fact]
         public void EmergencyTab_ReadsTheLevelsTestStatusesAndResultsOfTheEmergencyConverters()
@@ -123,6 +124,7 @@ namespace Tests.Dgs
                 var levels = new ConcurrentDictionary<int, byte>();
                 var statuses = new ConcurrentDictionary<int, byte>();
                 var results = new ConcurrentDictionary<int, byte[]>();
+                var capabilities = new ConcurrentDictionary<int, bool>();
                 var found = false;
                 device.EmergencyCapableRead += (sender, e) =>
                 {
@@ -132,11 +134,12 @@ namespace Tests.Dgs
                 device.EmergenycLevelsRead += (sender, e) => { for (var i = 0; i < 4; i++) levels[e.DeviceOffset + i] = e.Levels[i]; };
                 device.EmergencyTestStatusRead += (sender, e) => { for (var i = 0; i < 4; i++) statuses[e.DeviceOffset + i] = e.Data[i]; };
                 device.EmergencyTestResultRead += (sender, e) => results[e.Device] = e.TestData;
+                device.EmergencyCapabilitiesRead += (sender, e) => { foreach (var c in e.EmergencyCapabilities) capabilities[c.DeviceIndex] = c.AutoTest; };
 
                 device.ScheduleCyclicRefreshOfEmergencyDevices(0);
 
                 var converters = Enumerable.Range(56, 8).ToArray();
-                GatewayFixture.WaitUntil(() => converters.All(c => levels.ContainsKey(c) && statuses.ContainsKey(c) && results.ContainsKey(c)));
+                GatewayFixture.WaitUntil(() => converters.All(c => levels.ContainsKey(c) && statuses.ContainsKey(c) && results.ContainsKey(c) && capabilities.ContainsKey(c)));
                 Assert.Equal(converters, levels.Keys.OrderBy(c => c));
                 Assert.False(device.CheckIfDeviceIsEmergencyDeviceDiscoveredInRuntime(0, 0));
             }
