@@ -1,6 +1,6 @@
 /*
- * The DLR/x light controllers through the program's own classes in simulation mode: one extension per
- * device type, the initial reads of its DALI and light-controller parts, the DALI outputs tab's cyclic
+ * The DLR/x light controllers connected from the simulation list (GatewayFixture): one extension per
+ * device type, the after-connect reads of its DALI and light-controller parts, the DALI outputs tab's cyclic
  * reads and the light-controller pages' status reads, and the pages' outputs named after the DALI groups.
  */
 using System.Linq;

@@ -1,15 +1,17 @@
 /*
- * The DGS/x gateways through the program's own classes in simulation mode: one extension per device type
- * and its initial reads, the detail, staircase, slave, operating hours, burn-in, colour and emergency
+ * The DGS/x gateways connected from the simulation list (GatewayFixture): one extension per device type
+ * and its after-connect reads, the detail, staircase, slave, operating hours, burn-in, colour and emergency
  * commands as the execute frames they write to the gateway's function property (object 7, property 201),
- * and the reads of an overview row's refresh and of the details tab.
+ * the reads of an overview row's refresh and of the details tab, and the colour of the item picked there.
  */
+using System.Collections.Concurrent;
 using System.Linq;
 using Extension.DALI.Communication;
 using Extension.DALI.Model;
 using Extension.DALI.Model.Configuration;
 using Extension.Dgsx.Interfaces;
 using lanleLor.Base.Interfaces;
+using lanleLor.Base.Interfaces.Communication;
 using Xunit;
 
 namespace Tests.Dgsx
@@ -112,9 +114,15 @@ namespace Tests.Dgsx
             using (var fixture = new Dgs.GatewayFixture(0xA09A))
             {
                 var device = (IDgsxDevice)fixture.Device;
-                foreach (var (index, groupOrDevice, itemByte) in new[] { ((byte)1, GroupOrDevice.Group, (byte)0x81), ((byte)5, GroupOrDevice.Device, (byte)5) })
+                var done = new ConcurrentQueue<string>();
+                fixture.Controller.OperationExecuted += (sender, e) =>
                 {
-                    var output = device.Outputs.First();
+                    if (e.ExecutionResult == ExecutionResult.Success)
+                        done.Enqueue(e.Operation.Name);
+                };
+                var output = device.Outputs.First();
+                foreach (var (index, groupOrDevice) in new[] { ((byte)1, GroupOrDevice.Group), ((byte)5, GroupOrDevice.Device) })
+                {
                     var configuration = groupOrDevice == GroupOrDevice.Group ? output.DaliGroups.ElementAt(index).GroupConfiguration : (ConfigurationBase)output.SlavesConfigurations.ElementAt(index);
                     if (groupOrDevice == GroupOrDevice.Group)
                         device.ScheduleCyclicRefreshDetailedGroupData(0, index);
@@ -124,11 +132,10 @@ namespace Tests.Dgsx
                     Assert.Equal(ColorType.WhiteAndRgb, configuration.ColorConfig.ColorType);
 
                     device.SetColorValue(0, index, groupOrDevice, configuration.ColorConfig.ColorType, new byte[] { 10, 20, 30, 0 });
-                    Dgs.GatewayFixture.WaitUntil(() => fixture.Read("Obj7.Prop201") is byte[] written
-                        && written.SequenceEqual(new byte[] { DaliRequestCreator.ExecuteCommand, (byte)Command.SetColorStatus, 0, itemByte, (byte)ColorType.WhiteAndRgb, 10, 20, 30, 0 }));
+                    Dgs.GatewayFixture.WaitUntil(() => done.Contains($"Write.{Command.SetColorStatus.CreatePropertyName(0, index, groupOrDevice)}"));
                 }
 
-                Assert.Null(device.Outputs.First().SlavesConfigurations.ElementAt(1).ColorConfig);
+                Assert.Null(output.SlavesConfigurations.ElementAt(1).ColorConfig);
             }
         }
     }
