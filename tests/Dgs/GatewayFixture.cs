@@ -1,16 +1,17 @@
 /*
  * A DALI gateway or light controller connected as a user connects it in simulation mode: picked in the
  * program's simulation list and connected through the mediator (see SimulatedProgram), so the device type
- * and the application version are the ones the connection read from the simulated device. Where WPF is
- * missing, the mediator stops inside extension.Initialize, as the gateways' modules register WPF view
- * models; the steps the program takes from there are then run here as written, because WPF is missing:
+ * and application version are the ones the connection read from the simulated device. Where WPF is
+ * missing, the mediator stops inside extension.Initialize (the gateways' modules register WPF view
+ * models), and the steps the program takes from there are run here as written, because WPF is missing:
  * the extension's lifetime scope is begun from the program's container (its controllers, connection,
  * help panel and event aggregator) with the module's device but without its view models; then the
  * mediator's version check with the connection's ApplicationVersion, LoadVersionDependantProperties and
- * the communication speed for simulation, then what the busy screen's Start does (ExtensionInitializationProgressViewModel): the after-connect
- * requests taken, the extension's own after-connect step run, the requests' operations scheduled and
- * waited for. A refusal or a failed after-connect read ends the connection in the program, so it fails
- * the fixture here. The extension's Load (its view model) needs WPF.
+ * the communication speed; then what the busy screen's Start does (ExtensionInitializationProgressViewModel):
+ * the after-connect requests taken, the extension's own after-connect step run, the requests' operations
+ * scheduled and waited for. A refusal or a failed after-connect read ends the connection in the program,
+ * so it fails the fixture. Not run: the rest of ExtensionBase.Initialize (its data, channel list), the
+ * mediator's refreshable reads (the gateways describe no properties) and the extension's Load (WPF).
  */
 using System;
 using System.Collections.Generic;
