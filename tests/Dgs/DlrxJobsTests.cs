@@ -1,6 +1,6 @@
 /*
- * The DLR/x light controllers through the program's own classes in simulation mode: one extension per
- * device type, the initial reads of its DALI and light-controller parts, the DALI outputs tab's cyclic
+ * The DLR/x light controllers connected from the simulation list (GatewayFixture): one extension per
+ * device type, the after-connect reads of its DALI and light-controller parts, the DALI outputs tab's cyclic
  * reads and the light-controller pages' status reads, and the pages' outputs named after the DALI groups.
  */
 using System.Linq;
@@ -23,8 +23,6 @@ namespace Tests.Dgs
                 Assert.Single(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == deviceType);
                 var device = (IDlrxDevice)fixture.Device;
                 Assert.Equal(outputs, device.TalmevioDevice.NumberOfOutputs);
-
-                fixture.ReadInitially();
 
                 Assert.Equal(fixture.Extension.DeviceBrandingData.DeviceName, device.DaliDevice.DeviceName);
                 Assert.NotEmpty(device.DaliDevice.Outputs.First().UsedAddresses.UsedDevicesIds);
@@ -69,10 +67,6 @@ namespace Tests.Dgs
             using (var fixture = new GatewayFixture(0xA071))
             {
                 var light = (XLrsxDevice)((IDlrxDevice)fixture.Device).TalmevioDevice;
-                Assert.Equal("G3", light.GetOutputName(2));
-
-                fixture.ReadInitially();
-
                 Assert.Equal("Group 3", light.GetOutputName(2));
             }
         }

@@ -1,14 +1,17 @@
 /*
- * The DGS/x gateways through the program's own classes in simulation mode: one extension per device type
- * and its initial reads, the detail, staircase, slave, operating hours, burn-in, colour and emergency
+ * The DGS/x gateways connected from the simulation list (GatewayFixture): one extension per device type
+ * and its after-connect reads, the detail, staircase, slave, operating hours, burn-in, colour and emergency
  * commands as the execute frames they write to the gateway's function property (object 7, property 201),
- * and the reads of an overview row's refresh and of the details tab.
+ * the reads of an overview row's refresh and of the details tab, and the colour of the item picked there.
  */
+using System.Collections.Concurrent;
 using System.Linq;
 using Extension.DALI.Communication;
 using Extension.DALI.Model;
+using Extension.DALI.Model.Configuration;
 using Extension.Dgsx.Interfaces;
 using lanleLor.Base.Interfaces;
+using lanleLor.Base.Interfaces.Communication;
 using Xunit;
 
 namespace Tests.Dgsx
@@ -25,8 +28,6 @@ namespace Tests.Dgsx
                 Assert.Single(fixture.ExtensionsManager.LoadedExtensions, e => e.DeviceInfo.DeviceType == deviceType);
                 var device = (IDgsxDevice)fixture.Device;
                 Assert.Equal(outputs, device.NumberOfDaliOutputs);
-
-                fixture.ReadInitially();
 
                 Assert.Equal(60, device.Outputs.First().UsedAddresses.UsedDevicesIds.Count);
             }
@@ -99,6 +100,42 @@ namespace Tests.Dgsx
                 Dgs.GatewayFixture.WaitUntil(() => timers != null && statuses > 0);
                 Assert.Equal(5, timers.ItemIndex);
                 Assert.Equal(6, timers.OperatingHours);
+            }
+        }
+
+        /// <summary>
+        /// The details tab reads the colour configuration and status of the item picked (group 2, ballast 5), which
+        /// land on that item; the colour control then writes a colour of the item's colour type to it
+        /// (ColorControlViewModel.SetColorLogic, a WPF type: white 0 for a white and RGB item).
+        /// </summary>
+        [Fact]
+        public void DetailsTab_ColourOfGroup2AndBallast5_IsReadFromAndWrittenToThem()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09A))
+            {
+                var device = (IDgsxDevice)fixture.Device;
+                var done = new ConcurrentQueue<string>();
+                fixture.Controller.OperationExecuted += (sender, e) =>
+                {
+                    if (e.ExecutionResult == ExecutionResult.Success)
+                        done.Enqueue(e.Operation.Name);
+                };
+                var output = device.Outputs.First();
+                foreach (var (index, groupOrDevice) in new[] { ((byte)1, GroupOrDevice.Group), ((byte)5, GroupOrDevice.Device) })
+                {
+                    var configuration = groupOrDevice == GroupOrDevice.Group ? output.DaliGroups.ElementAt(index).GroupConfiguration : (ConfigurationBase)output.SlavesConfigurations.ElementAt(index);
+                    if (groupOrDevice == GroupOrDevice.Group)
+                        device.ScheduleCyclicRefreshDetailedGroupData(0, index);
+                    else
+                        device.ScheduleCyclicRefreshDetailedDeviceData(0, index);
+                    Dgs.GatewayFixture.WaitUntil(() => configuration.ColorConfig?.Colors.Length > 0);
+                    Assert.Equal(ColorType.WhiteAndRgb, configuration.ColorConfig.ColorType);
+
+                    device.SetColorValue(0, index, groupOrDevice, configuration.ColorConfig.ColorType, new byte[] { 10, 20, 30, 0 });
+                    Dgs.GatewayFixture.WaitUntil(() => done.Contains($"Write.{Command.SetColorStatus.CreatePropertyName(0, index, groupOrDevice)}"));
+                }
+
+                Assert.Null(output.SlavesConfigurations.ElementAt(1).ColorConfig);
             }
         }
     }
