@@ -47,8 +47,7 @@ namespace Tests.GUI
 			Assert.Equal("42 %", output.ValueViewModel.Text);
 			Assert.False(output.ValueViewModel.Write.CanExecute(null));
 
-			output.ValueViewModel.Text = "150 %";
-			output.ValueViewModel.Confirm.Execute(null);
+			output.ValueViewModel.Confirm.Execute("150 %");
 			Assert.Equal(100, output.Value);
 			Assert.True(output.ValueViewModel.IsValueModified);
 

@@ -2,8 +2,8 @@
  * Model of a spin box. Value is the confirmed value, InternalValue the one the up/down steps move,
  * and Text what the box shows (Format of the value). The Increment and Decrement commands step
  * InternalValue and, when it differs from Value, take it over through OnValueChanged, which keeps
- * the value within Minimum..Maximum and shows it. The Confirm command reads typed text
- * (ConfirmValue).
+ * the value within Minimum..Maximum and shows it. The Confirm command takes the typed text (the
+ * box hands it over with Enter, its binding only on losing focus) and reads it (ConfirmValue).
  */
 using System.Collections.Generic;
 using System.Windows.Input;
@@ -34,7 +34,7 @@ namespace lanleLor.GUI.ViewModels
             Step = step;
             Increment = new DelegateBasedCommand(() => Spin(IncrementValue));
             Decrement = new DelegateBasedCommand(() => Spin(DecrementValue));
-            Confirm = new DelegateBasedCommand(ConfirmValue);
+            Confirm = new DelegateBasedCommand<string>(ConfirmText);
         }
 
         #endregion
@@ -136,6 +136,13 @@ namespace lanleLor.GUI.ViewModels
             if (comparer.Compare(value, Maximum) > 0)
                 return Maximum;
             return value;
+        }
+
+        private void ConfirmText(string text)
+        {
+            if (text != null)
+                Text = text;
+            ConfirmValue();
         }
 
         private void Spin(System.Action step)
