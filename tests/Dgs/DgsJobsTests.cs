@@ -90,23 +90,37 @@ namespace Tests.Dgs
             }
         }
 
+        /// <summary>
+        /// The overview sets a group's level, and reads the levels and statuses of the groups (0-7 and 8-15) as it
+        /// takes them: of its output, each from its segment's offset.
+        /// </summary>
         [Fact]
         public void OverviewTab_SwitchesAGroup_AndReadsTheLevelsAndStatusesOfTheGroupsCyclically()
         {
             using (var fixture = new GatewayFixture(0xA057))
             {
                 var device = (IDaliDevice)fixture.Device;
-                var levels = 0;
-                var statuses = 0;
-                device.LevelsRead += (sender, e) => levels++;
-                device.GroupStatusRead += (sender, e) => statuses++;
+                var levels = new ConcurrentDictionary<int, byte>();
+                var statuses = new ConcurrentDictionary<int, AdditionalFunctionStatus>();
+                device.LevelsRead += (sender, e) =>
+                {
+                    if (e != null && e.Channel == 0)
+                        for (var i = 0; i < e.Levels.Length; i++) levels[e.Offset + i] = e.Levels[i];
+                };
+                device.GroupStatusRead += (sender, e) =>
+                {
+                    if (e?.Statuses != null && e.Channel == 0)
+                        for (var i = 0; i < e.Statuses.Count(); i++) statuses[e.Offset + i] = e.Statuses.ElementAt(i).AdditionalFunctionStatus;
+                };
 
                 device.SetGroupLevel(0, 3, 255);
                 GatewayFixture.WaitUntil(() => fixture.Read("Obj5.Prop202") is byte[] parameters
                     && parameters.SequenceEqual(new byte[] { (byte)Command.SetGroupLevel, 0, 3, 255, 0 }));
 
                 device.ScheduleCyclicRefreshOfOverviewData(0);
-                GatewayFixture.WaitUntil(() => levels >= 4 && statuses >= 4);
+                var groups = Enumerable.Range(0, 16).ToArray();
+                GatewayFixture.WaitUntil(() => groups.All(g => levels.ContainsKey(g) && statuses.ContainsKey(g)));
+                Assert.Equal(groups, levels.Keys.Concat(statuses.Keys).Distinct().OrderBy(g => g));
             }
         }
 

@@ -46,8 +46,9 @@ namespace Extension.Dgs.Extensions
         /// byte is the request with bit 7 set, which also ends the polling of 201: ballasts 0-59 and 64 in use,
         /// no failures. A new addressing ends at once, and so does adding a ballast to a group or removing it;
         /// the group of index n is named "Group n+1" and holds ballasts 4n to 4n+3; the configurations of
-        /// groups 0-7 and 8-15 (a byte each after the header) name no additional function. The memory read
-        /// answers DALI firmware 1.16.
+        /// groups 0-7 and 8-15 (a byte each after the header) name no additional function; their levels and
+        /// statuses, a byte each after a header with the segment's first group in the high nibble and the output in
+        /// the low one, are off and inactive. The memory read answers DALI firmware 1.16.
         /// </summary>
         private void RegisterSimulatedGatewayAnswers()
         {
@@ -81,6 +82,12 @@ namespace Extension.Dgs.Extensions
                     var configurations = new byte[9];
                     configurations[0] = (byte)((byte)Command.StatusOfAllGroupsLower | 0x80);
                     SimulatedDevice.Write(new DeviceInfoProperty { Name = Command.StatusOfAllGroupsLower.CreatePropertyName(channel, (byte)segment, GroupOrDevice.Group), ChannelsAware = "NoChannels" }, 0, configurations);
+                    foreach (var request in new[] { Command.LevelsOfAllGroups, Command.GroupsStatus })
+                    {
+                        var answer = new byte[9];
+                        answer[0] = (byte)((byte)segment << 4 | channel);
+                        SimulatedDevice.Write(new DeviceInfoProperty { Name = request.CreatePropertyName(channel, (byte)segment, GroupOrDevice.Group), ChannelsAware = "NoChannels" }, 0, answer);
+                    }
                 }
                 for (byte group = 0; group < 16; group++)
                 {
