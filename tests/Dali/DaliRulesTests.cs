@@ -1,6 +1,6 @@
 /*
  * The DALI rules the gateway tabs rest on: decoding the gateway's answers (ballast bit maps, names,
- * levels) and refusing an empty one, the switch mask and dimming mode codes it is sent, the binary
+ * levels) and refusing a short one, the switch mask and dimming mode codes it is sent, the binary
  * search for a ballast and the level to percent conversion.
  */
 using System.Linq;
@@ -9,7 +9,6 @@ using Extension.DALI.Devices;
 using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Model;
 using Extension.DALI.Utils;
-using Extension.Dlrx.Interfaces;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Utils;
@@ -45,17 +44,21 @@ namespace Tests.Dali
         }
 
         /// <summary>
-        /// An answer the gateway does not give (an empty read) is refused as its operation's error, not reported
-        /// to the user as a failure of the program.
+        /// An answer the gateway gives short (its header and channel only) is refused as its operation's error,
+        /// not reported to the user as a failure of the program, and its data reach no model: the DGS/x ballasts
+        /// in use stay as read when connecting.
         /// </summary>
         [Fact]
-        public void AnEmptyAnswer_IsRefused_WithoutAnApplicationError()
+        public void AShortAnswer_IsRefused_WithoutAnApplicationError_AndLeavesTheModelAsItWas()
         {
-            using (var fixture = new Dgs.GatewayFixture(0xA071))
+            using (var fixture = new Dgs.GatewayFixture(0xA09A))
             {
-                var dali = (DaliDevice)((IDlrxDevice)fixture.Device).DaliDevice;
+                var dali = (DaliDevice)fixture.Device;
+                var read = dali.CreateReadUsedAddresses(0);
+                fixture.Extension.SimulatedDevice.Write(new DeviceInfoProperty { Name = read.Name }, 0, new byte[] { 0x02, 0 });
 
-                Assert.Equal(ExecutionResult.Error, fixture.Controller.ScheduleAndWaitUntilExecuted(dali.CreateReadSlaveConfigProperty(3, 0), Priority.High));
+                Assert.Equal(ExecutionResult.Error, fixture.Controller.ScheduleAndWaitUntilExecuted(read, Priority.High));
+                Assert.Equal(60, dali.Outputs.First().UsedAddresses.UsedDevicesIds.Count);
                 Assert.Empty(fixture.ErrorManager.ApplicationErrors);
             }
         }

@@ -112,11 +112,11 @@ namespace Extension.DALI.Communication
             var name = groupOrSlave == GroupOrDevice.Group ? Command.GetGroupName.CreatePropertyName(channel, (byte)index, GroupOrDevice.Group) : Command.GetGroupName.CreatePropertyName(channel, (byte)index, GroupOrDevice.Device);
 
             var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.GetGroupName, itemByte }, PropertyDataType.PropTypeUnsignedByte)
-                                                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 1)
-                                                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 11)
-                                                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 21)
-                                                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 31)
-                                                    .ReadProperty(CommunicationProperty, CommunicationObject, 3, PropertyDataType.PropTypeUnsignedByte, 41)
+                                                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength)
+                                                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes: 11)
+                                                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes: 21)
+                                                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes: 31)
+                                                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: 3, numofbytes: 41)
                                                     .BuildOperation(name, GetDataVerificator(Command.GetGroupName), resultHandler);
             return operation;
         }
@@ -124,7 +124,7 @@ namespace Extension.DALI.Communication
         public IOperation CreateReadConvertersEnabledInEts(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.GetConvertersInETSSubnetwork }, PropertyDataType.PropTypeUnsignedByte)
-                               .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                               .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                                .BuildOperation(Command.GetConvertersInETSSubnetwork.CreatePropertyName(channel), GetDataVerificator(Command.GetConvertersInETSSubnetwork));
 
             result.UserFriendlyName = string.Format(Localization.LocalizableStrings.Messages["ReadingEnabledConverters"].ToString(), channel);
@@ -135,7 +135,7 @@ namespace Extension.DALI.Communication
         public IOperation CreateRequestSlaveCompare(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { (byte)Command.SlavesCompare, channel }, PropertyDataType.PropTypeUnsignedByte)
-                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                     .BuildOperation(Command.SlavesCompare.CreatePropertyName(channel), GetDataVerificator(Command.GetSlaveCompareResponse));
 
             result.UserFriendlyName = string.Format(Localization.LocalizableStrings.Messages["ReadSlaveCompare"].ToString(), channel);
@@ -145,7 +145,7 @@ namespace Extension.DALI.Communication
         public IOperation CreateRequestLampFailures(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { 0x03, channel }, PropertyDataType.PropTypeUnsignedByte)
-                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                     .BuildOperation(Command.ReaLampFailureResponse.CreatePropertyName(channel), GetDataVerificator(Command.ReaLampFailureResponse));
 
             result.UserFriendlyName = string.Format(Localization.LocalizableStrings.Messages["ReadLampFailures"].ToString(), channel);
@@ -155,7 +155,7 @@ namespace Extension.DALI.Communication
         public IOperation CreateReadUsedAddresses(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { 0x02, channel }, PropertyDataType.PropTypeUnsignedByte)
-                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                     .BuildOperation(Command.ReadUsedAddressesResponse.CreatePropertyName(channel), GetDataVerificator(Command.ReadUsedAddressesResponse));
 
             result.UserFriendlyName = string.Format(Localization.LocalizableStrings.Messages["ReadingUsedAddresses"].ToString(), channel);
@@ -165,35 +165,35 @@ namespace Extension.DALI.Communication
         public IOperation CreateRequestSlaveFailures(byte channel, Action<IEnumerable<byte>> resultHanlder = null)
         {
             return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { 0x04, channel }, PropertyDataType.PropTypeUnsignedByte)
-                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHanlder, 1)
+                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHanlder, numofbytes: 1)
                     .BuildOperation(Command.ReadSlaveFailureResponse.CreatePropertyName(channel), GetDataVerificator(Command.ReadSlaveFailureResponse));
         }
 
         public IOperation CreateReadSlaveOnOffProperty(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { 0x06, channel }, PropertyDataType.PropTypeUnsignedByte)
-                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                     .BuildOperation(Command.ReadSlaveOnOffResponse.CreatePropertyName(channel), GetDataVerificator(Command.ReadSlaveOnOffResponse));
         }
 
         public IOperation CreateRequestChannelStatus(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.ReadChannelStatus }, PropertyDataType.PropTypeUnsignedByte)
-                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                     .BuildOperation(Command.ReadChannelStatus.CreatePropertyName(channel), GetDataVerificator(Command.ReadChannelStatus));
         }
 
         public IOperation CreateRequestEmergencyCapable(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.ReadEmergencyModeCapable }, PropertyDataType.PropTypeUnsignedByte)
-                   .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                   .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                    .BuildOperation(Command.ReadEmergencyModeCapable.CreatePropertyName(channel), GetDataVerificator(Command.ReadEmergencyModeCapable));
         }
 
         public IOperation CreateRequestSlaveConflictsProperty(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.ReadSlaveConflicts }, PropertyDataType.PropTypeUnsignedByte)
-                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                     .BuildOperation(Command.ReadSlaveConflicts.CreatePropertyName(channel), GetDataVerificator(Command.ReadSlaveConflicts));
         }
 
@@ -213,7 +213,7 @@ namespace Extension.DALI.Communication
         private IOperation CreateOperation(byte itemNumber, byte channel, Command infoCommand, string name, Action<IEnumerable<byte>> resultHandler = null)
         {
             IOperation op = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)infoCommand, itemNumber }, PropertyDataType.PropTypeUnsignedByte)
-                                                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                                                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                                                     .BuildOperation(name, GetDataVerificator(infoCommand));
             return op;
         }
@@ -222,7 +222,7 @@ namespace Extension.DALI.Communication
         {
             byte[] bytecommand = { RequestCommand, channel, (byte)infoCommand, (byte)(itemNumber | (byte)groupOrSlave << 7) };
             IOperation op = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
-                                                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                                                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                                                     .BuildOperation(infoCommand.CreatePropertyName(channel, itemNumber, groupOrSlave), GetDataVerificator(infoCommand));
             return op;
         }
@@ -236,7 +236,7 @@ namespace Extension.DALI.Communication
                 offsetByte |= 0b1000_0000;
 
             var result = op.WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.ReadStatus, offsetByte }, PropertyDataType.PropTypeUnsignedByte)
-                    .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                    .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                     .BuildOperation(Command.ReadStatus.CreatePropertyName(channel, offset, groupOrSlave));
 
             return result;
@@ -355,7 +355,7 @@ namespace Extension.DALI.Communication
                 throw new InvalidOperationException("Group offset can be set only to value 0,7,14.");
 
             var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.ReadSlaveConfig, (byte)(offset | 0b1000_0000) }, PropertyDataType.PropTypeUnsignedByte)
-                                .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                                .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                                 .BuildOperation(Command.ReadSlaveConfig.CreatePropertyName(channel, offset, GroupOrDevice.Group), GetDataVerificator(Command.ReadSlaveConfig));
 
             result.UserFriendlyName = string.Format(Localization.LocalizableStrings.Messages["ReadingGroupsConfiguration"].ToString(), offset, channel);
@@ -366,7 +366,7 @@ namespace Extension.DALI.Communication
         public IOperation CreateReadGroupMembershipOperation(byte channel, byte group, Action<IEnumerable<byte>> resultHandler = null)
         {
             var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.ReadSlaveMembership, (byte)0, group }, PropertyDataType.PropTypeUnsignedByte)
-                               .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                               .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                                .BuildOperation(Command.ReadSlaveMembership.CreatePropertyName(channel, group), GetDataVerificator(Command.ReadSlaveMembership));
 
             result.UserFriendlyName = string.Format(Localization.LocalizableStrings.Messages["ReadingGroupMembership"].ToString(), group, channel);
@@ -395,7 +395,7 @@ namespace Extension.DALI.Communication
         public IOperation CreateReadEmergencyConvertersFailures(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
             var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { RequestCommand, (byte)Command.ReadEmergencyConvertersFailures, channel }, PropertyDataType.PropTypeUnsignedByte)
-                .ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, resultHandler, 1)
+                .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes:1, handler: resultHandler)
                 .BuildOperation(Command.ReadEmergencyConvertersFailures.CreatePropertyName(channel));
 
             return result;

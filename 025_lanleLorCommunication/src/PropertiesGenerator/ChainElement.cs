@@ -1,8 +1,10 @@
 /*
  * One chain of device exchanges. Each step is kept as an action on the device access, run in
- * order when the built operation executes; the bytes a read step gets go to its handler and become
- * the chain's last data. A step that fails (an exception from the device access, or a polling
- * condition never met) ends the operation with an Error result; a timeout ends it with Timeout.
+ * order when the built operation executes; the bytes a read step gets become the chain's last data
+ * and go to its handler once the whole chain has run and the operation's verificator accepts the
+ * last data. A step that fails (an exception from the device access, an answer shorter than the
+ * read's minimum length, or a polling condition never met) ends the operation with an Error
+ * result; a timeout ends it with Timeout.
  * Build describes the chain's last property step as a DeviceInfoProperty instead.
  */
 using lanleLor.Base;
@@ -21,6 +23,10 @@ namespace lanleLor.Communication.PropertiesGenerator
     {
         private readonly List<Func<IDeviceAccess, byte[], byte[]>> _steps = new List<Func<IDeviceAccess, byte[], byte[]>>();
         private readonly List<DeviceInfoProperty> _readProperties = new List<DeviceInfoProperty>();
+        /// <summary>
+        /// The read steps' handlers by the index of their step.
+        /// </summary>
+        private readonly Dictionary<int, Action<byte[]>> _handlers = new Dictionary<int, Action<byte[]>>();
         /// <summary>
         /// The chain's property exchanges in order, reads and writes.
         /// </summary>
@@ -71,14 +77,27 @@ namespace lanleLor.Communication.PropertiesGenerator
 
         public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<byte[]> resultHandler, byte startIndex = 1)
         {
+            return ReadProperty(propertyNumber, objectId, numberOfElements, type, resultHandler, startIndex, 0);
+        }
+
+        public IChainable ReadProperty(byte propertyNumber, byte objectId, Action<byte[]> handler = null, byte minlength = 1, byte numofbytes = 1)
+        {
+            return ReadProperty(propertyNumber, objectId, minlength, PropertyDataType.UnsignedChar, handler, numofbytes, minlength);
+        }
+
+        private IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<byte[]> resultHandler, byte startIndex, int minlength)
+        {
             var property = Property(propertyNumber, objectId, numberOfElements, type, startIndex);
             _lastProperty = property;
             _readProperties.Add(property);
             _exchanges.Add(property);
+            if (resultHandler != null)
+                _handlers[_steps.Count] = resultHandler;
             _steps.Add((deviceAccess, last) =>
             {
                 var data = ReadBytes(deviceAccess, property);
-                resultHandler?.Invoke(data);
+                if (data.Length < minlength)
+                    throw new InvalidOperationException($"{property.Name}: {data.Length} bytes read, at least {minlength} expected");
                 return data;
             });
             return this;
@@ -165,7 +184,7 @@ namespace lanleLor.Communication.PropertiesGenerator
             foreach (var property in _readProperties)
                 property.Name = name;
             MarkDataWrites();
-            return new ChainOperation(name, _steps.ToList(), treatDataAsValid, dataHandler);
+            return new ChainOperation(name, _steps.ToList(), new Dictionary<int, Action<byte[]>>(_handlers), treatDataAsValid, dataHandler);
         }
 
         /// <summary>
@@ -186,14 +205,16 @@ namespace lanleLor.Communication.PropertiesGenerator
         {
             private readonly string _name;
             private readonly List<Func<IDeviceAccess, byte[], byte[]>> _steps;
+            private readonly Dictionary<int, Action<byte[]>> _handlers;
             private readonly Func<byte[], bool> _treatDataAsValid;
             private readonly Action<byte[]> _dataHandler;
 
-            public ChainOperation(string name, List<Func<IDeviceAccess, byte[], byte[]>> steps, Func<byte[], bool> treatDataAsValid, Action<byte[]> dataHandler)
+            public ChainOperation(string name, List<Func<IDeviceAccess, byte[], byte[]>> steps, Dictionary<int, Action<byte[]>> handlers, Func<byte[], bool> treatDataAsValid, Action<byte[]> dataHandler)
                 : base(null, new DeviceInfoProperty { Name = name, ChannelsAware = "NoChannels" })
             {
                 _name = name;
                 _steps = steps;
+                _handlers = handlers;
                 _treatDataAsValid = treatDataAsValid;
                 _dataHandler = dataHandler;
             }
@@ -203,10 +224,15 @@ namespace lanleLor.Communication.PropertiesGenerator
             public override IEnumerable<IOperationResult> Execute(IDeviceAccess deviceAccess, int channel, double timerRate)
             {
                 byte[] data = null;
+                var answers = new List<byte[]>();
                 try
                 {
                     foreach (var step in _steps)
-                        data = step(deviceAccess, data);
+                        answers.Add(data = step(deviceAccess, data));
+                    if (_treatDataAsValid != null && !_treatDataAsValid(data))
+                        return new[] { new OperationResult(DeviceInfoProperty, data, ExecutionResult.Error) };
+                    foreach (var handler in _handlers)
+                        handler.Value(answers[handler.Key]);
                 }
                 catch (TimeoutException)
                 {
@@ -217,8 +243,6 @@ namespace lanleLor.Communication.PropertiesGenerator
                     return new[] { new OperationResult(DeviceInfoProperty, null, ExecutionResult.Error) { CustomMessageInCaseOfError = e.Message } };
                 }
 
-                if (_treatDataAsValid != null && !_treatDataAsValid(data))
-                    return new[] { new OperationResult(DeviceInfoProperty, data, ExecutionResult.Error) };
                 _dataHandler?.Invoke(data);
                 return new[] { new OperationResult(DeviceInfoProperty, data, ExecutionResult.Success) };
             }

@@ -19,6 +19,12 @@ namespace lanleLor.Communication.PropertiesGenerator
 
         IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, Action<byte[]> resultHandler, byte startIndex = 1);
 
+        /// <summary>
+        /// Reads minlength elements from the element numofbytes on; an answer shorter than minlength
+        /// ends the operation with an Error result.
+        /// </summary>
+        IChainable ReadProperty(byte propertyNumber, byte objectId, Action<byte[]> handler = null, byte minlength = 1, byte numofbytes = 1);
+
         IChainable ReadMemory(uint startAddress, int count, Action<IEnumerable<byte>> resultHandler);
 
         IChainable InvokeFunctionProperty(byte propertyNumber, byte objectId, IEnumerable<byte> data, Action<byte[]> resultHandler = null, int sleepTimeAfterExecution = 0);

@@ -27,6 +27,11 @@ namespace lanleLor.Communication.PropertiesGenerator
             return new ChainElement().ReadProperty(propertyNumber, objectId, numberOfElements, type, resultHandler, startIndex);
         }
 
+        public IChainable ReadProperty(byte propertyNumber, byte objectId, Action<byte[]> handler = null, byte minlength = 1, byte numofbytes = 1)
+        {
+            return new ChainElement().ReadProperty(propertyNumber, objectId, handler, minlength, numofbytes);
+        }
+
         public IChainable ReadMemory(uint startAddress, int count, Action<IEnumerable<byte>> resultHandler)
         {
             return new ChainElement().ReadMemory(startAddress, count, resultHandler);

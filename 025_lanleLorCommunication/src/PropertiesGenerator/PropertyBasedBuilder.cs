@@ -1,7 +1,7 @@
 /*
  * Adapts the chain-building interface to one lazily created ChainElement. Property writes,
  * handler-less property reads and Build are forwarded to it. Every member that would need an
- * IOperation, a result handler, memory access, function invocation or polling throws
+ * IOperation, a result handler, a minimum answer length, memory access, function invocation or polling throws
  * NotSupportedException. All calls on one builder instance reach the same ChainElement, so Build
  * works on whatever reads and writes were requested on that instance before it.
  */
@@ -39,6 +39,11 @@ namespace lanleLor.Communication.PropertiesGenerator
         {
             // Every handler-based or operation-based member throws, so callers can only use the
             // forwarding members and Build.
+            throw new NotSupportedException("This builder does not provide IOperation");
+        }
+
+        public IChainable ReadProperty(byte propertyNumber, byte objectId, Action<byte[]> handler, byte minlength, byte numofbytes)
+        {
             throw new NotSupportedException("This builder does not provide IOperation");
         }
 
