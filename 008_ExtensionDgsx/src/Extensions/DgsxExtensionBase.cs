@@ -1,13 +1,15 @@
 /*
  * Base of the DGS/x 64.1.1 gateway extensions (newer generation, as the DG/S ones): device type,
- * simulated gateway generated in code, the module of the scope and the extension view model. The
- * application name comes from the key 0x<device type>_ApplicationName<branding> with the version in place
- * of its placeholder.
+ * simulated gateway generated in code (with the names of its groups and ballasts), the module of the scope
+ * and the extension view model. The application name comes from the key 0x<device type>_ApplicationName<branding>
+ * with the version in place of its placeholder.
  */
 using System;
 using Autofac;
+using Extension.DALI.Communication;
 using Extension.DALI.Extension;
 using Extension.DALI.Localization;
+using Extension.DALI.Model;
 using Extension.DALI.Utils;
 using Extension.DALI.ViewModels;
 using Extension.Dgsx.Interfaces;
@@ -56,6 +58,28 @@ namespace Extension.Dgsx.Extensions
             SimulatedDevice = new SimulatedDevice(Branding, _numberOfOutputs, DeviceInfo.DeviceType, this);
             SimulatedDeviceGenerator.GenerateSimulatedProperties(_numberOfOutputs, SimulatedDevice);
             RegisterSimulatedApplicationProperty(DeviceInfo.DeviceType, 0x20);
+
+            // The names of the ballasts ("Lamp n") and groups ("Room n"), in the 10 bytes the name read takes:
+            // [request, output, item (a group with bit 7 set), name of at most 7 characters].
+            for (byte output = 0; output < _numberOfOutputs; output++)
+            {
+                for (byte item = 0; item < 64; item++)
+                {
+                    RegisterSimulatedName(output, item, GroupOrDevice.Device, $"Lamp {item + 1}");
+                    if (item < 16)
+                        RegisterSimulatedName(output, item, GroupOrDevice.Group, $"Room {item + 1}");
+                }
+            }
+        }
+
+        private void RegisterSimulatedName(byte output, byte item, GroupOrDevice groupOrDevice, string name)
+        {
+            var answer = new byte[10];
+            answer[0] = (byte)Command.ReadNameOfGroup;
+            answer[1] = output;
+            answer[2] = DaliRequestCreator.ToItemByte(item, groupOrDevice);
+            System.Text.Encoding.ASCII.GetBytes(name).CopyTo(answer, 3);
+            SimulatedDevice.RegisterSimulatedProperty(Command.ReadNameOfGroup.CreatePropertyName(output, item, groupOrDevice), answer);
         }
 
         public override string GetProductRange(BrandingMode brandingMode)

@@ -2,13 +2,16 @@
  * The DGS/x gateways connected from the simulation list (GatewayFixture): one extension per device type
  * and its after-connect reads, the detail, staircase, slave, operating hours, burn-in, colour and emergency
  * commands as the execute frames they write to the gateway's function property (object 7, property 201),
- * the reads of an overview row's refresh and of the details tab, and the colour of the item picked there.
+ * the reads of an overview row's refresh and of the details tab, the colour of the item picked there, and the
+ * names of the groups and ballasts the report reads.
  */
 using System.Collections.Concurrent;
 using System.Linq;
 using Extension.DALI.Communication;
+using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using Extension.DALI.Model.Configuration;
+using Extension.Dali.Reports.Generators;
 using Extension.Dgsx.Interfaces;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
@@ -100,6 +103,23 @@ namespace Tests.Dgsx
                 Dgs.GatewayFixture.WaitUntil(() => timers != null && statuses > 0);
                 Assert.Equal(5, timers.ItemIndex);
                 Assert.Equal(6, timers.OperatingHours);
+            }
+        }
+
+        /// <summary>
+        /// The report reads the names of the groups and ballasts enabled in ETS (here groups 8-16 and ballasts 33-40)
+        /// from the gateway into their configurations, where the tabs and the report take them from (GetName).
+        /// </summary>
+        [Fact]
+        public void Report_ReadsTheNamesOfTheGroupsAndBallastsFromTheGateway()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09A))
+            {
+                var device = (IDgsxDevice)fixture.Device;
+                new TxtReportGenerator("DgsxReportTest").MakeSureAllDataIsAvailable((IReportableDaliDevice)device);
+
+                Assert.Equal("Room 8", device.GetName(0, 7, GroupOrDevice.Group));
+                Assert.Equal("Lamp 33", device.GetName(0, 32, GroupOrDevice.Device));
             }
         }
 
