@@ -148,6 +148,7 @@ namespace Extension.DALI.Devices
                 return;
             }
 
+            itemConfiguration.IsEnabled = _slavesConfigurations[itemConfiguration.Index].IsEnabled;
             _slavesConfigurations[itemConfiguration.Index] = itemConfiguration;
         }
 
@@ -158,6 +159,7 @@ namespace Extension.DALI.Devices
                 return;
             }
 
+            itemConfiguration.IsEnabled = this.DaliGroups.ElementAt(itemConfiguration.Index).GroupConfiguration.IsEnabled;
             this.DaliGroups.ElementAt(itemConfiguration.Index).GroupConfiguration = itemConfiguration;
         }
 

@@ -107,8 +107,9 @@ namespace Tests.Dgsx
         }
 
         /// <summary>
-        /// The report reads the names of the groups and ballasts enabled in ETS (here groups 8-16 and ballasts 33-40)
-        /// from the gateway into their configurations, where the tabs and the report take them from (GetName).
+        /// The report reads the names of the groups and ballasts enabled in ETS (here all groups and ballasts 33-40)
+        /// from the gateway into their configurations, where the tabs and the report take them from (GetName); reading
+        /// the configurations again leaves them enabled.
         /// </summary>
         [Fact]
         public void Report_ReadsTheNamesOfTheGroupsAndBallastsFromTheGateway()
@@ -118,7 +119,7 @@ namespace Tests.Dgsx
                 var device = (IDgsxDevice)fixture.Device;
                 new TxtReportGenerator("DgsxReportTest").MakeSureAllDataIsAvailable((IReportableDaliDevice)device);
 
-                Assert.Equal("Room 8", device.GetName(0, 7, GroupOrDevice.Group));
+                Assert.Equal("Room 1", device.GetName(0, 0, GroupOrDevice.Group));
                 Assert.Equal("Lamp 33", device.GetName(0, 32, GroupOrDevice.Device));
             }
         }

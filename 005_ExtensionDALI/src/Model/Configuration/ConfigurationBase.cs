@@ -25,7 +25,8 @@ namespace Extension.DALI.Model.Configuration
         public bool NameReadIsScheduled { get; set; }
 
         /// <summary>
-        /// Set when the gateway lists the item among those enabled in ETS.
+        /// Set when the gateway lists the item among those enabled in ETS; an output keeps it when it takes
+        /// a configuration read again.
         /// </summary>
         public bool IsEnabled { get; set; }
 
