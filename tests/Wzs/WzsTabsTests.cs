@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Autofac;
@@ -10,6 +11,7 @@ using lanleLor.Wzs.FirmwareUpdate;
 using lanleLor.Wzs.Model;
 using lanleLor.Wzs.ViewModels;
 using Microsoft.Practices.Prism.Events;
+using Tests.Core;
 using Xunit;
 
 namespace Tests.Wzs
@@ -17,7 +19,8 @@ namespace Tests.Wzs
     /// <summary>
     /// The weather station's tabs read the model the extension view model is built on, resolved
     /// from the extension's scope after connecting, with the properties filter the view model
-    /// gets set as entering the tab sets it; the tabs themselves hold WPF types.
+    /// gets set as entering the tab sets it; the tabs themselves hold WPF types, so the channel
+    /// tabs are chosen through the extension view model where WPF is.
     /// </summary>
     public class WzsTabsTests
     {
@@ -84,34 +87,39 @@ namespace Tests.Wzs
         }
 
         /// <summary>
-        /// Entering a channel tab lets the reads of its channels through the filter (the extension
-        /// view model passes the tab's GetAssociatedAnalogInputChannels, its own channel); what the
-        /// tab shows of its input's data (ChannelViewModelBase.ApplyChannelData): the value decoded
-        /// by the input's data type, then scaled.
+        /// Choosing each channel tab in turn as the tab strip does (it binds the extension view
+        /// model's Channel; the view model as Load resolves it): its help page is shown, only its
+        /// channel's reads pass the properties filter, and it shows its input's value
+        /// (ApplyChannelData: decoded by the input's data type, then scaled). The tabs hold
+        /// Visibility, so this needs WPF.
         /// </summary>
-        [Theory]
-        [InlineData(WzsExtensionViewModel.TemperatureChannel, 21.5)]
-        [InlineData(WzsExtensionViewModel.WindSpeedChannel, 4.5)]
-        [InlineData(WzsExtensionViewModel.RainChannel, 1.0)]
-        [InlineData(WzsExtensionViewModel.Pt1000Channel, 18.25)]
-        public void ChannelTab_ShowsItsInputsCyclicValue(byte channel, double value)
+        [WindowsPresentationFact]
+        public void ChoosingAChannelTab_ShowsItsHelpAndItsInputsCyclicValue()
         {
+            var shown = new Dictionary<byte, Tuple<string, double>>
+            {
+                { WzsExtensionViewModel.TemperatureChannel, Tuple.Create("WzsHelpTemperature", 21.5) },
+                { WzsExtensionViewModel.WindSpeedChannel, Tuple.Create("WzsHelpWindSpeed", 4.5) },
+                { WzsExtensionViewModel.RainChannel, Tuple.Create("WzsHelpRain", 1.0) },
+                { WzsExtensionViewModel.Pt1000Channel, Tuple.Create("WzsHelpPT1000", 18.25) }
+            };
             using (var wzs = new SimulatedWzs())
             {
                 wzs.Connect();
-                var model = wzs.Scope.Resolve<IWzsModel>();
-                ChannelData channelData = null;
-                var reads = 0;
-                model.ChannelDataUpdatedEvent += (sender, e) => { if (e.Data.Channel == channel) { channelData = e.Data; reads++; } };
-                wzs.Scope.Resolve<IWzsPropertiesFilter>().ActivateReadChannelRelatedProperties(new[] { channel });
+                var view = wzs.Scope.Resolve<WzsExtensionViewModel>();
+                var reads = new List<byte>();
+                wzs.Scope.Resolve<IWzsModel>().ChannelDataUpdatedEvent += (sender, e) => { lock (reads) reads.Add(e.Data.Channel); };
 
-                // At most one read comes from the cycle that began before the filter was set.
-                WaitUntil(() => reads >= 2);
+                foreach (var tab in view.ChannelsViewModels)
+                {
+                    lock (reads) reads.Clear();
+                    view.Channel = view.ExtensionTabsViewModels.IndexOf(tab);
 
-                var configuration = model.ChannelsConfigurations.ElementAt(channel);
-                Assert.Equal(AnalogNoYes.Yes, configuration.ChannelInUse);
-                var rawValue = model.ConversionService.ConvertBytesToValue(channelData.ObjectValue, configuration.ObjectDataType);
-                Assert.Equal(value, Convert.ToDouble(model.ScallingService.ScaleChannelValue(channel, rawValue, configuration)));
+                    Assert.EndsWith(shown[tab.ChannelNumber].Item1 + "_en-US.html", wzs.Help.Shown.LocalPath);
+                    // Narrowed: after the connection's one-time reads and the cycle in progress, only its channel is read.
+                    WaitUntil(() => { lock (reads) return reads.Count >= 3 && reads.Skip(reads.Count - 3).All(channel => channel == tab.ChannelNumber); });
+                    Assert.Equal(shown[tab.ChannelNumber].Item2, Convert.ToDouble(tab.RealValue));
+                }
             }
         }
 

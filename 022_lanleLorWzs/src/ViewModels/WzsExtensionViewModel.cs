@@ -45,6 +45,7 @@ namespace lanleLor.Wzs.ViewModels
             _model = model;
             _propertiesFilter = propertiesFilter;
             var servicesPack = new ServicesPack(conversionService, scallingService, thresholdValueSetter, valueSetter);
+            var analogStrings = AnalogDevice.Localization.LocalizableStrings.Messages;
 
             General = new WzsGeneralViewModel(model, propertiesFilter, conversionService, helpDisplayer)
             {
@@ -53,8 +54,10 @@ namespace lanleLor.Wzs.ViewModels
             MemoryValues = new MemoryValueTabViewModel(model, propertiesFilter, scallingService, helpDisplayer);
             ChannelsViewModels = new List<ChannelViewModelBase>
             {
-                new TemperatureViewModel(TemperatureChannel, LocalizableStrings.Messages["Temperature"].ToString(), servicesPack, model),
-                new WindSpeedSensorViewModel(WindSpeedChannel, LocalizableStrings.Messages["WindSpeedSensor"].ToString(), servicesPack, model),
+                new TemperatureViewModel(TemperatureChannel, LocalizableStrings.Messages["Temperature"].ToString(), LocalizableStrings.Messages["Value"].ToString(), analogStrings["LowerLimit"].ToString(),
+                    analogStrings["LowerLimitFallsBelow"].ToString(), analogStrings["UpperLimit"].ToString(), analogStrings["UpperLimitExceeds"].ToString(), model, servicesPack, helpDisplayer),
+                new WindSpeedSensorViewModel(WindSpeedChannel, LocalizableStrings.Messages["WindSpeedSensor"].ToString(), LocalizableStrings.Messages["Value"].ToString(), analogStrings["LowerLimit"].ToString(),
+                    analogStrings["LowerLimitFallsBelow"].ToString(), analogStrings["UpperLimit"].ToString(), analogStrings["UpperLimitExceeds"].ToString(), model, servicesPack, helpDisplayer),
                 new RainViewModel(RainChannel, valueSetter, model, helpDisplayer) { Caption = LocalizableStrings.Messages["Rain"].ToString() },
                 new PT1000ViewModel(Pt1000Channel, LocalizableStrings.Messages["Pt1000"].ToString(), servicesPack, model, helpDisplayer)
             };
