@@ -8,7 +8,7 @@ namespace lanleLor.Base
 	{
 		public static bool IsCyclical(this ExecutionMode executionMode)
 		{
-			return executionMode >= ExecutionMode.Cyclic || executionMode == ExecutionMode.Cyclical;
+			return executionMode >= ExecutionMode.Cyclic || executionMode == ExecutionMode.Cyclical || executionMode == ExecutionMode.RandomFromPriorityList;
 		}
 	}
 }

@@ -94,7 +94,7 @@ namespace Tests.Talmevio
         }
 
         [Fact]
-        public void OutputRefresh_ReadsSwitchBrightnessSensorsAndTheOutputsControllerValues()
+        public void OutputRefresh_ReadsSwitchBrightnessSensorsAndTheOutputsControllerValues_AndKeepsReadingThem()
         {
             using (var fixture = new LrsFixture(0xA049))
             {
@@ -127,6 +127,10 @@ namespace Tests.Talmevio
                 Assert.Equal(128, factor.Value);
                 Assert.False(calibration.LightCalibrationIsRunning);
                 Assert.True(calibration.LightCalibrationIsAvailable);
+
+                // Start calibration on the page (its command) enables its Stop (CanStopCalibration) without entering it again
+                device.StartCalibration(1);
+                LrsFixture.WaitUntil(() => calibration.LightCalibrationIsAvailable && calibration.LightCalibrationIsRunning);
             }
         }
     }
