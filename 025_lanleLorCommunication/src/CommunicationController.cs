@@ -6,7 +6,8 @@
  * the operation factory manager, for the access mode of its property, the grid mode and the
  * simulation mode. Every execution raises OperationExecuted, with the operation's results and the
  * channel it ran on, and updates the connection statistics; an operation that throws is reported to
- * the application error manager as an Error result. A scheduled operation that fails is put to the
+ * the application error manager as an Error result, unless the controller was stopped while it
+ * ran. A scheduled operation that fails is put to the
  * communication situation handler, which may have the rest dropped. A published property filter
  * narrows which of the scheduled cyclical reads run: at once (the cycle in progress is dropped), or
  * from the next cycle when it is the filter event that does not reset the communication.
@@ -302,7 +303,8 @@ namespace lanleLor.Communication
 
         /// <summary>
         /// The loop ends after the operation in progress (without waiting for it, so that a
-        /// handler of that operation may use the caller's thread); the scheduled operations stay.
+        /// handler of that operation may use the caller's thread), and its failure is not reported;
+        /// the scheduled operations stay.
         /// </summary>
         public void Stop()
         {
@@ -373,7 +375,8 @@ namespace lanleLor.Communication
                 catch (Exception e)
                 {
                     message = e.Message;
-                    _applicationErrorManager?.ReportError(ApplicationErrorSource.Comms, $"Operation {operation.Name} failed: {e.Message}", e);
+                    if (_thread == Thread.CurrentThread)
+                        _applicationErrorManager?.ReportError(ApplicationErrorSource.Comms, $"Operation {operation.Name} failed: {e.Message}", e);
                 }
             }
 

@@ -23,6 +23,7 @@ namespace Tests.Wzs
             Extension = _program.ExtensionsManager.LoadedExtensions.Single(e => e.DeviceInfo.DeviceType == lanleLor.Wzs.WzsExtension.DeviceType);
         }
 
+        public SimulatedProgram Program => _program;
         public IExtension Extension { get; private set; }
         public ICommunicationController Controller => _program.CommunicationController;
         public ILifetimeScope Scope => ((ExtensionBase)Extension).LifetimeScope;
