@@ -27,7 +27,6 @@ namespace Tests.Wzs
         public IExtension Extension { get; private set; }
         public ICommunicationController Controller => _program.CommunicationController;
         public ILifetimeScope Scope => ((ExtensionBase)Extension).LifetimeScope;
-        public SimulatedProgram.ProgramHost Help => _program.Host;
 
         /// <summary>
         /// Picks the weather station in the simulation list and connects as Simulate does.

@@ -115,7 +115,7 @@ namespace Tests.Wzs
                     lock (reads) reads.Clear();
                     view.Channel = view.ExtensionTabsViewModels.IndexOf(tab);
 
-                    Assert.EndsWith(shown[tab.ChannelNumber].Item1 + "_en-US.html", wzs.Help.Shown.LocalPath);
+                    Assert.EndsWith(shown[tab.ChannelNumber].Item1 + "_en-US.html", wzs.Program.Host.Shown.LocalPath);
                     // Narrowed: after the connection's one-time reads and the cycle in progress, only its channel is read.
                     WaitUntil(() => { lock (reads) return reads.Count >= 3 && reads.Skip(reads.Count - 3).All(channel => channel == tab.ChannelNumber); });
                     Assert.Equal(shown[tab.ChannelNumber].Item2, Convert.ToDouble(tab.RealValue));
