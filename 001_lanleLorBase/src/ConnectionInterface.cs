@@ -36,11 +36,15 @@ namespace lanleLor.Base
 		{
 			unchecked
 			{
-				int hashCode = Port.GetHashCode();
-				hashCode = (hashCode * 397) ^ (Name?.GetHashCode() ?? 0);
-				hashCode = (hashCode * 397) ^ (Address?.GetHashCode() ?? 0);
-				hashCode = (hashCode * 397) ^ Index;
-				hashCode = (hashCode * 397) ^ (int)Type;
+				int hashCode = (int)Type;
+				if (Type == ConnectionType.IPTunneling || Type == ConnectionType.IPRouting)
+				{
+					hashCode = (hashCode * 397) ^ Port.GetHashCode();
+					hashCode = (hashCode * 397) ^ (Name?.GetHashCode() ?? 0);
+					hashCode = (hashCode * 397) ^ (Address?.GetHashCode() ?? 0);
+				}
+				else
+					hashCode = (hashCode * 397) ^ Index;
 				return hashCode;
 			}
 		}
