@@ -93,6 +93,13 @@ namespace lanleLor.Base {
             ByteIndex = deviceInfoProperty.ByteIndex;
             ChannelsAware = deviceInfoProperty.ChannelsAware;
             ChannelOffset = deviceInfoProperty.ChannelOffset;
+            Mask = deviceInfoProperty.Mask;
+            Data = deviceInfoProperty.Data;
+            Group = deviceInfoProperty.Group;
+            Priority = deviceInfoProperty.Priority;
+            PrioritySpecified = deviceInfoProperty.PrioritySpecified;
+            WriteOnly = deviceInfoProperty.WriteOnly;
+            WriteOnlySpecified = deviceInfoProperty.WriteOnlySpecified;
         }
 
         public override string ToString()
