@@ -34,6 +34,7 @@ namespace lanleLor.Base.ViewModels
         /// new timer.
         /// </summary>
         private Timer _processDataRefreshTimer;
+        private int _visitGeneration;
         private string _workingSet64;
         private string _threadsNumber;
         private string _upTime;
@@ -100,6 +101,7 @@ namespace lanleLor.Base.ViewModels
         public override void OnTabEnter()
         {
             base.OnTabEnter();
+            var generation = Interlocked.Increment(ref _visitGeneration);
             // Clears the rows left from an earlier visit before the new downloads add theirs.
             _dispatcherService.Invoke(() => BrandingUpdateStatuses.Clear(), DispatcherPriority.Normal);
             foreach (var branding in Enum.GetValues(typeof(BrandingMode)).Cast<BrandingMode>())
@@ -114,17 +116,18 @@ namespace lanleLor.Base.ViewModels
                         var updateDescription = await _updateDownloader.GetUpdateDescriptionAsync(updateDescriptionUri, null);
                         // The version shown is that of the first core assembly listed. An empty
                         // list raises an exception, which the catch below turns into a "-" row.
-                        _dispatcherService.Invoke(() => BrandingUpdateStatuses.Add(new BrandingWithUpdateStatus(branding)
+                        var version = updateDescription.CoreAssembliesDescriptions.FirstOrDefault().Version.ToString();
+                        _dispatcherService.Invoke(() => { if (generation == Volatile.Read(ref _visitGeneration)) BrandingUpdateStatuses.Add(new BrandingWithUpdateStatus(branding)
                         {
-                            Version = updateDescription.CoreAssembliesDescriptions.FirstOrDefault().Version.ToString()
-                        }), DispatcherPriority.Normal);
+                            Version = version
+                        }); }, DispatcherPriority.Normal);
                     }
                     catch
                     {
-                        _dispatcherService.Invoke(() => BrandingUpdateStatuses.Add(new BrandingWithUpdateStatus(branding)
+                        _dispatcherService.Invoke(() => { if (generation == Volatile.Read(ref _visitGeneration)) BrandingUpdateStatuses.Add(new BrandingWithUpdateStatus(branding)
                         {
                             Version = "-"
-                        }), DispatcherPriority.Normal);
+                        }); }, DispatcherPriority.Normal);
                     }
                 });
             }
@@ -143,6 +146,7 @@ namespace lanleLor.Base.ViewModels
         public override void OnTabLeave()
         {
             base.OnTabLeave();
+            Interlocked.Increment(ref _visitGeneration);
             _dispatcherService.Invoke(() => BrandingUpdateStatuses.Clear(), DispatcherPriority.Normal);
             _processDataRefreshTimer?.Dispose();
         }
@@ -157,11 +161,12 @@ namespace lanleLor.Base.ViewModels
                 // Integer division truncates; 157,286,400 bytes shows as "150 MB".
                 WorkingSet64 = $"{process.WorkingSet64 / 1048576} MB";
                 ThreadsNumber = process.Threads.Count.ToString();
-                // The "hh" format gives only the hours part of the TimeSpan, so a process running
-                // for 1 day and 2 hours shows "02:…".
-                UpTime = DateTime.Now.Subtract(process.StartTime).ToString("hh\\:mm\\:ss");
+                // The format includes the days part of the TimeSpan, so a process running
+                // for 1 day and 2 hours shows "1.02:…".
+                UpTime = DateTime.Now.Subtract(process.StartTime).ToString("d\\.hh\\:mm\\:ss");
                 // Also truncates, so 1,500 bytes shows as "1 KB".
                 LogSize = $"{Logger.Logger.GetLogSize() / 1024} KB";
+                process.Dispose();
             }, DispatcherPriority.Normal);
         }
     }
