@@ -155,7 +155,7 @@ namespace lanleLor.Base.ViewModels
                     _extensionInitializationResult = ExtensionInitializationResult.Cancelled;
 
                 _boostAndDoneButtonViewModel.BoostVisibility = Visibility.Hidden;
-                _showDetailedDataVisibility = Visibility.Hidden;
+                ShowDetailedDataVisibility = Visibility.Hidden;
 
                 Logger.Logger.GetLogger().LogInfo($"{DeviceName} extension is initialized with result: {_extensionInitializationResult}");
                 return _extensionInitializationResult;
