@@ -17,7 +17,7 @@ namespace lanleLor.Base.ViewModels
 			internal set
 			{
 				_result = value;
-				OnPropertyChanged(() => Result);
+				OnPropertyChanged(nameof(Result));
 			}
 		}
 
