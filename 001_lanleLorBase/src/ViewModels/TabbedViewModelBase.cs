@@ -32,7 +32,7 @@ namespace lanleLor.Base.ViewModels
 
                 foreach (var tab in TabItems)
                 {
-                    if (tab != value)
+                    if (tab != _selectedTabItem)
                     {
                         if(tab.TabHeader != null)
                             tab.TabHeader.IsSelected = false;
