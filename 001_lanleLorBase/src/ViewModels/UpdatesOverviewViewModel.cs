@@ -55,11 +55,11 @@ namespace lanleLor.Base.ViewModels
         public bool NeedsUpdate => UpdateState == AssemblyState.VersionMismatch;
 
         /// <summary>
-        /// When an update is needed, the text receives a fixed version string and NewVersion as its
+        /// When an update is needed, the text receives the installed version and NewVersion as its
         /// two format arguments. Otherwise the up-to-date text is used.
         /// </summary>
         public string OverviewText => UpdateState == AssemblyState.VersionMismatch
-            ? string.Format(LocalizableStrings.Instance.GetString(nameof(LocalizableStrings.lanleLorNeedsUpdate)), "1.9.50.0", NewVersion)
+            ? string.Format(LocalizableStrings.Instance.GetString(nameof(LocalizableStrings.lanleLorNeedsUpdate)), lanleLor.Version.Version.VersionNumbers, NewVersion)
             : LocalizableStrings.Instance.GetString(nameof(LocalizableStrings.lanleLorIsUpToDate));
 
         public bool IsVisible
