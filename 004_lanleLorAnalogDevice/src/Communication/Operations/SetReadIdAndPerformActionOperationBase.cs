@@ -52,7 +52,7 @@ namespace lanleLor.AnalogDevice.Communication.Operations
             _readCommand = new ReadPropertyCommand(deviceAccess, DeviceInfoProperty, Mode.Direct);
             _timeDrivenCommandQueue.Enqueue(_readCommand);
             _readCommand.WaitForExecution();
-            if (!CheckCommandId(configurationData, ArrayUtils.ConvertToByteArray(_readCommand.Value)))
+            if (!CheckCommandId(configurationData, _readCommand.Value == null ? null : ArrayUtils.ConvertToByteArray(_readCommand.Value)))
             {
                 // Both payload and reply are logged as comma-separated hex, so the failing command
                 // id can be compared by eye.
@@ -86,6 +86,9 @@ namespace lanleLor.AnalogDevice.Communication.Operations
 
             if (byteArray.Length < 2)
                 return true;
+
+            if (result == null || result.Length == 0)
+                return false;
 
             var commandId = byteArray[0];
             return (result[0] - commandId) == SuccessCode;
