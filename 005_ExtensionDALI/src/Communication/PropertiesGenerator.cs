@@ -394,7 +394,7 @@ namespace Extension.DALI.Communication
 
         public IOperation CreateReadEmergencyConvertersFailures(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
-            var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { RequestCommand, (byte)Command.ReadEmergencyConvertersFailures, channel }, PropertyDataType.PropTypeUnsignedByte)
+            var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { RequestCommand, channel, (byte)Command.ReadEmergencyConvertersFailures }, PropertyDataType.PropTypeUnsignedByte)
                 .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes:1, handler: resultHandler)
                 .BuildOperation(Command.ReadEmergencyConvertersFailures.CreatePropertyName(channel));
 
