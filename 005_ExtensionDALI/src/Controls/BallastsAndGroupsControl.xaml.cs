@@ -23,7 +23,7 @@ namespace Extension.DALI.Controls
     public partial class BallastsAndGroupsControl
     {
         /// <summary>
-        /// Window-relative anchor of the current press, cleared only by StopDragging.
+        /// Window-relative anchor of the current press, cleared on release and by StopDragging.
         /// </summary>
         private Point? _previousPoint;
         /// <summary>
@@ -117,8 +117,8 @@ namespace Extension.DALI.Controls
 
         private void BallastsAndGroupsControlLoaded(object sender, RoutedEventArgs e)
         {
-            // Removing this handler means the handlers below are attached only on the first load.
-            // Unloaded detaches them again.
+            // Removing this handler keeps the handlers below from being attached twice.
+            // Unloaded detaches them again and subscribes this handler for the next load.
             Loaded -= BallastsAndGroupsControlLoaded;
             Unloaded += BallastsAndGroupsControlUnloaded;
 
@@ -132,6 +132,8 @@ namespace Extension.DALI.Controls
 
         private void BallastsAndGroupsControlUnloaded(object sender, RoutedEventArgs routedEventArgs)
         {
+            Unloaded -= BallastsAndGroupsControlUnloaded;
+            Loaded += BallastsAndGroupsControlLoaded;
             Addresses.PreviewMouseMove -= ItemsControlPreviewMouseMove;
             Addresses.PreviewMouseUp -= ItemsControlPreviewMouseUp;
             Addresses.Drop -= ItemsControlOnDrop;
@@ -204,6 +206,7 @@ namespace Extension.DALI.Controls
         {
             // Releasing the button ends a drag only if one is in progress, so ordinary clicks pass
             // through.
+            _previousPoint = null;
             if (!IsDragging)
                 return;
 
