@@ -219,6 +219,7 @@ namespace Extension.DALI.Controls
       // Removes exactly the three drag handlers added in DragAndDropButtonLoaded, together with
       // this Unloaded handler itself.
       Unloaded -= DragAndDropButtonUnloaded;
+      Loaded += DragAndDropButtonLoaded;
 
       DragEnter -= DragAndDropButtonDragEnter;
       DragLeave -= DragAndDropButtonDragLeave;
