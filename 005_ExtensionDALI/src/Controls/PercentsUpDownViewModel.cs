@@ -81,14 +81,15 @@ namespace Extension.DALI.Controls
         {
             var value = match.Groups["number"].Value;
             if (value == "" || value == "-0") return;
-            var confirmedValue = Parse(value);
+            if (!int.TryParse(value, out var confirmedValue)) return;
             Value = confirmedValue;
         }
 
         private void OnPercentConfirm(Match match)
         {
             var percent = match.Groups["percent"].Value;
-            _percents = Parse(percent);
+            if (!int.TryParse(percent, out var parsedPercent)) return;
+            _percents = parsedPercent;
             Value = GetConvertedPercent();
             Text = Value + " (" + _percents + Symbol + ")";
         }
@@ -99,13 +100,14 @@ namespace Extension.DALI.Controls
             var percent = match.Groups["percent"].Value;
             if (value != Value.ToString())
             {
-                var confirmedValue = Parse(value);
+                if (!int.TryParse(value, out var confirmedValue)) return;
                 Value = confirmedValue;
                 return;
             }
 
             if (percent == _percents.ToString()) return;
-            _percents = int.Parse(percent);
+            if (!int.TryParse(percent, out var parsedPercent)) return;
+            _percents = parsedPercent;
             Value = GetConvertedPercent();
             Text = Value + " (" + _percents + Symbol + ")";
         }
