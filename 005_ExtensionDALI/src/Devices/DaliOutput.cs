@@ -33,7 +33,7 @@ namespace Extension.DALI.Devices
 
         public bool UpdateGroupConflictsInformation(IEnumerable<int> addressesWithConflict)
         {
-            bool newGroupConflictValue = UsedAddresses.UsedDevicesIds.Any(i => addressesWithConflict.Contains((byte)i));
+            bool newGroupConflictValue = UsedAddresses?.RawData != null && UsedAddresses.UsedDevicesIds.Any(i => addressesWithConflict.Contains((byte)i));
 
             return GroupConflict = newGroupConflictValue;
         }
