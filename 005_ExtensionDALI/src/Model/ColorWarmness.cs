@@ -55,7 +55,8 @@ namespace Extension.DALI.Model
 
         private int GetClosestMappedWarmness(int desiredWarmness)
         {
-            return (desiredWarmness / 100) * 100;
+            int clampedWarmness = desiredWarmness < 2700 ? 2700 : (desiredWarmness > 7000 ? 7000 : desiredWarmness);
+            return (clampedWarmness / 100) * 100;
         }
 
         public SolidColorBrush GetWarmnessBrush(int warmness)
