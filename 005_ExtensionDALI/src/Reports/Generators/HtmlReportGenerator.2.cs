@@ -66,7 +66,7 @@ namespace Extension.DALI.Reports.Generators
         {
             var sb = new StringBuilder();
 
-            sb.Append($"<p><span><strong>{LocalizableStrings.Messages["Device2"]}: </strong>{lightDeviceDescription.DeviceName}</span></p>");
+            sb.Append($"<p><span><strong>{LocalizableStrings.Messages["Device2"]}: </strong>{WebUtility.HtmlEncode(lightDeviceDescription.DeviceName)}</span></p>");
             sb.Append($"<p><span><strong>IA: </strong>{lightDeviceDescription.IndividualAddress}</span></p>");
 
             // Writes one section per output channel, from 0 to NumberOfOutputs - 1, each with a
