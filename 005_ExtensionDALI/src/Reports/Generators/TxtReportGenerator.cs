@@ -213,8 +213,8 @@ namespace Extension.Dali.Reports.Generators
             bool isFirst = true;
             foreach (var str in strings)
             {
-                // Every label gets a trailing ", ", so the joined result also ends with a comma
-                // and a space.
+                // Every label gets a trailing ", "; the last separator of each piece is dropped
+                // when the piece is closed.
                 s += str + ", ";
                 // Once IsBelow no longer holds for the accumulated length, the piece is closed
                 // with a newline and a new piece starts.
@@ -222,11 +222,11 @@ namespace Extension.Dali.Reports.Generators
                 {
                     if (isFirst)
                     {
-                        l.Add(s + Environment.NewLine);
+                        l.Add(s.Remove(s.Length - 2) + Environment.NewLine);
                     }
                     else
                     {
-                        l.Add(string.Empty.PadLeft(padding) + s + Environment.NewLine);
+                        l.Add(string.Empty.PadLeft(padding) + s.Remove(s.Length - 2) + Environment.NewLine);
                     }
 
                     isFirst = false;
@@ -239,10 +239,10 @@ namespace Extension.Dali.Reports.Generators
             if (!string.IsNullOrEmpty(s))
             {
                 if (isFirst)
-                    l.Add(s);
+                    l.Add(s.Remove(s.Length - 2));
                 else
                 {
-                    l.Add(string.Empty.PadLeft(padding) + s);
+                    l.Add(string.Empty.PadLeft(padding) + s.Remove(s.Length - 2));
                 }
             }
 
