@@ -63,9 +63,12 @@ namespace Extension.DALI.Services
 
         public IEnumerable<byte> GetEnabledGroups(byte channel)
         {
-            return
-                _groupOnChannelToSlavesMapping.Where(kvp => kvp.Key.Item1 == channel && kvp.Value.Any())
-                    .Select(kvp => kvp.Key.Item2);
+            lock (_groupOnChannelToSlavesMapping)
+            {
+                return
+                    _groupOnChannelToSlavesMapping.Where(kvp => kvp.Key.Item1 == channel && kvp.Value.Any())
+                        .Select(kvp => kvp.Key.Item2).ToArray();
+            }
         }
 
         public IEnumerable<int> GetSlavesInGroup(byte channel, byte groupNumber)
@@ -132,7 +135,7 @@ namespace Extension.DALI.Services
                         sc =>
                             sc.Channel == channel
                             && sc.EmergencyConfiguration
-                            == EmergencyConfiguration.ConfiguredToBeEmergencyDevice).Select(sc => sc.Index);
+                            == EmergencyConfiguration.ConfiguredToBeEmergencyDevice).Select(sc => sc.Index).ToArray();
             }
         }
 
@@ -154,7 +157,7 @@ namespace Extension.DALI.Services
             lock (_slaveConfigurations)
 
             {
-                return _slaveConfigurations.Where(sc => sc.Channel == channel);
+                return _slaveConfigurations.Where(sc => sc.Channel == channel).ToArray();
             }
         }
 
@@ -163,7 +166,7 @@ namespace Extension.DALI.Services
             lock (_groupConfigurations)
 
             {
-                return _groupConfigurations.Where(sc => sc.Channel == channel);
+                return _groupConfigurations.Where(sc => sc.Channel == channel).ToArray();
             }
         }
 
@@ -172,8 +175,8 @@ namespace Extension.DALI.Services
         {
             ConfigurationBase configurationItem = groupOrSlave == GroupOrDevice.Group
                                                       ? (ConfigurationBase)
-                                                        GetConfiguration(channel, itemNumber, _groupConfigurations)
-                                                      : GetConfiguration(channel, itemNumber, _slaveConfigurations);
+                                                        GetGroupConfiguration(channel, itemNumber)
+                                                      : GetSlaveConfiguration(channel, itemNumber);
 
             if (configurationItem != null && configurationItem.Name == null && scheduleIfNameNotReadYet)
             {
@@ -188,8 +191,8 @@ namespace Extension.DALI.Services
         {
             ConfigurationBase configurationItem = groupOrSlave == GroupOrDevice.Group
                                                       ? (ConfigurationBase)
-                                                        GetConfiguration(channel, itemNumber, _groupConfigurations)
-                                                      : GetConfiguration(channel, itemNumber, _slaveConfigurations);
+                                                        GetGroupConfiguration(channel, itemNumber)
+                                                      : GetSlaveConfiguration(channel, itemNumber);
             if (configurationItem != null)
             {
                 configurationItem.Name = name;
