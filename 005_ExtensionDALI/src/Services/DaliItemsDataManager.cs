@@ -368,7 +368,12 @@ namespace Extension.DALI.Services
 
 		public void OnRemovedFromGroup(byte channel, byte deviceNumber, byte groupNumber)
 		{
-			var groupFound = _enabledGroups[channel].FirstOrDefault(g => g.Number == groupNumber);
+			if (!_enabledGroups.TryGetValue(channel, out var channelGroups))
+			{
+				return;
+			}
+
+			var groupFound = channelGroups.FirstOrDefault(g => g.Number == groupNumber);
 
 			if (groupFound == null)
 			{
@@ -439,6 +444,8 @@ namespace Extension.DALI.Services
 
 			_slaveBrightness.Clear();
 			_groupBrightness.Clear();
+
+			_enabledSlavesMutex.Dispose();
 		}
 
 		/// <summary>
