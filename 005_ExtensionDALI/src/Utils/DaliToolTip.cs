@@ -18,7 +18,7 @@ namespace Extension.DALI.Utils
 
             if (string.IsNullOrEmpty(name))
             {
-                result.AppendFormat(groupName + " (" + element + ")");
+                result.Append(groupName + " (" + element + ")");
             }
             else 
             { 
@@ -66,7 +66,7 @@ namespace Extension.DALI.Utils
             var ballastName = lampStatus != LampStatus.Unknown && !string.IsNullOrEmpty(name) ? "(" + name + ") " : string.Empty;
             var stateSwitch = isOn ? LocalizableStrings.Messages["On"].ToString() : LocalizableStrings.Messages["Off"].ToString();
 
-            result.AppendFormat(addressName + " " +  ballastName + GetFirstLinePart(monitored, groupsCount));
+            result.Append(addressName + " " +  ballastName + GetFirstLinePart(monitored, groupsCount));
 
             switch (lampStatus)
             {
