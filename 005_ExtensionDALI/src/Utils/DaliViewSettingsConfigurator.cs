@@ -70,7 +70,7 @@ namespace Extension.DALI.Utils
         {
             return new Dictionary<FadeTime, string>
             {
-                { FadeTime.Bits0, "1s" },
+                { FadeTime.Bits0, "0s" },
                 { FadeTime.Bits2, "1s" },
                 { FadeTime.Bits4, "2s" },
             };
