@@ -905,12 +905,16 @@ namespace Extension.DALI.ViewModels
 
         private void SlaveConflictsRead(object sender, CommunicationEvent e)
         {
+            if (e.Channel != Channel)
+                return;
             Buttons.DaliButtonsProperties.HasConflict =
                 DaliDevice.Outputs.ElementAt((int)e.Channel).GroupConflict;
         }
 
         private void SlavesOnOffRead(object sender, CommunicationEvent e)
         {
+            if (e.Channel != Channel)
+                return;
             var states = e.UsedDevices;
             var index = 0;
             foreach (var state in states)
