@@ -56,11 +56,21 @@ namespace Extension.DALI.ViewModels.Buttons
 			var taskStart = new Task(() =>
 			{
 				_eventAggregator.GetEvent<BusyIndicatorEvent>().Publish(true);
-				_daliDevice.StartNewAddressing(_channel);
-				_eventAggregator.GetEvent<BusyIndicatorEvent>().Publish(false);
+				try
+				{
+					_daliDevice.StartNewAddressing(_channel);
+				}
+				finally
+				{
+					_eventAggregator.GetEvent<BusyIndicatorEvent>().Publish(false);
+				}
 			});
 			taskStart.ContinueWith(t =>
 			{
+				if (t.IsFaulted)
+				{
+					_messageBox.ShowError(t.Exception.GetBaseException().Message, caption, true);
+				}
 				_daliDevice.ScheduleCyclicRefreshOfDaliOutputData(_channel);
 			});
 			taskStart.Start();
