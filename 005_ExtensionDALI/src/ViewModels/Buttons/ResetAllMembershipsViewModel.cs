@@ -32,22 +32,32 @@ namespace Extension.DALI.ViewModels.Buttons
 				return;
 			}
 
-			await Task.Run(() =>
+			try
 			{
-				EventAggregator.GetEvent<BusyIndicatorEvent>().Publish(true);
-
-				var addressesNotYetCleared = Parent.Addresses.Where(i => i.LampStatus != LampStatus.Unknown).ToList();
-				_daliDevice.ResetAllBallasts(Parent.Channel);
-				addressesNotYetCleared.ForEach(e =>
+				await Task.Run(() =>
 				{
-					e.LampStatus = LampStatus.Unknown;
-					Parent.RemoveAddressFromAllGroups(e, false);
-				});
-				_daliDevice.RefreshAll(Parent.Channel);
+					EventAggregator.GetEvent<BusyIndicatorEvent>().Publish(true);
 
-			});
-			_daliDevice.ScheduleCyclicRefreshOfDaliOutputData(Parent.Channel);
-			EventAggregator.GetEvent<BusyIndicatorEvent>().Publish(false);
+					var addressesNotYetCleared = Parent.Addresses.Where(i => i.LampStatus != LampStatus.Unknown).ToList();
+					_daliDevice.ResetAllBallasts(Parent.Channel);
+					addressesNotYetCleared.ForEach(e =>
+					{
+						e.LampStatus = LampStatus.Unknown;
+						Parent.RemoveAddressFromAllGroups(e, false);
+					});
+					_daliDevice.RefreshAll(Parent.Channel);
+
+				});
+				_daliDevice.ScheduleCyclicRefreshOfDaliOutputData(Parent.Channel);
+			}
+			catch (Exception ex)
+			{
+				MessageBoxService.Show(ex.Message, (string)LocalizableStrings.Messages["ResetAllBallasts"], MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
+			}
+			finally
+			{
+				EventAggregator.GetEvent<BusyIndicatorEvent>().Publish(false);
+			}
 		}
 
 		private MessageBoxResult WarnUser()
