@@ -108,7 +108,7 @@ namespace Extension.DALI.ViewModels.DaliBallastSelection
         {
             LightDeviceSettings.DimmingMode = CurrentDimmingMode;
             LightDeviceSettings.FlashingPeriod = FlashingViewModel.FlashingPeriodKey;
-            LightDeviceSettings.FadeTime = Math.Max((byte)1, DimmingViewModel.FadeTimeKey);
+            LightDeviceSettings.FadeTime = DimmingViewModel.FadeTimeKey;
             if (IsEnabled && UpdateDeviceSettingsUponChange)
                 DaliDevice.SetDimmingMode(DimmingViewModel.FadeTimeKey, FlashingViewModel.FlashingPeriodKey,
                     CurrentDimmingMode);
@@ -140,7 +140,7 @@ namespace Extension.DALI.ViewModels.DaliBallastSelection
             CurrentDimmingViewModel = GetViewModel(mode);
             LightDeviceSettings.DimmingMode = CurrentDimmingMode;
             LightDeviceSettings.FlashingPeriod = FlashingViewModel.FlashingPeriodKey;
-            LightDeviceSettings.FadeTime = Math.Max((byte)1, DimmingViewModel.FadeTimeKey);
+            LightDeviceSettings.FadeTime = DimmingViewModel.FadeTimeKey;
             if (IsEnabled && UpdateDeviceSettingsUponChange)
                 DaliDevice.SetDimmingMode(DimmingViewModel.FadeTimeKey, FlashingViewModel.FlashingPeriodKey,
                     CurrentDimmingMode);
