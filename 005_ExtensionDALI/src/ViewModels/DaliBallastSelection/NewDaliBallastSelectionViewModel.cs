@@ -16,6 +16,8 @@ public class NewDaliBallastSelectionViewModel : DaliBallastSelectionViewModelBas
 {
 	private EmergencyConverters _emergancyConverter;
 
+	private bool _settingsSent;
+
 	public ICommand ApplyChanges { get; }
 
 	public Dictionary<DimmingMode, string> DimmingModes { get; }
@@ -133,9 +135,11 @@ public class NewDaliBallastSelectionViewModel : DaliBallastSelectionViewModelBas
 		try
 		{
 			base.DaliDevice.ApplySetDimmingModeRequest(base.DaliDevice.BrightnessSelected, base.DaliDevice.BrightnessUnselected, DimmingViewModel.FadeTimeKey, FlashingViewModel.FlashingPeriodKey, CurrentDimmingMode, CurrentEmergencyConverter, waitForAcknowledge: true);
+			_settingsSent = true;
 		}
 		catch (Exception ex)
 		{
+			_settingsSent = false;
 			Logger.GetLogger().LogError(ex, "Failed to send settings to device. Reason: " + ex.Message);
 		}
 	}
@@ -145,6 +149,10 @@ public class NewDaliBallastSelectionViewModel : DaliBallastSelectionViewModelBas
 		base.DaliDevice.BrightnessSelected = (byte)_brightnessLevelSelectedRaw;
 		base.DaliDevice.BrightnessUnselected = (byte)_brightnessLevelUnselectedRaw;
 		SendSettingsToDevice();
+		if (!_settingsSent)
+		{
+			return;
+		}
 		try
 		{
 			LightDeviceSettings.BrightnessLevelSelected = _brightnessLevelSelectedRaw;
