@@ -67,6 +67,8 @@ namespace Extension.DALI.ViewModels
             {
                 _configuredInEtsToBeColorDevice = value;
                 OnPropertyChanged(nameof(ConfiguredInEtsToBeColorDevice));
+                OnPropertyChanged(nameof(IsInInproperStateDueToColorMisconfiguration));
+                OnPropertyChanged(nameof(HasWarnings));
                 EtsColorControlIndicatorVisibility = ConfiguredInEtsToBeColorDevice ? Visibility.Visible : Visibility.Collapsed;
             }
         }
@@ -87,6 +89,7 @@ namespace Extension.DALI.ViewModels
             {
                 _emergencyConfiguration = value;
                 OnPropertyChanged(nameof(EmergencyConfiguration));
+                OnPropertyChanged(nameof(HasWarnings));
                 OnPropertyChanged(nameof(IsInInproperStateDueToGroupAssignmentAndEtsConfiguration));
                 OnPropertyChanged(nameof(IsInInpropertStateDueToEmergencyLightPresenceAndConfiguration));
             }
