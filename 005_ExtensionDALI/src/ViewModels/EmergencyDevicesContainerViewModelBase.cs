@@ -132,6 +132,11 @@ namespace Extension.DALI.ViewModels
             _daliDevice.EmergencyTestResultRead -= this.DaliDeviceEmergencyTestResultRead;
             _daliDevice.EmergencyCapabilitiesRead -= this.DaliDeviceEmergencyCapabilitiesRead;
             _daliDevice.LampFailuresRead -= this.LampFailuresRead;
+
+            foreach (var emergencyOverviewViewModel in this._emergencyOverviews)
+            {
+                (emergencyOverviewViewModel as IDisposable)?.Dispose();
+            }
         }
     }
 }
