@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -83,7 +84,15 @@ namespace Extension.DALI.ViewModels
                     string ipAddress = $"http://{SelectedNetworkAdapters.IPAddress}:{port}";
 
                     IpAddress = new Uri(ipAddress).ToString();
+                    Application.Current.Exit -= Application_Exit;
+                    Application.Current.Exit += Application_Exit;
                     await RunServer(ipAddress);
+                    if (_process == null)
+                    {
+                        IsLoadingVisibility = Visibility.Collapsed;
+                        IsStartOfServerEnabled = true;
+                        return;
+                    }
                     // Wait until before initializing the hub because we do not want "Connected" event to be triggered.
                     // We do not want it to be triggered because all data that is sent before the app is running hangs.
                     bool serverReady = await WaitForServerReadyAsync(ipAddress + "/health/check");
@@ -96,6 +105,8 @@ namespace Extension.DALI.ViewModels
                     }
 
                     InitializeSignalR(ipAddress);
+                    if (_isServerClosed)
+                        return;
                     IsLoadingVisibility = Visibility.Collapsed;
                     GenerateQrCode(ipAddress);
                     lightDeviceSettings.DaliSelectedGoMobileNetworkInterface = SelectedNetworkAdapters.Name;
@@ -205,6 +216,9 @@ namespace Extension.DALI.ViewModels
             catch (Exception e)
             {
                 Log.LogError($"Unable to initialize SignalR: {e.Message}");
+                IsServerRunningVisiblity = Visibility.Collapsed;
+                _unableToRunServer = true;
+                Cancel();
             }
         }
 
@@ -489,11 +503,25 @@ namespace Extension.DALI.ViewModels
 
         private void GenerateQrCode(string ipAddress)
         {
-            System.Drawing.Bitmap image = new QRCode(new QRCodeGenerator().CreateQrCode(ipAddress, QRCodeGenerator.ECCLevel.Q)).GetGraphic(20);
-            QrCodeImage = Imaging.CreateBitmapSourceFromHBitmap(image.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            using (System.Drawing.Bitmap image = new QRCode(new QRCodeGenerator().CreateQrCode(ipAddress, QRCodeGenerator.ECCLevel.Q)).GetGraphic(20))
+            {
+                IntPtr hBitmap = image.GetHbitmap();
+                try
+                {
+                    QrCodeImage = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                    DeleteObject(hBitmap);
+                }
+            }
             QrCodeImageVisibility = Visibility.Visible;
             ConnectedTo = string.Empty;
         }
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         public async Task RunServer(string ipAddress)
         {
@@ -529,11 +557,13 @@ namespace Extension.DALI.ViewModels
                     };
 
                     _process.Start();
+                    _process.BeginOutputReadLine();
                 });
             }
             catch (Exception e)
             {
                 Log.LogError($"Unable to run server: {e.Message}");
+                _process = null;
                 MessageBox.Show($"Unable to run server");
             }
         }
@@ -567,6 +597,7 @@ namespace Extension.DALI.ViewModels
 
         public async void Cancel()
         {
+            Application.Current.Exit -= Application_Exit;
             IsLoadingVisibility = Visibility.Visible;
             QrCodeImageVisibility = Visibility.Collapsed;
             ConnectedTo = string.Empty;
@@ -621,6 +652,8 @@ namespace Extension.DALI.ViewModels
 
             if (_unableToRunServer)
             {
+                _unableToRunServer = false;
+                IsStartOfServerEnabled = true;
                 MessageBox.Show("Unable to run the server. Please try again");
             }
 
