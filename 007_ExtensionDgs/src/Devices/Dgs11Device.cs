@@ -20,6 +20,10 @@ namespace Extension.Dgs.Devices
         public override void ScheduleCyclicRefreshOfDaliOutputData(byte outputIndex, IEnumerable<IOperation> operationsToBeScheduledAsFirst = null)
         {
             CommunicationController.Clear(false);
+            if (operationsToBeScheduledAsFirst != null)
+            {
+                CommunicationController.Schedule(operationsToBeScheduledAsFirst, Priority.Low);
+            }
             CommunicationController.Schedule(CreateOperations(outputIndex, status: true, emergencyStatus: true, lightLevel: true,
                 tXLevel: true, colorTemperature: false, colorCoordinates: false, colorRgbwaf: false, statusOfStaircaseFunction: true,
                 rGBWAFControl: false, emergencyProgress: false), Priority.Low);
