@@ -468,7 +468,7 @@ namespace Extension.Dgs.Devices
         /// <param name="value">Level</param>
         public override void SetCentralValue(byte value)
         {
-            IOperation operation = Builder.WriteProperty(PropertyForParameters, CommunicationObject, new byte[] { 0xCB, 0x00, 0x00, BrightnessUnselected }, PropertyDataType.UnsignedChar, 1)
+            IOperation operation = Builder.WriteProperty(PropertyForParameters, CommunicationObject, new byte[] { 0xCB, 0x00, 0x00, value }, PropertyDataType.UnsignedChar, 1)
                     .WriteProperty(PropertyForCommand, CommunicationObject, new[] { (byte)Command.ExecutePacket }, PropertyDataType.UnsignedChar, 1)
                     .BuildOperation($"SetCentralValueTo{value}");
 
