@@ -61,9 +61,9 @@ namespace Extension.Dgsx.Model
 					Capabilities.HasSavePersistentVariables = true;
 					Capabilities.IsMobile = true;
 				}
-
-				GroupChangedEvent += Dgsx6451DeviceBaseGroupChangedEvent;
 			}
+
+			GroupChangedEvent += Dgsx6451DeviceBaseGroupChangedEvent;
 		}
 
 		private void Dgsx6451DeviceBaseGroupChangedEvent(object sender, GroupAction e)
@@ -100,10 +100,10 @@ namespace Extension.Dgsx.Model
 		/// <param name="operationsToBeScheduledAsFirst">Collection of high priority operations, which need to be scheduled before the operations related to this channel</param>
 		public override void ScheduleCyclicRefreshOfDaliOutputData(byte channel, IEnumerable<IOperation> operationsToBeScheduledAsFirst = null)
 		{
-			base.ScheduleCyclicRefreshOfDaliOutputData(channel, new[]
+			base.ScheduleCyclicRefreshOfDaliOutputData(channel, (operationsToBeScheduledAsFirst ?? Enumerable.Empty<IOperation>()).Concat(new[]
 				{
 					CreateReadColorCapableOperation(channel),
-				});
+				}));
 		}
 
 		/// <summary>
