@@ -26,6 +26,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
         private string _slaveFunctionMode;
         private DeviceDetailItem _selectedItem;
         private IDaliDevice _daliDevice;
+        private readonly IDispatcherService _dispatcherService;
 
         public ICommand ActivateStaircase { get; }
         public ICommand DeactivateStaircase { get; }
@@ -72,6 +73,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
         public AdditionalFunctionViewModel(byte channel, IDaliDevice daliDevice, IEventAggregator eventAggregator, IDispatcherService dispatcherService)
         {
             _daliDevice = daliDevice;
+            _dispatcherService = dispatcherService;
             this.Channel = channel;
             this.ActivateStaircase = new DelegateBasedCommand(this.ActivateStaircaseLogic);
             this.DeactivateStaircase = new DelegateBasedCommand(this.DeactivateStaircaseLogic);
@@ -81,7 +83,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             eventAggregator.GetEvent<SwitchToReadWriteEvent>().Subscribe(b =>
             {
                 IsEnabled = !b;
-                dispatcherService.Invoke(() =>
+                _dispatcherService.Invoke(() =>
                 {
                     ((DelegateBasedCommand)ActivateStaircase).CanExecuteFlag = !b;
                     ((DelegateBasedCommand)DeactivateStaircase).CanExecuteFlag = !b;
@@ -111,6 +113,8 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             {
                 StaircaseFunctionMode = AdditionalFunctionStatus.NotAvailable.Render();
                 SlaveFunctionMode = AdditionalFunctionStatus.NotAvailable.Render();
+                StaircaseControlsEnabled = false;
+                SlaveControlsEnabled = false;
             }
         }
 
