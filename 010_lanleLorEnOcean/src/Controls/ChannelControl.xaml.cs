@@ -5,6 +5,7 @@
  * thread through the application dispatcher. A model-side Execute call thus ends as a routed event
  * that this control or its ancestors can handle.
  */
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using lanleLor.EnOcean.Commands;
@@ -69,19 +70,24 @@ namespace lanleLor.EnOcean.Controls
             {
                 var channelControl = (ChannelControl)dependencyObject;
 
+                var oldCommand = args.OldValue as BlinkCommand;
+                if (oldCommand != null) oldCommand.BlinkCommandExecuted -= channelControl.OnBlinkCommandExecuted;
+
                 var newCommand = args.NewValue as BlinkCommand;
                 // A null or non-BlinkCommand value attaches no handler.
                 if (newCommand == null) return;
 
-                newCommand.BlinkCommandExecuted += (sender, commandArgs) =>
-                {
-                    // Invoke runs synchronously on the UI thread, so Execute may be called from
-                    // any thread and the caller waits until the routed handlers finish.
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        channelControl.RaiseEvent(new RoutedEventArgs(BlinkEvent));
-                    });
-                };
+                newCommand.BlinkCommandExecuted += channelControl.OnBlinkCommandExecuted;
             }));
+
+        private void OnBlinkCommandExecuted(object sender, EventArgs commandArgs)
+        {
+            // Invoke runs synchronously on the UI thread, so Execute may be called from
+            // any thread and the caller waits until the routed handlers finish.
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                RaiseEvent(new RoutedEventArgs(BlinkEvent));
+            });
+        }
     }
 }
