@@ -53,6 +53,7 @@ namespace lanleLor.EnOcean.Model
         /// them with random bytes instead.
         /// </summary>
         private readonly bool _isSimulation;
+        private readonly Random _random = new Random();
 
         public Model(
             ICommunicationControllerService communicationControllerService,
@@ -114,7 +115,7 @@ namespace lanleLor.EnOcean.Model
                 {
                     // Simulation sends ten random bytes through the same RefreshChipId path a real
                     // read uses, so chips receive IDs without any device traffic.
-                    var random = new Random((int)DateTime.Now.Ticks);
+                    var random = _random;
                     var value =
                         Enumerable.Range(1, 10)
                             .Select(i => (byte)random.Next(byte.MaxValue))
@@ -271,7 +272,10 @@ namespace lanleLor.EnOcean.Model
             {
                 var propertyName =
                     ParameterUtils.GetTelegramFieldStrengthPropertyNameForChip(channelIndex, chipIndex);
-                RefreshableProperties.Add(propertyName);
+                if (!RefreshableProperties.Contains(propertyName))
+                {
+                    RefreshableProperties.Add(propertyName);
+                }
             }
         }
 
