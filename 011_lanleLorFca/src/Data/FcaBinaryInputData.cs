@@ -12,7 +12,7 @@ namespace lanleLor.Fca.Data
             {
                 return;
             }
-            var b = rawData[3] >> Channel;
+            var b = (rawData[3] >> Channel) & 1;
             StateOfChannel = (FcaBinaryInputState)b;
         }
     }
