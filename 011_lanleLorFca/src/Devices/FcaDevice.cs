@@ -237,7 +237,7 @@ namespace lanleLor.Fca.Devices
         {
             var toggleContactOperation = Builder
                 .WriteProperty(0xC8, DeviceDescriptor.OutputDevicesObjectIndex,
-                    new[] {outputIndex, CmdOutLock, ToggleContanctCommandData})
+                    new[] {outputIndex, CmdOutSwitch, ToggleContanctCommandData})
                 .BuildOperation(Operation.ToggleOutput.Render(outputIndex));
 
             CommunicationController.ScheduleOperationForImmediateExecution(toggleContactOperation);
