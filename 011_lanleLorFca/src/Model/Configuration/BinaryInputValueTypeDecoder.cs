@@ -25,6 +25,7 @@ namespace lanleLor.Fca.Model.Configuration
                 case BinaryInputValueType.UnsignedShortValue:
                     return BitConverter.ToUInt16(rawValue, 0);
                 case BinaryInputValueType.TwoByteFloat:
+                    return DecodeTwoByteFloat(rawValue);
                 case BinaryInputValueType.FourByteFloat:
                     return BitConverter.ToSingle(rawValue, 0);
                 case BinaryInputValueType.TimeDayOfWeek:
@@ -63,6 +64,18 @@ namespace lanleLor.Fca.Model.Configuration
                         return 4;
 
             }
+        }
+
+        private static float DecodeTwoByteFloat(byte[] rawValue)
+        {
+            var raw = BitConverter.ToUInt16(rawValue, 0);
+            var exponent = (raw >> 11) & 0x0F;
+            var mantissa = raw & 0x07FF;
+            if ((raw & 0x8000) != 0)
+            {
+                mantissa -= 0x0800;
+            }
+            return 0.01f * mantissa * (1 << exponent);
         }
 
         private string RenderTimeAndDayOfWeek(byte[] rawValue)
