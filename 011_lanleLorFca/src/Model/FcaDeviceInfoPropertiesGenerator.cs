@@ -405,13 +405,13 @@ namespace lanleLor.Fca.Model
     }
 
     /// <summary>
-    /// Creates one binary-input data property for each entry in AnalogInputChannels.
+    /// Creates one binary-input data property for each entry in BinaryInputChannels.
     /// </summary>
     public DeviceInfo GetBinaryInputsDataProperties()
     {
       return new DeviceInfo
         {
-          Properties = this._namesGenerator.AnalogInputChannels.Select(this.CreateBinaryInputReadDataProperty).ToArray()
+          Properties = this._namesGenerator.BinaryInputChannels.Select(this.CreateBinaryInputReadDataProperty).ToArray()
         };
     }
     
