@@ -26,7 +26,9 @@ namespace Extension.Hvac.Model.Configuration
             {
                 this.ValvesConfigurations = Enumerable.Empty<IValveConfiguration>();
                 this.ValvesPurgeConfigurations = Enumerable.Empty<IValvePurgeConfiguration>();
+                this.GeneralConfiguration = new ValvePvmGeneralConfiguration();
                 this.Size = 0;
+                return;
             }
 
             this.ValvesConfigurations = Enumerable.Repeat(0, this.NumberOfPwmValvesPerChannel)
