@@ -71,6 +71,7 @@ namespace Extension.Hvac.Model.Configuration
             ActuatingValues = new ActuatingValues();
             GeneralConfiguration = new GeneralConfiguration();
             ManualOperationConfiguration = new TMc();
+            ParaControllerConfigurationImpl = new TPc();
             ChannelsConfigurations = Enumerable.Repeat(0, numberOfChannels).Select(ch => (IHvacChannelConfiguration)new TCc()).ToArray();
 
             Size = GeneralConfiguration.Size + ManualOperationConfiguration.Size + ChannelsConfigurations.Sum(cc => cc.Size);
