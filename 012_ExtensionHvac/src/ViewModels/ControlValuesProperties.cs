@@ -51,13 +51,13 @@ namespace Extension.Hvac.ViewModels
             device.ControllerComponentsValuesReceived += DeviceControllerComponentsValuesReceived;
             device.ControllerOverwrittenValuesReceived += DeviceControllerOverwrittenValuesReceived;
 
-            // The entered value is sent in hundredths and the cast drops any remainder, e.g. 2.5 K
+            // The entered value is sent in hundredths, rounded to the nearest whole number, e.g. 2.5 K
             // becomes 250. The 1 to 10 range gives 100 to 1000, which fits a short.
             PComponent = new EditableDoubleOutputViewModel(new EditableOutputParams<double>()
             {
                 Range = new MinMax<double>(1, 10),
                 Unit = "K",
-                WriteValue = (val) => { device.SetPComponentValue(channel, (short)(val / 0.01)); },
+                WriteValue = (val) => { device.SetPComponentValue(channel, (short)Math.Round(val / 0.01)); },
                 ResetValue = () => { device.ClearPComponentValue(channel); },
                 RefreshType = Refreshtype.Stop
             });
