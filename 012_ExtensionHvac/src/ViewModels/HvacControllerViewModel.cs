@@ -118,7 +118,7 @@ namespace Extension.Hvac.ViewModels
                 Unit = "°C",
                 WriteValue = val =>
                 {
-                    var realValue = (short) (val * 100);
+                    var realValue = (short) System.Math.Round(val * 100);
                     device.SetSetPoint(channel, realValue);
                 },
                 ResetValue = () =>
