@@ -43,7 +43,7 @@ namespace Extension.Hvac.ViewModels.Outputs
             _relayOutputIndex =  _relayOutputIndex = device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).FanConfiguration.FanType != FanType.Continuous ? 5 : 3;
 
             Caption = $"{LocalizableStrings.Messages["Outputs"]} A-{('A').Offset(_relayOutputIndex - 1)}";
-            outputsList.AddRange(device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).RelaysConfigurations.Where(rc => rc.IsEnabled).Select((RelayOutputConfiguration rConf, int rIt) => CreateRelayViewModel(channel, (byte) rIt, rConf, (byte)(5+rIt))).ToArray());
+            outputsList.AddRange(device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).RelaysConfigurations.Select((RelayOutputConfiguration rConf, int rIt) => new { rConf, rIt }).Where(r => r.rConf.IsEnabled).Select(r => CreateRelayViewModel(channel, (byte) r.rIt, r.rConf, (byte)(5+r.rIt))).ToArray());
 
             OutputsViewModels = outputsList.ToArray();
         }
