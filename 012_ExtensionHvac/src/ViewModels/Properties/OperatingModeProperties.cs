@@ -23,6 +23,7 @@ namespace Extension.Hvac.ViewModels.Properties
 
         public OperatingModeProperties(byte channel, IHvacDevice device)
         {
+            Channel = channel;
             SwitchOperatingMode = new DelegateBasedCommand<OperatingMode>((mode) =>
            {
                device.SetOperatingMode(channel, mode);
