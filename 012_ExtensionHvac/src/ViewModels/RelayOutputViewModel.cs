@@ -50,9 +50,9 @@ namespace Extension.Hvac.ViewModels
             SwitchIndex = relayIndex;
             _device = device;
             Caption = $"{LocalizableStrings.Messages["Output"]} {'A'.Offset(outputIndex)}";
-            SwitchOn = new DelegateBasedCommand(() => { device.SwitchOutput(channel, 0, true); });
-            SwitchOff = new DelegateBasedCommand(() => { device.SwitchOutput(channel, 0, false); });
-            Reset = new DelegateBasedCommand(() => { device.ResetOutput(channel, 0); });
+            SwitchOn = new DelegateBasedCommand(() => { device.SwitchOutput(channel, relayIndex, true); });
+            SwitchOff = new DelegateBasedCommand(() => { device.SwitchOutput(channel, relayIndex, false); });
+            Reset = new DelegateBasedCommand(() => { device.ResetOutput(channel, relayIndex); });
 
             var relayConfiguration =
                 device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).RelaysConfigurations.ElementAt(relayIndex);
