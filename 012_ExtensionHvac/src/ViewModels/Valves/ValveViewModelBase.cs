@@ -37,7 +37,7 @@ namespace Extension.Hvac.ViewModels.Valves
             _channelApplicationConfiguration = device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).Application;
             HeatingOrCoolingMode = MainMode = DetermineMode();
 
-            var outputsRendered = outputs.Length == 1 ? 'A'.Offset(outputs.ElementAt(0) + channel).ToString() : $"{'A'.Offset(outputs.Min())}..{'B'.Offset(outputs.Max())}";
+            var outputsRendered = outputs.Length == 1 ? 'A'.Offset(outputs.ElementAt(0) + channel).ToString() : $"{'A'.Offset(outputs.Min())}..{'A'.Offset(outputs.Max())}";
 
             ActuatingValue = new EditableIntOutputViewModel(new EditableOutputParams<int>()
             {
