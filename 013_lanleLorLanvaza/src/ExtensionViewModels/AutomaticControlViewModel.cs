@@ -49,6 +49,8 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
                 _channelStatus = value;
                 OnPropertyChanged(nameof(IsAutomaticControlEnabled));
                 OnPropertyChanged(nameof(DirectOperationStatus));
+                OnPropertyChanged(nameof(PositionHeightAutomaticRendered));
+                OnPropertyChanged(nameof(PositionSlatAutomaticRendered));
 
                 SlatRelatedFeaturesVisibility =
                     _channelStatus.OperatingMode == OperatingMode.BlindsMode
