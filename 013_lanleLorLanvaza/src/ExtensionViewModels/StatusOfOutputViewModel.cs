@@ -88,5 +88,6 @@ internal class VentilationFlapsStatusOfOutput : StatusOfOutputBase
         OnPropertyChanged(nameof(InvertedSwitch));
         OnPropertyChanged(nameof(SwitchStatus));
         OnPropertyChanged(nameof(FlapOpen));
+        OnPropertyChanged(nameof(OperatingMode));
     }
 }
