@@ -111,7 +111,7 @@ namespace lanleLor.Lanvaza.ValueConverters
                 return values[0];
             }
 
-            return (int)((double)values[0] / ScallingFactor + GetFixValue(_dataExtension, _commonData));
+            return (int)((double)values[0] / ScallingFactor + (isDst == 0 ? GetFixValue(_dataExtension, _commonData) : 0));
         }
 
         /// <summary>
