@@ -184,7 +184,7 @@ namespace Extension.LightDevices.Devices
 					NumberOfLightSensors),
 				Priority.Low, ExecutionMode.RandomFromPriorityList);
 
-			for (byte index = 0; index < NumberOfLightSensors; index++)
+			for (byte index = 0; index < NumberOfOutputs; index++)
 				ScheduleFunctionStatusRefresh(index);
 		}
 
