@@ -28,7 +28,7 @@ namespace Extension.LightDevices.Model
 			{
 				try
 				{
-					using (var fs = File.Open(dataPath, FileMode.Open, FileAccess.ReadWrite))
+					using (var fs = File.Open(dataPath, FileMode.Open, FileAccess.Read))
 					{
 						var serializer = new XmlSerializer(typeof(List<LightDeviceDescription>));
 						deviceDescriptions = ((List<LightDeviceDescription>)serializer.Deserialize(fs)).Cast<DeviceDescription>().ToList();
