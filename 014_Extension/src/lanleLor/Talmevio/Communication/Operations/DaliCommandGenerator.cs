@@ -40,7 +40,7 @@ namespace lanleLor.Talmevio.Communication.Operations
 
         /// <summary>
         /// Example: '0x10, ch, dev' with channel 2 and device 5 gives 16, 2, 5 and then seven
-        /// zeros. The description's Device is always 0, not the device argument.
+        /// zeros. The description's Device is the device argument.
         /// </summary>
         internal static DaliCommandDescription GetCommand(this string data, byte channel, byte device)
         {
@@ -48,7 +48,7 @@ namespace lanleLor.Talmevio.Communication.Operations
             var commandDescription = new DaliCommandDescription
             {
                 Channel = channel,
-                Device = 0
+                Device = device
             };
 
             foreach (var token in GetTokens(data))
