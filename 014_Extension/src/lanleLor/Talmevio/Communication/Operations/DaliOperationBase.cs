@@ -85,15 +85,21 @@ namespace lanleLor.Talmevio.Communication.Operations
         /// </summary>
         protected static byte Device { get; set; }
 
+        private static IEventAggregator _disconnectSubscribedAggregator;
+
         protected DaliOperationBase(IOperationRequest operationRequest, DeviceInfo deviceInfo, IEventAggregator eventAggregator)
             : base(deviceInfo, operationRequest.DeviceInfoProperty, operationRequest.Value)
         {
             EventAggregator = eventAggregator;
             WriteTimeout = TimeSpan.FromSeconds(300);
             _commandTimeout = TimeSpan.FromSeconds(60);
-            // Each instance adds its own subscription, and any disconnect resets the flag for
+            // One subscription is added per aggregator, and any disconnect resets the flag for
             // every operation.
-            EventAggregator.GetEvent<DisconnectEvent>().Subscribe(e => IsInitialized = false);
+            if (!ReferenceEquals(_disconnectSubscribedAggregator, eventAggregator))
+            {
+                _disconnectSubscribedAggregator = eventAggregator;
+                EventAggregator.GetEvent<DisconnectEvent>().Subscribe(e => IsInitialized = false);
+            }
         }
 
         /// <summary>
@@ -122,11 +128,12 @@ namespace lanleLor.Talmevio.Communication.Operations
             do
             {
                 result = _writeToDevice(deviceAccess, command, property, delay);
-                // Only the channel is set here; Device stays 0, so dev tokens in the response
-                // pattern match only a zero byte.
+                // The channel and device are set here, so ch and dev tokens in the response
+                // pattern match the configured values.
                 var description = new DaliCommandDescription
                 {
                     Channel = DaliChannel,
+                    Device = Device,
                     Command = command
                 };
                 // A null reply value, as after a failed read, is never valid and leads to another
