@@ -138,6 +138,10 @@ namespace lanleLor.Talmevio.ViewModels.LightController
             // Without this, the aggregator would keep delivering mode changes to this instance
             // after the screen is unloaded.
             _eventAggregator.GetEvent<SwitchToReadWriteEvent>().Unsubscribe(SetConfigurationMode);
+            foreach (IData data in _dataExtension.DataExt)
+            {
+                ((INotifyPropertyChanged)data.Read).PropertyChanged -= LightCalibrationViewModelBasePropertyChanged;
+            }
             base.Unload();
         }
 
@@ -253,13 +257,13 @@ namespace lanleLor.Talmevio.ViewModels.LightController
                 var dayLight = status2[0];
                 // Status byte 1 gives enabled, available and running all true. Byte 0 gives
                 // enabled and running false, available true. Byte 255 gives enabled false,
-                // available false, running true.
+                // available false, running false.
                 LightCalibrationIsEnabled = lightCalibration == LightCalibrationEnabledFlag;
                 LightCalibrationIsAvailable = lightCalibration != LightCalibrationUnavailableFlag;
                 LightCalibrationStatus = lightCalibration;
                 DayLightStatus = dayLight;
                 IsEnableDisableCalibrationButtonChecked = lightCalibration;
-                CalibrationIsRunning = lightCalibration != 0;
+                CalibrationIsRunning = lightCalibration != 0 && lightCalibration != LightCalibrationUnavailableFlag;
                 // The properties above are already set when a missing ArtificialLight value ends
                 // the handler, so ArtificialLightStatus keeps its previous value.
                 if (status3 == null || status3.Length < 1)
