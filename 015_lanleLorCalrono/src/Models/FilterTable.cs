@@ -94,17 +94,17 @@ namespace lanleLor.Calrono.Models
         }
 
         /// <summary>
-        /// ORs the current value with each sub-view's own flag, so once HasEntries is true it stays
-        /// true.
+        /// ORs each sub-view's own flag, so HasEntries reflects the sub-views' current contents.
         /// </summary>
         public void UpdateHasEntries()
         {
-            HasEntries = _hasEntries || FreeGroupAddress.HasEntries || IndividualAddress.HasEntries ||
+            HasEntries = FreeGroupAddress.HasEntries || IndividualAddress.HasEntries ||
                          TwoLevelGroupAddressTable.HasEntries || ThreeLevelGroupAddressTable.HasEntries;
         }
 
         /// <summary>
-        /// Empties all four sub-views but leaves HasEntries and the expanded state as they were.
+        /// Empties all four sub-views and recomputes HasEntries, but leaves the expanded state as it
+        /// was.
         /// </summary>
         public void Clear()
         {
@@ -112,6 +112,7 @@ namespace lanleLor.Calrono.Models
             TwoLevelGroupAddressTable.Clear();
             ThreeLevelGroupAddressTable.Clear();
             FreeGroupAddress.Clear();
+            UpdateHasEntries();
         }
 
         /// <summary>
