@@ -110,7 +110,7 @@ namespace lanleLor.Calrono.ViewModels
             OtherSettings.Add("TelegramConfirmationMode",
                 new SettingsItemViewModelBase
                 {
-                    Caption = Base.Localization.LocalizationUtils.TranslateSafely(LocalizableStrings.Messages, "TelegramConfirmation", "Telegram configuration"),
+                    Caption = Base.Localization.LocalizationUtils.TranslateSafely(LocalizableStrings.Messages, "TelegramConfirmation", "Telegram confirmation"),
                     Value = Base.Localization.LocalizationUtils.TranslateSafely(LocalizableStrings.Messages,lineConfiguration.TelegramConfirmationMode, Base.Localization.LocalizationUtils.TranslateSafely(LocalizableStrings.Messages, "Invalid", "Invalid"))
                 });
             
