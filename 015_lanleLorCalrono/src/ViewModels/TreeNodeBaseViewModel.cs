@@ -19,8 +19,8 @@ namespace lanleLor.Calrono.ViewModels
             get => _isExpanded;
             set
             {
-                // The value reaches descendants through their backing field, so only this node
-                // raises PropertyChanged.
+                // The value reaches descendants through their backing field, and each descendant
+                // raises PropertyChanged as well.
                 PropagateIsExpandedValue(this, value);
                 OnPropertyChanged(nameof(IsExpanded));
             }
@@ -48,6 +48,10 @@ namespace lanleLor.Calrono.ViewModels
         private void PropagateIsExpandedValue(TreeNodeBaseViewModel treeNode, bool isExpanded)
         {
             treeNode._isExpanded = isExpanded;
+            if (treeNode != this)
+            {
+                treeNode.OnPropertyChanged(nameof(IsExpanded));
+            }
 
             if (Nodes != null)
             {
