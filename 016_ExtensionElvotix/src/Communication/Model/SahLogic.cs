@@ -169,16 +169,19 @@ namespace Extension.Elvotix.Communication.Model
                 var length = parameter.ParameterInfo.DatapointTypeInfo.Length / 8;
                 if (length == 1 && data.Count >= 1)
                 {
+                    _parameters.RemoveAll(x => x.Handle == parameterHandle);
                     _parameters.Add(new SahLogicParameter(parameterHandle, data.First(), parameter.Index));
                 }
                 if (length == 2 && data.Count >= 2)
                 {
+                    _parameters.RemoveAll(x => x.Handle == parameterHandle);
                     var toUShortData = data.Take(length).ToList();
                     ushort threshold16Bit = BigEndian.Create(toUShortData[0], toUShortData[1]);
                     _parameters.Add(new SahLogicParameter(parameterHandle, threshold16Bit, parameter.Index));
                 }
                 if (length == 4 && data.Count >= 4)
                 {
+                    _parameters.RemoveAll(x => x.Handle == parameterHandle);
                     var toUIntData = data.Take(length).ToList();
                     uint threshold32Bit = BigEndian.Create(toUIntData[0], toUIntData[1], toUIntData[2], toUIntData[3]);
                     _parameters.Add(new SahLogicParameter(parameterHandle, threshold32Bit, parameter.Index));
