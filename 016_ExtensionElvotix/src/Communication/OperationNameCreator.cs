@@ -19,7 +19,7 @@ namespace Extension.Elvotix.Communication
 
         public static string CreateReadBinaryBlockOperationName(this Command command, int? id, ushort? channel)
         {
-            var channelName = channel == null ? "" : $"Channel-{channel}";
+            var channelName = channel == null ? "" : $".Channel-{channel}";
             var idName = id == null ? "" : $".BinaryBlock-{id}";
 
             return $"{command}{idName}{channelName}";
