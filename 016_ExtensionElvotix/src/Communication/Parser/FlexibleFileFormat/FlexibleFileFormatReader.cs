@@ -68,7 +68,7 @@ namespace Extension.Elvotix.Communication.Parser.FlexibleFileFormat
 
         private bool CanReadDataLength(BinaryReader binaryReader)
         {
-            return binaryReader.BaseStream.Position < binaryReader.BaseStream.Length - dataLengthBytesLength;
+            return binaryReader.BaseStream.Position <= binaryReader.BaseStream.Length - dataLengthBytesLength;
         }
 
         private int CalculateDataLength(byte[] dataLengthBytes)
