@@ -432,7 +432,7 @@ namespace Extension.Elvotix.Communication.Services
             byte numberOfValues = 1;
 
             byte[] inputPayload = RequestUtils.BuildRequestPayload(134, 5, channelIndex, new byte[] { inputIndex, numberOfValues, slatPosition });
-            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, numberOfValues));
+            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, inputIndex));
 
 
             CommunicationController.Schedule(operation, Priority.UserOperation, ExecutionMode.Single);
@@ -457,7 +457,7 @@ namespace Extension.Elvotix.Communication.Services
             byte numberOfValues = 1;
 
             byte[] inputPayload = RequestUtils.BuildRequestPayload(134, 5, channelIndex, new byte[] { inputIndex, numberOfValues, limitTravel ? (byte)1 : (byte)0 });
-            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, numberOfValues));
+            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, inputIndex));
 
             CommunicationController.Schedule(operation, Priority.UserOperation, ExecutionMode.Single);
 
@@ -563,7 +563,7 @@ namespace Extension.Elvotix.Communication.Services
             byte numberOfValues = 1;
 
             byte[] inputPayload = RequestUtils.BuildRequestPayload(134, 5, channelIndex, new byte[] { inputIndex, numberOfValues, block ? (byte)1 : (byte)0 });
-            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, numberOfValues));
+            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, inputIndex));
 
             CommunicationController.Schedule(operation, Priority.UserOperation, ExecutionMode.Single);
 
@@ -615,6 +615,8 @@ namespace Extension.Elvotix.Communication.Services
             if (!isEnabled)
                 return isEnabled;
 
+            Session.BeginWrite(20);
+
             byte inputIndex;
             byte numberOfValues = 1;
             byte value = 0;
@@ -647,7 +649,7 @@ namespace Extension.Elvotix.Communication.Services
             byte numberOfValues = 1;
 
             byte[] inputPayload = RequestUtils.BuildRequestPayload(134, 5, channelIndex, new byte[] { inputIndex, numberOfValues, automaticSunProtection ? (byte)1 : (byte)0 });
-            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, numberOfValues));
+            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, inputIndex));
 
             CommunicationController.Schedule(operation, Priority.UserOperation, ExecutionMode.Single);
 
@@ -667,7 +669,7 @@ namespace Extension.Elvotix.Communication.Services
             byte numberOfValues = 1;
 
             byte[] inputPayload = RequestUtils.BuildRequestPayload(134, 5, channelIndex, new byte[] { inputIndex, numberOfValues, automaticControlBlocked ? (byte)1 : (byte)0 });
-            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, numberOfValues));
+            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, inputIndex));
 
             CommunicationController.Schedule(operation, Priority.UserOperation, ExecutionMode.Single);
 
@@ -687,7 +689,7 @@ namespace Extension.Elvotix.Communication.Services
             byte numberOfValues = 1;
 
             byte[] inputPayload = RequestUtils.BuildRequestPayload(134, 5, channelIndex, new byte[] { inputIndex, numberOfValues, directControlBlocked ? (byte)1 : (byte)0 });
-            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, numberOfValues));
+            var operation = Builder.InvokeFunctionProperty((byte)ComProtocolFunction.DataWrite, 0, inputPayload).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.DeviceFunctionExecute, channelIndex, inputIndex));
 
             CommunicationController.Schedule(operation, Priority.UserOperation, ExecutionMode.Single);
 
