@@ -469,6 +469,7 @@ namespace Extension.Elvotix.Communication.Services
             if (!isEnabled)
                 return isEnabled;
 
+            Session.BeginWrite(20U);
             byte one = 1;
             byte inputValue = 0x00;
             if (bit1 && bit2)
@@ -497,7 +498,7 @@ namespace Extension.Elvotix.Communication.Services
             var objectIndex = RequestUtils.GetInputIndexFromChannel(DeviceDescriptionProvider,channelIndex, SwitchingInputHandle.AL_SAHSWITCH_CHANNEL_BLOCKING.ToString());
             byte one = 1;
             var inputs = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, block ? (byte)1 : (byte)0 });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, one));
+            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
             return isEnabled;
