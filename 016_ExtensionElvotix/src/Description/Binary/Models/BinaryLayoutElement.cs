@@ -67,7 +67,7 @@ namespace Extension.Elvotix.Description.Binary.Models
             foreach (var attributeElement in AttributesElements)
             {
                 var xmlNameAttr = new XAttribute("name", attributeElement.AttributeTag != null ? attributeElement.AttributeTag.Name : $"tag:{attributeElement.Token.TagValue}");
-                var xmlLengthAttr = new XAttribute("length", attributeElement.AttributeTag != null ? attributeElement.AttributeTag.Length : $"tag:{attributeElement.Token.TagValue}");
+                var xmlLengthAttr = attributeElement.AttributeTag != null ? new XAttribute("length", attributeElement.AttributeTag.Length) : null;
                 var valueElement = new XElement("value");
 
                 if (xmlNameAttr != null)
