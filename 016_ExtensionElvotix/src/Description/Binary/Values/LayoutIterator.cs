@@ -23,7 +23,12 @@ namespace Extension.Elvotix.Description.Binary.Values
             {
                 valuesIterator.SetStream(valuesStream);
                 var description = binaryLayouts
-                    .FirstOrDefault(x => x.ElementTag.Name == "description");
+                    .FirstOrDefault(x => x.ElementTag != null && x.ElementTag.Name == "description");
+
+                if(description == null)
+                {
+                    return;
+                }
 
                 this.IterateLayout(description, valuesIterator);
             }         
@@ -54,6 +59,10 @@ namespace Extension.Elvotix.Description.Binary.Values
                 for (int i = 0; i < childCount; i++)
                 {
                     var childBinaryLayoutElement = GetChildLayout(binaryLayoutElement, valuesIterator);;
+                    if(childBinaryLayoutElement == null)
+                    {
+                        throw new InvalidDataException("Child tag does not match any declared child of the set");
+                    }
 
                     //down
                     _onDownAction();
