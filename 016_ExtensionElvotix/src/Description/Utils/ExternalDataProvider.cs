@@ -25,7 +25,7 @@ namespace Extension.Elvotix.Description.Utils
         private XmlReader ProvideXmlReader(XmlCommonInfoFile xmlCommonInfoFile)
         {
             var commonFileStream = _xmlInfoProvider.ProvideCommonFileStream(xmlCommonInfoFile);
-            var functionXmlReader = XmlReader.Create(commonFileStream);
+            var functionXmlReader = XmlReader.Create(commonFileStream, new XmlReaderSettings { CloseInput = true });
             functionXmlReader.MoveToContent();
 
             return functionXmlReader;
@@ -33,8 +33,10 @@ namespace Extension.Elvotix.Description.Utils
 
         private IEnumerable<Models.Info.FunctionInfo> LoadFunctionInfos()
         {
-            var functionXmlReader = ProvideXmlReader(XmlCommonInfoFile.Functions);
-            return _externalDataSerilaizer.SerializeFunctionInfo(functionXmlReader);
+            using (var functionXmlReader = ProvideXmlReader(XmlCommonInfoFile.Functions))
+            {
+                return _externalDataSerilaizer.SerializeFunctionInfo(functionXmlReader).ToList();
+            }
         }
 
         public IEnumerable<Models.Info.FunctionInfo> ProvideFunctionInfos()
@@ -44,8 +46,10 @@ namespace Extension.Elvotix.Description.Utils
 
         private BinaryTagsInfo LoadBinaryTagInfo()
         {
-            var functionXmlReader = ProvideXmlReader(XmlCommonInfoFile.BinaryTags);
-            return _externalDataSerilaizer.SerializeBinaryTagsInfo(functionXmlReader);
+            using (var functionXmlReader = ProvideXmlReader(XmlCommonInfoFile.BinaryTags))
+            {
+                return _externalDataSerilaizer.SerializeBinaryTagsInfo(functionXmlReader);
+            }
         }
 
         public BinaryTagsInfo ProvideBinaryTagInfo()
