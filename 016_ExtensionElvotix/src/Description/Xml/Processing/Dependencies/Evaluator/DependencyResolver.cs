@@ -11,7 +11,7 @@ namespace Extension.Elvotix.Description.Xml.Processing.Dependencies.Evaluator
         {
             foreach (var channel in deviceDescription.Channels)
             {
-                if (channel.FunctionReferences.Count > 1)
+                if (channel.FunctionReferences.Count != 1)
                 {
                     continue;
                 }
