@@ -23,9 +23,10 @@ namespace Extension.Elvotix.Description.Xml.Processing.Steps {
         public override DeviceDescription Process(DeviceDescription deviceDescription) {
             CanContinue = true;
            
-            var deviceXmlStream = _xmlInfoProvider.ProvideDeviceFileStream();
-            var xmlReader = XmlReader.Create(deviceXmlStream);
-            return ReadDependencies(deviceDescription, xmlReader);
+            using (var deviceXmlStream = _xmlInfoProvider.ProvideDeviceFileStream())
+            using (var xmlReader = XmlReader.Create(deviceXmlStream)) {
+                return ReadDependencies(deviceDescription, xmlReader);
+            }
         }
 
         private DeviceDescription ReadDependencies(DeviceDescription deviceDescription, XmlReader xmlReader) {
@@ -75,6 +76,7 @@ namespace Extension.Elvotix.Description.Xml.Processing.Steps {
 
                 return result;
             } catch (Exception ex) {
+                CanContinue = false;
                 _exceptions.Add(new PipelineStepException(PipelineStepExceptionType.ParseDependencyObjectException, ex));
                 return null;
             }
