@@ -110,12 +110,15 @@ namespace Extension.Elvotix.Devices
             {
                 var channel = deviceDescription.Channels[index];
                 var response = _operationCreator.CreateReadSelectedFunction(Convert.ToUInt16(channel.Index, 16));
+                var startIndex = index;
                 foreach (var selectedFunction in response.SelectedFunctions)
                 {
+                    if (index >= deviceDescription.Channels.Count) break;
                     var resolvedChannel = deviceDescription.Channels[index];
                     DependencyResolver.ResolveChannel(deviceDescription, resolvedChannel, string.Format("0x{0:X4}", selectedFunction.Id));
                     index++;
                 }
+                if (index == startIndex) index++;
             }
         }
 
