@@ -52,12 +52,12 @@ namespace Extension.Elvotix.Model
         {
             if (_fileTypeId == FileTypeId.SerializedUsing2Bytes)
             {
-                return _parametersRaw[(parameterIndex * 2) - 1];
+                return (ushort) ((_parametersRaw[(parameterIndex * 2) - 2] << 8) | _parametersRaw[(parameterIndex * 2) - 1]);
             }
             
             if (_fileTypeId == FileTypeId.SerializedUsing4Bytes)
             {
-                return _parametersRaw[(parameterIndex * 4) - 1];
+                return (ushort) ((_parametersRaw[(parameterIndex * 4) - 2] << 8) | _parametersRaw[(parameterIndex * 4) - 1]);
             }
 
             throw new Exception($"Couldn't get parameter with FileTypeId:{_fileTypeId} for channel:{ChannelIndex}, index:{parameterIndex}");
