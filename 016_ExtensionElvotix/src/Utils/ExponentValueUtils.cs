@@ -66,7 +66,7 @@ namespace Extension.Elvotix.Utils
             if ((value & 0x8000) != 0)
             {
                 resultValue = value & 0x7FF;
-                resultValue |= 0xFFFFF800;
+                resultValue |= ~0x7FFL;
             }
             else
             {
