@@ -144,6 +144,11 @@ namespace Extension.Elvotix.ViewModels.Energy
 
             _energyMeasurementService.GetPower(energyItem.Index, data =>
             {
+                if (SelectedEnergyGroupingItem.EnergyGroupingType == EnergyGroupingType.Group)
+                {
+                    return;
+                }
+
                 var index = data[3];
                 var filteredData = data.Skip(data.Count() - 4).ToArray();
                 var power = BigEndian.Create(filteredData[0], filteredData[1], filteredData[2], filteredData[3])/1000d;
@@ -189,12 +194,27 @@ namespace Extension.Elvotix.ViewModels.Energy
                             LabelPoint =
                                 charPoint => string.Format(charPoint.Y.ToString("N3") + " kWh")
                         });
+
+                        // No value yet
+                        if (EnergySplitUsageSeries.All(x => ((ChartValues<double>)x.Values).All(y => y == 0)))
+                        {
+                            EnergySplitUsageSeriesVisibility = Visibility.Collapsed;
+                        }
+                        else
+                        {
+                            EnergySplitUsageSeriesVisibility = Visibility.Visible;
+                        }
                     },DispatcherPriority.Normal);
                 });
             }
 
             _groupMonitoringService.GetPower(energyItem.Index, data =>
             {
+                if (SelectedEnergyGroupingItem.EnergyGroupingType == EnergyGroupingType.Output)
+                {
+                    return;
+                }
+
                 var index = data[3];
                 var filteredData = data.Skip(data.Count() - 4).ToArray();
                 var power = BigEndian.Create(filteredData[0], filteredData[1], filteredData[2], filteredData[3])/1000d;
