@@ -8,5 +8,7 @@ namespace LiveCharts
         public double Y { get; set; }
 
         public object Instance { get; set; }
+
+        public int Key { get; set; }
     }
 }

@@ -85,6 +85,7 @@ namespace Extension.Elvotix.ViewModels.Energy
         private Timer _timer;
         private bool _entered;
         private bool _updating;
+        private readonly object _chartsLock = new object();
         private Visibility _isEnergyConsumptionVisible;
         private Visibility _isIntermediateMeterVisible;
         private Visibility _isVoltageAndPowerFactorVisible;
@@ -119,7 +120,7 @@ namespace Extension.Elvotix.ViewModels.Energy
             {
                 var result = _messageBoxService.Show(LocalizableStrings.Messages["ResetMeterQuestion"].ToString(), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question);
 
-                if (result == MessageBoxResult.No)
+                if (result == MessageBoxResult.No || SelectedEnergyItem == null)
                     return;
 
                 if (typeof(T) == typeof(Output))
@@ -344,7 +345,7 @@ namespace Extension.Elvotix.ViewModels.Energy
             {
                 Values = new ChartValues<ObservableValue>(_totalMeterSeriesValues),
                 Title = LocalizableStrings.Messages["EnergyKWh"].ToString(),
-                LabelPoint = charPoint => (charPoint.Y.ToString("N3") == _lastTotalMeterValue.ToString("N3") ? $"{charPoint.Y.ToString("N3")} - {LocalizableStrings.Messages["Yesterday"]}" : charPoint.Y.ToString("N3"))
+                LabelPoint = charPoint => (charPoint.Key == _totalMetercolumnSeriesMaxItems - 1 ? $"{charPoint.Y.ToString("N3")} - {LocalizableStrings.Messages["Yesterday"]}" : charPoint.Y.ToString("N3"))
             });
         }
 
@@ -356,6 +357,8 @@ namespace Extension.Elvotix.ViewModels.Energy
 
         private void InitializeChartsOnce()
         {
+            if (!System.Threading.Monitor.TryEnter(_chartsLock))
+                return;
             try
             {
                 if (_updating)
@@ -392,6 +395,10 @@ namespace Extension.Elvotix.ViewModels.Energy
             catch (Exception)
             {
                 _updating = false;
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(_chartsLock);
             }
         }
 
