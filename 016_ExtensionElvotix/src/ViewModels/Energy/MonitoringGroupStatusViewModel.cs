@@ -409,13 +409,13 @@ namespace Extension.Elvotix.ViewModels.Energy
                     if (IsEnabledUnderloadPercentage) CurrentStatusBrushColor = Brushes.Green;
                 }
 
-                if (power >= _currentUnderloadLimit && power < _inOperationLimit)
+                if (power >= _currentUnderloadLimit && power < _currentInOperationLimit)
                 {
                     CurrentLoadPercentage = StandbyPercentage + UnderloadPercentage + (int)(((power - _currentUnderloadLimit) / (_currentInOperationLimit - _currentUnderloadLimit)) * InOperationPercentage);
                     if (IsEnabledInOperationPercentage) CurrentStatusBrushColor = Brushes.Green;
                 }
 
-                if (power >= _inOperationLimit && power < _currentOverloadLimit)
+                if (power >= _currentInOperationLimit && power < _currentOverloadLimit)
                 {
                     CurrentLoadPercentage = StandbyPercentage + UnderloadPercentage + InOperationPercentage + (int)(((power - _currentInOperationLimit) / (_currentOverloadLimit - _currentInOperationLimit)) * OverloadPercentage);
                     if (IsEnabledOverloadPercentage) CurrentStatusBrushColor = Brushes.Green;
@@ -459,7 +459,7 @@ namespace Extension.Elvotix.ViewModels.Energy
                             CurrentLoadPercentage -= 2;
                         }
 
-                        if (power >= _inOperationLimit)
+                        if (power >= _currentInOperationLimit)
                         {
                             CurrentLoadPercentage += 2;
                         }
@@ -467,7 +467,7 @@ namespace Extension.Elvotix.ViewModels.Energy
 
                     if (IsEnabledOverloadPercentage)
                     {
-                        if (power < _inOperationLimit)
+                        if (power < _currentInOperationLimit)
                         {
                             CurrentLoadPercentage -= 2;
                         }
@@ -489,13 +489,13 @@ namespace Extension.Elvotix.ViewModels.Energy
                     if (IsEnabledUnderloadPercentage) CurrentStatusBrushColor = Brushes.Green;
                 }
 
-                if (current >= _currentUnderloadLimit && current < _inOperationLimit)
+                if (current >= _currentUnderloadLimit && current < _currentInOperationLimit)
                 {
                     CurrentLoadPercentage = StandbyPercentage + UnderloadPercentage + (int)(((current - _currentUnderloadLimit) / (_currentInOperationLimit - _currentUnderloadLimit)) * InOperationPercentage);
                     if (IsEnabledInOperationPercentage) CurrentStatusBrushColor = Brushes.Green;
                 }
 
-                if (current >= _inOperationLimit && current < _currentOverloadLimit)
+                if (current >= _currentInOperationLimit && current < _currentOverloadLimit)
                 {
                     CurrentLoadPercentage = StandbyPercentage + UnderloadPercentage + InOperationPercentage + (int)(((current - _currentInOperationLimit) / (_currentOverloadLimit - _currentInOperationLimit)) * OverloadPercentage);
                     if (IsEnabledOverloadPercentage) CurrentStatusBrushColor = Brushes.Green;
@@ -539,7 +539,7 @@ namespace Extension.Elvotix.ViewModels.Energy
                             CurrentLoadPercentage -= 2;
                         }
 
-                        if (current >= _inOperationLimit)
+                        if (current >= _currentInOperationLimit)
                         {
                             CurrentLoadPercentage += 2;
                         }
@@ -547,7 +547,7 @@ namespace Extension.Elvotix.ViewModels.Energy
 
                     if (IsEnabledOverloadPercentage)
                     {
-                        if (current < _inOperationLimit)
+                        if (current < _currentInOperationLimit)
                         {
                             CurrentLoadPercentage -= 2;
                         }
