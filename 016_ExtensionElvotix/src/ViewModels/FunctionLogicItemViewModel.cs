@@ -68,7 +68,6 @@ namespace Extension.Elvotix.ViewModels
             }
             catch (Exception ex)
             {
-                Initialize(_sahLogic);
                 Logger.GetLogger()
                     .LogWarning(
                         $"Error while initializing states for threshold channel {_channelIndex}. {ex.Message}");
