@@ -46,7 +46,7 @@ namespace Extension.Elvotix.ViewModels.Overview
             {
                 CellContent<T> cell = Cells.FirstOrDefault(x => x.AssociatedOutput == output);
                 if (cell == null)
-                    return;
+                    continue;
 
                 cell.Value = valueInitializer(output);
             }
@@ -58,7 +58,7 @@ namespace Extension.Elvotix.ViewModels.Overview
             {
                 CellContent<T> cell = Cells.FirstOrDefault(x => x.AssociatedOutput == output);
                 if (cell == null)
-                    return;
+                    continue;
 
                 cell.Value = valueInitializer(output, windAlarmIndex);
             }
