@@ -207,7 +207,7 @@ namespace Extension.Elvotix.ViewModels.Shutter
 
             SlatsAvailable = _operatingMode == OperatingMode.BlindShutterWithSlatAdjustment;
 
-            SlatsOperationsVisibility = (_operatingMode == OperatingMode.BlindShutter) ?
+            SlatsOperationsVisibility = SlatsAvailable ?
                 Visibility.Visible : Visibility.Collapsed;
 
             TriggerReferenceMovementText = LocalizableStrings.Messages["TriggerReferenceMovement"].ToString();
