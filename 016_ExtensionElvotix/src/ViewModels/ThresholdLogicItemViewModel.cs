@@ -57,6 +57,7 @@ namespace Extension.Elvotix.ViewModels
         public ThresholdLogicItemViewModel(SasDevice device, ISahParameterServices parameterServices, IEventAggregator eventAggregator, IMessageBoxService messageBoxService, SahLogic sahLogic, byte logicItemNumber) : base(device, LogicType.Threshold, logicItemNumber)
         {
             _sahLogicService = parameterServices.GetService<ISahLogicService>();
+            _channelIndex = (ushort)sahLogic.ChannelIndex;
             eventAggregator.GetEvent<SwitchToReadWriteEvent>().Subscribe(OnSwitchToReadWriteEvent);
             Initialize(sahLogic);
 
@@ -100,7 +101,6 @@ namespace Extension.Elvotix.ViewModels
             }
             catch (Exception ex)
             {
-                Initialize(_sahLogic);
                 Logger.GetLogger().LogWarning(string.Format("Error while initializing states for threshold channel {0}. {1}", _channelIndex, ex.Message), Array.Empty<object>());
             }
         }
