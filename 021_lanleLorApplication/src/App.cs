@@ -61,7 +61,7 @@ namespace lanleLor.Application
         {
             Logger.LogInfo("Application has been started from: {0}", Assembly.GetAssembly(typeof(App)).CodeBase);
             Logger.LogInfo("AppDomain: {0}, Base Directory: {1}", AppDomain.CurrentDomain, AppDomain.CurrentDomain.BaseDirectory);
-            var culture = new CultureInfo("en-US");
+            var culture = Thread.CurrentThread.CurrentCulture;
             Logger.LogInfo("Currently culture is set to: {0}", culture.Name);
         }
 
