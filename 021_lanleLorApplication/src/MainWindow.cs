@@ -87,6 +87,7 @@ namespace lanleLor.Application
             }
             catch (Exception)
             {
+                throw;
             }
                 
             _container = ServiceLocator.Context;
