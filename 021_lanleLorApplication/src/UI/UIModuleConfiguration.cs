@@ -148,6 +148,7 @@ namespace lanleLor.Application.UI
             if (this._branding.CurrentBranding != BrandingMode.OfflineMode)
             {
                 builder.RegisterType<SupportedDevicesViewModel>()
+                       .AsSelf()
                        .As<IConnectionTypeViewModel>()
                        .As<ISupportedDevicesViewModel>()
                        .SingleInstance();
