@@ -48,6 +48,7 @@ namespace lanleLor.Application.ViewModels.Connection
         /// </summary>
         private List<ConnectionInterfaceWithCategory> _connectionItems;
         private ListCollectionView _items;
+        private bool _isConnectionOpen;
 
         private Visibility _refreshingInformationVisibility = Visibility.Collapsed;
 
@@ -129,10 +130,9 @@ namespace lanleLor.Application.ViewModels.Connection
             _connectionController = connectionController;
             _selectedConnectionManager = selectedConnectionManager;
             _dispatcherService = dispatcherService;
-            // A refresh also sets IsEnabled to true when it finishes. A refresh that ends while a
-            // connection is open therefore re-enables the list.
-            _connectionController.ConnectionEstablished += (sender, args) => { IsEnabled = false; };
-            _connectionController.ConnectionClosed += (sender, args) => { IsEnabled = true; };
+            // A refresh sets IsEnabled to true when it finishes only if no connection is open.
+            _connectionController.ConnectionEstablished += (sender, args) => { _isConnectionOpen = true; IsEnabled = false; };
+            _connectionController.ConnectionClosed += (sender, args) => { _isConnectionOpen = false; IsEnabled = true; };
 
             // A change whose sender is this instance is ignored. Otherwise the new interface is
             // matched by Name, and a name absent from the current list leaves the selection as it
@@ -192,10 +192,11 @@ namespace lanleLor.Application.ViewModels.Connection
         {
             try
             {
+                var connectionItems = _connectionItems;
                 var availableIpDevs = await connectionScannerIvoker.Invoke();
                 if (availableIpDevs.Any())
                 {
-                    _connectionItems.AddRange(availableIpDevs.Select(dd => 
+                    connectionItems.AddRange(availableIpDevs.Select(dd => 
                         new ConnectionInterfaceWithCategory(dd, _discoveredConnectionsCategory)));
                     return true;
                 }
@@ -229,6 +230,7 @@ namespace lanleLor.Application.ViewModels.Connection
             // A fresh list is used, so the previous ListCollectionView keeps showing its old list
             // until Items is replaced.
             _connectionItems = new List<ConnectionInterfaceWithCategory>();
+            var connectionItems = _connectionItems;
             var configuredConnections = _connectionsManagerService.GetConfiguredConnections().ToArray();
             if (configuredConnections.Any())
             {
@@ -244,7 +246,15 @@ namespace lanleLor.Application.ViewModels.Connection
             }
             // The two scans run one after the other, not in parallel.
             var anyIpDevs = await AddDevices(() => _connectionsManagerService.GetAvailableIpDevicesAsync());
+            if (connectionItems != _connectionItems)
+            {
+                return;
+            }
             var anyUsbDevs = await AddDevices(() => _connectionsManagerService.GetAvailableUsbDevicesAsync());
+            if (connectionItems != _connectionItems)
+            {
+                return;
+            }
 
             if (!anyIpDevs && !anyUsbDevs)
             {
@@ -257,7 +267,7 @@ namespace lanleLor.Application.ViewModels.Connection
                 {
                     Items = new ListCollectionView(_connectionItems);
                     Items.GroupDescriptions.Add(new PropertyGroupDescription("Category"));
-                    IsEnabled = true;
+                    IsEnabled = !_isConnectionOpen;
 
                     ConnectionsVisibility = Visibility.Visible;
                     RefreshingInformationVisibility = Visibility.Collapsed;
