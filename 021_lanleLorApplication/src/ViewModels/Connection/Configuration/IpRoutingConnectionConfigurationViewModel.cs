@@ -1,8 +1,8 @@
 /*
  * Configures multicast routing over IP: besides the inherited address and port, it lets the user
  * pick a local network interface and an individual address. The constructor lists the usable
- * interfaces and selects the stored one, or the first. It then sets fixed values for address, port
- * and individual address, so any values already in the configuration are overwritten. Validation
+ * interfaces and selects the stored one, or the first. It then sets default values for address, port
+ * and individual address only where the configuration has none yet. Validation
  * extends the base check with a rule for the individual address, and each setter writes into the
  * configuration and revalidates.
  */
@@ -31,10 +31,16 @@ namespace lanleLor.Application.ViewModels.Connection.Configuration
             SelectNetworkInterface(connectionConfiguration.NetworkInterface);
             // Address and IndividualAddress go through setters that notify the parent and
             // revalidate it while the constructor is still running.
-            Address = "224.0.23.12";
-            Port = 3671;
+            if (string.IsNullOrEmpty(Address))
+            {
+                Address = "224.0.23.12";
+                Port = 3671;
+            }
 
-            IndividualAddress = "15.15.1";
+            if (string.IsNullOrEmpty(IndividualAddress))
+            {
+                IndividualAddress = "15.15.1";
+            }
         }
 
         public NetworkInterface SelectedNetworkInterface
