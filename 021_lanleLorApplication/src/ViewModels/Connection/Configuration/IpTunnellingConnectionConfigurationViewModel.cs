@@ -4,6 +4,7 @@
  * reads and writes the configuration directly.
  */
 using lanleLor.Base;
+using lanleLor.Base.Logger;
 using lanleLor.Communication;
 using lanleLor.Communication.Interfaces;
 using System.Linq;
@@ -44,6 +45,13 @@ namespace lanleLor.Application.ViewModels.Connection.Configuration
 
             ((IConnectionsScanner)ConnectionsManagerService).GetAvailableIpDevicesAsync().ContinueWith(task =>
                    {
+                       if (task.IsFaulted || task.IsCanceled)
+                       {
+                           Logger.GetLogger().LogError(task.Exception, "Error when searching for devices");
+                           IsScanning = false;
+                           return;
+                       }
+
                        DevicesHolder.AvailableDevices = task.Result;
 
                        IsScanning = false;
