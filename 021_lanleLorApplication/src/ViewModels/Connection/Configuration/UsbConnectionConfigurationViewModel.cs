@@ -6,6 +6,7 @@
  */
 using System.Linq;
 using lanleLor.Base;
+using lanleLor.Base.Logger;
 using lanleLor.Communication;
 using lanleLor.Communication.Interfaces;
 using System.Threading.Tasks;
@@ -55,6 +56,13 @@ namespace lanleLor.Application.ViewModels.Connection.Configuration
             ConnectionsManagerService.GetAvailableUsbDevicesAsync()
                 .ContinueWith((task) =>
                 {
+                    if (task.IsFaulted || task.IsCanceled)
+                    {
+                        Logger.GetLogger().LogError(task.Exception, "Error when searching for devices");
+                        IsScanning = false;
+                        return;
+                    }
+
                     DevicesHolder.AvailableDevices = task.Result;
                     IsScanning = false;
                     SetDeviceForConnection();
