@@ -134,7 +134,7 @@ namespace  lanleLor.Application.ViewModels.Connection
 
         public bool IsLastAddressesListEmpty
         {
-            get => LastUsedAddresses.Count > 0;
+            get => LastUsedAddresses.Count == 0;
         }
 
         /// <summary>
