@@ -65,7 +65,8 @@ namespace lanleLor.Application.ViewModels
                 {
                     // The address string is parsed again on every tick.
                     _deviceAccess.WriteGroupValue(new GroupAddress(GroupAddress), new byte[] {0x07, 0xd0});
-                    SentTelegrams++;
+                    System.Threading.Interlocked.Increment(ref _sentTelegrams);
+                    OnPropertyChanged("SentTelegrams");
                 };
                 writingtestTimer.Start();
                 ((DelegateBasedCommand) StartWriting).CanExecuteFlag = false;
