@@ -69,9 +69,9 @@ namespace lanleLor.Application.ViewModels
             worker.DoWork += worker_DoWork;
             worker.RunWorkerCompleted += worker_RunWorkerCompleted;
 
-            // The collection is passed as the worker argument and is enumerated on the worker
-            // thread while the export runs.
-            worker.RunWorkerAsync(addresses);
+            // A copy of the collection, taken on the calling thread, is passed as the worker
+            // argument and is enumerated on the worker thread while the export runs.
+            worker.RunWorkerAsync(addresses == null ? null : new ObservableCollection<AddressWrapper>(addresses));
         }
 
         /// <summary>
