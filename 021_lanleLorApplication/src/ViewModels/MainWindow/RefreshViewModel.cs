@@ -16,6 +16,7 @@ using lanleLor.Configuration;
 using lanleLor.Base;
 using lanleLor.Base.ViewModels;
 using lanleLor.Base.Localization;
+using lanleLor.Base.Logger;
 using System.Windows.Threading;
 using lanleLor.Base.Interfaces.Communication;
 using System.Collections.ObjectModel;
@@ -328,7 +329,7 @@ namespace lanleLor.Application.ViewModels.MainWindow
                     var timespan = _communicationController.TimeDrivenCommandQueue.RunningTime;
                     // Shows the queue's running time as hours, minutes and seconds, so 1 hour 2
                     // minutes 5 seconds becomes "01:02:05".
-                    ConnectionTime = timespan.ToString(@"hh\:mm\:ss");
+                    ConnectionTime = FormatTimeSpan(timespan);
 
                     // A zero maximum connection time is shown as the localized "Never" text
                     // instead of a countdown.
@@ -342,15 +343,23 @@ namespace lanleLor.Application.ViewModels.MainWindow
                         // and 00:45:10 running, this gives "00:14:50".
                         timespan = TimeSpan.FromMilliseconds(_connectionDisconnectTimer.MaximumConnectionTimeInMiliseconds);
                         timespan = timespan.Subtract(_communicationController.TimeDrivenCommandQueue.RunningTime);
-                        TimeToDisconnection = timespan.ToString(@"hh\:mm\:ss");
+                        TimeToDisconnection = FormatTimeSpan(timespan);
                     }
                 }
                 CalculateRefreshProgress();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.GetLogger().LogError(ex, "Failed to show an executed operation");
             }
+        }
+
+        private static string FormatTimeSpan(TimeSpan timespan)
+        {
+            var sign = timespan < TimeSpan.Zero ? "-" : string.Empty;
+            var duration = timespan.Duration();
+            return sign + ((long)duration.TotalHours).ToString("00") + duration.ToString(@"\:mm\:ss");
         }
 
         private void PrioritizedExecutorElementScheduled(object sender, PrioritizedExecutorEventArgs<IOperationRequest> e)
