@@ -47,6 +47,7 @@ namespace lanleLor.Application.ViewModels
         /// </summary>
         private bool _showHelp;
         private GridLength _helpWidth;
+        private bool _helpStateSaved;
         private Visibility _falconConnectionsVisibility;
         private Visibility _topMenuVisibility;
         private DelegateBasedCommand _backCommand;
@@ -435,12 +436,17 @@ namespace lanleLor.Application.ViewModels
         {
             if(BusyContentViewModel.IsVisible)
             {
-                _showHelp = HelpViewModel.ShowHelp;
-                _helpWidth = HelpViewModel.HelpWidth;
+                if(!_helpStateSaved)
+                {
+                    _showHelp = HelpViewModel.ShowHelp;
+                    _helpWidth = HelpViewModel.HelpWidth;
+                    _helpStateSaved = true;
+                }
                 HelpViewModel.ShowHelp = false;
             }
             else
             {
+                _helpStateSaved = false;
                 HelpViewModel.ShowHelp = _showHelp;
 
                 if(_showHelp)
