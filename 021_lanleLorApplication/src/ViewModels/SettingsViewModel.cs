@@ -45,6 +45,7 @@ namespace lanleLor.Application.ViewModels
         private bool _applySettingsButtonEnabled;
         private bool _useHardwareAcceleration;
         private bool _enableMasterReset;
+        private bool _restartRequested;
         private string _iconName;
 
 
@@ -129,6 +130,11 @@ namespace lanleLor.Application.ViewModels
             _settingsCollection.RestoreDefaultSettings();
             _settingsCollection.UpdateSettings();
             InternalApply();
+
+            if (_restartRequested)
+            {
+                return;
+            }
 
             _messageBoxService.ShowInformation(_localizableStrings.SettingsApplyAndRestartMessage);
             RestartApplication();
@@ -354,6 +360,7 @@ namespace lanleLor.Application.ViewModels
             // The handler is attached before Shutdown, so the file of the application's resource
             // assembly is started again from the Exit event, once the current application is
             // exiting.
+            _restartRequested = true;
             System.Windows.Application.Current.Exit += (a, b) =>
             {
                 System.Diagnostics.Process.Start(System.Windows.Application.ResourceAssembly.Location);
