@@ -11,6 +11,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -265,6 +266,7 @@ namespace lanleLor.Application.ViewModels
         /// running does not set it.
         /// </summary>
         private bool _simulationModeIsInitialized = false;
+        private int _simulationModeLoadingStarted = 0;
 
         /// <summary>
         /// Runs each time the welcome panel is entered. It refreshes update state and the status
@@ -285,14 +287,15 @@ namespace lanleLor.Application.ViewModels
             // fires.
             var initializeSimulationTask = new Task(() =>
             {
-                // Checked again inside the task so a task started after loading has finished does
-                // nothing.
-                if (_simulationModeIsInitialized)
+                // Checked again inside the task so a task started after loading has begun or
+                // finished does nothing.
+                if (_simulationModeIsInitialized || Interlocked.CompareExchange(ref _simulationModeLoadingStarted, 1, 0) != 0)
                 {
                     return;
                 }
 
                 LoadingSimulationModeVisibility = Visibility.Visible;
+                OnPropertyChanged(nameof(LoadingSimulationModeVisibility));
 
                 var stopwatch = new Stopwatch();
                 stopwatch.Start();
