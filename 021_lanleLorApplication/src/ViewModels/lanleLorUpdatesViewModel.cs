@@ -345,7 +345,7 @@ namespace lanleLor.Application.ViewModels
       // Example: installed {de-DE}, available {de-DE, fr-FR}. If the core is up to date, de-DE is
       // UpToDate and fr-FR is RequiresUpdate; if it is not, both are RequiresUpdate. A culture
       // that is not installed always requires an update.
-      if( cultureInfos.Any( i => i.Name == cultureInfo.Name ) )
+      if( cultureInfos != null && cultureInfos.Any( i => i.Name == cultureInfo.Name ) )
       {
         return isCoreUpToDate ? AssemblyState.UpToDate : AssemblyState.RequiresUpdate;
       }
