@@ -24,6 +24,7 @@ namespace lanleLor.Application.lanleLorObjects
         public event EventHandler OnTimeout;
 
         private Timer _disconnectTimer;
+        private readonly object _timerLock = new object();
 
         public ConnectionDisconnectTimer(ISettingsManager settingsManager, IEventAggregator eventAggregator)
         {
@@ -79,18 +80,24 @@ namespace lanleLor.Application.lanleLorObjects
         {
             // Change restarts the countdown from the full limit; when no timer is running, the
             // call does nothing.
-            _disconnectTimer?.Change(MaximumConnectionTimeInMiliseconds, MaximumConnectionTimeInMiliseconds);
+            lock (_timerLock)
+            {
+                _disconnectTimer?.Change(MaximumConnectionTimeInMiliseconds, MaximumConnectionTimeInMiliseconds);
+            }
         }
 
         public void StopDisconnectTimer()
         {
-            if (_disconnectTimer == null)
+            lock (_timerLock)
             {
-                return;
-            }
+                if (_disconnectTimer == null)
+                {
+                    return;
+                }
 
-            _disconnectTimer.Dispose();
-            _disconnectTimer = null;
+                _disconnectTimer.Dispose();
+                _disconnectTimer = null;
+            }
         }
     }
 }
