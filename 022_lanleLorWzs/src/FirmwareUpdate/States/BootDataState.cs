@@ -80,9 +80,9 @@ namespace lanleLor.Wzs.FirmwareUpdate.States
                 return new ErrorState(BootLoaderCommunication, FirmwareUpdateProgressLogger);
             }
             
-            // This check comes before WaitingForNextTelegram, so after the last telegram any reply
-            // other than repeat or error ends the data phase.
-            if (_telegrams.Count == 0)
+            // This check comes before the dequeue below, so after the last telegram only a
+            // WaitingForNextTelegram reply ends the data phase.
+            if (_telegrams.Count == 0 && bootState == BootState.WaitingForNextTelegram)
             {
                 _numberOfSentTelegrams = _totalNumberOfTelegrams;
                 ReportProgress();
@@ -96,7 +96,7 @@ namespace lanleLor.Wzs.FirmwareUpdate.States
                 return this;
             }
 
-            // Reached only while telegrams remain and the reply is WaitingForSensorResposne,
+            // Reached only when the reply is WaitingForSensorResposne,
             // NotInBootMode or a value outside the enum.
             throw new Exceptions.WzsException($"WZ/S: Unknown device state ({bootState})");
         }
