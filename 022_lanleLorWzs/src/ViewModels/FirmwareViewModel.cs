@@ -359,6 +359,14 @@ namespace lanleLor.Wzs.ViewModels
                         }, null);
                         _logger.LogError(e, e.Message);
                     }
+                    catch (Exception e)
+                    {
+                        sc.Post(d =>
+                        {
+                            CanStartUpdate = true;
+                        }, null);
+                        _logger.LogError(e, e.Message);
+                    }
                 });
         }
         /// <summary>
@@ -422,6 +430,7 @@ namespace lanleLor.Wzs.ViewModels
         public override void Dispose()
         {
             _eventAggregator.GetEvent<SwitchToReadWriteEvent>().Unsubscribe(SetReadOnlyMode);
+            ((INotifyPropertyChanged)_wzsModel.Data.Read).PropertyChanged -= FirmwareViewModelPropertyChanged;
         }
 
         /// <summary>
