@@ -57,16 +57,20 @@ namespace lanleLor.Communication.Operations
 
             List<byte> readValues = new List<byte>();
 
-            // Overwritten on each read, so the result reported is that of the last read; with no
-            // properties to read it stays Success and the value is empty.
-            var readResult = ExecutionResult.Success;
+            // Starts from the write result and keeps the first failure, so the result reported is
+            // Success only if the write and every read succeed; with no properties to read the
+            // value is empty.
+            var readResult = writePropertyCommand.Result;
             foreach (var readPropertyCommand in readPropertyCommands)
             {
                 readPropertyCommand.WaitForExecution(5000);
-                readResult = readPropertyCommand.Result;
+                if (readResult == ExecutionResult.Success)
+                {
+                    readResult = readPropertyCommand.Result;
+                }
                 // Bytes are appended in read order; for example, reads yielding 2 and 3 bytes give
-                // a 5-byte value.
-                readValues.AddRange(readPropertyCommand.Value.ConvertToByteArray());
+                // a 5-byte value. A failed read adds none.
+                readValues.AddRange(readPropertyCommand.Value.ConvertToByteArray() ?? new byte[0]);
             }
             return new[] { new OperationResult(DeviceInfoProperty, readValues.ToArray(), readResult) };
         }
