@@ -27,7 +27,7 @@ namespace lanleLor.Communication.PropertiesGenerator
 
         public IChainable WriteProperty(byte propertyNumber, byte objectId, Byte[] value, PropertyDataType type, byte startIndex = 1)
         {
-            return Chain.WriteProperty(propertyNumber, objectId, value, type, 1);
+            return Chain.WriteProperty(propertyNumber, objectId, value, type, startIndex);
         }
 
         public IChainable ReadProperty(byte propertyNumber, byte objectId, byte numberOfElements, PropertyDataType type, byte startIndex = 1)
