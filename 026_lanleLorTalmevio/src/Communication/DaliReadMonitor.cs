@@ -113,6 +113,7 @@ namespace lanleLor.Talmevio.Communication
             ResponseLogger = responseLogger;
 			_commandsManager = commandsManager;
 			_commandSender = commandSender;
+			_currentDeviceProvider.DeviceToBeRemoved += CurrentDevice_DeviceToBeRemoved;
         }
 
 		#region IDisposable
