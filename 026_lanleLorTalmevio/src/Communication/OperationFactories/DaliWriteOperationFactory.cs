@@ -23,7 +23,7 @@ namespace lanleLor.Talmevio.Communication.OperationFactories
 		/// </summary>
 		/// <param name="eventAggregator">Prism Event aggregator.</param>
 		public DaliWriteOperationFactory(IEventAggregator eventAggregator) :
-			base(eventAggregator, FormatterDataGenerator.ReadCommand.HexStringToBytes, SupportedRequests.READ_COMMAND)
+			base(eventAggregator, FormatterDataGenerator.WriteCommand.HexStringToBytes, SupportedRequests.WRITE_COMMAND)
 	    {}
     }
 }
