@@ -3,7 +3,7 @@
  * final status on DaliWorkInProgressEvent. The loop also stops on a failed read, a Break status
  * published on the same event, a disconnect, or a timeout. How the flag is read depends on
  * CommunicationMode: four-step mode reads a response value, other modes read the command property
- * and take its first integer.
+ * and take its first value.
  */
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
@@ -52,21 +52,22 @@ namespace lanleLor.Talmevio.Communication.Operations
             var daliWorkInProgressEvent = EventAggregator.GetEvent<DaliWorkInProgressEvent>();
             
             int workFlag;
+            bool readSucceeded;
             // A read is made before the flags are checked on each pass, so even a pending stop
             // costs one more read; each pass publishes WorkInProgress and blocks the calling
             // thread for 0.5 seconds.
-            while (TryGetResponse(deviceAccess, out workFlag) && !_shouldBreakTheLoop && !_isClosingConnection && 
+            while ((readSucceeded = TryGetResponse(deviceAccess, out workFlag)) && !_shouldBreakTheLoop && !_isClosingConnection && 
                 IsWorkInProgress(workFlag) && !IsTimeout(startTime))
             {
                 daliWorkInProgressEvent.Publish(DaliWorkInProgressEvent.ResponseStatus.WorkInProgress);
                 Thread.Sleep(TimeSpan.FromSeconds(0.5));
             }
 
-            // After a break or disconnect no status is published; otherwise only elapsed time
-            // decides between WorkInProgressTimeout and WorkDone.
+            // After a break or disconnect no status is published; otherwise a failed read or
+            // elapsed time gives WorkInProgressTimeout, and anything else gives WorkDone.
             if (!_shouldBreakTheLoop && !_isClosingConnection)
             {
-                daliWorkInProgressEvent.Publish(IsTimeout(startTime)
+                daliWorkInProgressEvent.Publish(!readSucceeded || IsTimeout(startTime)
                                     ? DaliWorkInProgressEvent.ResponseStatus.Timeout
                                     : DaliWorkInProgressEvent.ResponseStatus.ReceivedResponce);
             }
@@ -122,15 +123,15 @@ namespace lanleLor.Talmevio.Communication.Operations
             result = 0;
             var readWorkInProgressCommand = ReadCommand(deviceAccess, DeviceInfoProperty);
 
-            // A missing value or one that is not an int array counts as a failed read, which ends
-            // polling.
-            if (readWorkInProgressCommand == null || readWorkInProgressCommand.Value == null 
-                || readWorkInProgressCommand.Value is int[] == false)
+            // The bus answers with bytes (as DaliOperationBase reads the same property); a missing
+            // or empty value counts as a failed read, which ends polling.
+            var rawValues = readWorkInProgressCommand?.Value as int[]
+                ?? (readWorkInProgressCommand?.Value as byte[])?.Select(b => (int)b).ToArray();
+            if (rawValues == null || rawValues.Length == 0)
             {
                 return false;
             }
 
-            var rawValues = (int[])readWorkInProgressCommand.Value;
             result = rawValues[0];
 
             return true;
