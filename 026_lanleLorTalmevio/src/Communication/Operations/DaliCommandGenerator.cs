@@ -22,7 +22,7 @@ namespace lanleLor.Talmevio.Communication.Operations
         internal static DaliCommandDescription GetCommand(this string data, byte channel, byte device)
         {
             var buffer = new List<byte>();
-            var description = new DaliCommandDescription {Channel = channel, Device = 0};
+            var description = new DaliCommandDescription {Channel = channel, Device = device};
 
             foreach (var token in GetTokens(data))
             {
