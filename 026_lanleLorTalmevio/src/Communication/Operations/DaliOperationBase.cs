@@ -64,14 +64,23 @@ namespace lanleLor.Talmevio.Communication.Operations
         /// </summary>
         protected static bool IsInitialized;
 
+        /// <summary>
+        /// The aggregator that already holds the shared disconnect subscription.
+        /// </summary>
+        private static IEventAggregator _disconnectSubscribedAggregator;
+
         protected DaliOperationBase(IOperationRequest operationRequest, DeviceInfo deviceInfo, IEventAggregator eventAggregator) :
             base(deviceInfo, operationRequest.DeviceInfoProperty, operationRequest.Value)
         {
             EventAggregator = eventAggregator;
             WriteTimeout = TimeSpan.FromSeconds(300);
             _commandTimeout = TimeSpan.FromSeconds(60);
-            // Each instance adds its own subscription, and all of them only clear the shared flag.
-            EventAggregator.GetEvent<DisconnectEvent>().Subscribe(e => IsInitialized = false);
+            // One subscription per aggregator is enough, since it only clears the shared flag.
+            if (!ReferenceEquals(_disconnectSubscribedAggregator, eventAggregator))
+            {
+                EventAggregator.GetEvent<DisconnectEvent>().Subscribe(e => IsInitialized = false);
+                _disconnectSubscribedAggregator = eventAggregator;
+            }
         }
 
         protected OperationResult Write(IDeviceAccess deviceAccess, double delay, DeviceInfoProperty property, byte[] command)
@@ -88,27 +97,28 @@ namespace lanleLor.Talmevio.Communication.Operations
 
             const int tries = 3;
             var time = DateTime.Now;
+            OperationResult operationResult = null;
             // With i running from 0 to 3 inclusive, the command is sent at most four times.
             for (var i = 0; i <= tries; i++)
             {
-                var operationResult = _writeToDevice(deviceAccess, command, property, delay);
+                operationResult = _writeToDevice(deviceAccess, command, property, delay);
                 // A reply is accepted only when it matches property.Response. A null value, such
                 // as the one from a timed-out poll, never matches, so the command is sent again.
-                if (IsValid(new DaliCommandDescription() {Channel = DaliChannel, Command = command},
+                if (IsValid(new DaliCommandDescription() {Channel = DaliChannel, Device = Device, Command = command},
                     operationResult.Value as byte[], property.Response))
                 {
                     return operationResult;
                 }
 
                 // Checked only after a failed attempt. Once 60 seconds have passed since the first
-                // send, or after a disconnect, no further attempt is made. Any fail cause set by
-                // the attempt is dropped, and an empty result is returned instead.
+                // send, or after a disconnect, no further attempt is made. An empty result carrying
+                // the fail cause set by the attempt is returned instead.
                 if (DateTime.Now - time > _commandTimeout || !IsInitialized)
                 {
-                    return OperationResult.GetEmpty(property);
+                    return OperationResult.GetEmpty(property, operationResult.FailCause);
                 }
             }
-            return OperationResult.GetEmpty(property);
+            return OperationResult.GetEmpty(property, operationResult.FailCause);
         }
 
         /// <summary>
