@@ -27,7 +27,7 @@ namespace lanleLor.Talmevio.Devices
             {
                 try
                 {
-                    using (var file = File.Open(filePath, FileMode.Open, FileAccess.ReadWrite))
+                    using (var file = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         var serializer = new XmlSerializer(typeof (List<LightDeviceDescription>));
                         // DTD processing is prohibited, so a file that contains a DTD throws and
