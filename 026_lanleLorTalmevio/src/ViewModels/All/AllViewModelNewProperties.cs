@@ -90,7 +90,11 @@ namespace lanleLor.Talmevio.ViewModels.All
             item.LightController.AdditionalFunctionStatus = GetStatus(response.AdditionalFunctionStatus, response.AdditionalFunction, 3);
             item.Staircase.AdditionalFunctionStatus = GetStatus(response.StaircaseLightningStatus, response.StaircaseLightning, 1);
 
-            // This method only ever assigns true to IsActive, never false.
+            // IsActive is cleared here and set to true below only for the current functions.
+            item.Staircase.IsActive = false;
+            item.Slave.IsActive = false;
+            item.Sequence.IsActive = false;
+            item.LightController.IsActive = false;
             if (response.StaircaseLightning == 1)
             {
                 item.Staircase.IsActive = true;
