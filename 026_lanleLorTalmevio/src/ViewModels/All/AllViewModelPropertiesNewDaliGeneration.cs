@@ -87,7 +87,7 @@ namespace lanleLor.Talmevio.ViewModels.All
             {
                 if (e.ActionType == GroupActionType.Remove)
                 {
-                    Items.Remove(ovm => ovm.Number == e.GroupNumber);
+                    Items.Remove(ovm => ovm.Number == e.GroupNumber && ovm.Type.IsGroup());
                     // Refresh makes the view apply its sort again after the collection has
                     // changed.
                     View.Refresh();
@@ -233,12 +233,12 @@ namespace lanleLor.Talmevio.ViewModels.All
                         switch (itemConfiguration.AdditionalFunction)
                         {
                             case AdditionalFunction.StaircaseLight:
-                                item.Slave = status.AdditionalFunctionStatus;
-                                item.Staircase = AdditionalFunctionStatus.None;
-                                break;
-                            case AdditionalFunction.SlaveTimer:
                                 item.Slave = AdditionalFunctionStatus.None;
                                 item.Staircase = status.AdditionalFunctionStatus;
+                                break;
+                            case AdditionalFunction.SlaveTimer:
+                                item.Slave = status.AdditionalFunctionStatus;
+                                item.Staircase = AdditionalFunctionStatus.None;
                                 break;
                             case AdditionalFunction.None:
                                 item.Slave = AdditionalFunctionStatus.None;
