@@ -119,7 +119,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.AddressesAndGroups
 			get { return _fullCaption; }
 			set
 			{
-				if (_fullCaption == value)
+				if (_fullCaption == value?.Trim())
 				{
 					return;
 				}
@@ -129,7 +129,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.AddressesAndGroups
 				_fullCaption = value.Trim();
 				OnPropertyChanged(() => FullCaption);
 
-				Caption = GuiStringUtils.GetTrimmedToFixedWidth(value, 85);
+				Caption = GuiStringUtils.GetTrimmedToFixedWidth(_fullCaption, 85);
 			}
 		}
 	}
