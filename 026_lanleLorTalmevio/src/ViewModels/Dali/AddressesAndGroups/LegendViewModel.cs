@@ -30,6 +30,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.AddressesAndGroups
             : base(id, addressesAndGroups, configurationProvider, true, communicationFilter)
         {
             _parent = addressesAndGroups;
+            _configurationProvider = configurationProvider;
             Configuration = new ExpandoObject();
             HasConverterEnabled = true;
             HasFramingErrors = false;
