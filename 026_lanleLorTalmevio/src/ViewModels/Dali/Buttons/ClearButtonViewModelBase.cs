@@ -95,9 +95,9 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
 
         /// <summary>
         /// Busy is published as true inside the task; on an exception it is published as false and
-        /// rethrown so the task faults. The continuation runs on any completion, calls
-        /// continuationAction if given, then publishes false, so a failing action produces two
-        /// false events.
+        /// rethrown so the task faults. The continuation runs on any completion, shows the error of
+        /// a failed action, calls continuationAction if given, then publishes false, so a failing
+        /// action produces two false events.
         /// </summary>
         protected void ExecuteInBackground(Action action, Action continuationAction = null)
         {
@@ -116,6 +116,10 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
             });
             task.ContinueWith((t) =>
             {
+                if (t.IsFaulted)
+                {
+                    MessageBoxService.ShowError(t.Exception.GetBaseException().Message, string.Empty, true);
+                }
                 continuationAction?.Invoke();
                 EventAggregator.GetEvent<BusyIndicatorEvent>().Publish(false);
             });
