@@ -323,6 +323,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
                 // IsEnabled and is announced again.
                 IsEnabled = !b;
                 OnPropertyChanged(() => ResolveConflictsEnabled);
+                OnPropertyChanged(() => IsNewAddressingOrResettingEnabled);
             });
         }
 
