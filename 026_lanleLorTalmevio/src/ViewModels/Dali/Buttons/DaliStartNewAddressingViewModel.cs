@@ -126,13 +126,12 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
                 {
                     // The handler is attached before any command is queued so the completion of
                     // the last one is always observed.
-                    _communicationController.PrioritizedExecutor.ElementExecuted += PrioritizedExecutorOnElementExecuted;
-                    _eventAggregator.GetEvent<BusyIndicatorEvent>().Publish(true);
-
                     _operations = _commandsManager.RequestUpdateCommands(_description).ToList();
                     // With no update commands LastOrDefault yields null, and the handler then ends
                     // the busy state on the first executed element.
                     _lastOperationToBeExecuted = _operations.LastOrDefault();
+                    _communicationController.PrioritizedExecutor.ElementExecuted += PrioritizedExecutorOnElementExecuted;
+                    _eventAggregator.GetEvent<BusyIndicatorEvent>().Publish(true);
                     // The start command is handed to the manager before the update commands, so it
                     // is queued first.
                     _commandsManager.Execute("StartNewAddressing");
@@ -145,6 +144,11 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
             {
                 if (_description.IsDaliNewGeneration)
                 {
+                    if (t.IsFaulted)
+                    {
+                        _eventAggregator.GetEvent<BusyIndicatorEvent>().Publish(false);
+                        _messageBox.ShowError(t.Exception.GetBaseException().Message, (string)LocalizableStrings.Messages["StartNewAddressing"]);
+                    }
                     _newDaliGenerationCommunicationFilter.EnableDaliPageProperties(_channel);
                 }
             });
