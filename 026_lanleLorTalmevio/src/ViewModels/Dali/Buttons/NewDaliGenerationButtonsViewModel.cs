@@ -3,8 +3,8 @@
  * gateway. Each action first asks for confirmation in a Yes/No box that defaults to No. It then
  * builds one operation with PropertiesGenerator and passes it to ExecuteCommandAndWaitForRefresh,
  * which runs that operation and then a set of refresh operations, in order, on a background task.
- * When the task ends, each address's slave mode is recomputed from its group membership and the
- * busy indicator is cleared. SetChannelStatus is the inbound path: it copies a channel status into
+ * When the task ends, a failure is shown, or else each address's slave mode is recomputed from its
+ * group membership; the busy indicator is cleared either way. SetChannelStatus is the inbound path: it copies a channel status into
  * the bindable flags and builds an error text.
  */
 namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
@@ -114,9 +114,14 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
             });
             task.ContinueWith(t =>
             {
+                if (t.IsFaulted)
+                {
+                    _messageBox.Show(t.Exception.GetBaseException().Message, string.Empty,
+                    MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
+                }
                 // For new-generation devices the slave mode is derived, not read from the device:
                 // an address in any group becomes Master and an address in no group becomes Slave.
-                if (_lightDeviceDescription.IsDaliNewGeneration)
+                else if (_lightDeviceDescription.IsDaliNewGeneration)
                 {
                     foreach (DaliAddressViewModel address in _parent.Addresses)
                     {
