@@ -95,7 +95,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali
             _export.Append("<TableRow><TableCell><Paragraph>" + LocalizableStrings.Messages["GroupKNXName"] + ":</Paragraph></TableCell>");
             // The extra empty paragraph after the caption leaves a gap before the next group
             // table.
-            _export.Append("<TableCell><Paragraph>" + group.FullCaption + "</Paragraph><Paragraph></Paragraph></TableCell></TableRow></TableRowGroup></Table>");
+            _export.Append("<TableCell><Paragraph>" + System.Security.SecurityElement.Escape(group.FullCaption) + "</Paragraph><Paragraph></Paragraph></TableCell></TableRow></TableRowGroup></Table>");
         }
     }
 }
