@@ -126,7 +126,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Detail
                 // SetSlaveName are kept.
                 if (item.Name == null)
                 {
-                    var groupOrDevice = item.Type == ItemType.Device ? GroupOrDevice.Device : GroupOrDevice.Group;
+                    var groupOrDevice = (item.Type == ItemType.Device || item.Type == ItemType.EmergencyDevice) ? GroupOrDevice.Device : GroupOrDevice.Group;
                     item.Name = _configurationProvider.GetNameOfItem(deviceDetail.Channel, item.Number, groupOrDevice, true);
                 }
             }
