@@ -147,9 +147,11 @@ namespace lanleLor.Talmevio.ViewModels.Dali.DeviceTab
 						{
 							ReportGenerationIsInProgress = true;
 
-							// A generator is created only for Txt. Any other type reuses whatever
-							// generator an earlier run left, which is null on the first run.
-							if (_reportOutputType == ReportOutputType.Txt)
+							try
+							{
+							// A generator is created for Txt, and for any type when none exists yet.
+							// Any other type reuses the generator an earlier run left.
+							if (_reportOutputType == ReportOutputType.Txt || _reportGenerator == null)
 							{
 								_reportGenerator = new TxtReportGenerator(_communicationControllerService, ReportFileName);
 							}
@@ -170,6 +172,13 @@ namespace lanleLor.Talmevio.ViewModels.Dali.DeviceTab
 							// Overrides the true value set by the in-progress setter just above,
 							// so the report counts as ready only if the file actually exists.
 							ReportIsReady = File.Exists(_pathToRecentlyGeneratedReport);
+							}
+							catch (Exception ex)
+							{
+								ReportGenerationIsInProgress = false;
+								ReportIsReady = false;
+								Status = ex.Message;
+							}
 						});
 					worker.Start();
 				}
