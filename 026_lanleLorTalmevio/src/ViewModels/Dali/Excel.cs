@@ -100,7 +100,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali
 
         public static bool SetCellValue(Worksheet worksheet, uint columnIndex, uint rowIndex, int intValue, bool save = true)
         {
-            return SetCellValue(worksheet, columnIndex, rowIndex, CellValues.Number, intValue.ToString(CultureInfo.CurrentCulture), save);
+            return SetCellValue(worksheet, columnIndex, rowIndex, CellValues.Number, intValue.ToString(CultureInfo.InvariantCulture), save);
         }
 
         private static bool SetCellValue(Worksheet worksheet, uint columnIndex, uint rowIndex, CellValues valueType, string value, bool save = true)
