@@ -86,7 +86,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Export
 				"<Paragraph>" + Extension.DALI.Localization.LocalizableStrings.Messages["KNXName"] + ":</Paragraph></TableCell>");
 			_groupExport.Append(
 				"<TableCell>" +
-				"<Paragraph>" + group.FullCaption + "</Paragraph></TableCell></TableRow>");
+				"<Paragraph>" + System.Security.SecurityElement.Escape(group.FullCaption) + "</Paragraph></TableCell></TableRow>");
 
 			// With no addresses this branch adds an empty row and closes the table and the group's
 			// Section. Otherwise only the table is closed and the Section stays open for the
