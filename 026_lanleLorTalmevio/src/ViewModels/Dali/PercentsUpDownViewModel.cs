@@ -117,6 +117,10 @@ namespace lanleLor.Talmevio.ViewModels.Dali
         private void OnPercentConfirm(Match match)
         {
             var percentGroup = match.Groups["percent"].Value;
+            if (percentGroup == "")
+            {
+                return;
+            }
             _percents = Parse(percentGroup);
             Value = GetConvertedPercent();
             // Text is rewritten in the "level (percent%)" form.
@@ -130,12 +134,12 @@ namespace lanleLor.Talmevio.ViewModels.Dali
 
             // A changed level wins over a changed percentage. With Value 128, "200 (50%)" sets
             // 200, while "128 (60%)" sets 60 × 255 / 100 = 153.
-            if (numberGroup != Value.ToString())
+            if (numberGroup != "" && numberGroup != Value.ToString())
             {
                 var val = Parse(numberGroup);
                 Value = val;
             }
-            else if (percentGroup != _percents.ToString())
+            else if (percentGroup != "" && percentGroup != _percents.ToString())
             {
                 _percents = int.Parse(percentGroup);
                 Value = GetConvertedPercent();
