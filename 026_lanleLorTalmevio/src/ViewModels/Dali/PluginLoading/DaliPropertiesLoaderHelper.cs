@@ -141,7 +141,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
         dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)0, GroupOrDevice.Group),
                        String.Format(resources["ReadingGroupsConfiguration"].ToString(), "[1-7]", output));
         dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)7, GroupOrDevice.Group),
-                       String.Format(resources["ReadingGroupsConfiguration"].ToString(), "[7-14]", output));
+                       String.Format(resources["ReadingGroupsConfiguration"].ToString(), "[8-14]", output));
         dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UseAddress, (byte)output, (byte)14, GroupOrDevice.Group),
                        String.Format(resources["ReadingGroupsConfiguration"].ToString(), "[15-16]", output));
         dictionary.Add(Extension.DALI.Communication.ExtensionMethods.CreatePropertyName(Command.UsedAddrAvailability, (byte)output),
@@ -321,9 +321,9 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
       if (!_description.IsDaliNewGeneration)
           _groupNames.ForEach(i => operations.Add(new ReadPropertyDescription(i, false)));
 
-      operations.ForEach(i => i.Caption = captions[i.PropertyName]);
-
       operations.Add(new ReadPropertyDescription("EcuVersion", false));
+
+      operations.ForEach(i => i.Caption = captions[i.PropertyName]);
 
       return operations;
     }
