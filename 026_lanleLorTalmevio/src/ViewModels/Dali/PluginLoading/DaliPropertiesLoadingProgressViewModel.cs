@@ -34,8 +34,8 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
     private int _value;
     private string _currentProperty;
     /// <summary>
-    /// Starts true, and only FinishLoading sets it to false, so cancelling stays offered until
-    /// every step has been reported.
+    /// Starts true and is set true again by Start; FinishLoading sets it to false, so cancelling
+    /// stays offered until every step of the current run has been reported.
     /// </summary>
     private bool _canCancel = true;
     private readonly DaliPropertiesLoaderHelper _propertiesLoaderHelper;
@@ -105,6 +105,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
 
     public void Cancel()
     {
+      FinishLoading();
       _uiPresenter.Back(null);
     }
 
@@ -115,6 +116,9 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
 
     public void Start()
     {
+      // A start after a cancel or an earlier finish begins a new run, counted from zero.
+      _canCancel = true;
+      Value = 0;
       _eventAggregator.GetEvent<ExecutingPropertyEvent>().Subscribe(ReadProperty , ThreadOption.UIThread);
       // Maximum is read only once, so the helper's Operations must already be filled by now. For a
       // new-generation device the helper returns a fixed 20 instead of the list size.
@@ -123,7 +127,20 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
       // through ExecutingPropertyEvent.
       System.Threading.Tasks.Task.Factory.StartNew(() =>
       {
-        _propertiesLoaderHelper.Execute();
+        try
+        {
+          _propertiesLoaderHelper.Execute();
+        }
+        catch (Exception)
+        {
+          Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+          {
+            if (!_canCancel)
+              return;
+            FinishLoading();
+            _parent.FinishLoading(false);
+          }));
+        }
 
       });
     }
@@ -138,6 +155,8 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
 
     private void OnPropertyRead(string property)
     {
+      if (!_canCancel)
+        return;
       // An event that arrives with nothing left still ends loading, so the parent is told even
       // when the list was empty from the start.
       if (!_propertiesLoaderHelper.Operations.Any())
@@ -156,7 +175,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.PluginLoading
       _propertiesLoaderHelper.Operations.Remove(operation);
       CurrentProperty = operation.Caption;
       // Example: Maximum is 10 and 9 steps remain after the first removal, so Value becomes 1.
-      Value = Maximum - _propertiesLoaderHelper.NumberOfOperationsToExecutedOnConnection;
+      Value = Value + 1;
       if (!_propertiesLoaderHelper.Operations.Any())
       {
         FinishLoading();
