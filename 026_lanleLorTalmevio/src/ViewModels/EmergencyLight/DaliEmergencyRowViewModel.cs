@@ -125,7 +125,7 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
             private set
             {
                 _id = value;
-                OnPropertyChanged(() => Name);
+                OnPropertyChanged(() => Id);
             }
         }
 
