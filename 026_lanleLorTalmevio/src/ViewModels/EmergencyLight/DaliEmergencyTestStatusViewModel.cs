@@ -134,9 +134,9 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
                 }
                 TestCaption = string.Format(abortTestString, testStr);
             }
-            // Ready shows the start text only in configuration mode; Done and other statuses leave
+            // Ready and Done show the start text only in configuration mode; other statuses leave
             // the caption unchanged.
-            if (_emergencyTestStatus == EmergencyTestStatus.Ready)
+            if (_emergencyTestStatus == EmergencyTestStatus.Ready || _emergencyTestStatus == EmergencyTestStatus.Done)
             {
                 TestCaption = IsConfigurationMode ? LocalizableStrings.Messages["Start"].ToString() : "-";
             }
