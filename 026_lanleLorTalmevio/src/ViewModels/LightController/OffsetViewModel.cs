@@ -149,6 +149,7 @@ namespace lanleLor.Talmevio.ViewModels.LightController
             // An offset that is not a key, such as 11 or -1, shows an empty string instead of
             // throwing.
             this.ActualValue = this.OffsetValues.ContainsKey(offset) ? this.OffsetValues[offset] : string.Empty;
+            this.Status = isActive;
         }
 
         public void SetConfigurationMode(bool e)
