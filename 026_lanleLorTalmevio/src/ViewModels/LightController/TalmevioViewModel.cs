@@ -97,6 +97,7 @@ namespace lanleLor.Talmevio.ViewModels.LightController
             // Kept in this class as well as passed to the base, so the next line can read the
             // concrete logger.
             _monitor = monitor;
+            _deviceDescription = description as DLRSLightDeviceDescription;
 			// The as cast gives null when the logger is not an OutcomingResponseLogger, and
 			// RequestDataDali then receives null; this field hides the base's RequestData, so base
 			// code keeps seeing its own.
