@@ -156,7 +156,7 @@ namespace lanleLor.Talmevio.ViewModels.Navigation
         public override string ToString()
         {
             return string.Format(
-                "Id: {0}, ViewModel: {1}, Level: {2}, IsGroupHeader: {3}", Id, ViewModel.GetType(), Level, IsGroupHeader);
+                "Id: {0}, ViewModel: {1}, Level: {2}, IsGroupHeader: {3}", Id, ViewModel == null ? null : ViewModel.GetType(), Level, IsGroupHeader);
         }
 
         private string GetTrimmedCaption()
