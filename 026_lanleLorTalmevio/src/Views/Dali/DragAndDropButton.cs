@@ -111,7 +111,7 @@ namespace lanleLor.Talmevio.Views.Dali
 
         private void DragAndDropButtonLoaded(object sender, RoutedEventArgs e)
         {
-            // Unsubscribing from Loaded makes this handler run once per button, so the drag
+            // Unsubscribing from Loaded makes this handler run once per load, so the drag
             // handlers are never attached twice.
             Loaded -= DragAndDropButtonLoaded;
             Unloaded += DragAndDropButtonUnloaded;
@@ -122,8 +122,9 @@ namespace lanleLor.Talmevio.Views.Dali
 
         private void DragAndDropButtonUnloaded(object sender, RoutedEventArgs e)
         {
-            // Removes every handler added on Loaded, including this one.
+            // Removes every handler added on Loaded, including this one, and hooks Loaded again.
             Unloaded -= DragAndDropButtonUnloaded;
+            Loaded += DragAndDropButtonLoaded;
             DragEnter -= DragAndDropButtonDragEnter;
             DragLeave -= DragAndDropButtonDragLeave;
             Drop -= DragAndDropButtonDrop;
