@@ -43,8 +43,8 @@ namespace lanleLor.Talmevio.Views.Dali
                                         new UIPropertyMetadata(false, DoDragging));
 
         /// <summary>
-        /// _startPoint and _sourceButton are overwritten on every press and kept until the next
-        /// one; _startPoint is taken relative to the root element, matching the GetPosition(null)
+        /// _startPoint and _sourceButton are overwritten on every press, and _sourceButton is
+        /// cleared on release; _startPoint is taken relative to the root element, matching the GetPosition(null)
         /// used in PreviewMouseMove.
         /// </summary>
         private Point _startPoint;
@@ -103,7 +103,7 @@ namespace lanleLor.Talmevio.Views.Dali
 
         private void DragAndDropGridLoaded(object sender, RoutedEventArgs e)
         {
-            // Same once-only wiring as on load: the mouse and drag handlers go onto _itemsControl
+            // Wiring repeated on each load: the mouse and drag handlers go onto _itemsControl
             // and are removed again on Unloaded.
             Loaded -= DragAndDropGridLoaded;
             Unloaded += DragAndDropGridUnloaded;
@@ -117,6 +117,7 @@ namespace lanleLor.Talmevio.Views.Dali
         private void DragAndDropGridUnloaded(object sender, RoutedEventArgs e)
         {
             Unloaded -= DragAndDropGridUnloaded;
+            Loaded += DragAndDropGridLoaded;
             _itemsControl.PreviewMouseMove -= ItemsControlPreviewMouseMove;
             _itemsControl.PreviewMouseUp -= ItemsControlPreviewMouseLeftButtonUp;
             _itemsControl.DragOver -= ItemsControlDragOver;
@@ -156,6 +157,7 @@ namespace lanleLor.Talmevio.Views.Dali
         {
             // Outside a drag the mouse-up is left unhandled, so ordinary button clicks still go
             // through.
+            _sourceButton = null;
             if (!IsDragging)
                 return;
 
@@ -176,7 +178,7 @@ namespace lanleLor.Talmevio.Views.Dali
             // |dY|=5. If both minimum drag distances are 4, the vertical distance exceeds its
             // limit and the drag starts. Had both stayed within their limits, the press would
             // remain a click.
-            if (e.LeftButton != MouseButtonState.Pressed || (Math.Abs(diff.X) <= SystemParameters.MinimumHorizontalDragDistance && Math.Abs(diff.Y) <= SystemParameters.MinimumVerticalDragDistance))
+            if (_sourceButton == null || e.LeftButton != MouseButtonState.Pressed || (Math.Abs(diff.X) <= SystemParameters.MinimumHorizontalDragDistance && Math.Abs(diff.Y) <= SystemParameters.MinimumVerticalDragDistance))
                 return;
 
             ((DaliAddressCollectionViewModel)DataContext).StartDragging();
@@ -229,6 +231,7 @@ namespace lanleLor.Talmevio.Views.Dali
             DragDrop.DoDragDrop(
                 control._sourceButton, new DataObject(DataFormats.Text, string.Empty),
                 DragDropEffects.Move);
+            control._sourceButton = null;
 
             // Runs after the loop ends, whether by drop or by cancel, so the adorner is removed
             // and the view-model's Drop is called in both cases.
