@@ -47,7 +47,7 @@ namespace Extension.Lorvivia.ViewModel
             foreach (var extensionTab in ExtensionTabsViewModels)
             {
                 if (!(extensionTab is IResponseDispatcher dispatcher))
-                    return;
+                    continue;
 
                 foreach (var dbProperty in initialData)
                 {
