@@ -398,8 +398,10 @@ namespace Extension.Lorvivia.ViewModel
 
         private void StopCyclicSending()
         {
-            _cyclicTemperatureSenderTimer.Dispose();
-            _cyclicTemperatureSenderTimer = null;
+            var timer = Interlocked.Exchange(ref _cyclicTemperatureSenderTimer, null);
+            if (timer == null)
+                return;
+            timer.Dispose();
             NumberOfCyclicTemperatureIterations = 0;
             CyclicTemperatureSendInformation = string.Empty;
             _cyclicSendIsRunning = false;
@@ -596,7 +598,7 @@ namespace Extension.Lorvivia.ViewModel
             {
                 TemperatureLimitStatus = rawData.ElementAt(0) == 0 ? Status.InActive : Status.Active;
 
-                if(_tempLimitIsEnabledInEts && TemperatureLimitStatus == Status.InActive)
+                if(_tempLimitIsEnabledInEts && TemperatureLimitStatus == Status.Active)
                 {
                     TemperatureViewModel.ValueViewModel.Minimum = _minTempInEts;
                     TemperatureViewModel.ValueViewModel.Maximum = _maxTempInEts;
