@@ -211,7 +211,10 @@ namespace lanleLor.SBus.ViewModels
                     if (strand == null)
                     {
                         strand = new SBusStrandViewModel(this._messageBoxService, this._manager, this._eventAggregator, strandNumber);
-                        this._manager.StrandsViewModel.AddStrand(strand);
+                        if (!this._manager.StrandsViewModel.AddStrand(strand))
+                        {
+                            break;
+                        }
                     }
                     this._manager.StrandsViewModel.SelectedStrand = strand;
                     strand.ImportFromCsv(streamReader);
