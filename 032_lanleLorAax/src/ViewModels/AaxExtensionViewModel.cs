@@ -89,6 +89,8 @@ namespace lanleLor.Aax.ViewModels
 
             Device.ChannelDataUpdatedEvent -= ModelChannelDataUpdatedEvent;
             Device.StateDataUpdatedEvent -= ModelOnStateDataUpdatedEvent;
+            Device.SceneDataUpdatedEvent -= ModelOnSceneDataUpdatedEvent;
+            Device.DevDataUpdateEvent -= ModelDevDataUpdateEvent;
         }
     }
 }
