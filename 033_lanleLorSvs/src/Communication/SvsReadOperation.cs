@@ -31,18 +31,24 @@ namespace lanleLor.Svs.Communication
 
             int timeout = 0;
             object tempValue;
-            // Each pass checks readCommand.Value again, so a busy first value stays busy for all
-            // four passes, while a value that is not busy ends the loop after one.
+            // Each pass after the first issues the read again, so a busy value is retried for up to
+            // four passes, while a value that is not busy ends the loop.
             do
             {
+                if (timeout > 0)
+                {
+                    readCommand = new ReadPropertyCommand(deviceAccess, DeviceInfoProperty, Mode.Normal, 0);
+                    TimeDrivenCommandQueue.Instance.Enqueue(readCommand);
+                    readCommand.WaitForExecution(5000);
+                }
                 tempValue = readCommand.Value;
                 timeout++;
             }
             while (IsBusyPattern(tempValue) && timeout < 4);
 
-            // After four passes the value is replaced with null, but the command's status is still
-            // reported.
-            if (timeout == 4)
+            // A value still busy after four passes is replaced with null, but the command's status is
+            // still reported.
+            if (IsBusyPattern(tempValue))
             {
                 tempValue = null;
             }
