@@ -22,6 +22,11 @@ namespace lanleLor.Svs.Controls
     public partial class SvsPlotControl : UserControl
     {
         /// <summary>
+        /// Marks the highlight overlay, so a later call can find and drop it.
+        /// </summary>
+        private static readonly object OverlayTag = new object();
+
+        /// <summary>
         /// Replacing the collection object triggers a full restyle and redraw.
         /// </summary>
         public static readonly DependencyProperty SeriesProperty =
@@ -65,6 +70,16 @@ namespace lanleLor.Svs.Controls
             ObservableCollection<LineSeries> series = ctrl.Series;
             int selected = ctrl.SelectedLine;
 
+            // An overlay added by an earlier call carries OverlayTag; it is dropped here before the
+            // series are restyled.
+            for (int i = series.Count - 1; i >= 0; i--)
+            {
+                if (ReferenceEquals(series[i].Tag, OverlayTag))
+                {
+                    series.RemoveAt(i);
+                }
+            }
+
             // Every series with a color gets the faded base style: plus markers, an opaque marker
             // stroke and a line at alpha 159.
             foreach (LineSeries lineSeries in series.Where(lineSeries => lineSeries.Color != null))
@@ -84,6 +99,7 @@ namespace lanleLor.Svs.Controls
 
                 var selectedSeries = new LineSeries
                 {
+                    Tag = OverlayTag,
                     StrokeThickness = 3.2,
                     Color = GetOxyColorCopy(color, 255),
                     MarkerType = MarkerType.Plus,
@@ -98,12 +114,6 @@ namespace lanleLor.Svs.Controls
                 // The series under the overlay is set to alpha 175, slightly stronger than the 159
                 // of the others.
                 series[selected].Color = OxyColor.FromAColor(175, series[selected].Color);
-            }
-            else if (series.Count > 8)
-            {
-                // Index 8 is where an earlier call appends the overlay when the collection holds
-                // eight series, so clearing the selection drops that entry.
-                series.RemoveAt(8);
             }
 
             // The plot model holds the same series objects.
