@@ -188,9 +188,19 @@ namespace lanleLor.Svs.ViewModels
                 {
                     var propertyName = $"ReadStorage{i}";
                     // Takes one byte per row from index i - 1 of its LastMinutesBuffer, in the
-                    // dictionary's enumeration order, and reads the eight bytes as a double; this
-                    // needs exactly eight rows and buffers with at least i entries.
-                    var v = BitConverter.ToDouble(_itemsDictionary.Select(e => e.Value.LastMinutesBuffer[i - 1]).ToArray(), 0);
+                    // device byte order that SetLastMinutes reads back, and reads the eight bytes as
+                    // a double; this needs exactly eight rows and buffers with at least i entries.
+                    var v = BitConverter.ToDouble(new[]
+                    {
+                        SvsConsts.SvsTelegramTypes.InAck,
+                        SvsConsts.SvsTelegramTypes.Busy,
+                        SvsConsts.SvsTelegramTypes.NoAck,
+                        SvsConsts.SvsTelegramTypes.Ack,
+                        SvsConsts.SvsTelegramTypes.IllegalAck,
+                        SvsConsts.SvsTelegramTypes.FrameError,
+                        SvsConsts.SvsTelegramTypes.TelegramError,
+                        SvsConsts.SvsTelegramTypes.ExtendedFrames,
+                    }.Select(t => _itemsDictionary[t].LastMinutesBuffer[i - 1]).ToArray(), 0);
                     // Adds the entry the first time and overwrites it on later requests, since Add
                     // would throw for an existing key.
                     if (!slave.ContainsKey(propertyName))
