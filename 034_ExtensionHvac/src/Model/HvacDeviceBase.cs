@@ -491,7 +491,11 @@ namespace Extension.Hvac.Model
         {
             var getFanStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Fan,
                 channel, outputIndex, TaskId.FanStatus,
-                result => FanStatusReceived?.Invoke(this, new FanStatus(channel, outputIndex, result.Skip(1).ToArray())),
+                result =>
+                {
+                    if (result == null) return;
+                    FanStatusReceived?.Invoke(this, new FanStatus(channel, outputIndex, result.Skip(1).ToArray()));
+                },
                 "FanStatus");
 
             CommunicationController.Schedule(getFanStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
@@ -505,7 +509,11 @@ namespace Extension.Hvac.Model
 
             var getFanStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Valve,
                 channel, valveIndex, TaskId.FanStep,
-                data => ValveStatusReceived?.Invoke(this, new ValveStatus(channel, valveIndex, data.Skip(1).ToArray())),
+                data =>
+                {
+                    if (data == null) return;
+                    ValveStatusReceived?.Invoke(this, new ValveStatus(channel, valveIndex, data.Skip(1).ToArray()));
+                },
                 "ValveInformation");
 
             CommunicationController.Schedule(getFanStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
@@ -629,7 +637,11 @@ namespace Extension.Hvac.Model
                 // dropped before InputStatus parses the rest.
                 operation = CreateOperation(PropertyAccess.Read, FunctionId.Input,
                     channel, inputIndex, TaskId.Irrelevant,
-                    result => InputStatusReceived?.Invoke(this, new InputStatus(channel, inputIndex, result.Skip(1).ToArray())),
+                    result =>
+                    {
+                        if (result == null) return;
+                        InputStatusReceived?.Invoke(this, new InputStatus(channel, inputIndex, result.Skip(1).ToArray()));
+                    },
                     string.Empty);
             }
 
@@ -643,7 +655,11 @@ namespace Extension.Hvac.Model
         {
             var getFanStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Cym,
                 channel, 0, TaskId.Irrelevant,
-                data => CyclicalMonitoringStateReceived?.Invoke(this, new CyclicalMonitoringState(channel, data.ToArray())),
+                data =>
+                {
+                    if (data == null) return;
+                    CyclicalMonitoringStateReceived?.Invoke(this, new CyclicalMonitoringState(channel, data.ToArray()));
+                },
                 "Cym");
 
             CommunicationController.Schedule(getFanStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
