@@ -81,7 +81,7 @@ namespace Extension.Hvac.ViewModels.Fans
             }
 
             FanSpeedOverwritten = fanStatus.FanMode == Model.Enums.FanMode.mireRen ? Status.Warning : Status.Ok;
-            var convertedFanSpeed = (int)(100 * fanStatus.Speed / (double)byte.MaxValue);
+            var convertedFanSpeed = (int)Math.Round(100 * fanStatus.Speed / (double)byte.MaxValue);
             Value.SetValue(convertedFanSpeed);
         }
     }
