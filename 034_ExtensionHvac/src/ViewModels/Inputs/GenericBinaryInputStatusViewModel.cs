@@ -144,6 +144,15 @@ namespace Extension.Hvac.ViewModels.Inputs
                 _dewPointNotReached = "Dew point not reached";
                 _levelReached = "Level reached";
                 _levelNotReached = "Level not reached";
+                if (OnCommand == null && inputType != InputType.SwitchSensor)
+                {
+                    OnCommand = new lanleLor.Base.DelegateBasedCommand(() => device.SwitchOnInput(channel, index, 1));
+                    OffCommand = new lanleLor.Base.DelegateBasedCommand(() => device.SwitchOffInput(channel, index, 0));
+                }
+                else if (OnCommand == null)
+                {
+                    StatusVisibility = Visibility.Collapsed;
+                }
             }
 
             if (inputType == InputType.BinaryInput || inputType == InputType.SwitchSensor)
