@@ -46,8 +46,8 @@ namespace Extension.Hvac.ViewModels.Outputs
             Caption = $"{LocalizableStrings.Messages["Outputs"]} A-{'A'.Offset(_relayOutputIndex - 1)}";
 
             outputsViewModels.AddRange(device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).RelaysConfigurations
-                .Where(rc => rc.IsEnabled).Select(
-                    (rConf, rIt) => CreateRelayViewModel(channel, (byte)rIt, rConf, (byte)(5 + rIt))).ToArray()
+                .Select((rConf, rIt) => new { rConf, rIt }).Where(r => r.rConf.IsEnabled).Select(
+                    r => CreateRelayViewModel(channel, (byte)r.rIt, r.rConf, (byte)(5 + r.rIt))).ToArray()
                 );
 
             OutputsViewModels = outputsViewModels.ToArray();
