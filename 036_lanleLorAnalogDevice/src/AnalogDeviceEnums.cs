@@ -268,7 +268,7 @@ namespace lanleLor.AnalogDevice
         Analog10s = 4501,
         Analog30s = 13501,
         Analog1min = 27001,
-        Analog30min = 81002,
+        Analog30min = 810002,
         Analog1h = 1620003,
         Analog6h = 9720011,
         Analog12h = 19440020,
