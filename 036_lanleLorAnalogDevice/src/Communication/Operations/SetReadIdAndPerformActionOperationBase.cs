@@ -131,6 +131,8 @@ namespace lanleLor.AnalogDevice.Communication.Operations
                 return true;
             if (arr.Length < 2)
                 return true;
+            if (result == null || result.Length == 0)
+                return false;
 
             var commandId = arr[0];
             // Example: id 5 expects a first reply byte of 133. A reply starting with 5 gives -123
