@@ -21,6 +21,7 @@ namespace lanleLor.AnalogDevice.Communication.Parsers
         public ChannelConfiguration(byte channelNumber, byte numberOfThresholds, AnalogObjectDataType analogObjectDataType)
         {
             Identifier = (AnalogChannelIdentifier) channelNumber;
+            ScaleFactor = 1;
             ThresholdConfigurations = new ThresholdConfiguration[numberOfThresholds];
             ObjectDataType = analogObjectDataType;
         }
