@@ -6,6 +6,7 @@ namespace lanleLor.AnalogDevice.Communication.Parsers
     {
         public RdDevData(byte[] bytes) : base(bytes)
         {
+            if (bytes == null || bytes.Length < 2) return;
             INLCorrectionInProgress = AnalogDeviceConverters.ToProgress(bytes[1].GetBitAsByte(1));
             ExtSensorCommunicationFail = AnalogDeviceConverters.ToError(bytes[1].GetBitAsByte(2));
         }
