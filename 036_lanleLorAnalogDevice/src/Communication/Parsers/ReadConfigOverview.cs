@@ -9,6 +9,7 @@ namespace lanleLor.AnalogDevice.Communication.Parsers
     {
         public ReadConfigOverview(byte[] bytes)
         {
+            ChannelsInstances = new List<ChannelInstance>();
             if (bytes.Length < 5)
                 return;
             NumberOfChannelInstances = bytes[0].GetRangeAsByte(0, 3);
