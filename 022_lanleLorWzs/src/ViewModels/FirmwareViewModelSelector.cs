@@ -67,6 +67,7 @@ namespace lanleLor.Wzs.ViewModels
         public override void Dispose()
         {
             Model.PropertyChanged -= ModelPropertyChanged;
+            FirmwareViewModel.Dispose();
         }
 
         private WzsViewModelBase CreateFirmwareUpdateViewModel(ReadDateTimeConf readDateTimeConf)
@@ -90,6 +91,7 @@ namespace lanleLor.Wzs.ViewModels
             // changes keep the page built here.
             if (e.PropertyName == "ReadDateTimeConf")
             {
+                FirmwareViewModel.Dispose();
                 FirmwareViewModel = CreateFirmwareUpdateViewModel(Model.ReadDateTimeConf);
                 Model.PropertyChanged -= ModelPropertyChanged;
             }
