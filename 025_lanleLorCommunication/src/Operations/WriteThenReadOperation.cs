@@ -1,7 +1,8 @@
 /*
  * Writes a property and then reads the property named by its WriteAndThenReadAccess. The two
  * commands are queued one after the other on the time-driven queue, and the thread blocks on each.
- * Only the read's value and result are returned; the write's outcome is not reported.
+ * The read's value is returned, with the write's result when the write failed and the read's
+ * result otherwise.
  */
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
@@ -43,7 +44,7 @@ namespace lanleLor.Communication.Operations
             _commandQueue.Enqueue(readPropertyCommand);
             readPropertyCommand.WaitForExecution(5000);
 
-            return new[] { new OperationResult(DeviceInfoProperty, readPropertyCommand.Value, readPropertyCommand.Result) };
+            return new[] { new OperationResult(DeviceInfoProperty, readPropertyCommand.Value, writePropertyCommand.Result == ExecutionResult.Success ? readPropertyCommand.Result : writePropertyCommand.Result) };
         }
     }
 }
