@@ -225,7 +225,10 @@ namespace lanleLor.SBus.ViewModels
 					if (strand == null)
 					{
 						strand = new SBusStrandViewModel(_messageBoxService, _manager, _eventAggregator, i);
-						_manager.StrandsViewModel.AddStrand(strand);
+						if (!_manager.StrandsViewModel.AddStrand(strand))
+						{
+							break;
+						}
 					}
 					_manager.StrandsViewModel.SelectedStrand = strand;
 
