@@ -77,6 +77,33 @@ namespace Tests.Wzs
             }
         }
 
+        /// <summary>
+        /// The sensor's bootloader as the demo one, except that it leaves boot mode on the end telegram.
+        /// </summary>
+        private sealed class LeavingBootLoader : IBootLoaderCommunication, IBootLoaderCommunicationProvider
+        {
+            private readonly DemoBootLoaderCommunication _demo = new DemoBootLoaderCommunication();
+            private bool _endSent;
+
+            public BootState GetBootState() => _endSent ? BootState.NotInBootMode : _demo.GetBootState();
+            public void SendTelegram(Telegram telegram) { _endSent = telegram.TelegramType == TelegramType.End; _demo.SendTelegram(telegram); }
+            public void SendBootStart() => _demo.SendBootStart();
+            public BootloaderInformation ReadVersionInformation() => _demo.ReadVersionInformation();
+            public IBootLoaderCommunication GetBootLoaderCommunication() => this;
+        }
+
+        [Fact]
+        public void FirmwareUpdate_WhoseLastTelegramIsNotAcknowledged_DoesNotEndAsDone()
+        {
+            var firmware = new Firmware(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(string.Join("\n", HexLines))));
+            var updater = new FirmwareUpdater(new LeavingBootLoader(), new FirmwareGenerator());
+
+            Assert.Throws<lanleLor.Wzs.Exceptions.WzsException>(() => updater.StartFirmwareUpdate(firmware, new UpdateLog()));
+
+            Assert.IsType<BootDataState>(updater.FirrmwareUpdaterState);
+            Assert.NotEqual(100.0, updater.Progress);
+        }
+
         [Fact]
         public void HexRecords_BecomeNineByteTelegrams_InLowerAndUpperHalves()
         {
