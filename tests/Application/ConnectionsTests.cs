@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using lanleLor.Application;
 using lanleLor.Application.lanleLorObjects;
+using lanleLor.Application.ViewModels.Connection.Configuration;
 using lanleLor.Base;
 using lanleLor.Configuration;
 using Xunit;
@@ -41,6 +43,40 @@ namespace Tests.Application
                 Assert.Equal("1.1.250", office.IndividualAddress);
                 Assert.Equal("eth0", loaded.GetConnectionConfiguration("Routing").NetworkInterface);
                 Assert.Equal(1, loaded.GetConnectionConfiguration("Second USB").Index);
+            }
+        }
+
+        [Fact]
+        public void StoredRoutingConnection_OpenedForEditingAndSaved_KeepsItsAddressPortAndIndividualAddress()
+        {
+            using (var files = new ApplicationTestFiles())
+            {
+                var settings = new SettingsManager(files.ConfigurationFile);
+                settings.SetValue("Connections file", Path.Combine(files.Directory, "Connections.xml"));
+                var service = new ConnectionsManagerService(settings);
+                service.SaveConfiguredConnections(new[]
+                {
+                    new ConnectionConfiguration { Name = "Routing", Type = ConnectionType.IPRouting, Address = "239.0.0.5", Port = 3700, PortSpecified = true, IndividualAddress = "1.1.254" }
+                });
+
+                var routing = service.GetConnectionConfiguration("Routing");
+                new IpRoutingConnectionConfigurationViewModel(routing, new ConnectionsDialog());
+                service.SaveConfiguredConnections(new[] { routing });
+
+                var saved = new ConnectionsManagerService(new SettingsManager(files.ConfigurationFile)).GetConnectionConfiguration("Routing");
+                Assert.Equal("239.0.0.5", saved.Address);
+                Assert.Equal(3700, saved.Port);
+                Assert.Equal("1.1.254", saved.IndividualAddress);
+            }
+        }
+
+        /// <summary>
+        /// The connections dialog the routing settings report their validation to.
+        /// </summary>
+        private class ConnectionsDialog : IValidable
+        {
+            public void RefreshValidation()
+            {
             }
         }
     }
