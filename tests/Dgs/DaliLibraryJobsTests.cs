@@ -140,7 +140,7 @@ namespace Tests.Dgs
                 {
                     var text = File.ReadAllLines(txtPath);
                     Assert.Contains(text, line => line.StartsWith("EVG6 (") && line.Contains("2 (Group 2)") && line.EndsWith("DALI DT 0"));
-                    Assert.Contains(text, line => line.StartsWith("Group 16 (Group 16)") && line.EndsWith("EVG61, EVG62, EVG63, EVG64, "));
+                    Assert.Contains(text, line => line.StartsWith("Group 16 (Group 16)") && line.EndsWith("EVG61, EVG62, EVG63, EVG64"));
                     var page = File.ReadAllText(htmlPath);
                     Assert.Contains("<td>Group 1 (Group 1)</td>", page);
                     Assert.Contains(">EVG1, EVG2, EVG3, EVG4</td>", page);
