@@ -674,7 +674,9 @@ namespace Extension.DALI.Devices
                 $"SetDimmingModeTo{dimmingModeCode}");
             if (waitForAcknowledge)
             {
-                CommunicationController.ScheduleAndWaitUntilAllExecuted(operation, Priority.High);
+                var result = CommunicationController.ScheduleAndWaitUntilAllExecuted(operation, Priority.High);
+                if (result != ExecutionResult.Success)
+                    throw new InvalidOperationException($"{operation.Name}: {result}");
             }
             else
             {
