@@ -5,16 +5,23 @@
  * the reads of an overview row's refresh and of the details tab, the colour of the item picked there, and the
  * names of the groups and ballasts the report reads.
  */
+using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using Autofac;
 using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using Extension.DALI.Model.Configuration;
 using Extension.Dali.Reports.Generators;
 using Extension.Dgsx.Interfaces;
+using Extension.Dgsx.ViewModels.PureViewModels;
+using lanleLor.Base.Events;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Extensibility;
+using Microsoft.Practices.Prism.Events;
 using Xunit;
 
 namespace Tests.Dgsx
@@ -67,6 +74,34 @@ namespace Tests.Dgsx
                 device.TriggerEmergencyTest(1, 7, EmergencyTestType.FunctionTest);
                 Dgs.GatewayFixture.WaitUntil(() => fixture.Read("Obj7.Prop201") is byte[] written && written[1] == (byte)Command.TriggerEmergencyTest && written[2] == 1 && written[3] == 7);
             }
+        }
+
+        /// <summary>
+        /// The details tab's staircase and slave commands follow the read/write switch for as long as the tab
+        /// lives, also after a garbage collection.
+        /// </summary>
+        [Fact]
+        public void DetailsTab_AdditionalFunctionCommands_AreDisabledBySwitchingToRead_AfterAGarbageCollection()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09A))
+            {
+                var scope = ((ExtensionBase)fixture.Extension).LifetimeScope;
+                var eventAggregator = scope.Resolve<IEventAggregator>();
+                var viewModel = CreateAdditionalFunctionViewModel(fixture, eventAggregator, scope.Resolve<IDispatcherService>());
+
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                eventAggregator.GetEvent<SwitchToReadWriteEvent>().Publish(true);
+
+                Assert.False(viewModel.ActivateStaircase.CanExecute(null));
+                Assert.False(viewModel.DeactivateSlave.CanExecute(null));
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static AdditionalFunctionViewModel CreateAdditionalFunctionViewModel(Dgs.GatewayFixture fixture, IEventAggregator eventAggregator, IDispatcherService dispatcherService)
+        {
+            return new AdditionalFunctionViewModel(0, (IDaliDevice)fixture.Device, eventAggregator, dispatcherService);
         }
 
         [Fact]
