@@ -1,10 +1,11 @@
 /*
  * The DALI rules the gateway tabs rest on: decoding the gateway's answers (ballast bit maps, names,
  * levels) and refusing a short one, the switch mask and dimming mode codes it is sent, the binary
- * search for a ballast and the level to percent conversion.
+ * search for a ballast, the level to percent conversion and the level box's typed input.
  */
 using System.Linq;
 using Extension.DALI.Communication;
+using Extension.DALI.Controls;
 using Extension.DALI.Devices;
 using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Model;
@@ -100,6 +101,20 @@ namespace Tests.Dali
             Assert.Equal(128, ((byte)50).FromPercents());
             Assert.Equal(255, ((byte)120).FromPercents());
             Assert.Equal("50%", ((byte)127).RenderToPercents(254));
+        }
+
+        [Fact]
+        public void LevelBox_IgnoresALoneMinusOrAnEmptyPercent_AndKeepsItsLevel()
+        {
+            var box = new PercentsUpDownViewModel(1);
+            box.Confirm.Execute("100");
+
+            box.Confirm.Execute("-");
+            box.Confirm.Execute("%");
+            box.Confirm.Execute("100 (%)");
+
+            Assert.Equal(100, box.Value);
+            Assert.Equal("100 (39%)", box.Text);
         }
     }
 }
