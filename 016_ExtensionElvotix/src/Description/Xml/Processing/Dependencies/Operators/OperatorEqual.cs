@@ -47,6 +47,8 @@ namespace Extension.Elvotix.Description.Xml.Processing.Dependencies.Operators
 					return (ulong)first.Value == (ulong)second.Value;
 				case OperandType.OperandUnsignedShort:
 					return (ushort)first.Value == (ushort)second.Value;
+				case OperandType.Boolean:
+					return (bool)first.Value == (bool)second.Value;
 				default:
 					return false;
 			}
