@@ -94,6 +94,35 @@ namespace Tests.Elvotix
             }
         }
 
+        /// <summary>
+        /// A channel whose read-selected-function answer holds no function is passed over: the
+        /// channels after it are still asked for and resolved, and connecting ends.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(Sas4622Extension), 3)]
+        [InlineData(typeof(Sahs81071Extension), 2)]
+        public void AChannelAnsweringNoSelectedFunction_IsPassedOver_AndConnectingEnds(Type extension, byte switchingOutput)
+        {
+            using (var fixture = new SwitchActuatorFixture(extension))
+            {
+                var calls = (System.Collections.Generic.Dictionary<string, Func<byte[], byte[]>>)typeof(SimulatedDevice)
+                    .GetField("_functionProperties", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(fixture.Host.SimulatedDevice);
+                var answer = calls["Obj0.Prop208"];
+                int? emptyChannel = null;
+                fixture.Host.SimulatedDevice.RegisterFunctionProperty("Obj0.Prop208", request =>
+                {
+                    if (request[1] != 9)
+                        return answer(request);
+                    emptyChannel = emptyChannel ?? (request[3] << 8 | request[4]);
+                    return emptyChannel == (request[3] << 8 | request[4]) ? new byte[] { 9, 0, request[3], request[4] } : answer(request);
+                });
+
+                fixture.ConnectAndReadParameters();
+
+                Assert.Equal(OutputConfiguration.Switching, fixture.Device.GetOutputConfiguration(switchingOutput));
+            }
+        }
+
         [Fact]
         public void ConnectingToASimulatedSasProfessional_ReadsTheEnergyMeasurementOfEachOutput()
         {
