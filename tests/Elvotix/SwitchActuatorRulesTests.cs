@@ -67,6 +67,20 @@ namespace Tests.Elvotix
     
 
         /// <summary>
+        /// Equal and not-equal also compare the results of two conditions.
+        /// </summary>
+        [Fact]
+        public void ADependencyComparingTwoConditions_IsMetWhenTheyAgreeOrDifferAsAsked()
+        {
+            Operand Unsigned(ulong value) => new Operand(OperandType.OperandChannelParameterValueUnsigned, value);
+            var evaluator = new DependencyEvaluator();
+
+            // (1 == 1) == (2 == 2) and (1 == 1) != (2 == 0), in postfix.
+            Assert.True(evaluator.Evaluate(new DependencyInfo { DependencyObjects = new List<IDependencyObject> { Unsigned(1), Unsigned(1), new OperatorEqual(), Unsigned(2), Unsigned(2), new OperatorEqual(), new OperatorEqual() } }));
+            Assert.True(evaluator.Evaluate(new DependencyInfo { DependencyObjects = new List<IDependencyObject> { Unsigned(1), Unsigned(1), new OperatorEqual(), Unsigned(2), Unsigned(0), new OperatorEqual(), new OperatorNotEqual() } }));
+        }
+
+        /// <summary>
         /// The description each range reads ({range}{outputs}.xml with the common functions and
         /// parameters files): its own functions, parameters named by the parameters file, and no
         /// description (the pipeline stops) for a device the tool ships no definition of.
@@ -106,6 +120,16 @@ namespace Tests.Elvotix
             Assert.Equal(0x07FF, ExponentValueUtils.CalculateUShortExponentValue(0x07FF));
             Assert.Equal(3000, ExponentValueUtils.ConvertFloat16ToInt(0x0DDC));
             Assert.Equal(100000 & ~0x3F, ExponentValueUtils.ConvertFloat16ToInt(ExponentValueUtils.CalculateUShortExponentValue(100000)));
+        }
+
+        /// <summary>
+        /// A negative value of the exponent form (sign bit set, two's complement mantissa) reads back negative.
+        /// </summary>
+        [Fact]
+        public void ANegativeExponentForm_ReadsBackNegative()
+        {
+            Assert.Equal(-1, ExponentValueUtils.ConvertFloat16ToInt(0x87FF));
+            Assert.Equal(-4096, ExponentValueUtils.ConvertFloat16ToInt(0x8800));
         }
     
 
