@@ -117,7 +117,7 @@ namespace Tests.Fca
                 Assert.Equal(new byte[] { 1, 2, 0 }, fca.Written("Obj6.Prop200"));
                 fca.Device.ToggleContact(2);
                 Assert.Equal(new[] { "ToggleOutput.2:Success" }, Take(executed, 1));
-                Assert.Equal(new byte[] { 2, 2, 2 }, fca.Written("Obj6.Prop200"));
+                Assert.Equal(new byte[] { 2, 1, 2 }, fca.Written("Obj6.Prop200"));
                 fca.Device.OpenContact(3);
                 Assert.Equal(new[] { "OpenOutput.3:Success" }, Take(executed, 1));
                 Assert.Equal(new byte[] { 3, 1, 0 }, fca.Written("Obj6.Prop200"));
