@@ -90,6 +90,13 @@ namespace Tests.Fca
         }
 
         [Fact]
+        public void BinaryInputState_IsTheChannelsOwnBit_WhileAHigherInputIsClosed()
+        {
+            Assert.Equal(FcaBinaryInputState.Open, new FcaBinaryInputData(new byte[] { 0x8F, 1, 0, 0x04 }).StateOfChannel);
+            Assert.Equal(FcaBinaryInputState.Close, new FcaBinaryInputData(new byte[] { 0x8F, 1, 0, 0x06 }).StateOfChannel);
+        }
+
+        [Fact]
         public void ValveKinds_DependOnTheDeviceType()
         {
             var types = new FcaDevice[] { new Fca1112Device(null, null), new Fca1122Device(null, null), new Fca1212Device(null, null), new Fca1222Device(null, null) };
