@@ -2,16 +2,19 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using Autofac;
 using lanleLor.AnalogDevice;
 using lanleLor.AnalogDevice.Communication.Parsers;
 using lanleLor.AnalogDevice.Model;
 using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Extensibility;
 using lanleLor.Fca;
 using lanleLor.Fca.Communication;
 using lanleLor.Fca.Data;
 using lanleLor.Fca.Devices;
 using lanleLor.Fca.Model;
 using lanleLor.Fca.Model.ConfigOverviews;
+using lanleLor.Fca.Model.Configuration;
 using Xunit;
 
 namespace Tests.Fca
@@ -124,6 +127,19 @@ namespace Tests.Fca
                 fca.Device.CloseContact(3);
                 Assert.Equal(new[] { "CloseOutput.3:Success" }, Take(executed, 1));
                 Assert.Equal(new byte[] { 3, 1, 1 }, fca.Written("Obj6.Prop200"));
+            }
+        }
+
+        /// <summary>
+        /// 0x0C33 is 21.5 as a KNX two-byte float (exponent 1, mantissa 1075).
+        /// </summary>
+        [Fact]
+        public void ForcedOperationValue_OfTypeTwoByteFloat_IsDecodedAsAKnxFloat()
+        {
+            using (var fca = new SimulatedFca(41120))
+            {
+                var decoder = ((ExtensionBase)fca.Extension).LifetimeScope.Resolve<IBinaryInputValueTypeDecoder>();
+                Assert.Equal(21.5f, decoder.Decode(new byte[] { 0x33, 0x0C, 0, 0 }, BinaryInputValueType.TwoByteFloat));
             }
         }
 
