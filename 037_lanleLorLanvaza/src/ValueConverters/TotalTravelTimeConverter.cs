@@ -1,7 +1,7 @@
 /*
  * Turns stored travel times into the whole numbers the view shows by dividing by 10 and adding a
  * correction from GetFixValue. The single-value Convert always adds the correction, while the
- * multi-binding form adds it only when the source flag is 0 or the value is not an int. Both
+ * multi-binding form adds it only when the source flag is 0. Both
  * ConvertBack forms only multiply by 10 and never remove the correction.
  */
 namespace lanleLor.Lanvaza.ValueConverters
@@ -78,14 +78,14 @@ namespace lanleLor.Lanvaza.ValueConverters
                 return (int)rValue;
             }
 
-            // A value that is neither an int nor unset is cast to double and always gets the
-            // correction, whatever the source.
+            // A value that is neither an int nor unset is cast to double and gets the correction
+            // only when the source flag is 0, as an int does.
             if (values[0] == DependencyProperty.UnsetValue)
             {
                 return values[0];
             }
 
-            return (int)((double)values[0] / (double)ScallingFactor + GetFixValue(_dataExtension, _commonData));
+            return (int)((double)values[0] / (double)ScallingFactor + (source == 0 ? GetFixValue(_dataExtension, _commonData) : 0));
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
