@@ -33,7 +33,7 @@ namespace Extension.Dlrx.Devices
             CommunicationController.Schedule(CreateSlaveStatusRefreshOperation(), Priority.High, ExecutionMode.Cyclic);
             CommunicationController.Schedule(CreateLightControlStatusRefreshOperation(), Priority.High, ExecutionMode.Cyclic);
 
-            for (byte index = 0; index < NumberOfLightSensors; index++)
+            for (byte index = 0; index < NumberOfOutputs; index++)
             {
                 ScheduleFunctionStatusRefresh(index);
             }
