@@ -62,6 +62,23 @@ namespace Tests.Dgs
         }
 
         [Fact]
+        public void LightControllerPages_ReadTheFunctionStatusOfOutputsBeyondTheLightSensorCount()
+        {
+            using (var fixture = new GatewayFixture(0xA058))
+            {
+                var light = (XLrsxDevice)((IDlrxDevice)fixture.Device).TalmevioDevice;
+                // the DLR/S has 8 light sensors for its 16 outputs; output 13 runs the staircase function
+                light.Outputs.ElementAt(12).ControlFunction = ControlFunction.StairFunction;
+                var read = false;
+                fixture.Controller.OperationExecuted += (sender, e) => read |= e.Operation.Name == "Read.StairControl.Ch12";
+
+                light.ScheduleAllOutputsStatusRefresh();
+
+                GatewayFixture.WaitUntil(() => read);
+            }
+        }
+
+        [Fact]
         public void LightControllerPages_NameTheirOutputsAfterTheDaliGroupNamesReadFromTheGateway()
         {
             using (var fixture = new GatewayFixture(0xA071))
