@@ -78,6 +78,10 @@ namespace lanleLor.Talmevio.ViewModels.LightController
         public override void Unload()
         {
             _eventAggregator.GetEvent<SwitchToReadWriteEvent>().Unsubscribe(SetConfigurationMode);
+            foreach (var data in _dataExtension.DataExt)
+            {
+                ((INotifyPropertyChanged)data.Read).PropertyChanged -= LightCalibrationViewModelBasePropertyChanged;
+            }
             base.Unload();
         }
 
