@@ -76,11 +76,11 @@ namespace lanleLor.Talmevio.ViewModels.LightController
                     return;
                 }
                 // A value of 1 sets enabled, checked 1 and running true. A value of 2 leaves
-                // enabled false but sets running true, because any nonzero value counts as
-                // running.
+                // enabled false but sets running true, because any nonzero value other than the
+                // unavailable 255 counts as running.
                 LightCalibrationIsEnabled = data.LightCalibration == (byte)1;
                 IsEnableDisableCalibrationButtonChecked = (byte)data.LightCalibration;
-                CalibrationIsRunning = (byte)data.LightCalibration != 0;
+                CalibrationIsRunning = (byte)data.LightCalibration != 0 && (byte)data.LightCalibration != LightCalibrationUnavailableFlag;
             }
         }
     
