@@ -96,5 +96,28 @@ namespace Tests.Calrono
                 Assert.Equal(new[] { 1, 3, 256, 2563 }, tab.FilterTable.FreeGroupAddress.GroupAddresses.Select(a => a.SubGroup));
             }
         }
+
+        [Fact]
+        public void FilterTable_ReadAgainWithoutEntries_ShowsNoEntriesOnceRebuilt()
+        {
+            using (var coupler = new SimulatedCoupler())
+            {
+                coupler.InitializeAndReadInitially();
+                var tab = new FilterTableViewModel(coupler.Device, coupler.Host);
+                coupler.Device.ScheduleFilterTableRead();
+                SimulatedCoupler.WaitUntil(() => tab.ReadingProgress == "100%");
+                Assert.True(tab.FilterTable.HasEntries);
+
+                foreach (var mainGroup in new[] { 0, 1 })
+                    coupler.Extension.SimulatedDevice.Write(new DeviceInfoProperty { Name = Operation.ReadFilterTable.Render(mainGroup), ChannelsAware = "NoChannels" }, 0, new byte[65]);
+                var readAgain = false;
+                coupler.Device.FilterTableReadingProgressChanged += (sender, percent) => readAgain |= percent == 100;
+                coupler.Device.ScheduleFilterTableRead();
+                SimulatedCoupler.WaitUntil(() => readAgain);
+                tab.FreeGroupAddressSelected = true;
+
+                Assert.False(tab.FilterTable.HasEntries);
+            }
+        }
     }
 }
