@@ -7,6 +7,7 @@
  * commands they send and the writers they rest on.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autofac;
@@ -15,11 +16,16 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
+using lanleLor.Base;
+using lanleLor.Communication.Operations;
+using lanleLor.Talmevio.Communication.Events;
+using lanleLor.Talmevio.Communication.Operations;
 using lanleLor.Talmevio.ViewModels.All;
 using lanleLor.Talmevio.ViewModels.Dali;
 using lanleLor.Talmevio.ViewModels.Dali.DeviceTab;
 using lanleLor.Talmevio.ViewModels.EmergencyLight;
 using lanleLor.Talmevio.ViewModels.LightController;
+using Microsoft.Practices.Prism.Events;
 using Xunit;
 
 namespace Tests.Talmevio
@@ -187,6 +193,25 @@ namespace Tests.Talmevio
                 Assert.Equal(new byte[] { Gateway, 184, 0, 2, 7, 0, 0, 0, 0, 0 }, fixture.LastSent("SetControlSlaveOffset"));
                 Assert.Equal(new byte[] { Gateway, 182, 0, 2, 1, 0, 0, 0, 0, 0 }, fixture.LastSent("ControlSlaveOffsetActivate"));
                 Assert.Equal("60%", offset.ActualValue);
+            }
+        }
+
+        [Fact]
+        public void GatewayWorkCheck_IdleAnswerIsDone_AndNoAnswerIsATimeout()
+        {
+            using (var fixture = new DaliPagesFixture(newGeneration: true))
+            {
+                var property = new DeviceInfoProperty { Name = "CheckWorkInProgress", ObjectId = 5, PropertyId = 201, Elements = 1, Index = 1 };
+                var deviceInfo = new DeviceInfo { Properties = new[] { property } };
+                var statuses = new List<DaliWorkInProgressEvent.ResponseStatus>();
+                fixture.EventAggregator.GetEvent<DaliWorkInProgressEvent>().Subscribe(statuses.Add, ThreadOption.PublisherThread, true);
+                var access = fixture.Communication.Communication.DeviceAccess;
+
+                new DaliCheckWorkInProgressCommand(new OperationRequest(property), deviceInfo, fixture.EventAggregator).Execute(access, 0, 0);
+                access.WriteProperty(property, 0, new byte[] { 0 });
+                new DaliCheckWorkInProgressCommand(new OperationRequest(property), deviceInfo, fixture.EventAggregator).Execute(access, 0, 0);
+
+                Assert.Equal(new[] { DaliWorkInProgressEvent.ResponseStatus.Timeout, DaliWorkInProgressEvent.ResponseStatus.ReceivedResponce }, statuses.ToArray());
             }
         }
 
