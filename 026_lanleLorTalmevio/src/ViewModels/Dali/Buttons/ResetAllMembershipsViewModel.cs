@@ -4,8 +4,9 @@
  * without sending group commands, and reset through CommandsManager. On new-generation gateways
  * the task then clears the communication controller, runs the full refresh and lowers the busy
  * indicator. On older gateways it sends update requests and lowers the indicator from an
- * ElementExecuted handler once the last request has run. A continuation re-enables the DALI page
- * properties for new-generation devices.
+ * ElementExecuted handler once the last request has run. For new-generation devices a
+ * continuation lowers the indicator and shows the error of a failed task, and re-enables the DALI
+ * page properties.
  */
 namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
 {
@@ -81,21 +82,26 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Buttons
                           return;
                       }
 
-                      // The handler is attached before any command runs, so the last command
-                      // cannot finish without being seen.
-                      _communicationController.PrioritizedExecutor.ElementExecuted += PrioritizedExecutorOnElementExecuted;
                       var commands = new List<string>();
                       commands.AddRange(CommandsManager.RequestUpdateCommands(Parent.Description));
-                      // Recorded before any command runs; if RequestUpdateCommands yields nothing,
-                      // this stays null and the handler ends at the next executed element,
+                      // Recorded before the handler is attached; if RequestUpdateCommands yields
+                      // nothing, this stays null and the handler ends at the next executed element,
                       // whatever its name.
                       _lastOperationToBeExecuted = commands.LastOrDefault();
+                      // The handler is attached before the update commands run, so the last one
+                      // cannot finish without being seen.
+                      _communicationController.PrioritizedExecutor.ElementExecuted += PrioritizedExecutorOnElementExecuted;
                       commands.ForEach(CommandsManager.Execute);
                   });
             task.ContinueWith(t =>
             {
                 if (Parent.Description.IsDaliNewGeneration)
                 {
+                    if (t.IsFaulted)
+                    {
+                        EventAggregator.GetEvent<BusyIndicatorEvent>().Publish(false);
+                        MessageBoxService.ShowError(t.Exception.GetBaseException().Message, (string)LocalizableStrings.Messages["ResetAllBallasts"]);
+                    }
                     _newDaliGenerationCommunicationFilter.EnableDaliPageProperties(Parent.Channel);
                 }
             });
