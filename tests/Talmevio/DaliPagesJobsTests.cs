@@ -20,6 +20,8 @@ using lanleLor.Base;
 using lanleLor.Communication.Operations;
 using lanleLor.Talmevio.Communication.Events;
 using lanleLor.Talmevio.Communication.Operations;
+using ReportOutputType = Extension.DALI.Reports.ReportOutputType;
+using lanleLor.Base.Interfaces;
 using lanleLor.Talmevio.ViewModels.All;
 using lanleLor.Talmevio.ViewModels.Dali;
 using lanleLor.Talmevio.ViewModels.Dali.DeviceTab;
@@ -212,6 +214,43 @@ namespace Tests.Talmevio
                 new DaliCheckWorkInProgressCommand(new OperationRequest(property), deviceInfo, fixture.EventAggregator).Execute(access, 0, 0);
 
                 Assert.Equal(new[] { DaliWorkInProgressEvent.ResponseStatus.Timeout, DaliWorkInProgressEvent.ResponseStatus.ReceivedResponce }, statuses.ToArray());
+            }
+        }
+
+        [Fact]
+        public void LightControllerOffset_ReportedActive_IsSwitchedOff()
+        {
+            using (var fixture = new DaliPagesFixture(newGeneration: false))
+            {
+                var offset = new OffsetViewModel(2, fixture.CommandsManager);
+
+                offset.SetSlaveOffset(true, 7, 1);
+                offset.SwitchOffsetCommand.Execute(null);
+
+                Assert.Equal(new byte[] { Gateway, 182, 0, 2, 0, 0, 0, 0, 0, 0 }, fixture.LastSent("ControlSlaveOffsetActivate"));
+            }
+        }
+
+        [Fact]
+        public void DeviceTabReport_OfAnotherOfferedTypeOnTheFirstRun_IsWritten()
+        {
+            using (var fixture = new DaliPagesFixture(newGeneration: true))
+            {
+                var report = new ReportGenerationViewModel(fixture.Container.Resolve<IDaliItemsDataManager>(), fixture.Description,
+                    fixture.Container.Resolve<ICommunicationControllerService>())
+                { ReportFileName = "lanleLorTests-" + Guid.NewGuid().ToString("N"), ReportOutputType = ReportOutputType.Xls };
+                var file = Path.Combine(Path.GetDirectoryName(typeof(ReportOutputType).Assembly.Location), "reports", report.ReportFileName + ".txt");
+                try
+                {
+                    report.GenerateReport.Execute(null);
+
+                    fixture.Communication.WaitUntil(() => report.ReportIsReady);
+                    Assert.True(File.Exists(file));
+                }
+                finally
+                {
+                    File.Delete(file);
+                }
             }
         }
 
