@@ -47,7 +47,8 @@ namespace lanleLor.AnalogDevice.Model
         {
             return signalType == SignalType.Pt100_2Conductor_50_150 || signalType == SignalType.Pt100_3Conductor_50_150 ||
                    signalType == SignalType.Pt1000_2Conductor_1000_50_150 ||
-                   signalType == SignalType.Pt1000_3Conductor_1000_50_150;
+                   signalType == SignalType.Pt1000_3Conductor_1000_50_150 ||
+                   signalType == SignalType.Kt_Kty_50_150;
         }
     }
 }
