@@ -119,7 +119,7 @@ namespace lanleLor.AnalogDevice.Services
         /// </summary>
         public string RenderLongitude(ushort rawValue)
         {
-            var coordinate = rawValue * CoordinatesConversionFactor;
+            var coordinate = unchecked((short)rawValue) * CoordinatesConversionFactor;
             var degree = (int)Math.Abs(coordinate);
             var numberOfMinutes = Math.Abs(ExtractNumberOfMinutes(coordinate));
             if (coordinate >= 0)
@@ -134,7 +134,7 @@ namespace lanleLor.AnalogDevice.Services
         /// </summary>
         public string RenderLatitude(ushort rawValue)
         {
-            var coordinate = rawValue * CoordinatesConversionFactor;
+            var coordinate = unchecked((short)rawValue) * CoordinatesConversionFactor;
             var degree = (int)Math.Abs(coordinate);
             var numberOfMinutes = Math.Abs(ExtractNumberOfMinutes(coordinate));
             if (coordinate >= 0)
