@@ -16,11 +16,11 @@ namespace lanleLor.Lanvaza.ViewModels
             {
                 // For example, slat 50 with LowerEndPositionConst 200 gives 100*50/200 = 25, shown
                 // as "25 %"; {0:0} rounds to a whole percent.
-                read.PositionSlatPercentage = read.SlatValid == 0
+                read.PositionSlatPercentage = read.SlatValid != 0
                     ? string.Format("{0:0} %", 100.0 * (int)Convert.ChangeType(read.PositionSlat, typeof(int)) / (double)Convert.ChangeType(LowerEndPositionConst, typeof(double)))
                     : "-";
                 // This is the same figure with the raw slat value added, as in "25 % (50)".
-                PositionSlat = read.SlatValid == 0
+                PositionSlat = read.SlatValid != 0
                         ? string.Format("{0:0} % ({1})", 100.0 * (int)Convert.ChangeType(read.PositionSlat, typeof(int)) / (double)Convert.ChangeType(LowerEndPositionConst, typeof(double)), read.PositionSlat)
                         : "-";
                 return;
