@@ -60,7 +60,7 @@ namespace lanleLor.Quasator.Model
 
         public void SwitchOutput(CommunicationObject communicationObject, bool desiredState, Action<IEnumerable<byte>> actionCallbackOnSwitchState)
         {
-            byte[] switchChangeData = desiredState ? QuasatorProperties.Off : QuasatorProperties.On;
+            byte[] switchChangeData = desiredState ? QuasatorProperties.On : QuasatorProperties.Off;
 
             // The write and a read of the same element go into one operation. The callback
             // therefore receives the bytes read after the write. The enum value is cast to a byte
