@@ -111,7 +111,7 @@ namespace lanleLor.Quasator.ViewModels
 
         void Switch(byte switchIndex, bool isInOnState)
         {
-            Device.SwitchOutput(switchIndex, !isInOnState, data =>
+            Device.SwitchOutput(switchIndex, isInOnState, data =>
             {
 
             });
