@@ -330,6 +330,7 @@ namespace lanleLor.Quasator.ViewModels
         {
             base.Unload();
             _device.ValueRecevied -= DeviceValueRecevied;
+            _device.ActivePowerTotalRead -= DeviceActivePowerTotalRead;
         }
     }
 }
