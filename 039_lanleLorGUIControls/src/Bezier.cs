@@ -2,14 +2,15 @@
  * Draws a connector between two other elements, Start and End, onto this control's own surface
  * during OnRender. Both ends are located in ParentContainer's coordinate space, and the path is
  * either one cubic curve with optional arrowheads or a right-angled polyline. Changes to the
- * start, end, thickness, brush or dash setting invalidate the visual, which schedules a fresh
- * OnRender. Setting Start or End also hooks that element's MouseEnter and MouseLeave events, so
- * that hovering over either end can multiply Thickness and leaving divides it back, which in turn
- * forces a redraw.
+ * start, end, thickness, brush, dash, line mode, arrow or anchor setting invalidate the visual,
+ * which schedules a fresh OnRender. Setting Start or End also hooks that element's MouseEnter and
+ * MouseLeave events, so that hovering over either end can multiply Thickness and leaving divides
+ * it back, which in turn forces a redraw.
  */
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 
@@ -31,6 +32,10 @@ namespace lanleLor.GUI.Controls
         /// call.
         /// </summary>
         private Pen _pen;
+
+        private MouseEventHandler _startMouseEnter, _startMouseLeave, _endMouseEnter, _endMouseLeave;
+
+        private bool _thicknessIncreased;
 
         #region DependencyProperties
 
@@ -69,7 +74,7 @@ namespace lanleLor.GUI.Controls
         public static readonly DependencyProperty LineModeProperty = DependencyProperty.Register("LineMode",
                                                                                                  typeof(LineMode),
                                                                                                  typeof(Bezier),
-                                                                                                 new PropertyMetadata(LineMode.PolyBezier));
+                                                                                                 new PropertyMetadata(LineMode.PolyBezier, RenderOptionsChanged));
 
         public static readonly DependencyProperty UseDashedLineProperty = DependencyProperty.Register("UseDashedLine",
                                                                                                       typeof(bool),
@@ -92,12 +97,12 @@ namespace lanleLor.GUI.Controls
         public static readonly DependencyProperty StartArrowModeProperty = DependencyProperty.Register("StartArrowMode",
                                                                                                       typeof(ArrowMode),
                                                                                                       typeof(Bezier),
-                                                                                                      new PropertyMetadata(ArrowMode.None));
+                                                                                                      new PropertyMetadata(ArrowMode.None, RenderOptionsChanged));
 
         public static readonly DependencyProperty EndArrowModeProperty = DependencyProperty.Register("EndArrowMode",
                                                                                                     typeof(ArrowMode),
                                                                                                     typeof(Bezier),
-                                                                                                    new PropertyMetadata(ArrowMode.None));
+                                                                                                    new PropertyMetadata(ArrowMode.None, RenderOptionsChanged));
 
         /// <summary>
         /// Sets which edge midpoint of Start the line leaves from. In polyline mode it also sets
@@ -106,12 +111,12 @@ namespace lanleLor.GUI.Controls
         public static readonly DependencyProperty StartAnchorProperty = DependencyProperty.Register("StartAnchor",
                                                                                                     typeof(Anchor),
                                                                                                     typeof(Bezier),
-                                                                                                    new PropertyMetadata(Anchor.Top));
+                                                                                                    new PropertyMetadata(Anchor.Top, RenderOptionsChanged));
 
         public static readonly DependencyProperty EndAnchorProperty = DependencyProperty.Register("EndAnchor",
                                                                                                   typeof(Anchor),
                                                                                                   typeof(Bezier),
-                                                                                                  new PropertyMetadata(Anchor.Top));
+                                                                                                  new PropertyMetadata(Anchor.Top, RenderOptionsChanged));
 
         #endregion
 
@@ -208,10 +213,17 @@ namespace lanleLor.GUI.Controls
         {
             ((Bezier)sender).InvalidateVisual();
 
+            var oldStart = args.OldValue as FrameworkElement;
+            if (oldStart != null)
+            {
+                oldStart.MouseEnter -= ((Bezier)sender)._startMouseEnter;
+                oldStart.MouseLeave -= ((Bezier)sender)._startMouseLeave;
+            }
+
             if (args.NewValue == null || !(args.NewValue is FrameworkElement))
                 return;
 
-            ((FrameworkElement)args.NewValue).MouseEnter += (s, a) =>
+            ((FrameworkElement)args.NewValue).MouseEnter += ((Bezier)sender)._startMouseEnter = (s, a) =>
                                                             {
                                                                 // Sender is the Bezier whose Start changed. The
                                                                 // lambda captures it, so the handler always adjusts
@@ -219,24 +231,26 @@ namespace lanleLor.GUI.Controls
                                                                 var bezier = (Bezier)sender;
 
                                                                 // exit when bezier does not want to react to focus
-                                                                if (!bezier.IncreaseThicknessOnInputFocus)
+                                                                if (!bezier.IncreaseThicknessOnInputFocus || bezier._thicknessIncreased)
                                                                     return;
 
                                                                 // Writing Thickness runs RenderOptionsChanged, which
                                                                 // redraws with the wider pen.
                                                                 bezier.Thickness *= OnFocusBezierThicknessIncreaseFactor;
+                                                                bezier._thicknessIncreased = true;
                                                             };
-            ((FrameworkElement)args.NewValue).MouseLeave += (s, a) =>
+            ((FrameworkElement)args.NewValue).MouseLeave += ((Bezier)sender)._startMouseLeave = (s, a) =>
                                                             {
                                                                 var bezier = (Bezier)sender;
 
-                                                                // exit when bezier does not want to react to focus
-                                                                if (!bezier.IncreaseThicknessOnInputFocus)
+                                                                // exit when thickness was not increased on enter
+                                                                if (!bezier._thicknessIncreased)
                                                                     return;
 
                                                                 // Undoes the multiplication from MouseEnter, for
                                                                 // example 6 back to 2.
                                                                 bezier.Thickness /= OnFocusBezierThicknessIncreaseFactor;
+                                                                bezier._thicknessIncreased = false;
                                                             };
         }
 
@@ -248,34 +262,43 @@ namespace lanleLor.GUI.Controls
         {
             ((Bezier)sender).InvalidateVisual();
 
+            var oldEnd = args.OldValue as FrameworkElement;
+            if (oldEnd != null)
+            {
+                oldEnd.MouseEnter -= ((Bezier)sender)._endMouseEnter;
+                oldEnd.MouseLeave -= ((Bezier)sender)._endMouseLeave;
+            }
+
             if (args.NewValue == null || !(args.NewValue is FrameworkElement))
                 return;
 
-            ((FrameworkElement)args.NewValue).MouseEnter += (s, a) =>
+            ((FrameworkElement)args.NewValue).MouseEnter += ((Bezier)sender)._endMouseEnter = (s, a) =>
                                                             {
                                                                 var bezier = (Bezier)sender;
 
                                                                 // exit when bezier does not want to react to focus
-                                                                if (!bezier.IncreaseThicknessOnInputFocus)
+                                                                if (!bezier.IncreaseThicknessOnInputFocus || bezier._thicknessIncreased)
                                                                     return;
 
                                                                 bezier.Thickness *= OnFocusBezierThicknessIncreaseFactor;
+                                                                bezier._thicknessIncreased = true;
                                                             };
-            ((FrameworkElement)args.NewValue).MouseLeave += (s, a) =>
+            ((FrameworkElement)args.NewValue).MouseLeave += ((Bezier)sender)._endMouseLeave = (s, a) =>
                                                             {
                                                                 var bezier = (Bezier)sender;
 
-                                                                // exit when bezier does not want to react to focus
-                                                                if (!bezier.IncreaseThicknessOnInputFocus)
+                                                                // exit when thickness was not increased on enter
+                                                                if (!bezier._thicknessIncreased)
                                                                     return;
 
                                                                 bezier.Thickness /= OnFocusBezierThicknessIncreaseFactor;
+                                                                bezier._thicknessIncreased = false;
                                                             };
         }
 
         /// <summary>
-        /// Shared callback for the properties that change only the pen's look. It just schedules a
-        /// fresh OnRender.
+        /// Shared callback for the properties that change only how the line is drawn. It just
+        /// schedules a fresh OnRender.
         /// </summary>
         private static void RenderOptionsChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
