@@ -74,9 +74,9 @@ namespace lanleLor.GUI.Controls
             }
 
             // Casting to double makes this a floating-point division. With Min 0 and Max 255, a
-            // Value of 128 gives about 0.502. When Max + Min is zero, the result is infinity or
+            // Value of 128 gives about 0.502. When Max - Min is zero, the result is infinity or
             // NaN and no exception is thrown.
-            control.CustomOpacity = (double)(control.Value + control.Min) / (control.Max + control.Min);
+            control.CustomOpacity = (double)(control.Value - control.Min) / (control.Max - control.Min);
         }
 
         #endregion Dependency Properties
