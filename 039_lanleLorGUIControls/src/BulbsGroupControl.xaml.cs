@@ -114,7 +114,9 @@ namespace lanleLor.GUI.Controls
                 // Opacity starts at 0.2: with Min 0 and Max 100, Value 0 gives 0.2, Value 50 gives
                 // 0.8*50/100+0.2 = 0.6 and Value 100 gives 1.0. Multiplying by 0.8 first makes the
                 // division floating-point, so no integer truncation happens.
-                bulb.CustomOpacity = 0.8 * (self.Value + self.Min) / (self.Max + self.Min) + 0.2;
+                bulb.CustomOpacity = self.Max != self.Min
+                    ? 0.8 * (self.Value - self.Min) / (self.Max - self.Min) + 0.2
+                    : 0.2;
             });
         }
 
