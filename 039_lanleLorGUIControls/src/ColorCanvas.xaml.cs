@@ -121,19 +121,19 @@ namespace lanleLor.GUI.Controls
             if (_sBindingBase == null) _sBindingBase = BindingOperations.GetBindingBase(colorCanvas, SProperty);
             if (_vBindingBase == null) _vBindingBase = BindingOperations.GetBindingBase(colorCanvas, VProperty);
 
-            if (colorCanvas.GetBindingExpression(HProperty) == null)
+            if (colorCanvas.GetBindingExpression(HProperty) == null && _hBindingBase != null)
             {
                 BindingOperations.ClearBinding(colorCanvas, HProperty);
                 BindingOperations.SetBinding(colorCanvas, HProperty, _hBindingBase);
             }
 
-            if (colorCanvas.GetBindingExpression(SProperty) == null)
+            if (colorCanvas.GetBindingExpression(SProperty) == null && _sBindingBase != null)
             {
                 BindingOperations.ClearBinding(colorCanvas, SProperty);
                 BindingOperations.SetBinding(colorCanvas, SProperty, _sBindingBase);
             }
 
-            if (colorCanvas.GetBindingExpression(VProperty) == null)
+            if (colorCanvas.GetBindingExpression(VProperty) == null && _vBindingBase != null)
             {
                 BindingOperations.ClearBinding(colorCanvas, VProperty);
                 BindingOperations.SetBinding(colorCanvas, VProperty, _vBindingBase);
@@ -320,20 +320,21 @@ namespace lanleLor.GUI.Controls
             {
                 encoder.Save(memoryStream);
 
-                var renderedBitmap = Image.FromStream(memoryStream) as Bitmap;
-
-                x = Math.Max(0, Math.Min(x, renderedBitmap.Width - 1));
-                y = Math.Max(0, Math.Min(y, renderedBitmap.Height - 1));
-                
-                var pixelColor = renderedBitmap.GetPixel(x, y);
-
-                return new Color
+                using (var renderedBitmap = Image.FromStream(memoryStream) as Bitmap)
                 {
-                    A = pixelColor.A,
-                    R = pixelColor.R,
-                    G = pixelColor.G,
-                    B = pixelColor.B
-                };
+                    x = Math.Max(0, Math.Min(x, renderedBitmap.Width - 1));
+                    y = Math.Max(0, Math.Min(y, renderedBitmap.Height - 1));
+                    
+                    var pixelColor = renderedBitmap.GetPixel(x, y);
+
+                    return new Color
+                    {
+                        A = pixelColor.A,
+                        R = pixelColor.R,
+                        G = pixelColor.G,
+                        B = pixelColor.B
+                    };
+                }
             }
         }
         
