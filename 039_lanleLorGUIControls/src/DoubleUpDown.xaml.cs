@@ -58,8 +58,8 @@ namespace lanleLor.GUI.Controls
         public DoubleUpDown()
         {
             InitializeComponent();
-            Minimum = double.MinValue;
-            Maximum = double.MaxValue;
+            Minimum = MinimumCheck;
+            Maximum = MaximumCheck;
         }
         public override bool TryParse(string input, out double output)
         {
