@@ -29,6 +29,8 @@ namespace lanleLor.GUI.Controls
             "InvertedBackground", typeof (bool), typeof (FlatCheckBox),
             new PropertyMetadata(false, InvertedBackgroundChangedCallback));
 
+        private Brush _borderBackground;
+
         public bool InvertedBackground
         {
             get => (bool) GetValue(InvertedBackgroundProperty);
@@ -94,8 +96,8 @@ namespace lanleLor.GUI.Controls
         }
 
         /// <summary>
-        /// Only the true case assigns a brush, a grey of 136 in each channel, to the Border
-        /// element.
+        /// The true case assigns a brush, a grey of 136 in each channel, to the Border
+        /// element, and the false case restores the brush it replaced.
         /// </summary>
         private static void InvertedBackgroundChangedCallback(DependencyObject dependencyObject,
             DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
@@ -104,7 +106,12 @@ namespace lanleLor.GUI.Controls
 
             if (flatCheckBox.InvertedBackground)
             {
+                flatCheckBox._borderBackground = flatCheckBox.Border.Background;
                 flatCheckBox.Border.Background = new SolidColorBrush(Color.FromRgb(136, 136, 136));
+            }
+            else
+            {
+                flatCheckBox.Border.Background = flatCheckBox._borderBackground;
             }
         }
 
