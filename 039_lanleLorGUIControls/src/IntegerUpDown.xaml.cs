@@ -51,7 +51,7 @@ namespace lanleLor.GUI.Controls
 
         public override Int32 IncrementValue(Int32 input)
         {
-            var result = input + 1;
+            var result = input >= Maximum ? Maximum : input + 1;
             if (result >= Maximum)
             {
                 result = Maximum;
