@@ -57,6 +57,8 @@ namespace lanleLor.GUI.Controls
             {
                 viewer.ScrollToHorizontalOffset(value);
             }
+
+            e.Handled = true;
         }
 
         private void InvisibleScrollViewerScrollChanged(object sender, ScrollChangedEventArgs e)
