@@ -335,10 +335,11 @@ namespace lanleLor.GUI.Controls
             // The marker animation (700 ms) runs longer than the segment animations (500 ms).
             var animDuration = TimeSpan.FromMilliseconds(700);
 
-            // Status is scaled against Height into a bottom offset, clamped at zero and truncated
-            // to whole units. With Height 200 and Status 40, the offset is 40 * 200 / 100 = 80,
-            // and any negative Status gives 0.
-            var topOffset = (int)Math.Max(0, loadStackControl.Status * loadStackControl.Height / 100.0);
+            // Status is scaled against Height (ActualHeight when Height is not set) into a bottom
+            // offset, clamped at zero and truncated to whole units. With Height 200 and Status 40,
+            // the offset is 40 * 200 / 100 = 80, and any negative Status gives 0.
+            var height = double.IsNaN(loadStackControl.Height) ? loadStackControl.ActualHeight : loadStackControl.Height;
+            var topOffset = (int)Math.Max(0, loadStackControl.Status * height / 100.0);
             // Only an offset of exactly 0 is replaced, and it becomes 8. For example, Status 0
             // gives 8, while Status 2 at Height 200 gives 4.
             topOffset = topOffset == 0 ? 8 : topOffset;
@@ -379,11 +380,13 @@ namespace lanleLor.GUI.Controls
         /// </returns>
         private static int CalculateHeight(int percentage, LoadStack ctrl)
         {
-            // The segment height is the percentage of the control's Height minus 5, truncated
+            // The segment height is the percentage of the control's Height (ActualHeight when
+            // Height is not set) minus 5, never below 0, truncated
             // toward zero. With Height 200, 25 gives 0.25 * 200 - 5 = 45; with Height 150, 33
             // gives 49.5 - 5 = 44.5, which becomes 44. Because each segment loses 5, four segments
             // at 25 together fill Height minus 20.
-            return (int)(percentage / 100.0 * ctrl.Height - 5);
+            var height = double.IsNaN(ctrl.Height) ? ctrl.ActualHeight : ctrl.Height;
+            return (int)Math.Max(0, percentage / 100.0 * height - 5);
         }
 
         #endregion Methods
