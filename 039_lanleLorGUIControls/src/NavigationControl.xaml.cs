@@ -90,7 +90,7 @@ namespace lanleLor.GUI.Controls
 
         private void ScrollViewerPreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
-            if ((e.Delta > 0 && listBox.SelectedIndex == 0) || (e.Delta < 0 && listBox.SelectedIndex == listBox.Items.Count - 1))
+            if ((e.Delta > 0 && listBox.SelectedIndex <= 0) || (e.Delta < 0 && listBox.SelectedIndex == listBox.Items.Count - 1))
             {
                 return;
             }
@@ -180,6 +180,7 @@ namespace lanleLor.GUI.Controls
         {
             if (!ctrl.ItemsSource.Any())
             {
+                ctrl.listBox.ItemsSource = new List<NavigationControlArgs>();
                 return;
             }
 
