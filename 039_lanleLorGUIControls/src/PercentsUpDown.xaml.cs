@@ -28,9 +28,9 @@ namespace lanleLor.GUI.Controls
         public override bool TryParse(string input, out int output)
         {
             var val = input.Trim();
-            if (!string.IsNullOrEmpty(val) && val.LastIndexOf(Symbol) == val.Length - 1)
+            if (!string.IsNullOrEmpty(val) && val.EndsWith(Symbol))
             {
-                val = val.Remove(val.Length - 1);
+                val = val.Remove(val.Length - Symbol.Length);
             }
 
             return int.TryParse(val, out output);
