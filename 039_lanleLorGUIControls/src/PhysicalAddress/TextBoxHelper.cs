@@ -25,8 +25,9 @@ namespace lanleLor.GUI.Controls.PhysicalAddress
         return;
       }
 
-      if (e.OldValue == null && e.NewValue != null)
+      if (e.NewValue != null)
       {
+        textBox.SelectionChanged -= textBox_SelectionChanged;
         textBox.SelectionChanged += textBox_SelectionChanged;
       }
       else if (e.OldValue != null && e.NewValue == null)
