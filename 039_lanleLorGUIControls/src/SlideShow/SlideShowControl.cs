@@ -25,7 +25,12 @@ namespace lanleLor.GUI.Controls.SlideShow
       set { SetValue(CurrentItemProperty, value); }
     }
 
-    public static readonly DependencyProperty SlideShowItemsProperty = DependencyProperty.Register("SlideShowItems" , typeof(IEnumerable<ISlideShowItem>) , typeof(SlideShowControl) , new PropertyMetadata(null));
+    public static readonly DependencyProperty SlideShowItemsProperty = DependencyProperty.Register("SlideShowItems" , typeof(IEnumerable<ISlideShowItem>) , typeof(SlideShowControl) , new PropertyMetadata(null, OnSlideShowItemsChanged));
+
+    private static void OnSlideShowItemsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+      ((SlideShowControl)d)._currentItemIndex = -1;
+    }
     public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register("CurrentItem" , typeof(ISlideShowItem) , typeof(SlideShowControl) , new PropertyMetadata(null));
 
     private int _currentItemIndex = -1;
@@ -54,7 +59,7 @@ namespace lanleLor.GUI.Controls.SlideShow
 
     private bool CanGoToNext()
     {
-      if (_currentItemIndex + 1 < SlideShowItems.Count())
+      if (SlideShowItems != null && _currentItemIndex + 1 < SlideShowItems.Count())
       {
         return true;
       }
@@ -63,7 +68,7 @@ namespace lanleLor.GUI.Controls.SlideShow
 
     private bool CanGoToPrevious()
     {
-      if (!SlideShowItems.Any())
+      if (SlideShowItems == null || !SlideShowItems.Any())
       {
         return false;
       }
