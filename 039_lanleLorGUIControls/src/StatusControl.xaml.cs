@@ -81,11 +81,10 @@ namespace lanleLor.GUI.Controls
         if (this.EnumStatus != global::lanleLor.Base.Status.Unknown)
         {
           var currentValue = this.EnumStatus;
-          // A dependency property raises its callback only when the value differs, so it is
-          // stepped through Unknown and back to make OnEnumStatusChanged run with IsEnabled now
-          // true.
-          this.EnumStatus = global::lanleLor.Base.Status.Unknown;
-          this.EnumStatus = currentValue;
+          // A dependency property raises its callback only when the value differs, so
+          // OnEnumStatusChanged is called directly to run with IsEnabled now true, leaving
+          // EnumStatus itself untouched.
+          OnEnumStatusChanged(this, new DependencyPropertyChangedEventArgs(EnumStatusProperty, currentValue, currentValue));
         }
       }
     }
