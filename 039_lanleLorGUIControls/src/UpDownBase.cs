@@ -153,6 +153,7 @@ namespace lanleLor.GUI.Controls
       LostFocus -= IntegerUpDownLostFocus;
       GotFocus -= UpDownBaseGotFocus;
       Spinner.Spin -= ButtonSpinnerSpin;
+      Loaded += IntegerUpDownLoaded;
     }
 
     private void IntegerUpDownLoaded(object sender , RoutedEventArgs e)
