@@ -145,7 +145,6 @@ namespace lanleLor.GUI.Controls
 
         private void ZoomControlUnloaded(Object sender, RoutedEventArgs e)
         {
-            Loaded -= ZoomControlLoaded;
             MouseWheel -= SliderMouseWheel;
         }
     }
