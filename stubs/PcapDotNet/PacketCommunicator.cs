@@ -3,6 +3,7 @@
  * real adapter creates one, and none is present here (see LivePacketDevice), so it has no public
  * constructor; its members are the ones the capture code calls.
  */
+using System;
 using PcapDotNet.Packets;
 
 namespace PcapDotNet.Core
@@ -18,7 +19,7 @@ namespace PcapDotNet.Core
 		None
 	}
 
-	public abstract class PacketCommunicator
+	public abstract class PacketCommunicator : IDisposable
 	{
 		public abstract void SetFilter(string filterValue);
 
@@ -27,5 +28,7 @@ namespace PcapDotNet.Core
 		public abstract PacketCommunicatorReceiveResult ReceivePackets(int count, HandlePacket callback);
 
 		public abstract void Break();
+
+		public abstract void Dispose();
 	}
 }

@@ -84,6 +84,11 @@ namespace lanleLor.Ip.Utils
 					return;
 				}
 
+				if (_packetCommunicator != null)
+				{
+					Stop();
+				}
+
 				NumberOfCapturedPackets = 0;
 
 				// Snapshot length 65535 keeps whole packets, and the read timeout is 3600000 ms.
@@ -93,18 +98,19 @@ namespace lanleLor.Ip.Utils
 
 				_packetDumpFile = _packetCommunicator.OpenDump(fileName);
 
+				var communicator = _packetCommunicator;
 				_isRunning = true;
 				var task = new Task(() =>
 				{
-					_isRunning = true;
-					while (_isRunning)
+					while (_isRunning && communicator == _packetCommunicator)
 					{
 						// Hands each packet to PacketHandler until Break is called or the count is
 						// reached.
-						var result = _packetCommunicator.ReceivePackets(int.MaxValue, PacketHandler);
+						var result = communicator.ReceivePackets(int.MaxValue, PacketHandler);
 						Logger.GetLogger()
 							.LogInfo($"Receive result from packet communicator: {result}");
 					}
+					communicator.Dispose();
 					Logger.GetLogger().LogInfo("Finished capturing task");
 				});
 				task.Start();
@@ -112,17 +118,21 @@ namespace lanleLor.Ip.Utils
 			catch (Exception ex)
 			{
 				Logger.GetLogger().LogError(ex, "Failed to start capturing");
+				_packetCommunicator?.Dispose();
+				_packetCommunicator = null;
 			}
 		}
 
 		public void Stop()
 		{
+			_isRunning = false;
 			// Break comes before the dump file is flushed and disposed, to stop delivery to
 			// PacketHandler.
 			_packetCommunicator?.Break();
+			_packetCommunicator = null;
 			_packetDumpFile?.Flush();
 			_packetDumpFile?.Dispose();
-			_isRunning = false;
+			_packetDumpFile = null;
 		}
 
 		private void PacketHandler(Packet packet)
