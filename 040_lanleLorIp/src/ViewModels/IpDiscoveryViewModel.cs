@@ -370,12 +370,12 @@ namespace lanleLor.Ip.ViewModels
             set
             {
                 _selectedIPDevice = value;
+                OnPropertyChanged(nameof(SelectedIPDevice));
+                CheckAllCapabilitiesOfSelectedDevices();
                 if (_selectedIPDevice == null)
                 {
                     return;
                 }
-                OnPropertyChanged(nameof(SelectedIPDevice));
-                CheckAllCapabilitiesOfSelectedDevices();
                 ConfigurationViewModel.SetConfigurationItems(_configurationViewModelBuilder.GetConfigurationItems(_selectedIPDevice, _rawDataFactory, _messageBoxService));
             }
         }
@@ -686,9 +686,26 @@ namespace lanleLor.Ip.ViewModels
 
             _discoveryService.OnDeviceDiscovered += DeviceDiscovered;
             stopwatch.Start();
-            IEnumerable<IIPDevice> discoveryResult = await _discoveryService.Search();
-            stopwatch.Stop();
-            _discoveryService.OnDeviceDiscovered -= DeviceDiscovered;
+            IEnumerable<IIPDevice> discoveryResult;
+            try
+            {
+                discoveryResult = await _discoveryService.Search();
+            }
+            catch (System.Net.Sockets.SocketException ex)
+            {
+                HandleException(ex);
+                discoveryResult = Enumerable.Empty<IIPDevice>();
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+                discoveryResult = Enumerable.Empty<IIPDevice>();
+            }
+            finally
+            {
+                stopwatch.Stop();
+                _discoveryService.OnDeviceDiscovered -= DeviceDiscovered;
+            }
 
             if (!discoveryResult.Any())
             {
@@ -912,10 +929,7 @@ namespace lanleLor.Ip.ViewModels
                 {
                     _messageBoxService.ShowError("Failed tu update firmware", "Error");
                 }
-                if (SelectedIPDevice != null)
-                {
-                    CheckAllCapabilitiesOfSelectedDevices();
-                }
+                CheckAllCapabilitiesOfSelectedDevices();
                 ToggleDeviceSelection();
             };
             backgroundWorker.DoWork += (sender, args) =>
