@@ -22,6 +22,7 @@ namespace lanleLor.Ip.ViewModels
             {
                 _stepNumber = value;
                 OnPropertyChanged(() => StepNumber);
+                OnPropertyChanged(() => ProgressRendered);
             }
         }
 
@@ -32,6 +33,7 @@ namespace lanleLor.Ip.ViewModels
             {
                 _totalSteps = value;
                 OnPropertyChanged(() => TotalSteps);
+                OnPropertyChanged(() => ProgressRendered);
             }
         }
 
