@@ -3,9 +3,8 @@
  * that list and an empty-state message. It subscribes to the collection's change notifications in
  * the constructor and unsubscribes in Dispose. Add and remove notifications create or drop cards
  * through the dispatcher service. Reset clears the list directly, and the two visibility flags are
- * recomputed from the manager's count after every notification. Cards are created only from Add
- * notifications, so groups present before construction get no card, although the flags already
- * count them.
+ * recomputed from the manager's count after every notification. Groups present before construction
+ * get their cards in the constructor; later groups get cards from Add notifications.
  */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -67,6 +66,17 @@ namespace lanleLor.Ip.ViewModels.Unicast
             UnicastGroupViewModels = new ObservableCollection<UnicastGroupViewModel>();
             UnicastGroupManager = unicastGroupManager;
             UnicastGroupNameToColorMapper = unicastGroupNameToColorMapper;
+            foreach (UnicastGroup unicastGroup in UnicastGroupManager.UnicastGroups)
+            {
+                UnicastGroupViewModels.Add(
+                    new UnicastGroupViewModel(
+                        unicastGroup,
+                        UnicastGroupNameToColorMapper,
+                        UnicastGroupManager,
+                        _messageBoxService,
+                        _eventAggregator,
+                        _dispatcherService));
+            }
             UnicastGroupManager.UnicastGroups.CollectionChanged += UnicastGroupsCollectionChanged;
             UpdateItemsAndMessageVisibility();
         }
