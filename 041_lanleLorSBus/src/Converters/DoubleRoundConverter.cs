@@ -19,21 +19,20 @@ namespace lanleLor.SBus.Converters
                 return string.Empty;
             }
 
+            int digitsPrecision = _digitsPrecision;
             if (parameter != null)
             {
-                // The parsed value is stored in the field, so it stays in effect for later calls
-                // on the same instance that pass no parameter.
-                _digitsPrecision = int.Parse(parameter.ToString());
+                // The parsed value applies to this call only; the field keeps the default.
+                digitsPrecision = int.Parse(parameter.ToString());
             }
 
-            return Math.Round((double)value, _digitsPrecision);
+            return Math.Round((double)value, digitsPrecision);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Parses with the current thread culture, because no culture is passed to
-            // double.Parse.
-            return double.Parse((string)value);
+            // Parses with the binding culture, the same one used to format the value.
+            return double.Parse((string)value, culture);
         }
     }
 }
