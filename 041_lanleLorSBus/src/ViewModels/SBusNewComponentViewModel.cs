@@ -91,7 +91,7 @@ namespace lanleLor.SBus.ViewModels
             }
 
             AdditionalButtons = vm;
-            SelectedSystemComponent = SystemComponents.First();
+            SelectedSystemComponent = (_editMode ? SystemComponents.FirstOrDefault(c => c.Caption == Component.Name) : null) ?? SystemComponents.First();
         }
 
         public void ActionOnAdd()
