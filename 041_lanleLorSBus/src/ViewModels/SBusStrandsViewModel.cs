@@ -174,7 +174,7 @@ namespace lanleLor.SBus.ViewModels
 		{
 			get
 			{
-				if (_type == SBusType.SBus2)
+				if (_type == SBusType.SBus2 || _type == SBusType.SBus1)
 				{
 					return _strands.Count < ConditionConsts.StrandsCountLimit;
 				}
@@ -194,7 +194,7 @@ namespace lanleLor.SBus.ViewModels
 		{
 			get
 			{
-				if (_type == SBusType.SBus2)
+				if (_type == SBusType.SBus2 || _type == SBusType.SBus1)
 				{
 					return true;
 				}
