@@ -35,6 +35,15 @@ namespace Tests.Analog
         }
 
         [Fact]
+        public void GeoPosition_WestAndSouthCoordinates_AreReadAsNegative()
+        {
+            // The station's position frame carries signed hundredths of a degree.
+            var position = new RdGeoPosition(new byte[] { 0xA4, 0, 0x33, 0x2E, 0xFB, 0x72, 0xED, 0x38, 0x01 });
+            Assert.Equal("12° 20' W", _conversion.RenderLongitude(position.Longitude));
+            Assert.Equal("47° 30' S", _conversion.RenderLatitude(position.Latitude));
+        }
+
+        [Fact]
         public void InputChannelConfiguration_IsDecodedFromItsFrame()
         {
             var frame = new byte[24];
