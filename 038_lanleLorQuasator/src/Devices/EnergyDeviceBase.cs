@@ -287,7 +287,7 @@ namespace lanleLor.Quasator.Devices
 
         public void SwitchOutput(byte switchIndex, bool desiredState, Action<IEnumerable<byte>> actionCallbackOnSwitchState)
         {
-            var val = desiredState ? QuasatorProperties.Off : QuasatorProperties.On;
+            var val = desiredState ? QuasatorProperties.On : QuasatorProperties.Off;
             var objectIdx = (byte)(0x07 + switchIndex);
 
             _communicationController.ScheduleOperationForImmediateExecution(
