@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
+using System.Windows.Input;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Quasator.Devices;
 using lanleLor.Quasator.Extensions;
 using lanleLor.Quasator.Model;
+using lanleLor.Quasator.Utils;
 using lanleLor.Quasator.ViewModels;
 using ValueType = lanleLor.Quasator.Model.ValueType;
 using Xunit;
@@ -62,6 +66,30 @@ namespace Tests.Quasator
                 meter.Device.SwitchOutput(1, true, data => { });
 
                 Assert.Equal(new[] { "SwitchOutput.1.True:Success" }, SimulatedEnergyMeter.Take(executed, 1));
+            }
+        }
+
+        /// <summary>
+        /// Output n is object 7 + n: On switches it on, Off off. The toggle asks for the state
+        /// opposite to the one read (the simulated output A is on, C is off).
+        /// </summary>
+        [Fact]
+        public void SwitchingOn_AndTogglingTheOutputs_DrivesEachToTheAskedState()
+        {
+            using (var meter = new SimulatedEnergyMeter(QuasatorExtension.DeviceType))
+            {
+                meter.Device.SwitchOutput(1, true, data => { });
+                Assert.True(meter.WaitForWritten(8, QuasatorProperties.On));
+
+                var type = typeof(IEnergyDevice).Assembly.GetType("lanleLor.Quasator.ViewModels.ResetingMetersAndSwitchingViewModel");
+                var switching = Activator.CreateInstance(type, meter.Device);
+                meter.Device.ScheduleOverviewDataRefresh();
+                Assert.True(SpinWait.SpinUntil(() => Equals(type.GetProperty("SwitchAStatus").GetValue(switching), lanleLor.Base.Status.On), SimulatedEnergyMeter.Wait));
+                ((ICommand)type.GetProperty("ToggleASwitch").GetValue(switching)).Execute(null);
+                ((ICommand)type.GetProperty("ToggleCSwitch").GetValue(switching)).Execute(null);
+
+                Assert.True(meter.WaitForWritten(7, QuasatorProperties.Off));
+                Assert.True(meter.WaitForWritten(9, QuasatorProperties.On));
             }
         }
 

@@ -6,6 +6,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using System.Windows.Input;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
@@ -57,6 +59,15 @@ namespace Tests.Quasator
             type.GetProperty("Time").SetValue(viewModel, time);
             type.GetProperty("SelectedDay").SetValue(viewModel, day);
             ((ICommand)type.GetProperty("WriteTime").GetValue(viewModel)).Execute(null);
+        }
+
+        /// <summary>
+        /// Waits until the simulated device holds value as last written to the switch property
+        /// (0xCE) of the object.
+        /// </summary>
+        public bool WaitForWritten(byte objectId, byte[] value)
+        {
+            return SpinWait.SpinUntil(() => Extension.SimulatedDevice.Read($"Obj{objectId}.Prop206") is byte[] written && written.SequenceEqual(value), Wait);
         }
 
         public static List<T> Take<T>(BlockingCollection<T> items, int count)
