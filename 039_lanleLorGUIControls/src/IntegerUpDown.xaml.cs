@@ -29,8 +29,8 @@ namespace lanleLor.GUI.Controls
         public IntegerUpDown()
         {
             InitializeComponent();
-            Minimum = Int32.MinValue;
-            Maximum = Int32.MaxValue;
+            Minimum = MinimumCheck;
+            Maximum = MaximumCheck;
         }
 
         private static void MinPropertyChangedCallback(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
