@@ -61,7 +61,7 @@ namespace lanleLor.GUI.Controls
 
         public override Int32 DecrementValue(Int32 input)
         {
-            var result = input - 1;
+            var result = input <= Minimum ? Minimum : input - 1;
             if (result < Minimum)
             {
                 result = Minimum;
