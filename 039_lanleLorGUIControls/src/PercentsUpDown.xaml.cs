@@ -55,11 +55,11 @@ namespace lanleLor.GUI.Controls
         protected override void OnGotFocusEvent()
         {
             var val = TextBox.Text.Trim();
-            if (string.IsNullOrEmpty(val) || val.LastIndexOf(Symbol) != val.Length-1)
+            if (string.IsNullOrEmpty(val) || !val.EndsWith(Symbol))
             {
                 return;
             }
-            val = val.Remove(val.Length - 1);
+            val = val.Remove(val.Length - Symbol.Length);
             TextBox.Text = val;
         }
     }
