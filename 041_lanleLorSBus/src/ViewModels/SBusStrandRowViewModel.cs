@@ -118,7 +118,8 @@ namespace lanleLor.SBus.ViewModels
 		{
 			get
 			{
-				return _strandViewModel.Manager.StrandsViewModel.Type == SBusType.SBus2 ? Visibility.Visible : Visibility.Collapsed;
+				var type = _strandViewModel.Manager.StrandsViewModel.Type;
+				return type == SBusType.SBus2 || type == SBusType.SBus1 ? Visibility.Visible : Visibility.Collapsed;
 			}
 		}
 
