@@ -123,7 +123,7 @@ namespace lanleLor.Lanvaza.ValueConverters
         /// <param name="value">The value that the binding target produces.</param><param name="targetTypes">The array of types to convert to. The array length indicates the number and types of values that are suggested for the method to return.</param><param name="parameter">The converter parameter to use.</param><param name="culture">The culture to use in the converter.</param>
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
         {
-            return new object[] { (double)value * ScallingFactor, 0 };
+            return new object[] { ((double)value - GetFixValue(_dataExtension, _commonData)) * ScallingFactor, 0 };
         }
 
         #endregion

@@ -1,8 +1,8 @@
 /*
  * Turns stored travel times into the whole numbers the view shows by dividing by 10 and adding a
  * correction from GetFixValue. The single-value Convert always adds the correction, while the
- * multi-binding form adds it only when the source flag is 0. Both
- * ConvertBack forms only multiply by 10 and never remove the correction.
+ * multi-binding form adds it only when the source flag is 0. The single-value ConvertBack only
+ * multiplies by 10; the multi-binding form also removes the correction.
  */
 namespace lanleLor.Lanvaza.ValueConverters
 {
@@ -91,7 +91,7 @@ namespace lanleLor.Lanvaza.ValueConverters
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
         {
             // The second element sends 0 back to the source binding.
-            return new object[] { (double)value * ScallingFactor, 0 };
+            return new object[] { ((double)value - GetFixValue(_dataExtension, _commonData)) * ScallingFactor, 0 };
         }
 
         private static int GetFixValue(DataExtension dataExtension, CommonData commonData)
