@@ -80,19 +80,19 @@ namespace lanleLor.Base.ViewModels
                 .Select(i => i.Name).ToList();
         }
 
-        private GridCellContext CreateInstance(IData l, string i, bool firstColumn)
+        private GridCellContext CreateInstance(IData data, string propertyName, bool firstColumn)
         {
             // The label column always uses DefaultFirstColumnCellContext. Any other type must
             // derive from GridCellContext and have a public parameterless constructor.
-            GridCellContext result = (GridCellContext)Activator.CreateInstance(firstColumn ? typeof(DefaultFirstColumnCellContext) : _types.ContainsKey(i) ? _types[i] : _defaultType);
-            result.Name = i;
-            result.LocalizedName = LabelProvider(i);
-            result.Data = l;
-            result.Group = _groups[i];
-            result.Index = _index[i];
+            GridCellContext result = (GridCellContext)Activator.CreateInstance(firstColumn ? typeof(DefaultFirstColumnCellContext) : _types.ContainsKey(propertyName) ? _types[propertyName] : _defaultType);
+            result.Name = propertyName;
+            result.LocalizedName = LabelProvider(propertyName);
+            result.Data = data;
+            result.Group = _groups[propertyName];
+            result.Index = _index[propertyName];
             // Unlike types, converters has no null fallback in CreateItemsSource, so it must be
             // non-null.
-            result.Converter = _converters.Contains(i) ? (IValueConverter)_converters[i] : null;
+            result.Converter = _converters.Contains(propertyName) ? (IValueConverter)_converters[propertyName] : null;
             return result;
         }
 
