@@ -50,11 +50,11 @@ namespace lanleLor.Base.ViewModels
             deviceInfoProperty.ToList().ForEach(i => _index.Add(i.Name, i.GridViewIndex));
 
             // For each row name, one cell per data item, in array order.
-            var elements1 = list.Select(i => data.Select(l => CreateInstance(l, i, false)).ToList()).ToList();
+            var dataCellRows = list.Select(i => data.Select(l => CreateInstance(l, i, false)).ToList()).ToList();
             // Puts the label cell from data[0] in front of each row. For example, three properties
             // and two data items give three rows of three cells. When any row exists, an empty
             // data array throws here.
-            var elements2 = list.Select(i => new List<GridCellContext> { CreateInstance(data[0], i, true) }).ToList().Zip(elements1, (n, w) => n.Concat(w).ToList());
+            var elements2 = list.Select(i => new List<GridCellContext> { CreateInstance(data[0], i, true) }).ToList().Zip(dataCellRows, (n, w) => n.Concat(w).ToList());
 
             var result = new CollectionViewSource
             {
