@@ -54,11 +54,11 @@ namespace lanleLor.Base.ViewModels
             // Puts the label cell from data[0] in front of each row. For example, three properties
             // and two data items give three rows of three cells. When any row exists, an empty
             // data array throws here.
-            var elements2 = list.Select(i => new List<GridCellContext> { CreateInstance(data[0], i, true) }).ToList().Zip(dataCellRows, (n, w) => n.Concat(w).ToList());
+            var rows = list.Select(i => new List<GridCellContext> { CreateInstance(data[0], i, true) }).ToList().Zip(dataCellRows, (n, w) => n.Concat(w).ToList());
 
             var result = new CollectionViewSource
             {
-                Source = elements2
+                Source = rows
             };
             result.GroupDescriptions.Add(new PropertyGroupDescription("Group"));
             result.SortDescriptions.Add(new SortDescription("Group", ListSortDirection.Ascending));
