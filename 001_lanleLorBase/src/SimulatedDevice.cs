@@ -176,12 +176,12 @@ namespace lanleLor.Base
       var arrayValues = value.Value.Split(',');
       if (arrayValues.Length == 1)
       {
-        var parseBytesArray = ParseBytesArray(value.Value);
-        if (parseBytesArray == null)
+        var bytes = ParseBytesArray(value.Value);
+        if (bytes == null)
         {
           return value.Value; //string value
         }
-        return parseBytesArray;
+        return bytes;
       }
 
       return arrayValues.Select(ParseBytesArray).ToList();
