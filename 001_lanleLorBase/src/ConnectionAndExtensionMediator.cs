@@ -57,8 +57,7 @@ namespace lanleLor.Base
 		/// </summary>
 		private Task<ExtensionInitializationResult> StartExtensionInitialization(IExtension extension)
 		{
-			var initializationProgressViewModel = new ExtensionInitializationProgressViewModel();
-			return initializationProgressViewModel.Start(EventAggregator, DispatcherService, ConnectionController, CommunicationController, extension);
+			return new ExtensionInitializationProgressViewModel().Start(EventAggregator, DispatcherService, ConnectionController, CommunicationController, extension);
 		}
 
 		public async Task<MediationResultWithDescription> MediateConnectionAndExtension(string address)
