@@ -43,14 +43,12 @@ namespace lanleLor.Base
 			
 		public void ReportError(ApplicationErrorSource applicationErrorSource, string message, Exception ex = null)
 		{
-			var applicationError = new ApplicationError(applicationErrorSource, message, ex);
-			AddApplicationError(applicationError);
+			AddApplicationError(new ApplicationError(applicationErrorSource, message, ex));
 		}
 
 		public void ReportError(ApplicationErrorSource applicationErrorSource, string message, object args, Exception ex = null)
 		{
-			var applicationError = new ApplicationError(applicationErrorSource, message, args, ex);
-			AddApplicationError(applicationError);
+			AddApplicationError(new ApplicationError(applicationErrorSource, message, args, ex));
 		}
 	   
 		private void AddApplicationError(ApplicationError applicationError)
