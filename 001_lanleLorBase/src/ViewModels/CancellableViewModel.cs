@@ -16,7 +16,7 @@ namespace lanleLor.Base.ViewModels
   {
     private ICancellableViewModel _cancellable;
     private bool _isVisible;
-    private Visibility _defaultCancelButtonVisibility;
+    private Visibility _cancelButtonVisibility;
     public bool IsVisible
     {
       get { return _isVisible; }
@@ -87,11 +87,11 @@ namespace lanleLor.Base.ViewModels
     {
       get
       {
-        return _defaultCancelButtonVisibility;
+        return _cancelButtonVisibility;
       }
       set
       {
-        _defaultCancelButtonVisibility = value;
+        _cancelButtonVisibility = value;
         OnPropertyChanged();
       }
     }
