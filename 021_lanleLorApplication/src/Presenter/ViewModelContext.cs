@@ -108,8 +108,7 @@ namespace lanleLor.Application.Presenter
                 return false;
             }
 
-            var canGoBack = _currentState.ViewModel.BackAction(args);
-            return canGoBack;
+            return _currentState.ViewModel.BackAction(args);
         }
 
         [DebuggerDisplay("State = {State}, {Options}, ViewModel is {ViewModel}")]
