@@ -26,13 +26,13 @@ namespace lanleLor.GUI.Controls
 
         public override bool TryParse(string input, out double output)
         {
-            var tmpInput = input.Trim();
-            if (!string.IsNullOrEmpty(tmpInput) && tmpInput.EndsWith(Symbol, StringComparison.Ordinal))
+            var text = input.Trim();
+            if (!string.IsNullOrEmpty(text) && text.EndsWith(Symbol, StringComparison.Ordinal))
             {
-                tmpInput = tmpInput.Remove(tmpInput.Length - Symbol.Length);
+                text = text.Remove(text.Length - Symbol.Length);
             }
 
-            return Double.TryParse(tmpInput, out output);
+            return Double.TryParse(text, out output);
         }
 
         public override double IncrementValue(double input)
@@ -52,15 +52,15 @@ namespace lanleLor.GUI.Controls
 
         protected override void OnGotFocusEvent()
         {
-            var tmpText = TextBox.Text.Trim();
-            if (string.IsNullOrEmpty(tmpText) || tmpText.LastIndexOf(Symbol) !=
-                tmpText.Length - Symbol.Length)
+            var text = TextBox.Text.Trim();
+            if (string.IsNullOrEmpty(text) || text.LastIndexOf(Symbol) !=
+                text.Length - Symbol.Length)
             {
                 return;
             }
 
-            tmpText = tmpText.Remove(tmpText.Length - Symbol.Length);
-            TextBox.Text = tmpText;
+            text = text.Remove(text.Length - Symbol.Length);
+            TextBox.Text = text;
         }
     }
 }
