@@ -27,13 +27,13 @@ namespace lanleLor.GUI.Controls
 
         public override bool TryParse(string input, out int output)
         {
-            var val = input.Trim();
-            if (!string.IsNullOrEmpty(val) && val.EndsWith(Symbol))
+            var text = input.Trim();
+            if (!string.IsNullOrEmpty(text) && text.EndsWith(Symbol))
             {
-                val = val.Remove(val.Length - Symbol.Length);
+                text = text.Remove(text.Length - Symbol.Length);
             }
 
-            return int.TryParse(val, out output);
+            return int.TryParse(text, out output);
         }
 
         public override int IncrementValue(int input)
@@ -54,13 +54,13 @@ namespace lanleLor.GUI.Controls
 
         protected override void OnGotFocusEvent()
         {
-            var val = TextBox.Text.Trim();
-            if (string.IsNullOrEmpty(val) || !val.EndsWith(Symbol))
+            var text = TextBox.Text.Trim();
+            if (string.IsNullOrEmpty(text) || !text.EndsWith(Symbol))
             {
                 return;
             }
-            val = val.Remove(val.Length - Symbol.Length);
-            TextBox.Text = val;
+            text = text.Remove(text.Length - Symbol.Length);
+            TextBox.Text = text;
         }
     }
 }
