@@ -45,9 +45,9 @@ namespace lanleLor.GUI.Controls
             return Math.Round((input - Step), 3);
         }
 
-        protected override string ToString(double t)
+        protected override string ToString(double value)
         {
-            return string.Format("{0:" + "0.000" + "} {1}", t, Symbol);
+            return string.Format("{0:" + "0.000" + "} {1}", value, Symbol);
         }
 
         protected override void OnGotFocusEvent()

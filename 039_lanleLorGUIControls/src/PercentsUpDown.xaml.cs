@@ -47,9 +47,9 @@ namespace lanleLor.GUI.Controls
         }
 
 
-        protected override string ToString(int t)
+        protected override string ToString(int value)
         {
-            return t + " " + Symbol;
+            return value + " " + Symbol;
         }
 
         protected override void OnGotFocusEvent()

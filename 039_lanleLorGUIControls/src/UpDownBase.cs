@@ -76,9 +76,9 @@ namespace lanleLor.GUI.Controls
       updown.TextBox.Text = updown.ToString(updown.Value);
     }
 
-    protected virtual string ToString(T t)
+    protected virtual string ToString(T value)
     {
-      return string.IsNullOrEmpty(Unit) ? t.ToString() : $"{t} {Unit}";
+      return string.IsNullOrEmpty(Unit) ? value.ToString() : $"{value} {Unit}";
     }
 
     private void IntegerUpDownLostFocus(object sender , RoutedEventArgs e)
