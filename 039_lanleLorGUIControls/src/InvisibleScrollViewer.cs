@@ -6,7 +6,7 @@ namespace lanleLor.GUI.Controls
 {
     public class InvisibleScrollViewer : ScrollViewer
     {
-        private bool _flag;
+        private bool _isApplyingScrollChange;
 
         public static readonly DependencyProperty ValueProperty =
         DependencyProperty.Register("Value",
@@ -42,7 +42,7 @@ namespace lanleLor.GUI.Controls
 
         private static void InvisibleScrollViewerPreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
-            if (!(sender is InvisibleScrollViewer viewer) || viewer._flag)
+            if (!(sender is InvisibleScrollViewer viewer) || viewer._isApplyingScrollChange)
             {
                 return;
             }
@@ -63,14 +63,14 @@ namespace lanleLor.GUI.Controls
 
         private void InvisibleScrollViewerScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            _flag = true;
+            _isApplyingScrollChange = true;
             Value += Orientation == Orientation.Vertical ? e.VerticalChange : e.HorizontalChange;
-            _flag = false;
+            _isApplyingScrollChange = false;
         }
 
         private static void OnValueChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
-            if (!(source is InvisibleScrollViewer viewer) || viewer._flag)
+            if (!(source is InvisibleScrollViewer viewer) || viewer._isApplyingScrollChange)
             {
                 return;
             }
