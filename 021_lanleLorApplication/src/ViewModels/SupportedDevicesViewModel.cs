@@ -59,16 +59,16 @@ namespace lanleLor.Application.ViewModels
         /// Name matches an existing one only contributes the products that range lacks, using
         /// Contains equality; e.g. existing A{p1,p2} plus incoming A{p2,p3} gives A{p1,p2,p3}.
         /// </summary>
-        private static void AddOrMergeDevices(ProductRange productRange, SupportedDevices sd)
+        private static void AddOrMergeDevices(ProductRange productRange, SupportedDevices supportedDevices)
         {
             if (productRange == null || productRange.Products.Count == 0)
             {
                 return;
             }
-            var range = sd.SupportedDevicesCollection.FirstOrDefault(p => p.Name == productRange.Name);
+            var range = supportedDevices.SupportedDevicesCollection.FirstOrDefault(p => p.Name == productRange.Name);
             if (range == null)
             {
-                sd.AddProductRange(productRange);
+                supportedDevices.AddProductRange(productRange);
             }
             else
             {
