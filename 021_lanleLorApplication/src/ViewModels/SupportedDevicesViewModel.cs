@@ -72,10 +72,10 @@ namespace lanleLor.Application.ViewModels
             }
             else
             {
-                foreach (var i in productRange.Products.ToArray())//enumerate over a copy of the collection because we could modify it
+                foreach (var product in productRange.Products.ToArray())//enumerate over a copy of the collection because we could modify it
                 {
-                    if (!range.Products.Contains(i))
-                        range.Products.Add(i);
+                    if (!range.Products.Contains(product))
+                        range.Products.Add(product);
                 }
             }
         }
