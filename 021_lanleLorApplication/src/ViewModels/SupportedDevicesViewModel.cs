@@ -104,9 +104,9 @@ namespace lanleLor.Application.ViewModels
         {
             if (extensionsManager.LoadedExtensions != null)
             {
-                foreach (var ex in extensionsManager.LoadedExtensions.OrderBy(ex => ex.DeviceInfo.DeviceName))
+                foreach (var extension in extensionsManager.LoadedExtensions.OrderBy(extension => extension.DeviceInfo.DeviceName))
                 {
-                    AddOrMergeDevices(ex.DeviceBrandingData.ProductRange, SupportedDevices[0]);
+                    AddOrMergeDevices(extension.DeviceBrandingData.ProductRange, SupportedDevices[0]);
                 }
             }
             foreach (var sdc in _supportedDevicesContainers)
