@@ -109,9 +109,9 @@ namespace lanleLor.Application.ViewModels
                     AddOrMergeDevices(extension.DeviceBrandingData.ProductRange, SupportedDevices[0]);
                 }
             }
-            foreach (var sdc in _supportedDevicesContainers)
+            foreach (var supportedDevicesContainer in _supportedDevicesContainers)
             {
-                foreach (var supportedDevice in sdc.GetSupportedDevices())
+                foreach (var supportedDevice in supportedDevicesContainer.GetSupportedDevices())
                 {
                     var supportedDevices = SupportedDevices.FirstOrDefault(s => s.Name == supportedDevice.Name);
                     if (supportedDevices == null)
@@ -120,9 +120,9 @@ namespace lanleLor.Application.ViewModels
                     }
                     else
                     {
-                        foreach (var sd in supportedDevice.SupportedDevicesCollection)
+                        foreach (var productRange in supportedDevice.SupportedDevicesCollection)
                         {
-                            AddOrMergeDevices(sd, supportedDevices);
+                            AddOrMergeDevices(productRange, supportedDevices);
                         }
                     }
                 }
