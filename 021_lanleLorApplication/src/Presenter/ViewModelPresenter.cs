@@ -72,7 +72,7 @@ namespace lanleLor.Application.Presenter
 
         public void Initialize()
         {
-            var startView = _states.Value.FirstOrDefault(i => ((PanelsOptions)i.Metadata[OptionsMeta]).HasFlag(PanelsOptions.IsStartView));
+            var startView = _states.Value.FirstOrDefault(registration => ((PanelsOptions)registration.Metadata[OptionsMeta]).HasFlag(PanelsOptions.IsStartView));
 
             if (startView == null)
             {
@@ -93,7 +93,7 @@ namespace lanleLor.Application.Presenter
             // A registration matches when its State flags contain every bit of newState.
             // UpdatesViewModel, registered as UpdateView | UpdateAvailableView, therefore serves
             // either state. First throws when nothing matches.
-            var metaInfo = _states.Value.First(a => ((PanelStates)a.Metadata[StateMeta] & newState) == newState);
+            var metaInfo = _states.Value.First(registration => ((PanelStates)registration.Metadata[StateMeta] & newState) == newState);
             var options = GetOptions(metaInfo);
             var viewModel = (ViewModelBase)metaInfo.Value;
             
