@@ -64,9 +64,9 @@ namespace lanleLor.Application.ViewModels
             });
         }
 
-        private void ConnectionEventHandler(bool b)
+        private void ConnectionEventHandler(bool isConnected)
         {
-            IsConnected = b;
+            IsConnected = isConnected;
         }
 
         /// <inheritdoc />
