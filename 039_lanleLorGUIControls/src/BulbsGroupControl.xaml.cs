@@ -50,9 +50,9 @@ namespace lanleLor.GUI.Controls
 
         private static void OnShowAdditionalBulbsChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
-            var c = (BulbsGroupControl) sender;
+            var control = (BulbsGroupControl) sender;
             
-            c.AnimateAdditionalBulbs(c.ShowAdditionalBulbs ? AnimationDirection.Showing : AnimationDirection.Hiding);
+            control.AnimateAdditionalBulbs(control.ShowAdditionalBulbs ? AnimationDirection.Showing : AnimationDirection.Hiding);
         }
 
         /// <summary>
