@@ -438,7 +438,7 @@ namespace lanleLor.GUI.Controls
                 midStartY += 10;
             }
 
-            Point temp = default(Point);
+            Point corner = default(Point);
 
             // The corner joins the two stubs. Left or Right end anchors take the end stub's X and
             // the start stub's Y; Top or Bottom take the start stub's X and the end stub's Y. For
@@ -447,28 +447,28 @@ namespace lanleLor.GUI.Controls
             if (endAnchor == Anchor.Left)
             {
                 midEndX -= 10;
-                temp.X = midEndX;
-                temp.Y = midStartY;
+                corner.X = midEndX;
+                corner.Y = midStartY;
 
             }
             else if (endAnchor == Anchor.Right)
             {
                 midEndX += 10;
-                temp.X = midEndX;
-                temp.Y = midStartY;
+                corner.X = midEndX;
+                corner.Y = midStartY;
             }
             else if (endAnchor == Anchor.Bottom)
             {
                 midEndY += 10;
-                temp.X = midStartX;
-                temp.Y = midEndY;
+                corner.X = midStartX;
+                corner.Y = midEndY;
             }
             else if (endAnchor == Anchor.Top)
             {
                 midEndY -= 10;
 
-                temp.X = midStartX;
-                temp.Y = midEndY;
+                corner.X = midStartX;
+                corner.Y = midEndY;
             }
 
             // The route in drawing order. The figure's StartPoint repeats the first point, so the
@@ -477,7 +477,7 @@ namespace lanleLor.GUI.Controls
                             {
                                 new Point(startX, startY),
                                 new Point(midStartX, midStartY),
-                                temp,
+                                corner,
                                 new Point(midEndX, midEndY),
                                 new Point(endX, endY),
                             };
