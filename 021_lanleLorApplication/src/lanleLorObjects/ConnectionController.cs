@@ -202,8 +202,8 @@ namespace lanleLor.Application.lanleLorObjects
         {
             // Object 0x04 is tried first; object 0x03 is read only if that fails, because ||
             // short-circuits. Whichever succeeds also fills DeviceType and ApplicationVersion.
-            return CheckIfConnectedDeviceHasAnApplicationObject(0x04, 0x0D)
-              || CheckIfConnectedDeviceHasAnApplicationObject(0x03, 0x0D);
+            return CheckIfConnectedDeviceHasAnApplicationObject(0x04, DefaultPropertyNumberWithDeviceType)
+              || CheckIfConnectedDeviceHasAnApplicationObject(DefaultObjectNumberWithDeviceType, DefaultPropertyNumberWithDeviceType);
         }
 
         private bool CheckIfConnectedDeviceHasAnApplicationObject(byte objectId, byte propertyId)
