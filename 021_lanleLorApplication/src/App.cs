@@ -199,13 +199,13 @@ namespace lanleLor.Application
         public static Process PriorProcess()
         {
             Thread.Sleep(500);
-            Process curr = Process.GetCurrentProcess();
-            Process[] procs = Process.GetProcessesByName(curr.ProcessName);
+            Process currentProcess = Process.GetCurrentProcess();
+            Process[] processes = Process.GetProcessesByName(currentProcess.ProcessName);
 
-            foreach (Process p in procs)
+            foreach (Process process in processes)
             {
-                if ((p.Id != curr.Id) && (p.MainModule.FileName == curr.MainModule.FileName))
-                    return p;
+                if ((process.Id != currentProcess.Id) && (process.MainModule.FileName == currentProcess.MainModule.FileName))
+                    return process;
             }
             return null;
         }
