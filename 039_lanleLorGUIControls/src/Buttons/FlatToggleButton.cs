@@ -70,9 +70,9 @@ namespace lanleLor.GUI.Controls.Buttons
 
         private static void SelectedColorChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
-            var tb = (FlatToggleButton)dependencyObject;
+            var button = (FlatToggleButton)dependencyObject;
 
-            tb.CreateAnimations();
+            button.CreateAnimations();
         }
 
         private static void OnInProgressChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
@@ -134,11 +134,11 @@ namespace lanleLor.GUI.Controls.Buttons
 
         private void FlatToggleButtonLoaded(object sender, RoutedEventArgs e)
         {
-            var tb = (FlatToggleButton)sender;
+            var button = (FlatToggleButton)sender;
 
             // IsChecked is a nullable bool, so indeterminate (null) takes the unchecked path and
             // fades to grey.
-            if (tb.IsChecked == true)
+            if (button.IsChecked == true)
                 OnCheckedAnimation();
             else
             {
