@@ -271,8 +271,8 @@ namespace lanleLor.GUI.Controls.PhysicalAddress {
                         && segmentsToTheRight.Any()) {
                         if (segmentsToTheRight.All(y => y.IsEmpty)) {
                             newAddressModel.ForceSegmentValue(modifiedSegment.Id + 1, shiftedSegment);
-                            String tempString = newSegment.Value;
-                            newAddressModel.ForceSegmentValue(modifiedSegment.Id, tempString.Remove(tempString.Length - 1));
+                            String segmentValue = newSegment.Value;
+                            newAddressModel.ForceSegmentValue(modifiedSegment.Id, segmentValue.Remove(segmentValue.Length - 1));
                             newCaretPosition = newAddressModel[modifiedSegment.Id + 1].StartCaretPosition + 1; // 1 + empty character (eg 192._ vs 1_.0._)  
                         }
                     }
