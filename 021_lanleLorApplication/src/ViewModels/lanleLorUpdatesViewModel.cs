@@ -275,11 +275,11 @@ namespace lanleLor.Application.ViewModels
       var valueConverter = new CultureNameConverter();
       // Without a valid source, only the installed cultures are listed, all with state Unknown; a
       // null list from the manager gives an empty sequence.
-      return cultureInfos == null ? new List<IAssemblyDescription>().AsEnumerable() : cultureInfos.Select(i => new AssemblyDescription
+      return cultureInfos == null ? new List<IAssemblyDescription>().AsEnumerable() : cultureInfos.Select(cultureInfo => new AssemblyDescription
       {
         AssemblyState = AssemblyState.Unknown,
-        Name = i.CompareInfo.Name,
-        UserFriendlyName = (string)valueConverter.Convert( i.CompareInfo.Name, typeof( string ), null, CultureInfo.CurrentUICulture )
+        Name = cultureInfo.CompareInfo.Name,
+        UserFriendlyName = (string)valueConverter.Convert( cultureInfo.CompareInfo.Name, typeof( string ), null, CultureInfo.CurrentUICulture )
       });
     }
 
