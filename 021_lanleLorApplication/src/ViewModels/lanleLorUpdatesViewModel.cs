@@ -300,7 +300,7 @@ namespace lanleLor.Application.ViewModels
     {
       // Several extensions may come from one assembly, and Distinct keeps one entry per assembly.
       // The list is built before the descriptions are created lazily.
-      return _extensionManager.LoadedExtensions.Select(i => i.GetType().Assembly)
+      return _extensionManager.LoadedExtensions.Select(extension => extension.GetType().Assembly)
         .Distinct()
         .ToList()
         .Select(asm => _updataDescriptionCreator.GetDescription<PluginAssemblyDescription>(asm, _branding.CurrentBranding));
