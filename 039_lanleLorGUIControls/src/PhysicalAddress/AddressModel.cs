@@ -34,7 +34,7 @@ namespace lanleLor.GUI.Controls.PhysicalAddress
         {
           UpdateAddress("_._._");
         }
-        return string.Join("." , Segments.Select(i => i.Value));
+        return string.Join("." , Segments.Select(segment => segment.Value));
       }
     }
 
@@ -46,7 +46,7 @@ namespace lanleLor.GUI.Controls.PhysicalAddress
         {
           return false;
         }
-        return Segments.All(i => i.IsValid);
+        return Segments.All(segment => segment.IsValid);
       }
     }
 
