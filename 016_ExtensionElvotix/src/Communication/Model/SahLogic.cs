@@ -198,8 +198,7 @@ namespace Extension.Elvotix.Communication.Model
 
         public bool IsParameterLoaded(Handle.SahLogicParameterHandle sahLogicParameterHandle)
         {
-            var isParameterLoaded = _parameters.Any(x => x.Handle == sahLogicParameterHandle);
-            return isParameterLoaded;
+            return _parameters.Any(x => x.Handle == sahLogicParameterHandle);
         }
 
         public IEnumerable<Extension.Elvotix.Communication.Model.Parameters.IParameter> GetParameters()
