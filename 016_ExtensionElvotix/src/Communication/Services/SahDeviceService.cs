@@ -239,8 +239,7 @@ namespace Extension.Elvotix.Communication.Services
 
         public bool CheckIfDependencyIsEnabled(SahDeviceInputHandle sahDeviceInputHandle)
         {
-            var isInputEnabled = DependencyChecker.IsInputEnabled(channelIndex, sahDeviceInputHandle.ToString());
-            return isInputEnabled;
+            return DependencyChecker.IsInputEnabled(channelIndex, sahDeviceInputHandle.ToString());
         }
 
         bool Extension.Elvotix.Communication.Services.Interfaces.IService.IsSimulatedDevice()
