@@ -37,8 +37,7 @@ namespace Extension.Elvotix.Description.Binary.XmlGenerators.Layout
 
         private IEnumerable<XElement> GenerateContent(IEnumerable<IBinarySerializedElementNode> binaryElementNodes)
         {
-            var xmlNodes = binaryElementNodes.Select(x => x.ToXmlNode());
-            return xmlNodes;
+            return binaryElementNodes.Select(x => x.ToXmlNode());
         }
     }
 }
