@@ -15,8 +15,7 @@ namespace Extension.Elvotix.Description.Binary.Layout
 
         public override bool IsNext()
         {
-            var isNextTokenExist = _inputFileStream.Length - _inputFileStream.Position >= 2;
-            return isNextTokenExist;
+            return _inputFileStream.Length - _inputFileStream.Position >= 2;
         }
 
         public override void ToNext()
