@@ -101,7 +101,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 3;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -123,7 +123,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 6;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -145,7 +145,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 6;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -167,7 +167,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 3;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -189,7 +189,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 3;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -211,7 +211,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 3;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -226,7 +226,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 3;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -241,7 +241,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 4;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -256,7 +256,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 4;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -271,7 +271,7 @@ namespace Extension.Elvotix.Communication.Services
             byte prop = 3;
             var props = RequestUtils.BuildRequestPayload((byte)1, (byte)4, channelIndex, new[] { op, prop });
 
-            var opResult = ((IChainable)Builder).InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
+            var opResult = Builder.InvokeFunctionProperty(0xe3, 0, props, responseAction, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Call, channelIndex, op),
                 null,
                 null
                 );
@@ -291,7 +291,7 @@ namespace Extension.Elvotix.Communication.Services
             byte one = 1;
             byte disableInt = disable ? (byte)1 : (byte)0;
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, disableInt });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
             return isEnabled;
@@ -309,7 +309,7 @@ namespace Extension.Elvotix.Communication.Services
             byte one = 1;
             byte disableInt = disable ? (byte)1 : (byte)0;
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, disableInt });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
 
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
@@ -330,7 +330,7 @@ namespace Extension.Elvotix.Communication.Services
             byte inputValue = permamentOn ? (byte)1 : (byte)0;
 
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, inputValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
 
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
@@ -351,7 +351,7 @@ namespace Extension.Elvotix.Communication.Services
             byte inputValue = permamentOn ? (byte)1 : (byte)0;
 
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, inputValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
 
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
@@ -367,7 +367,7 @@ namespace Extension.Elvotix.Communication.Services
             var durantionValue = RequestUtils.GetBytes(totalSeconds);
 
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)6, channelIndex, new[] { objectIndex, two, durantionValue[0], durantionValue[1] });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
 
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
         }
@@ -386,7 +386,7 @@ namespace Extension.Elvotix.Communication.Services
             byte one = 1;
 
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, inputValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
 
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
@@ -408,7 +408,7 @@ namespace Extension.Elvotix.Communication.Services
             byte one = 1;
 
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, inputValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
 
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
@@ -422,7 +422,7 @@ namespace Extension.Elvotix.Communication.Services
             byte one = 1;
             byte stageValue = loadSheddingStage;
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, stageValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
         }
 
@@ -453,7 +453,7 @@ namespace Extension.Elvotix.Communication.Services
             }
 
             var inputs = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, inputValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
             return isEnabled;
@@ -481,7 +481,7 @@ namespace Extension.Elvotix.Communication.Services
             var objectIndex = RequestUtils.GetInputIndexFromChannel(DeviceDescriptionProvider, channelIndex, SwitchingInputHandle.AL_SAHSWITCH_CHANNEL_FORCE_OPERATION_1.ToString());
 
             var inputs = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, inputValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
             return isEnabled;
@@ -498,7 +498,7 @@ namespace Extension.Elvotix.Communication.Services
             var objectIndex = RequestUtils.GetInputIndexFromChannel(DeviceDescriptionProvider,channelIndex, SwitchingInputHandle.AL_SAHSWITCH_CHANNEL_BLOCKING.ToString());
             byte one = 1;
             var inputs = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, block ? (byte)1 : (byte)0 });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
             return isEnabled;
@@ -517,7 +517,7 @@ namespace Extension.Elvotix.Communication.Services
             var inputValue = blinking ? (byte)1 : (byte)0;
 
             var inputs = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, inputValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, inputs, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
             return isEnabled;
@@ -535,7 +535,7 @@ namespace Extension.Elvotix.Communication.Services
             byte one = 1;
             var inputValue = switchOn ? (byte)1 : (byte)0;
             var payload = RequestUtils.BuildRequestPayload((byte)134, (byte)5, channelIndex, new[] { objectIndex, one, inputValue });
-            var operation = ((IChainable)Builder).InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
+            var operation = Builder.InvokeFunctionProperty(0xda, 0, payload, null, 0).BuildOperation(OperationNameCreator.CreateChannelOperationName(Command.Write, channelIndex, objectIndex));
             CommunicationController.Schedule(operation, Priority.COMMAND, ExecutionMode.WRITE_SORTED);
 
             return isEnabled;
