@@ -88,7 +88,7 @@ namespace Extension.Elvotix.Communication.Services
                                                            channelIndex,
                                                            mainIndex, subIndex);
 
-            IOperation operation = ((IChainable)Builder).InvokeFunctionProperty((byte)227, 0,
+            IOperation operation = Builder.InvokeFunctionProperty((byte)227, 0,
                                                                         data,
                                                                         (x) =>
                                                                         {
@@ -112,7 +112,7 @@ namespace Extension.Elvotix.Communication.Services
                                                            channelIndex,
                                                            mainIndex, subIndex);
 
-            IOperation operation = ((IChainable)Builder).InvokeFunctionProperty((byte)227, 0,
+            IOperation operation = Builder.InvokeFunctionProperty((byte)227, 0,
                                                                     data,
                                                                     responseAction)
                                                           .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.GetCore, channelIndex, mainIndex),
@@ -133,7 +133,7 @@ namespace Extension.Elvotix.Communication.Services
                                                            channelIndex,
                                                            mainIndex, subIndex);
 
-            IOperation operation = ((IChainable)Builder).InvokeFunctionProperty((byte)227, 0,
+            IOperation operation = Builder.InvokeFunctionProperty((byte)227, 0,
                                                                         data,
                                                                         responseAction)
                                                           .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.GetCore, channelIndex, mainIndex),
@@ -153,7 +153,7 @@ namespace Extension.Elvotix.Communication.Services
                                                            channelIndex,
                                                            mainIndex, subIndex);
 
-            IOperation operation = ((IChainable)Builder).InvokeFunctionProperty((byte)227, 0,
+            IOperation operation = Builder.InvokeFunctionProperty((byte)227, 0,
                                                                         data, responseAction)
                                                           .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.GetCore, channelIndex, mainIndex),
                                                                           null, null);
@@ -197,7 +197,7 @@ namespace Extension.Elvotix.Communication.Services
             byte mainIndex = (byte)0x1;
             byte operation = (byte)(activate ? 0x1 : 0x0);
             byte[] data = RequestUtils.BuildRequestPayload((byte)0x86, (byte)0x5, channelIndex, idx, mainIndex, operation);
-            IOperation op = ((IChainable)Builder).InvokeFunctionProperty((byte)218, 0, data, null)
+            IOperation op = Builder.InvokeFunctionProperty((byte)218, 0, data, null)
                                    .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.SetCommand, channelIndex, idx), null, null);
 
             base.CommunicationController.Schedule(op, lanleLor.Base.Priority.BelowNormal, lanleLor.Base.ExecutionMode.Immediate);
@@ -234,7 +234,7 @@ namespace Extension.Elvotix.Communication.Services
             byte mainIndex = (byte)0x1;
             byte operation = (byte)(activate ? 0x1 : 0x0);
             byte[] data = RequestUtils.BuildRequestPayload((byte)0x86, (byte)0x5, channelIndex, idx, mainIndex, operation);
-            IOperation op = ((IChainable)Builder).InvokeFunctionProperty((byte)218, 0, data, null)
+            IOperation op = Builder.InvokeFunctionProperty((byte)218, 0, data, null)
                                    .BuildOperation(Extension.Elvotix.Communication.OperationNameCreator.CreateChannelOperationName(Extension.Elvotix.Communication.Command.SetCommand, channelIndex, idx), null, null);
 
             base.CommunicationController.Schedule(op, lanleLor.Base.Priority.BelowNormal, lanleLor.Base.ExecutionMode.Immediate);
