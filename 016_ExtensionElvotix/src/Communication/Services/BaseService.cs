@@ -138,11 +138,11 @@ namespace Extension.Elvotix.Communication.Services
                 var channelAndIndexes = parts[part];
                 var partNumber = part;
                 var request = RequestUtils.BuildFLRequestPayload(ReadParametersOfChannelsService, (byte)channelAndIndexes.Length, channelAndIndexes);
-                var operation = Builder.InvokeFunctionProperty(ReadParametersProperty, 0x00, request, (Action<byte[]>)(data =>
+                var operation = Builder.InvokeFunctionProperty(ReadParametersProperty, 0x00, request, data =>
                     {
                         if (data != null)
                             onData(partNumber, data, channelAndIndexes);
-                    }))
+                    })
                     .BuildOperation($"{name}.{partNumber}");
                 operations.Add(new OperationRequest(operation));
             }
@@ -168,12 +168,12 @@ namespace Extension.Elvotix.Communication.Services
                 var channelAndIndexes = parts[part];
                 var partNumber = part;
                 var request = RequestUtils.BuildFLRequestPayload(ReadStatesOfChannelsService, (byte)channelAndIndexes.Length, channelAndIndexes);
-                var operation = Builder.InvokeFunctionProperty(ReadStatesProperty, 0x00, request, (Action<byte[]>)(data =>
+                var operation = Builder.InvokeFunctionProperty(ReadStatesProperty, 0x00, request, data =>
                     {
                         if (data == null || data.Length < AnswerHeaderLength)
                             return;
                         stateEvent?.Invoke(this, new CommunicationEvent<T>(data, channelAndIndexes.ToList(), byteListCount, partNumber));
-                    }))
+                    })
                     .BuildOperation($"{name}.{partNumber}");
                 CommunicationController.Schedule(operation, Priority.Normal, ExecutionMode.Periodic);
             }
