@@ -373,15 +373,15 @@ namespace Extension.Elvotix.ViewModels
 
             if (reactionOnSun1 == ReactionOnSunMode.SceneAssignment)
             {
-                var scene = (byte)(shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.SceneSun1 : shutterParameters.SceneSun1);
+                var scene = shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.SceneSun1 : shutterParameters.SceneSun1;
 
                 ObjectValueHeightForSunEq1 = string.Format(LocalizableStrings.Messages["SceneAssignmentNumber"].ToString(), (scene + 1));
             }
 
             if (reactionOnSun1 == ReactionOnSunMode.IndividualPosition)
             {
-                var heightPosition = (byte)(shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.PositionHeightForSun1 : shutterParameters.PositionHeightForSun1);
-                var slatPosition = (byte)(shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.PositionSlatForSun1 : shutterParameters.PositionSlatForSun1);
+                var heightPosition = shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.PositionHeightForSun1 : shutterParameters.PositionHeightForSun1;
+                var slatPosition = shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.PositionSlatForSun1 : shutterParameters.PositionSlatForSun1;
 
                 ObjectValueHeightForSunEq1 = $"{heightPosition}%";
                 ObjectValueSlatForSunEq1 = $"{slatPosition}%";
@@ -409,15 +409,15 @@ namespace Extension.Elvotix.ViewModels
 
             if (reactionOnSun0 == ReactionOnSunMode.SceneAssignment)
             {
-                var scene = (byte)(shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.SceneSun0 : shutterParameters.SceneSun0);
+                var scene = shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.SceneSun0 : shutterParameters.SceneSun0;
 
                 ObjectValueHeightForSunEq0 = string.Format(LocalizableStrings.Messages["SceneAssignmentNumber"].ToString(), (scene + 1));
             }
 
             if (reactionOnSun0 == ReactionOnSunMode.IndividualPosition)
             {
-                var heightPosition = (byte)(shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.PositionHeightForSun0 : shutterParameters.PositionHeightForSun0);
-                var slatPosition = (byte)(shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.PositionSlatForSun0 : shutterParameters.PositionSlatForSun0);
+                var heightPosition = shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.PositionHeightForSun0 : shutterParameters.PositionHeightForSun0;
+                var slatPosition = shutterParameters.UseAutomaticSunProtectionTemplate ? shutterTemplate.PositionSlatForSun0 : shutterParameters.PositionSlatForSun0;
 
                 ObjectValueHeightForSunEq0 = $"{heightPosition}%";
                 ObjectValueSlatForSunEq0 = $"{slatPosition}%";
