@@ -57,7 +57,7 @@ namespace Extension.Elvotix.ViewModels
         public ThresholdLogicItemViewModel(SasDevice device, ISahParameterServices parameterServices, IEventAggregator eventAggregator, IMessageBoxService messageBoxService, SahLogic sahLogic, byte logicItemNumber) : base(device, LogicType.Threshold, logicItemNumber)
         {
             _sahLogicService = parameterServices.GetService<ISahLogicService>();
-            _channelIndex = (ushort)sahLogic.ChannelIndex;
+            _channelIndex = sahLogic.ChannelIndex;
             eventAggregator.GetEvent<SwitchToReadWriteEvent>().Subscribe(OnSwitchToReadWriteEvent);
             Initialize(sahLogic);
 
