@@ -10,7 +10,7 @@ using lanleLor.Base.Interfaces;
 
 namespace Extension.Elvotix.Communication.Services {
 	public class SahsBackgroundParameterReaderService : BackgroundParameterReaderService, ISahBackgroundParameterReaderService {
-		private const ushort SwitchChannelFunctionId = 0xE004;
+		private const ushort SahLogicFunctionId = 0xE004;
 
 		private readonly IDeviceDescriptionProvider _deviceDescriptionProvider;
 		private readonly ICommunicationController _communicationController;
@@ -23,7 +23,7 @@ namespace Extension.Elvotix.Communication.Services {
 		public override void ExecuteOperations(IParameterServices parameterServices){
 			var sahLogicService = parameterServices.GetService<ISahLogicService>();
 			var allSahLogicParameters = sahLogicService.GetAllNecessarySahLogicParameters();
-			var switchChannels = _deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == HexUtils.ConvertToHexString(SwitchChannelFunctionId));
+			var switchChannels = _deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == HexUtils.ConvertToHexString(SahLogicFunctionId));
 			foreach (var channel in switchChannels){
 				var channelIndex = Convert.ToUInt16(channel.Index,16);
 				var sahLogicParameters = allSahLogicParameters.First(x => x.ChannelIndex == channelIndex);
