@@ -23,8 +23,8 @@ namespace Extension.Elvotix.Communication.Services {
 		public override void ExecuteOperations(IParameterServices parameterServices){
 			var sahLogicService = parameterServices.GetService<ISahLogicService>();
 			var allSahLogicParameters = sahLogicService.GetAllNecessarySahLogicParameters();
-			var switchChannels = _deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == HexUtils.ConvertToHexString(SahLogicFunctionId));
-			foreach (var channel in switchChannels){
+			var sahLogicChannels = _deviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == HexUtils.ConvertToHexString(SahLogicFunctionId));
+			foreach (var channel in sahLogicChannels){
 				var channelIndex = Convert.ToUInt16(channel.Index,16);
 				var sahLogicParameters = allSahLogicParameters.First(x => x.ChannelIndex == channelIndex);
 				AllOperationsToExecute.Add(channelIndex,sahLogicService.GetAllSahLogicParametersOperation(channelIndex).ToList());
