@@ -36,7 +36,7 @@ namespace Extension.Elvotix.Communication.Services
                 if(!parameters.Any())
                     throw new ArgumentNullException("There are no manual control parameters.");
 
-                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString((ushort)0xE016));
+                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString(FunctionHandle.FID_MANUAL_CONTROL));
                 _manualControl = new ManualControl(parameters, function);
             }
             return _manualControl;
@@ -44,7 +44,7 @@ namespace Extension.Elvotix.Communication.Services
 
         public System.Collections.Generic.IEnumerable<IOperationRequest> GetAllManualControlOperation()
         {
-            return base.GetAllParametersOperations((ushort)2, HexUtils.ConvertToHexString((ushort)0xE016), 1, 0);
+            return base.GetAllParametersOperations((ushort)2, HexUtils.ConvertToHexString(FunctionHandle.FID_MANUAL_CONTROL), 1, 0);
         }
 
         public override void Clear()
