@@ -36,7 +36,7 @@ namespace Extension.Elvotix.Communication.Services
                 if (!parameters.Any())
                     throw new ArgumentNullException("There are no sah device parameters.");
 
-                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString((ushort)0xE006));
+                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString(FunctionHandle.FID_SAHDEVICE));
                 _sahDevice = new SahDevice(parameters, function);
             }
             return _sahDevice;
@@ -44,7 +44,7 @@ namespace Extension.Elvotix.Communication.Services
 
         public System.Collections.Generic.IEnumerable<IOperationRequest> GetAllSahDeviceOperation()
         {
-            return base.GetAllParametersOperations((ushort)1, HexUtils.ConvertToHexString((ushort)0xE006), 1, 0);
+            return base.GetAllParametersOperations((ushort)1, HexUtils.ConvertToHexString(FunctionHandle.FID_SAHDEVICE), 1, 0);
         }
 
         public override void Clear()
