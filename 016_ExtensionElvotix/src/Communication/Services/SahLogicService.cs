@@ -59,7 +59,7 @@ namespace Extension.Elvotix.Communication.Services
             var sahLogic = _sahLogics.FirstOrDefault(x => x.ChannelIndex == channelIndex);
             if (sahLogic == null)
             {
-                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString((ushort)0xE004));
+                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString(FunctionHandle.FID_SAHLOGIC));
                 sahLogic = new Model.SahLogic(this, function, channelIndex, _operationsPerChannel);
                 _sahLogics.Add(sahLogic);
             }
@@ -68,14 +68,14 @@ namespace Extension.Elvotix.Communication.Services
 
         public IEnumerable<IOperationRequest> GetAllSahLogicParametersOperation(ushort channelIndex)
         {
-            IEnumerable<IOperationRequest> operations = GetAllNeeddedParametersOperations(channelIndex, HexUtils.ConvertToHexString((ushort)0xE004));
+            IEnumerable<IOperationRequest> operations = GetAllNeeddedParametersOperations(channelIndex, HexUtils.ConvertToHexString(FunctionHandle.FID_SAHLOGIC));
             _operationsPerChannel = operations.Count();
             return operations;
         }
 
         public IEnumerable<IOperationRequest> GetAllNecessarySahLogicParametersOperation()
         {
-            List<byte> payload = RequestUtils.GetChannelAndIndexesPayloadForParameterFL(DeviceDescriptionProvider, HexUtils.ConvertToHexString((ushort)0xE004), 0x01, 0x01);
+            List<byte> payload = RequestUtils.GetChannelAndIndexesPayloadForParameterFL(DeviceDescriptionProvider, HexUtils.ConvertToHexString(FunctionHandle.FID_SAHLOGIC), 0x01, 0x01);
             List<IOperationRequest> operations = GetAllParametersOperationsForChannels(payload, "Get.All.PID_SAHLOGIC_FUNCTION_LOGIC", (part, data, channelAndIndexes) =>
             {
                 data = data.Skip(4).ToArray();
