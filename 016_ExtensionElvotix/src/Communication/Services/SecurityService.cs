@@ -52,7 +52,7 @@ namespace Extension.Elvotix.Communication.Services
                 if (!allData.Any())
                     throw new ArgumentNullException(@"There are no security parameters.");
 
-                Extension.Elvotix.Description.Models.Function function = base.DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == ((ushort)57347).ConvertToHexString());
+                Extension.Elvotix.Description.Models.Function function = base.DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == FunctionHandle.FID_SAHSECURITY.ConvertToHexString());
                 _security = new Security(allData, function);
             }
 
@@ -62,7 +62,7 @@ namespace Extension.Elvotix.Communication.Services
         public IEnumerable<IOperationRequest> GetAllSecurityParametersOperation(ushort channelIndex)
         {
             IEnumerable<IOperationRequest> allParametersOperations = base.GetAllParametersOperations(channelIndex,
-                                                                                                    ((ushort)57347).ConvertToHexString(),
+                                                                                                    FunctionHandle.FID_SAHSECURITY.ConvertToHexString(),
                                                                                                     1, 0);
             return allParametersOperations;
         }
