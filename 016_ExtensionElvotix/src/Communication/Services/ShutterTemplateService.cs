@@ -13,6 +13,7 @@ using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
 using System;
 using System.Linq;
+using Extension.Elvotix.Communication.Model.Handle;
 
 namespace Extension.Elvotix.Communication.Services
 {
@@ -34,7 +35,7 @@ namespace Extension.Elvotix.Communication.Services
                 if (parameters == null || !parameters.Any())
                     throw new ArgumentNullException("There are no shutter template parameters.");
 
-                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString((ushort)0xE015));
+                var function = DeviceDescriptionProvider.DeviceDescription.Functions.First(x => x.Id == HexUtils.ConvertToHexString(FunctionHandle.FID_SAHSHUTTER_CHANNEL_TEMPLATE));
                 _shutterTemplate = new ShutterTemplate(parameters, function);
             }
             return _shutterTemplate;
@@ -42,7 +43,7 @@ namespace Extension.Elvotix.Communication.Services
 
         public System.Collections.Generic.IEnumerable<IOperationRequest> GetAllShutterTemplateParametersOperation()
         {
-            return base.GetAllParametersOperations((ushort)29, HexUtils.ConvertToHexString((ushort)0xE015), 2, 0);
+            return base.GetAllParametersOperations((ushort)29, HexUtils.ConvertToHexString(FunctionHandle.FID_SAHSHUTTER_CHANNEL_TEMPLATE), 2, 0);
         }
 
         public override void Clear()
