@@ -14,6 +14,7 @@ using Microsoft.Practices.Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Extension.Elvotix.Communication.Model.Handle;
 
 namespace Extension.Elvotix.Devices
 {
@@ -37,7 +38,7 @@ namespace Extension.Elvotix.Devices
         {
             var operations = base.GetOperationRequestsToBeExecutedAfterConnecting().ToList();
 
-            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString((ushort)0xE005)))
+            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString(FunctionHandle.FID_SAHSHUTTER_CHANNEL)))
             {
                 var channelIndex = Convert.ToUInt16(channel.Index, 16);
                 operations.AddRange(_parameterServices.GetService<IShutterService>().GetAllShutterParametersOperation(channelIndex));
