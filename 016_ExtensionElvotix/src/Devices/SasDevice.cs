@@ -14,6 +14,7 @@ using Microsoft.Practices.Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Extension.Elvotix.Communication.Model.Handle;
 
 namespace Extension.Elvotix.Devices
 {
@@ -67,7 +68,7 @@ namespace Extension.Elvotix.Devices
         public virtual IEnumerable<IOperationRequest> GetOperationRequestsToBeExecutedAfterConnecting()
         {
             var operations = new List<IOperationRequest>();
-            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString((ushort)0xE001)))
+            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString(FunctionHandle.FID_SAHSWITCH_CHANNEL)))
             {
                 var channelIndex = Convert.ToUInt16(channel.Index, 16);
                 operations.AddRange(_parameterServices.GetService<ISwitchingService>().GetAllSwitchingParametersOperation(channelIndex));
