@@ -11,6 +11,7 @@ using Microsoft.Practices.Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Extension.Elvotix.Communication.Model.Handle;
 
 namespace Extension.Elvotix.Devices
 {
@@ -53,13 +54,13 @@ namespace Extension.Elvotix.Devices
         {
             var operations = base.GetOperationRequestsToBeExecutedAfterConnecting().ToList();
 
-            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString((ushort)0xE017)))
+            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString(FunctionHandle.FID_ENERGY_MEASUREMENT)))
             {
                 var channelIndex = Convert.ToUInt16(channel.Index, 16);
                 operations.AddRange(_parameterServices.GetService<IEnergyMeasurementService>().GetAllEnergyMeasurementParametersOperation(channelIndex));
             }
 
-            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString((ushort)0xE019)))
+            foreach (var channel in DeviceDescriptionProvider.DeviceDescription.Channels.Where(x => x.Function?.Id == Extension.Elvotix.Utils.HexUtils.ConvertToHexString(FunctionHandle.FID_GROUP_MONITORING)))
             {
                 var channelIndex = Convert.ToUInt16(channel.Index, 16);
                 operations.AddRange(_parameterServices.GetService<IGroupMonitoringService>().GetAllGroupMonitoringParametersOperation(channelIndex));
