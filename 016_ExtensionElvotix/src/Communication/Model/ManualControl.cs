@@ -49,9 +49,9 @@ namespace Extension.Elvotix.Communication.Model
 
                 if (length == 2)
                 {
-                    var _data = data.Skip(dataLength).Take(length).ToList();
+                    var valueBytes = data.Skip(dataLength).Take(length).ToList();
 
-                    ushort d = BigEndian.Create(_data[0], _data[1]);
+                    ushort d = BigEndian.Create(valueBytes[0], valueBytes[1]);
 
                     _parameters.Add(new ManualControlParameter(parameterHandle, d, parameter.Index));
                 }
@@ -59,9 +59,9 @@ namespace Extension.Elvotix.Communication.Model
 
                 if (length == 4)
                 {
-                    var _data = data.Skip(dataLength).Take(length).ToList();
+                    var valueBytes = data.Skip(dataLength).Take(length).ToList();
 
-                    uint d = BigEndian.Create(_data[0], _data[1], _data[2], _data[3]);
+                    uint d = BigEndian.Create(valueBytes[0], valueBytes[1], valueBytes[2], valueBytes[3]);
 
                     _parameters.Add(new ManualControlParameter(parameterHandle, d, parameter.Index));
                 }
