@@ -77,9 +77,9 @@ namespace Extension.Elvotix.Communication.Model
                 {
                     var valueBytes = data.Skip(dataLength).Take(length).ToList();
 
-                    ushort d = BigEndian.Create(valueBytes[0], valueBytes[1]);
+                    ushort value = BigEndian.Create(valueBytes[0], valueBytes[1]);
 
-                    _parameters.Add(new EnergyMeasurementParameter(parameterHandle, d, parameter.Index));
+                    _parameters.Add(new EnergyMeasurementParameter(parameterHandle, value, parameter.Index));
                 }
 
 
@@ -87,9 +87,9 @@ namespace Extension.Elvotix.Communication.Model
                 {
                     var valueBytes = data.Skip(dataLength).Take(length).ToList();
 
-                    uint d = BigEndian.Create(valueBytes[0], valueBytes[1], valueBytes[2], valueBytes[3]);
+                    uint value = BigEndian.Create(valueBytes[0], valueBytes[1], valueBytes[2], valueBytes[3]);
 
-                    _parameters.Add(new EnergyMeasurementParameter(parameterHandle, d, parameter.Index));
+                    _parameters.Add(new EnergyMeasurementParameter(parameterHandle, value, parameter.Index));
                 }
 
                 dataLength += length;

@@ -85,9 +85,9 @@ namespace Extension.Elvotix.Communication.Model
                 {
                     var valueBytes = data.Skip(dataLength).Take(length).ToList();
 
-                    ushort d = BigEndian.Create(valueBytes[0], valueBytes[1]);
+                    ushort value = BigEndian.Create(valueBytes[0], valueBytes[1]);
 
-                    _parameters.Add(new ShutterTemplateParameter(parameterHandle, d, parameter.Index));
+                    _parameters.Add(new ShutterTemplateParameter(parameterHandle, value, parameter.Index));
                 }
 
 
@@ -95,9 +95,9 @@ namespace Extension.Elvotix.Communication.Model
                 {
                     var valueBytes = data.Skip(dataLength).Take(length).ToList();
 
-                    uint d = BigEndian.Create(valueBytes[0], valueBytes[1], valueBytes[2], valueBytes[3]);
+                    uint value = BigEndian.Create(valueBytes[0], valueBytes[1], valueBytes[2], valueBytes[3]);
 
-                    _parameters.Add(new ShutterTemplateParameter(parameterHandle, d, parameter.Index));
+                    _parameters.Add(new ShutterTemplateParameter(parameterHandle, value, parameter.Index));
                 }
 
                 dataLength += length;
