@@ -101,7 +101,7 @@ namespace Extension.Elvotix.Communication.Model
             var allDataList = allData[0];
             ChannelIndex = BigEndian.Create(allDataList[2], allDataList[3]);
 
-            var _allData = allData.Select(x => x.Skip(4)).SelectMany(x => x).ToList();
+            var parameterData = allData.Select(x => x.Skip(4)).SelectMany(x => x).ToList();
 
             //skip 1, first item inside function is a sahs function with data type uint16
             var functionparameters = function.Parameters.All().OrderBy(x => x.Index).Skip(1).ToList();
@@ -118,12 +118,12 @@ namespace Extension.Elvotix.Communication.Model
 
                 if (structLength == 1)
                 {
-                    _parameters.Add(new Extension.Elvotix.Communication.Model.Parameters.ShutterParameter(paramenterHandle, _allData.Skip(parIndex).First(), functionparameter.Index));
+                    _parameters.Add(new Extension.Elvotix.Communication.Model.Parameters.ShutterParameter(paramenterHandle, parameterData.Skip(parIndex).First(), functionparameter.Index));
                 }
 
                 if (structLength == 2)
                 {
-                    var temp = _allData.Skip(parIndex).Take(structLength).ToList();
+                    var temp = parameterData.Skip(parIndex).Take(structLength).ToList();
                     UInt16 result = BigEndian.Create(temp[0], temp[1]);
 
                     _parameters.Add(new Extension.Elvotix.Communication.Model.Parameters.ShutterParameter(paramenterHandle, result, functionparameter.Index));
@@ -131,7 +131,7 @@ namespace Extension.Elvotix.Communication.Model
 
                 if (structLength == 4)
                 {
-                    var temp = _allData.Skip(parIndex).Take(structLength).ToList();
+                    var temp = parameterData.Skip(parIndex).Take(structLength).ToList();
                     UInt32 result = BigEndian.Create(temp[0], temp[1], temp[2], temp[3]);
 
                     _parameters.Add(new Extension.Elvotix.Communication.Model.Parameters.ShutterParameter(paramenterHandle, result, functionparameter.Index));
