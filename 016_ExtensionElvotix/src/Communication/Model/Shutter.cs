@@ -158,7 +158,7 @@ namespace Extension.Elvotix.Communication.Model
             ChannelIndex = readAllChannelParametersArgs.First().ChannelIndex;
 
             var functionparameters = function.Parameters.All().OrderBy(x => x.Index).ToList();
-            var _data = readAllChannelParametersArgs.OrderBy(x => x.BatchIndex).Select(x => x.Data).Select(x => x.Skip(4)).SelectMany(x => x).ToList();
+            var remainingData = readAllChannelParametersArgs.OrderBy(x => x.BatchIndex).Select(x => x.Data).Select(x => x.Skip(4)).SelectMany(x => x).ToList();
             var _parameterindexes = readAllChannelParametersArgs.Select(x => x.ParameterIndexes).SelectMany(x => x).OrderBy(x => x).ToList();
 
             foreach (var functionparameter in functionparameters)
@@ -173,28 +173,28 @@ namespace Extension.Elvotix.Communication.Model
 
                 var paramenterHandle = (Extension.Elvotix.Communication.Model.Handle.ShutterParameterHandle)Enum.Parse(typeof(Extension.Elvotix.Communication.Model.Handle.ShutterParameterHandle), functionparameter.ParameterInfo.Handle);
 
-                if (structLength == 1 && _data.Count >= 1)
+                if (structLength == 1 && remainingData.Count >= 1)
                 {
-                    _parameters.Add(new Extension.Elvotix.Communication.Model.Parameters.ShutterParameter(paramenterHandle, _data.First(), functionparameter.Index));
+                    _parameters.Add(new Extension.Elvotix.Communication.Model.Parameters.ShutterParameter(paramenterHandle, remainingData.First(), functionparameter.Index));
                 }
 
-                if (structLength == 2 && _data.Count >= 2)
+                if (structLength == 2 && remainingData.Count >= 2)
                 {
-                    var temp = _data.Take(structLength).ToList();
+                    var temp = remainingData.Take(structLength).ToList();
                     UInt16 result = BigEndian.Create(temp[0], temp[1]);
 
                     _parameters.Add(new Extension.Elvotix.Communication.Model.Parameters.ShutterParameter(paramenterHandle, result, functionparameter.Index));
                 }
 
-                if (structLength == 4 && _data.Count >= 4)
+                if (structLength == 4 && remainingData.Count >= 4)
                 {
-                    var temp = _data.Take(structLength).ToList();
+                    var temp = remainingData.Take(structLength).ToList();
                     UInt32 result = BigEndian.Create(temp[0], temp[1], temp[2], temp[3]);
 
                     _parameters.Add(new Extension.Elvotix.Communication.Model.Parameters.ShutterParameter(paramenterHandle, result, functionparameter.Index));
                 }
 
-                _data = _data.Skip(structLength).ToList();
+                remainingData = remainingData.Skip(structLength).ToList();
                 _parameterindexes = _parameterindexes.Skip(1).ToList();
             }
 
