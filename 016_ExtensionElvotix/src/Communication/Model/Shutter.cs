@@ -159,11 +159,11 @@ namespace Extension.Elvotix.Communication.Model
 
             var functionparameters = function.Parameters.All().OrderBy(x => x.Index).ToList();
             var remainingData = readAllChannelParametersArgs.OrderBy(x => x.BatchIndex).Select(x => x.Data).Select(x => x.Skip(4)).SelectMany(x => x).ToList();
-            var _parameterindexes = readAllChannelParametersArgs.Select(x => x.ParameterIndexes).SelectMany(x => x).OrderBy(x => x).ToList();
+            var remainingParameterIndexes = readAllChannelParametersArgs.Select(x => x.ParameterIndexes).SelectMany(x => x).OrderBy(x => x).ToList();
 
             foreach (var functionparameter in functionparameters)
             {
-                if (_parameterindexes.FirstOrDefault() != Convert.ToByte(functionparameter.Index, 16))
+                if (remainingParameterIndexes.FirstOrDefault() != Convert.ToByte(functionparameter.Index, 16))
                     continue;
 
                 int structLength = 0;
@@ -195,7 +195,7 @@ namespace Extension.Elvotix.Communication.Model
                 }
 
                 remainingData = remainingData.Skip(structLength).ToList();
-                _parameterindexes = _parameterindexes.Skip(1).ToList();
+                remainingParameterIndexes = remainingParameterIndexes.Skip(1).ToList();
             }
 
             Scenes = new List<Extension.Elvotix.Communication.Model.ShutterScene>();
