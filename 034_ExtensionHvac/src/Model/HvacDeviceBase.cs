@@ -211,11 +211,11 @@ namespace Extension.Hvac.Model
         {
             // With pac value 2 and fid value 3 this gives 0x23; the layout holds only while both
             // values fit in four bits.
-            var tmp = (byte)((byte)fid | ((byte)pac << 4));
+            var accessAndFunction = (byte)((byte)fid | ((byte)pac << 4));
 
             // Only the numeric value of the TaskId reaches the device, so the member names are
             // used as plain task numbers across all functions.
-            var operationPayload = new List<byte> { 0x00, tmp, deviceInstance, channel, (byte)functionTaskId };
+            var operationPayload = new List<byte> { 0x00, accessAndFunction, deviceInstance, channel, (byte)functionTaskId };
             operationPayload.AddRange(payload);
 
             var nameOfOperation = CreateOperationName(pac, fid, channel, deviceInstance, nameOfTask);
