@@ -507,7 +507,7 @@ namespace Extension.Hvac.Model
         public void StartMonitoringValve(byte channel, byte valveIndex)
         {
 
-            var getFanStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Valve,
+            var getValveStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Valve,
                 channel, valveIndex, TaskId.FanStep,
                 data =>
                 {
@@ -516,7 +516,7 @@ namespace Extension.Hvac.Model
                 },
                 "ValveInformation");
 
-            CommunicationController.Schedule(getFanStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
+            CommunicationController.Schedule(getValveStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
         }
 
         /// <summary>
@@ -541,7 +541,7 @@ namespace Extension.Hvac.Model
         /// </summary>
         public void StartMonitoringSwitchOutput(byte channel, byte outputIndex)
         {
-            var getFanStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Relay,
+            var getSwitchStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Relay,
                 channel, outputIndex, TaskId.Irrelevant,
                 result =>
                 {
@@ -564,7 +564,7 @@ namespace Extension.Hvac.Model
 
                 }, string.Empty);
 
-            CommunicationController.Schedule(getFanStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
+            CommunicationController.Schedule(getSwitchStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
         }
 
         /// <summary>
@@ -573,7 +573,7 @@ namespace Extension.Hvac.Model
         /// </summary>
         public void StartMonitoringRtcSetPointAndMode(byte channel)
         {
-            var getFanStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Ctrl,
+            var getRtcSetpointAndModeOperation = CreateOperation(PropertyAccess.Read, FunctionId.Ctrl,
                 channel, 0, TaskId.RpfGetTempMode,
                 data =>
                 {
@@ -583,7 +583,7 @@ namespace Extension.Hvac.Model
                     CurrentMode = info.HeatingCoolingMode;
                 }, "RpfGetTempMode");
 
-            CommunicationController.Schedule(getFanStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
+            CommunicationController.Schedule(getRtcSetpointAndModeOperation, Priority.Normal, ExecutionMode.Infinitive);
         }
 
         /// <summary>
@@ -593,7 +593,7 @@ namespace Extension.Hvac.Model
         /// </summary>
         public void StartMonitoringControlValues(byte channel)
         {
-            var getFanStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Ctrl,
+            var getControllerComponentsOperation = CreateOperation(PropertyAccess.Read, FunctionId.Ctrl,
                 0, 0, TaskId.RpfGetPiComponents,
                 data =>
                 {
@@ -604,7 +604,7 @@ namespace Extension.Hvac.Model
                 },
                 "RpfGetPiComponents");
 
-            CommunicationController.Schedule(getFanStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
+            CommunicationController.Schedule(getControllerComponentsOperation, Priority.Normal, ExecutionMode.Infinitive);
         }
 
         /// <summary>
@@ -653,7 +653,7 @@ namespace Extension.Hvac.Model
         /// </summary>
         public void StartMonitoringCyclialMonitoringStatus(byte channel)
         {
-            var getFanStatusOperation = CreateOperation(PropertyAccess.Read, FunctionId.Cym,
+            var getCyclicalMonitoringStateOperation = CreateOperation(PropertyAccess.Read, FunctionId.Cym,
                 channel, 0, TaskId.Irrelevant,
                 data =>
                 {
@@ -662,7 +662,7 @@ namespace Extension.Hvac.Model
                 },
                 "Cym");
 
-            CommunicationController.Schedule(getFanStatusOperation, Priority.Normal, ExecutionMode.Infinitive);
+            CommunicationController.Schedule(getCyclicalMonitoringStateOperation, Priority.Normal, ExecutionMode.Infinitive);
         }
 
         /// <summary>
@@ -681,12 +681,12 @@ namespace Extension.Hvac.Model
         public void StartMonitoringActuatingValues(byte channel, byte deviceIndex)
         {
             // A null reply is passed on as null data rather than being dropped.
-            var getControllerOverwrittenValuesOperation = CreateOperation(PropertyAccess.Read, FunctionId.Ctrl,
+            var getActuatingValuesOperation = CreateOperation(PropertyAccess.Read, FunctionId.Ctrl,
                 channel, deviceIndex, TaskId.RpfGetActuatingValues,
                 data => ActuatingValuesReceived?.Invoke(this, new ActuatingValues(channel, deviceIndex, data?.ToArray())),
                 "RpfGetActuatingValues");
 
-            CommunicationController.Schedule(getControllerOverwrittenValuesOperation, Priority.Normal, ExecutionMode.Infinitive);
+            CommunicationController.Schedule(getActuatingValuesOperation, Priority.Normal, ExecutionMode.Infinitive);
         }
 
         /// <summary>
