@@ -787,14 +787,14 @@ namespace Extension.Hvac.Model
         /// </summary>
         public void SwitchPump(byte channel, byte pumpIndex, bool onOff)
         {
-            var p = (byte)(onOff ? 0x1 : 0x0);
+            var pumpValue = (byte)(onOff ? 0x1 : 0x0);
 
             var op = CreateOperation(PropertyAccess.Set, FunctionId.Pump,
                 channel, pumpIndex, TaskId.Irrelevant,
                 data =>
                 {
                 },
-                "PumpValue", p);
+                "PumpValue", pumpValue);
 
             CommunicationController.ScheduleOperationForImmediateExecution(op);
         }
