@@ -18,10 +18,10 @@ namespace Extension.Hvac.ViewModels
         public byte InputIndex { get; }
 
         private bool _autoSelected;
-        private bool _0selected;
-        private bool _1selected;
-        private bool _2selected;
-        private bool _3selected;
+        private bool _speed0Selected;
+        private bool _speed1Selected;
+        private bool _speed2Selected;
+        private bool _speed3Selected;
         private string _setpointAdjustement;
 
         public bool AutoSelected
@@ -36,40 +36,40 @@ namespace Extension.Hvac.ViewModels
 
         public bool Speed0Selected
         {
-            get => _0selected;
+            get => _speed0Selected;
             private set
             {
-                _0selected = value;
+                _speed0Selected = value;
                 OnPropertyChanged(nameof(Speed0Selected));
             }
         }
 
         public bool Speed1Selected
         {
-            get => _1selected;
+            get => _speed1Selected;
             private set
             {
-                _1selected = value;
+                _speed1Selected = value;
                 OnPropertyChanged(nameof(Speed1Selected));
             }
         }
 
         public bool Speed2Selected
         {
-            get => _2selected;
+            get => _speed2Selected;
             private set
             {
-                _2selected = value;
+                _speed2Selected = value;
                 OnPropertyChanged(nameof(Speed2Selected));
             }
         }
 
         public bool Speed3Selected
         {
-            get => _3selected;
+            get => _speed3Selected;
             private set
             {
-                _3selected = value;
+                _speed3Selected = value;
                 OnPropertyChanged(nameof(Speed3Selected));
             }
         }
