@@ -124,10 +124,10 @@ namespace lanleLor.Calrono
         public override bool CheckIfConnectedDeviceIsHandledByThisExtension(
           ICommunicationController communicationController)
         {
-            OperationBasedBuilder op =  new OperationBasedBuilder();
+            OperationBasedBuilder builder =  new OperationBasedBuilder();
             bool manufacturerIsCorrect = false;
             bool magicNumberIsCorret = false;
-            IOperation manufacturerOperation = ((IChainable) op).ReadProperty((byte) 12, (byte) 0, (byte) 1, PropertyDataType.Generic02, (Action<byte[]>) (data =>
+            IOperation manufacturerOperation = ((IChainable) builder).ReadProperty((byte) 12, (byte) 0, (byte) 1, PropertyDataType.Generic02, (Action<byte[]>) (data =>
             {
                 if (data == null || data.Length < 2)
                     return;
@@ -136,7 +136,7 @@ namespace lanleLor.Calrono
                 // manufacturer code.
                 manufacturerIsCorrect = BitConverter.ToInt16(((IEnumerable<byte>) data).Reverse<byte>().ToArray<byte>(), 0) == DravevioManufacturerCode;
             }), 1).BuildOperation(Models.Operation.ReadManufacturer.Render(), (Func<byte[], bool>) null, (Action<byte[]>) null);
-            IOperation magicIdentifierOperation = ((IChainable) op).ReadProperty((byte) 83, (byte) 0, (byte) 1, PropertyDataType.Generic02, (Action<byte[]>) (data =>
+            IOperation magicIdentifierOperation = ((IChainable) builder).ReadProperty((byte) 83, (byte) 0, (byte) 1, PropertyDataType.Generic02, (Action<byte[]>) (data =>
             {
                 if (data == null || data.Length < 2)
                     return;
