@@ -84,7 +84,7 @@ namespace lanleLor.Calrono
         public override void InitializeSimulationMode()
         {
             SimulatedDevice = SimulatedDeviceCreator.Create(Branding, GetProductLine(Branding.CurrentBranding),  this);
-            SimulatedDevice.Initialize(DeviceInfo, Branding, (IExtension) this);
+            SimulatedDevice.Initialize(DeviceInfo, Branding, this);
         }
 
         /// <summary>
@@ -103,13 +103,13 @@ namespace lanleLor.Calrono
             // Resolving CalronoViewModel builds its tabs from the current device state and schedules
             // the filter-table read.
             CalronoViewModel viewModel = LifetimeScope.Resolve<CalronoViewModel>();
-            InitializeChannelsList((ExtensionViewModelBase) viewModel);
+            InitializeChannelsList(viewModel);
             ChannelsListViewModel.Caption = Base.Localization.LocalizableStrings.Instance.GetString("ChannelsHeader");
             ChannelsListViewModel.ChannelsHeader = ChannelsListViewModel.Caption;
             ViewModel = viewModel;
         }
 
-        public override IModule GetModule() => (IModule) new CalronoModule();
+        public override IModule GetModule() => new CalronoModule();
 
         protected override void UnloadExtension(IEventAggregator eventAggregator)
         {
@@ -127,7 +127,7 @@ namespace lanleLor.Calrono
             OperationBasedBuilder builder =  new OperationBasedBuilder();
             bool manufacturerIsCorrect = false;
             bool magicNumberIsCorret = false;
-            IOperation manufacturerOperation = ((IChainable) builder).ReadProperty((byte) 12, (byte) 0, (byte) 1, PropertyDataType.Generic02, (Action<byte[]>) (data =>
+            IOperation manufacturerOperation = builder.ReadProperty((byte) 12, (byte) 0, (byte) 1, PropertyDataType.Generic02, data =>
             {
                 if (data == null || data.Length < 2)
                     return;
@@ -135,15 +135,15 @@ namespace lanleLor.Calrono
                 // become 0x02, 0x00, which on a little-endian machine yields 2 and matches the
                 // manufacturer code.
                 manufacturerIsCorrect = BitConverter.ToInt16(((IEnumerable<byte>) data).Reverse<byte>().ToArray<byte>(), 0) == DravevioManufacturerCode;
-            }), 1).BuildOperation(Models.Operation.ReadManufacturer.Render(), (Func<byte[], bool>) null, (Action<byte[]>) null);
-            IOperation magicIdentifierOperation = ((IChainable) builder).ReadProperty((byte) 83, (byte) 0, (byte) 1, PropertyDataType.Generic02, (Action<byte[]>) (data =>
+            }, 1).BuildOperation(Models.Operation.ReadManufacturer.Render(), null, null);
+            IOperation magicIdentifierOperation = builder.ReadProperty((byte) 83, (byte) 0, (byte) 1, PropertyDataType.Generic02, data =>
             {
                 if (data == null || data.Length < 2)
                     return;
                 // Unlike the manufacturer reply, these bytes are converted in machine order
                 // without reversal.
                 magicNumberIsCorret = BitConverter.ToInt16(data, 0) == MagicIdentifierOfCalrono;
-            }), 1).BuildOperation(Models.Operation.ReadMagicNumber.Render(), (Func<byte[], bool>) null, (Action<byte[]>) null);
+            }, 1).BuildOperation(Models.Operation.ReadMagicNumber.Render(), null, null);
             
             communicationController.ScheduleAndWaitUntilAllExecuted(manufacturerOperation, Priority.High);
             communicationController.ScheduleAndWaitUntilAllExecuted(magicIdentifierOperation, Priority.High);
