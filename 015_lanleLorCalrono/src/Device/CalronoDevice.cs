@@ -95,7 +95,7 @@ namespace lanleLor.Calrono.Device
             for (int mainGroup = 0; mainGroup < NumberOfMainGroups; mainGroup++)
             {
                 var capturedMainGroup = mainGroup;
-                var operation = ((IChainable)_builder)
+                var operation = _builder
                     .ReadProperty(FilterTableProperty, RouterObject, 1, PropertyDataType.ARRAY_OF_BYTES,
                         data => OnFilterTablePartRead(capturedMainGroup, data), (byte)(mainGroup + 1))
                     .BuildOperation(Operation.ReadFilterTable.Render(mainGroup));
@@ -139,7 +139,7 @@ namespace lanleLor.Calrono.Device
         /// </summary>
         private IOperation ReadByte(byte property, byte objectIndex, Operation operation, Action<byte> onValue)
         {
-            return ((IChainable)_builder)
+            return _builder
                 .ReadProperty(property, objectIndex, 1, PropertyDataType.UnsignedChar, data =>
                 {
                     if (data != null && data.Length > 0)
