@@ -127,7 +127,7 @@ namespace lanleLor.Calrono
             OperationBasedBuilder builder =  new OperationBasedBuilder();
             bool manufacturerIsCorrect = false;
             bool magicNumberIsCorret = false;
-            IOperation manufacturerOperation = builder.ReadProperty((byte) 12, (byte) 0, (byte) 1, PropertyDataType.Generic02, data =>
+            IOperation manufacturerOperation = builder.ReadProperty((byte) 12, CalronoDevice.DeviceObject, (byte) 1, PropertyDataType.Generic02, data =>
             {
                 if (data == null || data.Length < 2)
                     return;
@@ -136,7 +136,7 @@ namespace lanleLor.Calrono
                 // manufacturer code.
                 manufacturerIsCorrect = BitConverter.ToInt16(((IEnumerable<byte>) data).Reverse<byte>().ToArray<byte>(), 0) == DravevioManufacturerCode;
             }, 1).BuildOperation(Models.Operation.ReadManufacturer.Render(), null, null);
-            IOperation magicIdentifierOperation = builder.ReadProperty((byte) 83, (byte) 0, (byte) 1, PropertyDataType.Generic02, data =>
+            IOperation magicIdentifierOperation = builder.ReadProperty((byte) 83, CalronoDevice.DeviceObject, (byte) 1, PropertyDataType.Generic02, data =>
             {
                 if (data == null || data.Length < 2)
                     return;
