@@ -126,7 +126,7 @@ namespace lanleLor.EnOcean.Model
             byte[] resourceTableIndex = { resoureObject, itemIndex, offsetInItem, amountOfBytesToRead, 0, 0, 0, 0, 0, 0 };
 
             IBuilder builder = new OperationBasedBuilder();
-            ((IChainable)builder)
+            builder
                 .WriteProperty(201, Consts.ReadResourceTableCommonObject, new byte[] { 0x23 }, PropertyDataType.UnsignedChar, 1)
                 .WriteProperty(202, Consts.ReadResourceTableCommonObject, resourceTableIndex, PropertyDataType.Generic10, 1)
                 .WriteProperty(203, Consts.ReadResourceTableCommonObject, new byte[] { 0x01 }, PropertyDataType.UnsignedChar, 1)
@@ -136,7 +136,7 @@ namespace lanleLor.EnOcean.Model
 
             // The name includes item and offset, giving "Read.DeviceInfo00" and
             // "Read.DeviceInfo01" for the two initial reads.
-            return ((IChainable)builder).BuildOperation(String.Format("Read.DeviceInfo{0}{1}", itemIndex, offsetInItem));
+            return builder.BuildOperation(String.Format("Read.DeviceInfo{0}{1}", itemIndex, offsetInItem));
         }
 
         public void ClearCommunication()
@@ -150,12 +150,12 @@ namespace lanleLor.EnOcean.Model
         /// </summary>
         public void ScheduleChannelRefresh()
         {
-            IOperation readRxIndicatorPart0 = ((IChainable)_builder)
+            IOperation readRxIndicatorPart0 = _builder
                 .ReadProperty(211, TelegramStrengthFieldObject, 10, PropertyDataType.UnsignedChar,
                                 data => OnChipsStateRead(ViewModels.PropertyWithChipsSegment.Bottom, data), 1)
                 .BuildOperation("Read.RxIndicatorPart0");
 
-            IOperation readRxIndicatorPart1 = ((IChainable)_builder)
+            IOperation readRxIndicatorPart1 = _builder
                 .ReadProperty(211, TelegramStrengthFieldObject, 10, PropertyDataType.UnsignedChar,
                                 data => OnChipsStateRead(ViewModels.PropertyWithChipsSegment.Top, data), 11)
                 .BuildOperation("Read.RxIndicatorPart1");
@@ -172,7 +172,7 @@ namespace lanleLor.EnOcean.Model
                 // A for-loop variable is shared across iterations, so without this copy every
                 // callback would see the final value 16.
                 var capturedReadIt = i;
-                var readFieldStrength = ((IChainable)_builder)
+                var readFieldStrength = _builder
                 .ReadProperty(TelegramStrengthFieldProperty, TelegramStrengthFieldObject, 10, PropertyDataType.UnsignedChar,
                                 data => { OnChannelSignalStrengthRead((byte)(2 * capturedReadIt), data, 0); OnChannelSignalStrengthRead((byte)(2 * capturedReadIt + 1), data, 5); }, (byte)readElementIndex)
                 .BuildOperation(String.Format("Read.Ch{0}_{1}.FieldStrength", i, i + 1));
@@ -237,7 +237,7 @@ namespace lanleLor.EnOcean.Model
             byte[] readArray = { Consts.ChipIdResourceTableIndex, (byte)localReadIndex, (byte)localReadOffset, Consts.NumberOfBytesPerChipId, 0, 0, 0, 0, 0, 0 };
             // This is the same write-write-write-read chain as the device-info read, using the
             // chip-ID table index. The operation name matches the simulated chip-ID keys.
-            IOperation read_chip_id_operation = ((IChainable)_builder)
+            IOperation read_chip_id_operation = _builder
                         .WriteProperty(201, Consts.ReadResourceTableCommonObject, new byte[] { 0x23 }, PropertyDataType.UnsignedChar, 1)
                         .WriteProperty(202, Consts.ReadResourceTableCommonObject, readArray, PropertyDataType.Generic10, 1)
                         .WriteProperty(203, Consts.ReadResourceTableCommonObject, new byte[] { 0x01 }, PropertyDataType.UnsignedChar, 1)
