@@ -74,12 +74,12 @@ namespace lanleLor.EnOcean.Model
         {
             if (rxIndicator == null) return;
             int sensorId = 0;
-            int sensorIdIterator = 0;
+            int chipIndex = 0;
 
             if (propertyWithChipsSegment == ViewModels.PropertyWithChipsSegment.Top)
             {
                 sensorId = 0x10;
-                sensorIdIterator = 0x2;
+                chipIndex = 0x2;
             }
             
             foreach (byte channelsRxStatus in rxIndicator)
@@ -87,15 +87,15 @@ namespace lanleLor.EnOcean.Model
                 BitArray channelsBitStatus = new BitArray(new byte[] { channelsRxStatus });
                 for (int j = 0; j < channelsBitStatus.Length; j++)
                 {
-                    ChannelsManager.Channels[sensorId].SetChipStatus(sensorIdIterator, channelsBitStatus[j]);
+                    ChannelsManager.Channels[sensorId].SetChipStatus(chipIndex, channelsBitStatus[j]);
                     // Every set bit queues a one-shot chip-ID read on each poll in which it is
                     // seen.
-                    if (channelsBitStatus[j]) ScheduleReadChipIdOperations((byte)sensorId, (byte)sensorIdIterator);
+                    if (channelsBitStatus[j]) ScheduleReadChipIdOperations((byte)sensorId, (byte)chipIndex);
                     // After channel 31 the walk wraps to channel 0 and advances the slot index.
                     if (sensorId == 31)
                     {
                         sensorId = 0;
-                        sensorIdIterator++;
+                        chipIndex++;
                     }
                     else
                         sensorId++;
