@@ -73,12 +73,12 @@ namespace lanleLor.EnOcean.Model
         protected internal void OnChipsStateRead(ViewModels.PropertyWithChipsSegment propertyWithChipsSegment, IEnumerable<byte> rxIndicator)
         {
             if (rxIndicator == null) return;
-            int sensorId = 0;
+            int channelIndex = 0;
             int chipIndex = 0;
 
             if (propertyWithChipsSegment == ViewModels.PropertyWithChipsSegment.Top)
             {
-                sensorId = 0x10;
+                channelIndex = 0x10;
                 chipIndex = 0x2;
             }
             
@@ -87,18 +87,18 @@ namespace lanleLor.EnOcean.Model
                 BitArray channelsBitStatus = new BitArray(new byte[] { channelsRxStatus });
                 for (int j = 0; j < channelsBitStatus.Length; j++)
                 {
-                    ChannelsManager.Channels[sensorId].SetChipStatus(chipIndex, channelsBitStatus[j]);
+                    ChannelsManager.Channels[channelIndex].SetChipStatus(chipIndex, channelsBitStatus[j]);
                     // Every set bit queues a one-shot chip-ID read on each poll in which it is
                     // seen.
-                    if (channelsBitStatus[j]) ScheduleReadChipIdOperations((byte)sensorId, (byte)chipIndex);
+                    if (channelsBitStatus[j]) ScheduleReadChipIdOperations((byte)channelIndex, (byte)chipIndex);
                     // After channel 31 the walk wraps to channel 0 and advances the slot index.
-                    if (sensorId == 31)
+                    if (channelIndex == 31)
                     {
-                        sensorId = 0;
+                        channelIndex = 0;
                         chipIndex++;
                     }
                     else
-                        sensorId++;
+                        channelIndex++;
                 }
             }
         }
