@@ -119,11 +119,11 @@ namespace lanleLor.EnOcean.Model
         /// </summary>
         private Base.Interfaces.Communication.IOperation CreateReadDeviceInfoOperation(byte itemIndex, byte offsetInItem, byte amountOfBytesToRead)
         {
-            const int resoureObject = 0;
+            const int deviceInfoTableIndex = 0;
             const int resourceProperty = 205;
             const int indexOfIndexInTable = 1;
 
-            byte[] resourceTableIndex = { resoureObject, itemIndex, offsetInItem, amountOfBytesToRead, 0, 0, 0, 0, 0, 0 };
+            byte[] resourceTableIndex = { deviceInfoTableIndex, itemIndex, offsetInItem, amountOfBytesToRead, 0, 0, 0, 0, 0, 0 };
 
             IBuilder builder = new OperationBasedBuilder();
             builder
