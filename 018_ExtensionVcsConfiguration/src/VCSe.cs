@@ -62,16 +62,16 @@ namespace Extension.Vcs.Configuration
             this.Channel = channel;
             this.ParaControllerConfiguration = new VcsParaControllerConfiguration();
             this.ParaSetPointConfiguration = new ParaSetpointConfiguration();
-            this.Size = ((IHvacConfigurationPart)this.Application).Size + ((IHvacConfigurationPart)this.Device).Size + ((IHvacConfigurationPart)this.FanConfiguration).Size + ((IHvacConfigurationPart)this.ValvesConfigurations).Size + this.RelaysConfigurations.Sum(rc => rc.Size) + this.InputConfigurations.Sum(aic => aic.Size) + ((IHvacConfigurationPart)this.ParaControllerConfiguration).Size + ((IHvacConfigurationPart)this.ParaSetPointConfiguration).Size + 2;
+            this.Size = this.Application.Size + this.Device.Size + this.FanConfiguration.Size + this.ValvesConfigurations.Size + this.RelaysConfigurations.Sum(rc => rc.Size) + this.InputConfigurations.Sum(aic => aic.Size) + this.ParaControllerConfiguration.Size + this.ParaSetPointConfiguration.Size + 2;
         }
 
         public override void Initialize(IHvacDevice device, byte[] rawData, ref int offset)
         {
             HvacLogUtils.LogConfigurationBytes(this, rawData, offset, this.Size);
-            ((IHvacConfigurationPart)this.Application).Initialize(device, rawData, ref offset);
-            ((IHvacConfigurationPart)this.Device).Initialize(device, rawData, ref offset);
-            ((IHvacConfigurationPart)this.FanConfiguration).Initialize(device, rawData, ref offset);
-            ((IHvacConfigurationPart)this.ValvesConfigurations).Initialize(device, rawData, ref offset);
+            this.Application.Initialize(device, rawData, ref offset);
+            this.Device.Initialize(device, rawData, ref offset);
+            this.FanConfiguration.Initialize(device, rawData, ref offset);
+            this.ValvesConfigurations.Initialize(device, rawData, ref offset);
             foreach (RelayOutputConfiguration c in this.RelaysConfigurations)
             {
                 c.Initialize(device, rawData, ref offset);
