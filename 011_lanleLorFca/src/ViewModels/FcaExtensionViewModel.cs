@@ -215,8 +215,7 @@ public abstract class FcaExtensionViewModel : AnalogDeviceViewModelBase<IFcaDevi
             }
             case AnalogDevice.Model.SignalType.BORDERS48UG230VAC:
             {
-                var viewModel = new ChannelWithBorderViewModel(channelConfiguration, Device);
-                return viewModel;
+                return new ChannelWithBorderViewModel(channelConfiguration, Device);
             }
             default:
                 return new ChannelNotUsedViewModel(channelConfiguration.ChannelNumber, Device, helpDisplayer);
