@@ -16,8 +16,7 @@ namespace lanleLor.EnOcean.Model
         {
             var normalizedRawSignalStrength = rawSignalStrength + 40;
             var percentageValue = 100 - 100 * normalizedRawSignalStrength / -56.0;
-            var renderedSignalStrength = String.Format(CultureInfo.InvariantCulture, "{0:0.0}%", percentageValue);
-            return renderedSignalStrength;
+            return String.Format(CultureInfo.InvariantCulture, "{0:0.0}%", percentageValue);
         }
     }
 }
