@@ -12,8 +12,8 @@ namespace lanleLor.Fca.Data
             {
                 return;
             }
-            var b = (rawData[3] >> Channel) & 1;
-            StateOfChannel = (FcaBinaryInputState)b;
+            var stateBit = (rawData[3] >> Channel) & 1;
+            StateOfChannel = (FcaBinaryInputState)stateBit;
         }
     }
 }
