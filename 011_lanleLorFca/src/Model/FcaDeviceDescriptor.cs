@@ -47,7 +47,7 @@ namespace lanleLor.Fca.Model
 
         public bool CheckIfChannelsBAndDShouldBeDisplayed(IFcaDevice device)
         {
-            if (device.DeviceType == 41121 || device.DeviceType == 41122)
+            if (device.DeviceType == Fca1212Extension.DeviceType || device.DeviceType == Fca1222Extension.DeviceType)
             {
                 return false;
             }
@@ -57,12 +57,12 @@ namespace lanleLor.Fca.Model
 
         public bool Has010VValveChannel(IFcaDevice device)
         {
-            return device.DeviceType == 41121 || device.DeviceType == 41122;
+            return device.DeviceType == Fca1212Extension.DeviceType || device.DeviceType == Fca1222Extension.DeviceType;
         }
 
         public bool HasPwmValveChannel(IFcaDevice device)
         {
-            return device.DeviceType == 41119 || device.DeviceType == 41120;
+            return device.DeviceType == Fca1112Extension.DeviceType || device.DeviceType == Fca1122Extension.DeviceType;
         }
     }
 }

@@ -59,8 +59,8 @@ public abstract class FcaExtensionViewModel : AnalogDeviceViewModelBase<IFcaDevi
 
     private IEnumerable<ValveViewModel> CreateValveViewModelsToBeDisplayed(IEnumerable<ValveViewModel> valveViewModels)
     {
-        if (Device.DeviceType == 41121 ||
-            Device.DeviceType == 41122)
+        if (Device.DeviceType == Fca1212Extension.DeviceType ||
+            Device.DeviceType == Fca1222Extension.DeviceType)
         {
             var iterator = 0;
             foreach (var valveViewModel in valveViewModels)
