@@ -49,10 +49,10 @@ public abstract class FcaExtensionViewModel : AnalogDeviceViewModelBase<IFcaDevi
         eventAggregator.GetEvent<SwitchToReadWriteEvent>().Subscribe(b =>
         {
             IsEnabled = !b;
-            foreach (var x in ExtensionTabsViewModels)
+            foreach (var tabViewModel in ExtensionTabsViewModels)
             {
-                x.IsEnabled = !b;
-                x.SetConfigurationMode(!b);
+                tabViewModel.IsEnabled = !b;
+                tabViewModel.SetConfigurationMode(!b);
             }
         });
     }
