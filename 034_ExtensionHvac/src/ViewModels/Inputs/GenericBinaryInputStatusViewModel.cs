@@ -124,11 +124,11 @@ namespace Extension.Hvac.ViewModels.Inputs
                 }
                 else
                 {
-                    var binaryInputSensorConfi =
+                    var binaryInputSensorConfiguration =
                         inputConfiguration.InputConfigurationProperties as BinaryInputSensorConfigurationProperties;
-                    if (binaryInputSensorConfi != null)
+                    if (binaryInputSensorConfiguration != null)
                     {
-                        ActiveWhenRendered = LocalizableStrings.Messages[binaryInputSensorConfi.ActiveWhen.ToString()].ToString();
+                        ActiveWhenRendered = LocalizableStrings.Messages[binaryInputSensorConfiguration.ActiveWhen.ToString()].ToString();
                     }
                 }
             }
