@@ -551,15 +551,15 @@ namespace Extension.Hvac.Model
                     }
                     else
                     {
-                        var r = result.ToArray();
+                        var rawData = result.ToArray();
 
-                        if (r.Length != 3)
+                        if (rawData.Length != 3)
                         {
                             Logger.GetLogger().LogError(
-                                "Response for switch output (" + string.Join(",", r.Select(b => b.ToString("X2"))) + ") is incorrect.");
+                                "Response for switch output (" + string.Join(",", rawData.Select(b => b.ToString("X2"))) + ") is incorrect.");
                             return;
                         }
-                        SwitchStatusReceived?.Invoke(this, new SwitchStatus(channel, outputIndex, r));
+                        SwitchStatusReceived?.Invoke(this, new SwitchStatus(channel, outputIndex, rawData));
                     }
 
                 }, string.Empty);
