@@ -231,13 +231,13 @@ namespace Extension.Hvac.ViewModels.Fans
         private void SetLimitation(FanLimitation fanLimitation)
         {
             var attribute = fanLimitation.ExtractAttributeFromEnumValue<FanLimitiationMaskAttribute>();
-            var ss = new List<bool>
+            var stagesEnabled = new List<bool>
             {attribute.OffEnabled, attribute.Stage1Enabled, attribute.Stage2Enabled && _numberOfFanStages > 1, attribute.Stage3Enabled && _numberOfFanStages > 2}.ToArray();
-            FanStage0Visibility = ss[0] ? Visibility.Visible : Visibility.Collapsed;
-            FanStage1Visibility = ss[1] ? Visibility.Visible : Visibility.Collapsed;
-            FanStage2Visibility = ss[2] ? Visibility.Visible : Visibility.Collapsed;
-            FanStage3Visibility = ss[3] ? Visibility.Visible : Visibility.Collapsed;
-            EnabledFanStagesRendered = string.Join(",", ss.Select((b, i) => new { Enabled = b, Index = i }).Where(a => a.Enabled).Select(a => a.Index));
+            FanStage0Visibility = stagesEnabled[0] ? Visibility.Visible : Visibility.Collapsed;
+            FanStage1Visibility = stagesEnabled[1] ? Visibility.Visible : Visibility.Collapsed;
+            FanStage2Visibility = stagesEnabled[2] ? Visibility.Visible : Visibility.Collapsed;
+            FanStage3Visibility = stagesEnabled[3] ? Visibility.Visible : Visibility.Collapsed;
+            EnabledFanStagesRendered = string.Join(",", stagesEnabled.Select((b, i) => new { Enabled = b, Index = i }).Where(a => a.Enabled).Select(a => a.Index));
         }
         #endregion Others
     }
