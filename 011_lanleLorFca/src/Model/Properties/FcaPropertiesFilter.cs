@@ -115,10 +115,10 @@ namespace lanleLor.Fca.Model.Properties
         /// <summary>
         /// Activates the output data properties.
         /// </summary>
-        /// <param name="outptuChannelIndex">Index of the outptu channel.</param>
-        public void EnableOutputDataProperties(byte outptuChannelIndex)
+        /// <param name="outputChannelIndex">Index of the output channel.</param>
+        public void EnableOutputDataProperties(byte outputChannelIndex)
         {
-            var outputDataPropertyName = _fcaPropertiesNamesGenerator.CreateOutputDataPropertyName(outptuChannelIndex);
+            var outputDataPropertyName = _fcaPropertiesNamesGenerator.CreateOutputDataPropertyName(outputChannelIndex);
 
             // Only properties whose names begin with this channel's output data name stay
             // selected.

@@ -22,8 +22,8 @@ namespace lanleLor.Fca.Model.Properties
         /// <summary>
         /// Enables the output data properties.
         /// </summary>
-        /// <param name="outptuChannelIndex">Index of the outptu channel.</param>
-        void EnableOutputDataProperties(byte outptuChannelIndex);
+        /// <param name="outputChannelIndex">Index of the output channel.</param>
+        void EnableOutputDataProperties(byte outputChannelIndex);
 
         /// <summary>
         /// Enables the analog input channel properties.
