@@ -22,7 +22,7 @@ namespace lanleLor.Calrono.ViewModels
 
         public SettingsListViewModel Settings { get; }
 
-        public ConfigurationViewModel(ICalronoDevice devce, IHelpDisplayer helpDisplayer)
+        public ConfigurationViewModel(ICalronoDevice device, IHelpDisplayer helpDisplayer)
         {
             _helpDisplayer = helpDisplayer;
             Caption = LocalizableStrings.Messages["Configuration"].ToString();
@@ -33,13 +33,13 @@ namespace lanleLor.Calrono.ViewModels
                 new SettingsItemViewModelBase
                 {
                     Caption = LocalizableStrings.Messages[RepeatGroupTransmissionErrorsOnMainLine].ToString(),
-                    Value = devce.MainLineGroupCommunicationConfiguration.RepeatGroupTransmissionErrors
+                    Value = device.MainLineGroupCommunicationConfiguration.RepeatGroupTransmissionErrors
                 });
             Settings.Add(RepeatGroupTransmissionErrorsOnLine,
                 new SettingsItemViewModelBase
                 {
                     Caption = LocalizableStrings.Messages[RepeatGroupTransmissionErrorsOnLine].ToString(),
-                    Value = devce.SubLineGroupCommunicationConfiguration.RepeatGroupTransmissionErrors
+                    Value = device.SubLineGroupCommunicationConfiguration.RepeatGroupTransmissionErrors
                 });
         }
 
