@@ -35,7 +35,7 @@ namespace lanleLor.AnalogDevice.Communication.Operations
 
         public override IEnumerable<IOperationResult> Execute(IDeviceAccess deviceAccess, int channel, double timerRates)
         {
-            var r = new List<OperationResult>();
+            var results = new List<OperationResult>();
 
             var dataToSend = ArrayUtils.ConvertToByteArray(DeviceInfoProperty.Data, ',');
             // The id is kept so that the reply can later be compared against it.
@@ -78,9 +78,9 @@ namespace lanleLor.AnalogDevice.Communication.Operations
             if (command == null || !IsSuccess(command[0], commandId))
                 command = null;
 
-            r.Add(new OperationResult(DeviceInfoProperty, command, result));
+            results.Add(new OperationResult(DeviceInfoProperty, command, result));
 
-            return r;
+            return results;
         }
 
         bool IsSuccess(int returnCode, int commandId)
