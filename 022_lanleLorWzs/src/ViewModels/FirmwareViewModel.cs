@@ -323,7 +323,7 @@ namespace lanleLor.Wzs.ViewModels
             FirmwareUpdateProgressLogger.CurrentAction = String.Empty;
             // Captured on the calling UI thread so the completion steps below run there rather
             // than on the pool thread that runs the task.
-            var sc = System.Threading.SynchronizationContext.Current;
+            var synchronizationContext = System.Threading.SynchronizationContext.Current;
             Task.Factory.StartNew(
                 () =>
                 {
@@ -341,7 +341,7 @@ namespace lanleLor.Wzs.ViewModels
                         _wzsModel.FirmwareUpdater.StartFirmwareUpdate(firmware, this);
                         // On completion, the version fields are re-read from the bootloader and
                         // the button is re-enabled on the UI thread.
-                        sc.Post(d =>
+                        synchronizationContext.Post(d =>
                         {
                             RefreshVersionInformation();
                             CanStartUpdate = true;
@@ -352,7 +352,7 @@ namespace lanleLor.Wzs.ViewModels
                         // If the sensor does not respond, the button is re-enabled and the
                         // localized "WesaIsNotResponding" text is shown as the progress action;
                         // the error is logged from the pool thread.
-                        sc.Post(d =>
+                        synchronizationContext.Post(d =>
                         {
                             CanStartUpdate = true;
                             FirmwareUpdateProgressLogger.CurrentAction = LocalizableStrings.Messages["WesaIsNotResponding"].ToString();
@@ -361,7 +361,7 @@ namespace lanleLor.Wzs.ViewModels
                     }
                     catch (Exception e)
                     {
-                        sc.Post(d =>
+                        synchronizationContext.Post(d =>
                         {
                             CanStartUpdate = true;
                         }, null);
