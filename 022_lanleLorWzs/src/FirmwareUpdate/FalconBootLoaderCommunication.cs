@@ -101,7 +101,7 @@ namespace lanleLor.Wzs.FirmwareUpdate
             deviceInfo.Name = "PID_BOOT_VERSION";
             deviceInfo.PropertyId = 0xCC;
             deviceInfo.Elements = 7;
-            deviceInfo.PropertiesAccess = (string)new PropertiesAccessModeDirect();
+            deviceInfo.PropertiesAccess = new PropertiesAccessModeDirect();
 
             var operation = new DirectReadOperation(new OperationRequest(deviceInfo), deviceInfo: _deviceInfo);
             var propertyReadRequestResults = _communicationService.ExecuteOperation(operation);
