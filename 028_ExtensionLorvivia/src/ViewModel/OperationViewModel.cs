@@ -461,15 +461,15 @@ namespace Extension.Lorvivia.ViewModel
 
         private void Configure(Dictionary<DeviceService, IEnumerable<byte>> etsConfiguration, DeviceService deviceService, ButtonMetadata buttonMetadata)
         {
-            var  bt = etsConfiguration[deviceService].ToArray();
+            var  configurationBytes = etsConfiguration[deviceService].ToArray();
 
-            if (!bt.Any())
+            if (!configurationBytes.Any())
             {
                 _messageBoxService.ShowError($"Failed to read {deviceService} configuration bytes", "Error");
                 return;
             }
 
-            buttonMetadata.IsEnabled = bt.ElementAt(0) != 0;
+            buttonMetadata.IsEnabled = configurationBytes.ElementAt(0) != 0;
         }
 
         private void ConfigureTempLimits(Dictionary<DeviceService, IEnumerable<byte>> etsConfiguration,
