@@ -20,8 +20,8 @@ namespace Extension.Lorvivia.ViewModel
         private string _verticalMode;
         private string _horizontalMode;
         private string _silentMode;
-        private string _tmpMin;
-        private string _tmpMax;
+        private string _tempMin;
+        private string _tempMax;
 
         public OverviewViewModel(IHelpDisplayer helpDisplayer) : base(helpDisplayer)
         {
@@ -144,17 +144,17 @@ namespace Extension.Lorvivia.ViewModel
                     break;
 
                 case DbService.TempMin:
-                    _tmpMin = data[0].ToString();
-                    if(_tmpMax != null)
+                    _tempMin = data[0].ToString();
+                    if(_tempMax != null)
                     {
-                        TemperatureRange = _tmpMin + "..." + _tmpMax + "°C";   
+                        TemperatureRange = _tempMin + "..." + _tempMax + "°C";   
                     }
                     break;
                 case DbService.TempMax:
-                    _tmpMax = data[0].ToString();
-                    if (_tmpMin != null)
+                    _tempMax = data[0].ToString();
+                    if (_tempMin != null)
                     {
-                        TemperatureRange = _tmpMin + "..." + _tmpMax + "°C";
+                        TemperatureRange = _tempMin + "..." + _tempMax + "°C";
                     }
                     break;
                 case DbService.NumberOfOperatingModes:
