@@ -43,8 +43,8 @@ namespace lanleLor.Aes.ViewModels
         /// </summary>
         private static string GetMeasuredValueType(byte channelNumber, IAnalogDevice device, bool appendSignalType)
         {
-            var ch = (StandardAnalogInputChannelConfiguration)device.ChannelsConfigurations.ElementAt(channelNumber);
-            SignalType signalType = ch.SignalType;
+            var channelConfiguration = (StandardAnalogInputChannelConfiguration)device.ChannelsConfigurations.ElementAt(channelNumber);
+            SignalType signalType = channelConfiguration.SignalType;
             switch (signalType)
             {
                 case SignalType.Voltage10V:
@@ -54,7 +54,7 @@ namespace lanleLor.Aes.ViewModels
 
                     if (appendSignalType)
                     {
-                        return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Voltage") + " (" + ch.SignalType.ExtractAttributeFromEnumValue<DescriptionAttribute>().Description + ")";
+                        return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Voltage") + " (" + channelConfiguration.SignalType.ExtractAttributeFromEnumValue<DescriptionAttribute>().Description + ")";
                     }
 
                     return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Voltage");
@@ -63,7 +63,7 @@ namespace lanleLor.Aes.ViewModels
                 case SignalType.Current10mAMu:
                     if (appendSignalType)
                     {
-                        return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Current") + " (" + ch.SignalType.ExtractAttributeFromEnumValue<DescriptionAttribute>().Description + ")";
+                        return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Current") + " (" + channelConfiguration.SignalType.ExtractAttributeFromEnumValue<DescriptionAttribute>().Description + ")";
                     }
 
                     return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Current");
@@ -71,7 +71,7 @@ namespace lanleLor.Aes.ViewModels
                 case SignalType.Resistance:
                     if (appendSignalType)
                     {
-                        return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Resistance") + " (" + ch.SignalType.ExtractAttributeFromEnumValue<DescriptionAttribute>().Description + ")";
+                        return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Resistance") + " (" + channelConfiguration.SignalType.ExtractAttributeFromEnumValue<DescriptionAttribute>().Description + ")";
                     }
 
                     return LocalizableStrings.GetValue(LocalizableStrings.Messages, "Resistance");
@@ -84,7 +84,7 @@ namespace lanleLor.Aes.ViewModels
                 default:
                     // Temperature sensor types land here, so this method must not be called for
                     // them.
-                    throw new ArgumentException("Not supported signal type " + ch.SignalType);
+                    throw new ArgumentException("Not supported signal type " + channelConfiguration.SignalType);
             }
         }
 
