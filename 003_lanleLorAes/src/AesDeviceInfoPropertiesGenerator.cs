@@ -18,11 +18,11 @@ namespace lanleLor.Aes
 
         protected override DeviceInfoProperty CreatePidReadInputChannelConfigurationProperty(byte channelNumber)
         {
-            var dip = base.CreatePidReadInputChannelConfigurationProperty(channelNumber);
+            var property = base.CreatePidReadInputChannelConfigurationProperty(channelNumber);
             // Replaces the element count set by the base property; every other setting of the
             // property comes from the base method.
-            dip.Elements = 24;
-            return dip;
+            property.Elements = 24;
+            return property;
         }
     }
 }
