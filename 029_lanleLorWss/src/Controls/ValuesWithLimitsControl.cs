@@ -5,7 +5,7 @@ namespace lanleLor.Wss.Controls
 {
     public partial class ValuesWithLimitsControl : UserControl
     {
-        public static readonly DependencyProperty MyPropertyProperty =
+        public static readonly DependencyProperty LowerLimitProperty =
             DependencyProperty.Register("LowerLimit", typeof(int), typeof(ValuesWithLimitsControl), new PropertyMetadata(default(int)));
 
 
@@ -42,8 +42,8 @@ namespace lanleLor.Wss.Controls
 
         public int LowerLimit
         {
-            get => (int) GetValue(MyPropertyProperty);
-            set => SetValue(MyPropertyProperty, value);
+            get => (int) GetValue(LowerLimitProperty);
+            set => SetValue(LowerLimitProperty, value);
         }
 
         public bool LowerLimitFallsBelow
