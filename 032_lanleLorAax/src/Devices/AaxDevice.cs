@@ -443,7 +443,7 @@ namespace lanleLor.Aax.Devices
             // Assignment indexes are the 1-based positions of nonzero scene numbers: scene numbers
             // {0, 7, 0, 12} yield 2 and 4. The sequence is lazy, so the scene configuration is
             // read only when it is enumerated.
-            return SceneConfigs.ElementAt(channelIndex).AssignedSceneNumbers.Select((sceneNumber, index) => new {SceneNumber = sceneNumber, AssignmentIndex = index + 1}).Where(tmp => tmp.SceneNumber != 0).Select(tmp => (byte)tmp.AssignmentIndex);
+            return SceneConfigs.ElementAt(channelIndex).AssignedSceneNumbers.Select((sceneNumber, index) => new {SceneNumber = sceneNumber, AssignmentIndex = index + 1}).Where(assignment => assignment.SceneNumber != 0).Select(assignment => (byte)assignment.AssignmentIndex);
         }
 
         public bool CheckIsSceneIsDefined(byte outputIndex, byte sceneNumber)

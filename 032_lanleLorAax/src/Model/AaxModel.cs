@@ -343,8 +343,8 @@ namespace lanleLor.Aax.Model
                 .ElementAt(channelIndex)
                 .AssignedSceneNumbers
                 .Select((sceneNumber, index) => new { SceneNumber = sceneNumber, AssignmentIndex = index + 1 })
-                .Where(tmp => tmp.SceneNumber != 0)
-                .Select(tmp => (byte)tmp.AssignmentIndex);
+                .Where(assignment => assignment.SceneNumber != 0)
+                .Select(assignment => (byte)assignment.AssignmentIndex);
         }
 
         /// <inheritdoc />
