@@ -300,12 +300,10 @@ namespace lanleLor.Aax.Model
         /// <inheritdoc />
         public double CalculateOutputValue(ushort value, byte channelIndex)
         {
-            var scale = _aaxValueTransformer.CalculateOutputValue(
+            return _aaxValueTransformer.CalculateOutputValue(
                 value,
                 channelIndex,
                 GetOutputPhysicalValuesRange(channelIndex));
-
-            return scale;
         }
 
         /// <inheritdoc />
@@ -313,12 +311,10 @@ namespace lanleLor.Aax.Model
         {
             // Also passes the unit of the channel's signal type, which resolves the output type a
             // second time.
-            var tmp = _aaxValueTransformer.RenderOutputValue(
+            return _aaxValueTransformer.RenderOutputValue(
                 value,
                 channelIndex,
                 GetOutputPhysicalValuesRange(channelIndex), GetOutputType(channelIndex).GetUnit());
-
-            return tmp;
         }
 
         /// <inheritdoc />
