@@ -170,7 +170,7 @@ namespace lanleLor.AnalogDevice.Model
 
         public void SetBinaryInputValue(byte channelIndex, byte value)
         {
-            var targetData = new List<byte> { 0x32, 0x0A, channelIndex, 0x02, value };
+            var targetData = new List<byte> { 0x32, SetPhysicalInputValueCommandId, channelIndex, 0x02, value };
             IOperation operation = Builder
                 .WriteProperty(0xCA, DeviceDescriptor.BinaryInputsObjectIndex, targetData.ToArray())
                 .BuildOperation(Operation.SetBinaryInputValue.Render(channelIndex));
@@ -179,7 +179,7 @@ namespace lanleLor.AnalogDevice.Model
 
         public void ResetBinaryInputValue(byte channelIndex)
         {
-            var targetData = new List<byte> { 0x32, 0x0A, channelIndex, 0x00 };
+            var targetData = new List<byte> { 0x32, SetPhysicalInputValueCommandId, channelIndex, 0x00 };
 
             IOperation operation = Builder
                 .WriteProperty(0xCA, DeviceDescriptor.BinaryInputsObjectIndex, targetData.ToArray())
