@@ -193,7 +193,7 @@ namespace lanleLor.AnalogDevice.Model
             Enumerable.Range(0, DeviceDescriptor.NumberOfCalculationInstances).ForEach(calcultatorIdx =>
             {
                 IOperation readData = Builder
-                    .WriteProperty(0xC9, DeviceDescriptor.CalculatorsObjectsIndex, new byte[] { 0x19, (byte)calcultatorIdx })
+                    .WriteProperty(0xC9, DeviceDescriptor.CalculatorsObjectsIndex, new byte[] { ReadDataCommandsIds.RdCalcData, (byte)calcultatorIdx })
                     .ReadProperty(0xC9, DeviceDescriptor.CalculatorsObjectsIndex, 0x07)
                     .BuildOperation(Operation.ReadCalculatorData.Render((byte)calcultatorIdx), null, data =>
                     {
@@ -207,7 +207,7 @@ namespace lanleLor.AnalogDevice.Model
         public void ScheduleAnalogInputDataRefresh(byte inputIndex)
         {
             IOperation readChannelConfigurationOperation = Builder
-                .WriteProperty(0xC9, DeviceDescriptor.AnalogInputsObjectIndex, new byte[] { 0x0F, inputIndex })
+                .WriteProperty(0xC9, DeviceDescriptor.AnalogInputsObjectIndex, new byte[] { ReadDataCommandsIds.RdChData, inputIndex })
                 .ReadProperty(0xC9, DeviceDescriptor.AnalogInputsObjectIndex, 0x09)
                 .BuildOperation(Operation.ReadAnalogInputData.Render(inputIndex), null, OnChannelDataUpdate);
 
@@ -217,7 +217,7 @@ namespace lanleLor.AnalogDevice.Model
             {
                 IOperation readData = Builder
                 .WriteProperty(0xC9, DeviceDescriptor.ThresholdsDataObjectIndex, new[] {
-                    (byte)0x14,
+                    (byte)ReadDataCommandsIds.RdTrsData,
                     Utils.EncodeInputChannelAndThresholdNumber(inputIndex, thresholdNumber)
                 })
                 .ReadProperty(0xC9, DeviceDescriptor.ThresholdsDataObjectIndex, 0x0C)
