@@ -97,7 +97,7 @@ namespace lanleLor.Aes.Model
         CommunicationController.Clear(false);
 
         // Writes a two-byte request to the main communication object and reads two bytes back.
-        var readGeneral = Builder.WriteProperty(201, DeviceDescriptor.MainCommunicationObjectId, new byte[] { 11, 0 }, PropertyDataType.PDT_UNSIGNED_CHAR, 1)
+        var readGeneral = Builder.WriteProperty(201, DeviceDescriptor.MainCommunicationObjectId, new byte[] { AnalogDevice.ReadDataCommandsIds.RdDevData, 0 }, PropertyDataType.PDT_UNSIGNED_CHAR, 1)
           .ReadProperty(201, DeviceDescriptor.MainCommunicationObjectId, 2, PropertyDataType.PDT_UNSIGNED_CHAR, 1)
           .BuildOperation(Operation.ReadShortId.Render(),
             null,
