@@ -206,7 +206,7 @@ namespace lanleLor.Aax.Devices
             var scene = (byte) ((channelIndex & 0x0F) | ((assignmentIndex - 1) << 4));
             // The request starts with 0x10, the RdSceneData command value, and ends with 0x00
             // where RecallScene sends 0x01.
-            var value = new byte[] {0x10, scene, 0x00};
+            var value = new byte[] {AaxCommandsIds.RdSceneData, scene, 0x00};
             // Writes the request to property 0xC9, then reads the reply from the same property and
             // passes it to OnSceneDataRead.
             var operation = _builder
@@ -422,7 +422,7 @@ namespace lanleLor.Aax.Devices
             // Payload is 0x10, the encoded channel and assignment byte, and 0x01. It is written to
             // property 0xC9 of the main communication object rather than ObjectNumber, and no
             // reply is read.
-            var value = new byte[] {0x10, AnalogDevice.Utils.EncodeInputChannelAndThresholdNumber(channelIndex, assignmentIndex), 0x01};
+            var value = new byte[] {AaxCommandsIds.RdSceneData, AnalogDevice.Utils.EncodeInputChannelAndThresholdNumber(channelIndex, assignmentIndex), 0x01};
             var mainCommunicationObjectId = DeviceDescriptor.MainCommunicationObjectId;
             var operation = _builder.WriteProperty(0xC9, mainCommunicationObjectId, value, PropertyDataType.UnsignedChar, 1)
                 .BuildOperation(AaxCommand.RdSceneData.Render(channelIndex, SceneAction.Recall, assignmentIndex));
@@ -524,7 +524,7 @@ namespace lanleLor.Aax.Devices
         /// </summary>
         private IOperation CreateReadDeviceDataOperation()
         {
-            var value = new byte[] {0x0b, 0x00};
+            var value = new byte[] {AaxCommandsIds.RdDevData, 0x00};
             return _builder.WriteProperty(0xC9, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
                 .ReadProperty(0xC9, ObjectNumber, 2, PropertyDataType.UnsignedChar, OnDeviceData, 1)
                 .BuildOperation(AaxCommand.RdDevData.Render());
@@ -536,7 +536,7 @@ namespace lanleLor.Aax.Devices
         /// </summary>
         private IOperation CreateReadStateDataOperation(byte channel)
         {
-            var value = new byte[] {0x11, channel};
+            var value = new byte[] {AaxCommandsIds.RdStateData, channel};
             return _builder.WriteProperty(0xC9, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
                 .ReadProperty(0xC9, ObjectNumber, 8, PropertyDataType.UnsignedChar, OnStateData, 1)
                 .BuildOperation(AaxCommand.RdStateData.Render(channel));
@@ -548,7 +548,7 @@ namespace lanleLor.Aax.Devices
         /// </summary>
         public IOperation CreateReadChannelDataOperation(byte channel)
         {
-            var value = new byte[] { 0x0f, channel };
+            var value = new byte[] { AaxCommandsIds.RdChData, channel };
             return _builder.WriteProperty(0xC9, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
                 .ReadProperty(0xC9, ObjectNumber, 8, PropertyDataType.UnsignedChar, OnChannelData, 1)
                 .BuildOperation(AaxCommand.RdChData.Render(channel));
