@@ -210,9 +210,9 @@ namespace lanleLor.Aax.Devices
             // Writes the request to property 0xC9, then reads the reply from the same property and
             // passes it to OnSceneDataRead.
             var operation = _builder
-                .WriteProperty(0xC9, ObjectNumber, value,
+                .WriteProperty(PropertyNumber, ObjectNumber, value,
                     PropertyDataType.UnsignedChar, 1)
-                .ReadProperty(0xC9, ObjectNumber, 0x05,
+                .ReadProperty(PropertyNumber, ObjectNumber, 0x05,
                     PropertyDataType.UnsignedChar, OnSceneDataRead, 1)
                 .BuildOperation(AaxCommand.RdSceneData.Render(channelIndex, SceneAction.Read, assignmentIndex));
             // Runs once, next to whatever cyclic polling is scheduled.
@@ -525,8 +525,8 @@ namespace lanleLor.Aax.Devices
         private IOperation CreateReadDeviceDataOperation()
         {
             var value = new byte[] {AaxCommandsIds.RdDevData, 0x00};
-            return _builder.WriteProperty(0xC9, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
-                .ReadProperty(0xC9, ObjectNumber, 2, PropertyDataType.UnsignedChar, OnDeviceData, 1)
+            return _builder.WriteProperty(PropertyNumber, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
+                .ReadProperty(PropertyNumber, ObjectNumber, 2, PropertyDataType.UnsignedChar, OnDeviceData, 1)
                 .BuildOperation(AaxCommand.RdDevData.Render());
         }
 
@@ -537,8 +537,8 @@ namespace lanleLor.Aax.Devices
         private IOperation CreateReadStateDataOperation(byte channel)
         {
             var value = new byte[] {AaxCommandsIds.RdStateData, channel};
-            return _builder.WriteProperty(0xC9, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
-                .ReadProperty(0xC9, ObjectNumber, 8, PropertyDataType.UnsignedChar, OnStateData, 1)
+            return _builder.WriteProperty(PropertyNumber, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
+                .ReadProperty(PropertyNumber, ObjectNumber, 8, PropertyDataType.UnsignedChar, OnStateData, 1)
                 .BuildOperation(AaxCommand.RdStateData.Render(channel));
         }
 
@@ -549,8 +549,8 @@ namespace lanleLor.Aax.Devices
         public IOperation CreateReadChannelDataOperation(byte channel)
         {
             var value = new byte[] { AaxCommandsIds.RdChData, channel };
-            return _builder.WriteProperty(0xC9, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
-                .ReadProperty(0xC9, ObjectNumber, 8, PropertyDataType.UnsignedChar, OnChannelData, 1)
+            return _builder.WriteProperty(PropertyNumber, ObjectNumber, value, PropertyDataType.UnsignedChar, 1)
+                .ReadProperty(PropertyNumber, ObjectNumber, 8, PropertyDataType.UnsignedChar, OnChannelData, 1)
                 .BuildOperation(AaxCommand.RdChData.Render(channel));
         }
 
