@@ -116,7 +116,7 @@ namespace lanleLor.AnalogDevice.Model
         {
             byte thresholdPositionCommandId = (byte)thresholdPosition;
             byte encodedChannelIndex = Utils.EncodeInputChannelAndThresholdNumber(channelIndex, thresholdNumber);
-            var targetData = new List<byte> { 0x32, thresholdPositionCommandId, encodedChannelIndex, 1 };
+            var targetData = new List<byte> { ReadDataCommandsIds.WrSetValue, thresholdPositionCommandId, encodedChannelIndex, 1 };
             byte[] valueBytes = ConversionService.ConvertyValueToBytes(newValue, objectDataType);
             targetData.AddRange(valueBytes);
             IOperation operation = Builder
@@ -128,7 +128,7 @@ namespace lanleLor.AnalogDevice.Model
         private void ControlAnalogInputValue(byte channelIndex, object value, Operation operation, AccessType accessType)
         {
             byte encodedChannelIndex = Utils.EncodeInputChannelAndThresholdNumber(channelIndex, 0);
-            List<byte> targetData = new List<byte> { 0x32, SetScaledObjectValueCommandId, encodedChannelIndex, (byte)accessType };
+            List<byte> targetData = new List<byte> { ReadDataCommandsIds.WrSetValue, SetScaledObjectValueCommandId, encodedChannelIndex, (byte)accessType };
             byte[] valueBytes = ConversionService.ConvertyValueToBytes(value, AnalogObjectDataType.BIT32_FLOAT);
             targetData.AddRange(valueBytes);
             IOperation writeOperation = Builder
@@ -170,7 +170,7 @@ namespace lanleLor.AnalogDevice.Model
 
         public void SetBinaryInputValue(byte channelIndex, byte value)
         {
-            var targetData = new List<byte> { 0x32, SetPhysicalInputValueCommandId, channelIndex, 0x02, value };
+            var targetData = new List<byte> { ReadDataCommandsIds.WrSetValue, SetPhysicalInputValueCommandId, channelIndex, 0x02, value };
             IOperation operation = Builder
                 .WriteProperty(0xCA, DeviceDescriptor.BinaryInputsObjectIndex, targetData.ToArray())
                 .BuildOperation(Operation.SetBinaryInputValue.Render(channelIndex));
@@ -179,7 +179,7 @@ namespace lanleLor.AnalogDevice.Model
 
         public void ResetBinaryInputValue(byte channelIndex)
         {
-            var targetData = new List<byte> { 0x32, SetPhysicalInputValueCommandId, channelIndex, 0x00 };
+            var targetData = new List<byte> { ReadDataCommandsIds.WrSetValue, SetPhysicalInputValueCommandId, channelIndex, 0x00 };
 
             IOperation operation = Builder
                 .WriteProperty(0xCA, DeviceDescriptor.BinaryInputsObjectIndex, targetData.ToArray())

@@ -27,7 +27,7 @@ namespace lanleLor.AnalogDevice.Services
         private void SetValue(byte channelIndex, object value, AccessType accessType, byte objectIdx, AnalogObjectDataType analogObjectDataType)
         {
             byte encodedChannelIndex = Utils.EncodeInputChannelAndThresholdNumber(channelIndex, 0);
-            List<byte> targetData = new List<byte> { 0x32, SetScaledObjectValueCommandId, encodedChannelIndex, (byte)accessType };
+            List<byte> targetData = new List<byte> { ReadDataCommandsIds.WrSetValue, SetScaledObjectValueCommandId, encodedChannelIndex, (byte)accessType };
             byte[] valueBytes = ConversionService.ConvertyValueToBytes(value, analogObjectDataType);
             targetData.AddRange(valueBytes);
             IOperation operation = new OperationBasedBuilder()

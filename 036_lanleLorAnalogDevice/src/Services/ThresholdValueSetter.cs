@@ -45,7 +45,7 @@ namespace lanleLor.AnalogDevice.Services
             // upper writes.
             var position = (byte) thresholdPosition;
             var encodedInputNumber = Utils.EncodeInputChannelAndThresholdNumber(channel, thresholdIndex);
-            var allBytes = new [] {(byte) 50, position, encodedInputNumber, (byte) 1 };
+            var allBytes = new [] {(byte) ReadDataCommandsIds.WrSetValue, position, encodedInputNumber, (byte) 1 };
 
             // The number of value bytes depends on the channel's ObjectDataType, so the payload
             // length varies with it.
