@@ -15,8 +15,8 @@ namespace lanleLor.Wss.Model
             WssChannelConfiguration config = (WssChannelConfiguration)Model.ChannelsConfigurations.ElementAt(channelNumber);
             if (config.ChannelIsRainAmount)
             {
-                Tuple<double, double> d = base.GetMinMaxValuesForThreshold(channelNumber, thresholdNumber);
-                return new Tuple<double, double>(0, d.Item2 * config.ScaleFactor);
+                Tuple<double, double> minMax = base.GetMinMaxValuesForThreshold(channelNumber, thresholdNumber);
+                return new Tuple<double, double>(0, minMax.Item2 * config.ScaleFactor);
             }
             return base.GetMinMaxValuesForThreshold(channelNumber, thresholdNumber);
         }
