@@ -206,12 +206,12 @@ namespace lanleLor.AnalogDevice.Model
 
         public void ScheduleAnalogInputDataRefresh(byte inputIndex)
         {
-            IOperation readChannelConfigurationOperation = Builder
+            IOperation readChannelDataOperation = Builder
                 .WriteProperty(0xC9, DeviceDescriptor.AnalogInputsObjectIndex, new byte[] { ReadDataCommandsIds.RdChData, inputIndex })
                 .ReadProperty(0xC9, DeviceDescriptor.AnalogInputsObjectIndex, 0x09)
                 .BuildOperation(Operation.ReadAnalogInputData.Render(inputIndex), null, OnChannelDataUpdate);
 
-            CommunicationController.Schedule(readChannelConfigurationOperation, Priority.High);
+            CommunicationController.Schedule(readChannelDataOperation, Priority.High);
 
             for (int thresholdNumber = 0; thresholdNumber < DeviceDescriptor.NumberOfThresholdsPerChannel; thresholdNumber++)
             {
