@@ -60,28 +60,25 @@ namespace Extension.DALI.Communication
         {
             byte clear = 0x01;
             byte[] bytecommand = { ExecuteCommand, (byte)ExecutedCommand.ResetReggulablePhysicalMinLevel, channel, ballast, clear };
-            var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
                                                     .Pooling(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 1, CheckIfNotWorkInProgress(), 10, 500)
                                                     .BuildOperation($"ResetBallast{ballast}");
-            return operation;
         }
 
         public IOperation CreateSwitchAddressOperation(byte channel, byte devA, byte devB)
         {
             byte[] bytecommand = { (byte)ExecutedCommand.SwitchAllDevicesWithAddressAToAddressB, channel, devA, devB, };
-            var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
                                                     .Pooling(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 1, CheckIfNotWorkInProgress(), 10, 500)
                                                     .BuildOperation($"SwitchAddress{devA}To{devB}");
-            return operation;
         }
 
         public IOperation CreateAddGroupOperation(byte channel, byte dev, byte group)
         {
             byte[] bytecommand = { (byte)ExecutedCommand.AddDeviceToGroup, channel, 0b1000_0000, dev, group };
-            var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
                                                     .Pooling(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 1, CheckIfNotWorkInProgress(), 10, 500)
                                                     .BuildOperation($"AddDevice{dev}ToGroup{group}");
-            return operation;
         }
 
         public IOperation CreateRemoveFromGroupOperation(byte channel, byte dev, byte group)
@@ -111,14 +108,13 @@ namespace Extension.DALI.Communication
 
             var name = groupOrSlave == GroupOrDevice.Group ? Command.GetGroupName.CreatePropertyName(channel, (byte)index, GroupOrDevice.Group) : Command.GetGroupName.CreatePropertyName(channel, (byte)index, GroupOrDevice.Device);
 
-            var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.GetGroupName, itemByte }, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.GetGroupName, itemByte }, PropertyDataType.PropTypeUnsignedByte)
                                                     .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength)
                                                     .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes: 11)
                                                     .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes: 21)
                                                     .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes: 31)
                                                     .ReadProperty(CommunicationProperty, CommunicationObject, minlength: 3, numofbytes: 41)
                                                     .BuildOperation(name, GetDataVerificator(Command.GetGroupName), resultHandler);
-            return operation;
         }
 
         public IOperation CreateReadConvertersEnabledInEts(byte channel, Action<IEnumerable<byte>> resultHandler = null)
@@ -204,27 +200,24 @@ namespace Extension.DALI.Communication
             if (groupOrSlave == GroupOrDevice.Group)
                 itemByte |= 0b1000_0000;
 
-            var result = new OperationBasedBuilder()
+            return new OperationBasedBuilder()
                 .WriteProperty(CommunicationProperty, CommunicationObject, new[] { ExecuteCommand, (byte)ExecutedCommand.SetLevelOrSwitch, channel, itemByte, level, (byte)setLevelOrSwitchMode }, PropertyDataType.PropTypeUnsignedByte)
                 .BuildOperation(ExecutedCommand.SetLevelOrSwitch.CreatePropertyName(channel, (byte)index, groupOrSlave));
-            return result;
         }
 
         private IOperation CreateOperation(byte itemNumber, byte channel, Command infoCommand, string name, Action<IEnumerable<byte>> resultHandler = null)
         {
-            IOperation op = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)infoCommand, itemNumber }, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)infoCommand, itemNumber }, PropertyDataType.PropTypeUnsignedByte)
                                                     .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                                                     .BuildOperation(name, GetDataVerificator(infoCommand));
-            return op;
         }
 
         private IOperation CreateOperation(byte itemNumber, byte channel, Command infoCommand, GroupOrDevice groupOrSlave, Action<IEnumerable<byte>> resultHandler = null)
         {
             byte[] bytecommand = { RequestCommand, channel, (byte)infoCommand, (byte)(itemNumber | (byte)groupOrSlave << 7) };
-            IOperation op = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand, PropertyDataType.PropTypeUnsignedByte)
                                                     .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                                                     .BuildOperation(infoCommand.CreatePropertyName(channel, itemNumber, groupOrSlave), GetDataVerificator(infoCommand));
-            return op;
         }
 
         public IOperation CreateReadStatus(byte channel, byte offset, GroupOrDevice groupOrSlave, Action<IEnumerable<byte>> resultHandler = null)
@@ -235,11 +228,9 @@ namespace Extension.DALI.Communication
             if (groupOrSlave == GroupOrDevice.Group)
                 offsetByte |= 0b1000_0000;
 
-            var result = op.WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.ReadStatus, offsetByte }, PropertyDataType.PropTypeUnsignedByte)
+            return op.WriteProperty(CommunicationProperty, CommunicationObject, new[] { RequestCommand, channel, (byte)Command.ReadStatus, offsetByte }, PropertyDataType.PropTypeUnsignedByte)
                     .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, handler: resultHandler, numofbytes: 1)
                     .BuildOperation(Command.ReadStatus.CreatePropertyName(channel, offset, groupOrSlave));
-
-            return result;
         }
 
         public IOperation CreateSearchSlavesProperty(byte channel, bool setOrClearMonitoringFlag)
@@ -267,11 +258,9 @@ namespace Extension.DALI.Communication
 
         public IOperation CreateSolveConflicts(byte channel, SolutionMode solutionMode)
         {
-            var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { 0x08, (byte)Command.SolveAddressConflicts, channel, 0x00, (byte)solutionMode }, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { 0x08, (byte)Command.SolveAddressConflicts, channel, 0x00, (byte)solutionMode }, PropertyDataType.PropTypeUnsignedByte)
                           .Pooling(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 1, CheckIfNotWorkInProgress(), 10)
                           .BuildOperation(Command.SolveAddressConflicts.CreatePropertyName(channel));
-
-            return operation;
         }
 
         public IOperation CreateNormalGatewayCommand(Command command, byte[] value, string commandName)
@@ -279,9 +268,8 @@ namespace Extension.DALI.Communication
             var bytecommand = new System.Collections.Generic.List<byte>() { 0x08 };
             bytecommand.Add((byte)command);
             bytecommand.AddRange(value);
-            var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand.ToArray(), PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand.ToArray(), PropertyDataType.PropTypeUnsignedByte)
              .BuildOperation(commandName);
-            return operation;
         }
 
         public IOperation CreateDoubleGatewayCommand(Command commandA, byte[] cmdA, Command commandB, byte[] cmdB, string commandName)
@@ -293,9 +281,8 @@ namespace Extension.DALI.Communication
             bytecommand.Add((byte)commandB);
             bytecommand.AddRange(cmdB);
 
-            var operation = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand.ToArray(), PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand.ToArray(), PropertyDataType.PropTypeUnsignedByte)
                 .BuildOperation(commandName);
-            return operation;
         }
 
         public System.Collections.Generic.IEnumerable<string> CreateReadAllSlavesConfigPropertiesNames(byte channel)
@@ -394,11 +381,9 @@ namespace Extension.DALI.Communication
 
         public IOperation CreateReadEmergencyConvertersFailures(byte channel, Action<IEnumerable<byte>> resultHandler = null)
         {
-            var result = new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { RequestCommand, channel, (byte)Command.ReadEmergencyConvertersFailures }, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { RequestCommand, channel, (byte)Command.ReadEmergencyConvertersFailures }, PropertyDataType.PropTypeUnsignedByte)
                 .ReadProperty(CommunicationProperty, CommunicationObject, minlength: ResponseLength, numofbytes:1, handler: resultHandler)
                 .BuildOperation(Command.ReadEmergencyConvertersFailures.CreatePropertyName(channel));
-
-            return result;
         }
 
         public IOperation CreateReadEnabledSlavesOperation(byte channel, Action<IEnumerable<byte>> resultHandler = null)
