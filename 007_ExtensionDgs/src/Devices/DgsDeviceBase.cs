@@ -54,7 +54,7 @@ namespace Extension.Dgs.Devices
             Capabilities.HasEcuVersion = true;
             Capabilities.HasBallastMonitoring = true;
 
-            ((LightDeviceCapabilities)Capabilities).DisplayStatusOfAdditionalFunction = true;
+            Capabilities.DisplayStatusOfAdditionalFunction = true;
         }
 
         #endregion
