@@ -58,11 +58,11 @@ namespace Extension.Dgsx.Model
             Capabilities.HasDaliGatewayVoltageSupplyStatus = true;
             Capabilities.HasInformationAboutMoreThan64Ballasts = true;
             Capabilities.HasManualOperationStatus = true;
-            ((LightDeviceCapabilities)Capabilities).DisplayStatusOfAdditionalFunction = true;
+            Capabilities.DisplayStatusOfAdditionalFunction = true;
             Capabilities.HasDimmingMode = true;
 
-            ((LightDeviceCapabilities)Capabilities).CanToggleAdditionalFunction = true;
-            ((LightDeviceCapabilities)Capabilities).CanToggleStaircaseFunction = true;
+            Capabilities.CanToggleAdditionalFunction = true;
+            Capabilities.CanToggleStaircaseFunction = true;
             Capabilities.CanProvideReports = true;
             Capabilities.EmergencyLightsCapable = true;
             Capabilities.HasRestStatusInEmergencyLight = true;
