@@ -221,15 +221,15 @@ namespace Extension.Dgsx.Model
 
         public override IOperation CreateReadItemNameOperation(GroupOrDevice groupOrSlave, byte index, byte channel)
         {
-            byte i = index;
+            byte itemByte = index;
             if (groupOrSlave == GroupOrDevice.Group)
             {
-                i |= 0x80;
+                itemByte |= 0x80;
             }
             string propName = groupOrSlave == GroupOrDevice.Group ? Command.ReadNameOfGroup.CreatePropertyName(channel, index, GroupOrDevice.Group) : Command.ReadNameOfGroup.CreatePropertyName(channel, index, GroupOrDevice.Device);
 
             return new OperationBasedBuilder().
-                WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { CommunicationObjectConst, channel, (byte)Command.ReadNameOfGroup, i }, PropertyDataType.UnsignedInt, 1).
+                WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { CommunicationObjectConst, channel, (byte)Command.ReadNameOfGroup, itemByte }, PropertyDataType.UnsignedInt, 1).
                 ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.UnsignedInt, 1).
                 ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.UnsignedInt, 11).
                 ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.UnsignedInt, 21).
