@@ -91,7 +91,7 @@ namespace Extension.DALI.Reports.Generators
             // The title line is followed by a blank line. The headings are then written on one
             // line, padded to the column width, with two line breaks after them.
             sw.WriteLine(
-                $"{LocalizableStrings.Messages["Output"]} {((char)'A').Offset(channel)}" + Environment.NewLine);
+                $"{LocalizableStrings.Messages["Output"]} {'A'.Offset(channel)}" + Environment.NewLine);
             sw.Write($"{LocalizableStrings.Messages["EvgInformation"].ToString().PadRight(ItemNumberAndNameLength)}");
             sw.Write($"{LocalizableStrings.Messages["GroupAssignment"].ToString().PadRight(ItemNumberAndNameLength)}");
             sw.Write($"{LocalizableStrings.Messages["DeviceType"]}");
