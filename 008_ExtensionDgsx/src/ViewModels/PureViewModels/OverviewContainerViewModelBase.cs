@@ -27,7 +27,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             OutputsViewModels = new OutputsContainerViewModel();
             for (int i = 0; i < daliDevice.NumberOfDaliOutputs; i++)
             {
-                string outputCaption = $"{LocalizableStrings.Messages["Output"]} {((char)('A').Offset(i))}";
+                string outputCaption = $"{LocalizableStrings.Messages["Output"]} {'A'.Offset(i)}";
                 DaliAllViewModel content = new DaliAllViewModel(AllViewMode.GroupsAndSlaves, (byte)i, daliDevice, dispatcherService, eventAggregator, helpDisplayer);
                 OutputsViewModels.Items.Add(new OutputContainerItem(outputCaption, content));
             }
