@@ -26,8 +26,8 @@ namespace Extension.Uds.Model
                 return;
             }
 
-            NumberOfLogicalChannels = (byte)rawData[1];
-            NumberOfPhysicalOutputs = (byte)rawData[2];
+            NumberOfLogicalChannels = rawData[1];
+            NumberOfPhysicalOutputs = rawData[2];
 
             // Initialize channel absolute numbers
             ChannelConfigurations.AddRange(Enumerable.Range(0, NumberOfLogicalChannels).Select(ch => new ChannelConfiguration((byte)ch)));
