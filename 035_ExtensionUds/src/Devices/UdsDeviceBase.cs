@@ -92,10 +92,9 @@ namespace Extension.Uds.Devices
 		{
 			for (byte i = 0; i < NumberOfChannels; i++)
 			{
-				var i1 = i;
-				if (DeviceConfiguration.ChannelConfigurations[i1].IsChannelEnabled)
+				if (DeviceConfiguration.ChannelConfigurations[i].IsChannelEnabled)
 				{
-					CommunicationController.Schedule(CreateQueryChannelStatusOperation(i1), Priority.Normal);
+					CommunicationController.Schedule(CreateQueryChannelStatusOperation(i), Priority.Normal);
 				}
 			}
 		}
