@@ -208,45 +208,45 @@ namespace Extension.Dali.Reports.Generators
         {
             // Collects finished line pieces. The first piece is not indented because the caller's
             // padded group name already comes before it.
-            List<string> l = new List<string>();
-            string s = string.Empty;
+            List<string> pieces = new List<string>();
+            string currentPiece = string.Empty;
             bool isFirst = true;
             foreach (var str in strings)
             {
                 // Every label gets a trailing ", "; the last separator of each piece is dropped
                 // when the piece is closed.
-                s += str + ", ";
+                currentPiece += str + ", ";
                 // Once IsBelow no longer holds for the accumulated length, the piece is closed
                 // with a newline and a new piece starts.
-                if (!s.Length.IsBelow(maxLineWidth, 3))
+                if (!currentPiece.Length.IsBelow(maxLineWidth, 3))
                 {
                     if (isFirst)
                     {
-                        l.Add(s.Remove(s.Length - 2) + Environment.NewLine);
+                        pieces.Add(currentPiece.Remove(currentPiece.Length - 2) + Environment.NewLine);
                     }
                     else
                     {
-                        l.Add(string.Empty.PadLeft(padding) + s.Remove(s.Length - 2) + Environment.NewLine);
+                        pieces.Add(string.Empty.PadLeft(padding) + currentPiece.Remove(currentPiece.Length - 2) + Environment.NewLine);
                     }
 
                     isFirst = false;
-                    s = string.Empty;
+                    currentPiece = string.Empty;
                 }
             }
 
             // Leftover labels form a last piece with no trailing newline, because the caller's
             // WriteLine ends the row. Empty input returns an empty string.
-            if (!string.IsNullOrEmpty(s))
+            if (!string.IsNullOrEmpty(currentPiece))
             {
                 if (isFirst)
-                    l.Add(s.Remove(s.Length - 2));
+                    pieces.Add(currentPiece.Remove(currentPiece.Length - 2));
                 else
                 {
-                    l.Add(string.Empty.PadLeft(padding) + s.Remove(s.Length - 2));
+                    pieces.Add(string.Empty.PadLeft(padding) + currentPiece.Remove(currentPiece.Length - 2));
                 }
             }
 
-            return string.Join(string.Empty, l);
+            return string.Join(string.Empty, pieces);
         }
         #endregion
         #endregion
