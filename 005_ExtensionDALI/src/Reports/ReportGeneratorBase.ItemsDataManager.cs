@@ -91,7 +91,7 @@ namespace Extension.DALI.Reports
 
 		public void MakeSureAllDataIsAvailable(LightDeviceDescription lightDeviceDescription, IDaliItemsDataManager daliItemsDataManager)
 		{
-			var pg = new PropertiesGenerator(lightDeviceDescription);
+			var propertiesGenerator = new PropertiesGenerator(lightDeviceDescription);
 
 			for (byte ch = 0; ch < lightDeviceDescription.DaliParams.NumberOfOutputs; ch++)
 			{
@@ -101,10 +101,10 @@ namespace Extension.DALI.Reports
 
 				// These queries are deferred and are evaluated when the scheduling call enumerates
 				// them. Only items that still have no stored name at that moment are requested.
-				var readEnabledSlavesNameOps = daliItemsDataManager.GetEnabledSlavesWithNotReadName(localCh).Select(slaveIndex => pg.CreateReadItemNameOperation(GroupOrDevice.Device,
+				var readEnabledSlavesNameOps = daliItemsDataManager.GetEnabledSlavesWithNotReadName(localCh).Select(slaveIndex => propertiesGenerator.CreateReadItemNameOperation(GroupOrDevice.Device,
 																																			  slaveIndex,
 																																			  localCh));
-				var readEnabledGroupNameOps = daliItemsDataManager.GetEnabledGroupsWithNotReadName(localCh).Select(groupIndex => pg.CreateReadItemNameOperation(GroupOrDevice.Group,
+				var readEnabledGroupNameOps = daliItemsDataManager.GetEnabledGroupsWithNotReadName(localCh).Select(groupIndex => propertiesGenerator.CreateReadItemNameOperation(GroupOrDevice.Group,
 																																				 groupIndex,
 																																				 localCh));
 
