@@ -21,18 +21,18 @@ namespace Extension.DALI.Communication
                 operationRequests.Clear();
                 operationRequests.Add(new OperationRequest(deviceInfo.Properties.First(p => p.Name == "ConfigurationCommand"), memoryOperationArguments));
 
-                var g = new PropertiesGenerator(deviceDescription.IsDaliNewGeneration, deviceDescription.DaliParams.IsOldCommunicationModel);
+                var propertiesGenerator = new PropertiesGenerator(deviceDescription.IsDaliNewGeneration, deviceDescription.DaliParams.IsOldCommunicationModel);
 
                 for (var i = 0; i < deviceDescription.DaliParams.NumberOfOutputs; i++)
                 {
-                    operationRequests.AddRange(g.CreateReadAllSlavesConfigProperties((byte)i).Select(op => new OperationRequest(op)));
-                    operationRequests.AddRange(g.CreateReadAllGroupsConfigProperties((byte)i).Select(op => new OperationRequest(op)));
-                    operationRequests.Add(new OperationRequest(g.CreateReadEnabledSlavesOperation((byte)i)));
-                    operationRequests.Add(new OperationRequest(g.CreateReadUsedAddresses((byte)i)));
-                    operationRequests.Add(new OperationRequest(g.CreateReadConvertersEnabledInEts((byte)i)));
-                    operationRequests.Add(new OperationRequest(g.CreateRequestEmergencyCapable((byte)i)));
-                    operationRequests.Add(new OperationRequest(g.CreateRequestSlaveCompare((byte)i)));
-                    operationRequests.Add(new OperationRequest(g.CreateRequestLampFailures((byte)i)));
+                    operationRequests.AddRange(propertiesGenerator.CreateReadAllSlavesConfigProperties((byte)i).Select(op => new OperationRequest(op)));
+                    operationRequests.AddRange(propertiesGenerator.CreateReadAllGroupsConfigProperties((byte)i).Select(op => new OperationRequest(op)));
+                    operationRequests.Add(new OperationRequest(propertiesGenerator.CreateReadEnabledSlavesOperation((byte)i)));
+                    operationRequests.Add(new OperationRequest(propertiesGenerator.CreateReadUsedAddresses((byte)i)));
+                    operationRequests.Add(new OperationRequest(propertiesGenerator.CreateReadConvertersEnabledInEts((byte)i)));
+                    operationRequests.Add(new OperationRequest(propertiesGenerator.CreateRequestEmergencyCapable((byte)i)));
+                    operationRequests.Add(new OperationRequest(propertiesGenerator.CreateRequestSlaveCompare((byte)i)));
+                    operationRequests.Add(new OperationRequest(propertiesGenerator.CreateRequestLampFailures((byte)i)));
                 }
             }
             else
