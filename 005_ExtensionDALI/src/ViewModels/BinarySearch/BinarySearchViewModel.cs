@@ -23,7 +23,7 @@ namespace Extension.DALI.ViewModels.BinarySearch
         private List<BinarySearchStepViewModel> _steps;
         private AddressesAndGroupsViewModel _addressesAndGroupsViewModel;
         private bool _needReset;
-        private BinarySearchAlgorithm _bs;
+        private BinarySearchAlgorithm _binarySearchAlgorithm;
         private string _finalMessage = string.Empty;
 
         public ICanCancelController CanCancelController { get; set; }
@@ -77,8 +77,8 @@ namespace Extension.DALI.ViewModels.BinarySearch
 
         public void ExecuteNextBinarySearchStep(bool isElementVisibleInCurrentRange)
         {
-            _bs.ExecuteStep(isElementVisibleInCurrentRange);
-            var currentStep = _bs.CurrentStep;
+            _binarySearchAlgorithm.ExecuteStep(isElementVisibleInCurrentRange);
+            var currentStep = _binarySearchAlgorithm.CurrentStep;
             if (currentStep.Step < 7)
             {
                 _steps[currentStep.Step - 1].Activate(currentStep.Lower + 1, currentStep.Upper + 1);
@@ -116,9 +116,9 @@ namespace Extension.DALI.ViewModels.BinarySearch
             }
 
             ((DelegateBasedCommand)StartBinarySearch).CanExecuteFlag = false;
-            _bs = new BinarySearchAlgorithm(64);
-            _bs.ExecuteStep(true);
-            var currentStep = _bs.CurrentStep;
+            _binarySearchAlgorithm = new BinarySearchAlgorithm(64);
+            _binarySearchAlgorithm.ExecuteStep(true);
+            var currentStep = _binarySearchAlgorithm.CurrentStep;
             _steps[currentStep.Step - 1].Activate(currentStep.Lower + 1, currentStep.Upper + 1);
             Visualization.MarkStatus(currentStep.Lower, currentStep.Upper, ItemStatus.Used);
             var mask = _ballastMaskEncoder.Encode(currentStep.Lower, currentStep.Upper);
