@@ -838,15 +838,15 @@ namespace Extension.DALI.ViewModels
 
         private void InitializeAfterConnection()
         {
-            var e = DaliDevice.Outputs.ElementAt(Channel);
-            if (e.UsedAddresses == null || e.LampFailures == null || e.SlaveFailures == null)
+            var output = DaliDevice.Outputs.ElementAt(Channel);
+            if (output.UsedAddresses == null || output.LampFailures == null || output.SlaveFailures == null)
             {
                 Logger.GetLogger().LogError(null,
                     "Used addresses, lamp failures or slave failures are not initialized.");
                 return;
             }
 
-            SetDeviceStatuses(e.UsedAddresses.UsedDevices, e.LampFailures.UsedDevices, e.SlaveFailures.UsedDevices);
+            SetDeviceStatuses(output.UsedAddresses.UsedDevices, output.LampFailures.UsedDevices, output.SlaveFailures.UsedDevices);
         }
 
         private void DaliDeviceNameRead(object sender, NameReadEventArgs e)
