@@ -125,10 +125,10 @@ namespace Extension.DALI.ViewModels
             {
                 _name = value;
 
-                var g = $"G{Id + 1}";
-                if (value != g)
+                var groupLabel = $"G{Id + 1}";
+                if (value != groupLabel)
                 {
-                    value = g + " " + value;
+                    value = groupLabel + " " + value;
                 }
                 Caption = value.GetTrimmedToFixedWidth(85);
 
