@@ -258,14 +258,14 @@ namespace Extension.DALI.Communication
 
         public IOperation CreateSolveConflicts(byte channel, SolutionMode solutionMode)
         {
-            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { 0x08, (byte)Command.SolveAddressConflicts, channel, 0x00, (byte)solutionMode }, PropertyDataType.PropTypeUnsignedByte)
+            return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { ExecuteCommand, (byte)Command.SolveAddressConflicts, channel, 0x00, (byte)solutionMode }, PropertyDataType.PropTypeUnsignedByte)
                           .Pooling(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.PropTypeUnsignedByte, 1, CheckIfNotWorkInProgress(), 10)
                           .BuildOperation(Command.SolveAddressConflicts.CreatePropertyName(channel));
         }
 
         public IOperation CreateNormalGatewayCommand(Command command, byte[] value, string commandName)
         {
-            var bytecommand = new System.Collections.Generic.List<byte>() { 0x08 };
+            var bytecommand = new System.Collections.Generic.List<byte>() { ExecuteCommand };
             bytecommand.Add((byte)command);
             bytecommand.AddRange(value);
             return new OperationBasedBuilder().WriteProperty(CommunicationProperty, CommunicationObject, bytecommand.ToArray(), PropertyDataType.PropTypeUnsignedByte)
@@ -274,7 +274,7 @@ namespace Extension.DALI.Communication
 
         public IOperation CreateDoubleGatewayCommand(Command commandA, byte[] cmdA, Command commandB, byte[] cmdB, string commandName)
         {
-            var bytecommand = new System.Collections.Generic.List<byte>() { 0x09 };
+            var bytecommand = new System.Collections.Generic.List<byte>() { ExecuteDoubleCommand };
             bytecommand.Add((byte)commandA);
             bytecommand.AddRange(cmdA);
 
