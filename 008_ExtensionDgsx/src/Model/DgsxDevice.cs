@@ -229,7 +229,7 @@ namespace Extension.Dgsx.Model
             string propName = groupOrSlave == GroupOrDevice.Group ? Command.ReadNameOfGroup.CreatePropertyName(channel, index, GroupOrDevice.Group) : Command.ReadNameOfGroup.CreatePropertyName(channel, index, GroupOrDevice.Device);
 
             return new OperationBasedBuilder().
-                WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { CommunicationObjectConst, channel, (byte)Command.ReadNameOfGroup, itemByte }, PropertyDataType.UnsignedInt, 1).
+                WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { DaliRequestCreator.RequestCommand, channel, (byte)Command.ReadNameOfGroup, itemByte }, PropertyDataType.UnsignedInt, 1).
                 ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.UnsignedInt, 1).
                 ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.UnsignedInt, 11).
                 ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.UnsignedInt, 21).
@@ -352,7 +352,7 @@ namespace Extension.Dgsx.Model
             if (offset % 7 != 0)
                 throw new InvalidOperationException("Group offset can be set only to value 0,7,14.");
             return Builder.
-                WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { CommunicationObjectConst, channel, (byte)Command.ReadAddressGroupConfiguration, (byte)(offset | 0x80) }, PropertyDataType.UnsignedInt, 1).
+                WriteProperty(CommunicationProperty, CommunicationObject, new byte[] { DaliRequestCreator.RequestCommand, channel, (byte)Command.ReadAddressGroupConfiguration, (byte)(offset | 0x80) }, PropertyDataType.UnsignedInt, 1).
                 ReadProperty(CommunicationProperty, CommunicationObject, ResponseLength, PropertyDataType.UnsignedInt, resultHandler, 1).
                 BuildOperation(Command.ReadAddressGroupConfiguration.CreatePropertyName(channel, offset, GroupOrDevice.Group), GetDataVerificator(Command.ReadAddressGroupConfiguration));
         }
