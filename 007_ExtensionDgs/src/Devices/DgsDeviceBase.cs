@@ -197,7 +197,7 @@ namespace Extension.Dgs.Devices
 
             //Geschriebene Pakate mit dem Passenden command der ECU an die passende Communication object schicken
             return Builder
-                .WriteProperty(0xca, CommunicationObject, packets, PropertyDataType.UnsignedChar, 1)
+                .WriteProperty(PropertyForParameters, CommunicationObject, packets, PropertyDataType.UnsignedChar, 1)
                 .WriteProperty(PropertyForCommand, CommunicationObject, new byte[] { 0x08 }, PropertyDataType.UnsignedChar, 1)
                 .BuildOperation(Command.SetGroupLevel.CreatePropertyName(channel, group, GroupOrDevice.Group));
         }
