@@ -61,9 +61,9 @@ namespace Extension.Dlrx.Devices
 
             for (byte output = 0; output < NumberOfDaliOutputs; output++)
             {
-                for (byte slave = 0; slave < NumberOfGroupsPerOutput; slave++)
+                for (byte group = 0; group < NumberOfGroupsPerOutput; group++)
                 {
-                    operationsToBeReturn.Add(new OperationRequest(CreateReadItemNameOperation(GroupOrDevice.Group, slave, output)));
+                    operationsToBeReturn.Add(new OperationRequest(CreateReadItemNameOperation(GroupOrDevice.Group, group, output)));
                 }
             }
 
