@@ -68,9 +68,9 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             _dispatcherService.Invoke(() => Devices.AddRange(newDevices.Select(i => new EmergencyDeviceRowViewModel(Channel, i, _daliDevice, _eventAggregator, _dispatcherService, IsEnabled))), DispatcherPriority.Normal);
 
             var removedDevices = Devices.Except(Devices.Where(d => usedDeviceIds.Contains(d.Number))).ToArray();
-            foreach (var rd in removedDevices)
+            foreach (var removedDevice in removedDevices)
             {
-                _dispatcherService.Invoke(() => Devices.Remove(rd), DispatcherPriority.Normal);
+                _dispatcherService.Invoke(() => Devices.Remove(removedDevice), DispatcherPriority.Normal);
             }
 
             if (IsActive)
