@@ -52,12 +52,12 @@ namespace Extension.DALI.Controls
             var fullTextRegex = new Regex($@"^(?<number>[0-9]*)\((?<percent>[0-9]*){Symbol}\)$");
 
             Match match;
-            var test = Text.Replace(" ", "");
-            if ((match = numberRegex.Match(test)).Success)
+            var textWithoutSpaces = Text.Replace(" ", "");
+            if ((match = numberRegex.Match(textWithoutSpaces)).Success)
                 OnValueConfirm(match);
-            else if ((match = percentRegex.Match(test)).Success)
+            else if ((match = percentRegex.Match(textWithoutSpaces)).Success)
                 OnPercentConfirm(match);
-            else if ((match = fullTextRegex.Match(test)).Success)
+            else if ((match = fullTextRegex.Match(textWithoutSpaces)).Success)
                 OnFullTextConfirm(match);
             Value = OnValueChanged(Value);
         }
