@@ -84,11 +84,11 @@ namespace Extension.Dgsx.Model
             data = data.ToArray();
             if (data.Count() < ResponseLength)
                 return;
-            var nrea = new NameReadEventArgs(data.ToArray());
-            var daliOutput = OutputsInternal[nrea.Channel];
-            ConfigurationBase configBase = nrea.GroupOrDevice != GroupOrDevice.Device ? daliOutput.DaliGroups.ElementAt(nrea.Index).GroupConfiguration : (ConfigurationBase)daliOutput.SlavesConfigurations.ElementAt(nrea.Index);
-            configBase.Name = nrea.Name;
-            OnNameRead(nrea);
+            var nameReadEventArgs = new NameReadEventArgs(data.ToArray());
+            var daliOutput = OutputsInternal[nameReadEventArgs.Channel];
+            ConfigurationBase configBase = nameReadEventArgs.GroupOrDevice != GroupOrDevice.Device ? daliOutput.DaliGroups.ElementAt(nameReadEventArgs.Index).GroupConfiguration : (ConfigurationBase)daliOutput.SlavesConfigurations.ElementAt(nameReadEventArgs.Index);
+            configBase.Name = nameReadEventArgs.Name;
+            OnNameRead(nameReadEventArgs);
             configBase.NameReadIsScheduled = false;
         }
 
