@@ -94,14 +94,14 @@ namespace Extension.Dgsx.Model
 
         public void UpdateSlaveConfig(byte output, IEnumerable<byte> rawData, byte slaveOffset)
         {
-            foreach (var sc in rawData.Skip(3).Select((confByte, d) =>new SlaveConfiguration(output, (byte)(d + slaveOffset), confByte)))
-                OutputsInternal[output].UpdateSlaveConfiguration(sc);
+            foreach (var slaveConfiguration in rawData.Skip(3).Select((confByte, d) =>new SlaveConfiguration(output, (byte)(d + slaveOffset), confByte)))
+                OutputsInternal[output].UpdateSlaveConfiguration(slaveConfiguration);
         }
 
         public void UpdateGroupConfig(byte output, IEnumerable<byte> rawData, byte groupOffset)
         {
-            foreach (var sc in rawData.Skip(3).Select((confByte, d) => new GroupConfiguration(output, (byte)(d + groupOffset), confByte)))
-                OutputsInternal[output].UpdateGroupConfiguration(sc);
+            foreach (var groupConfiguration in rawData.Skip(3).Select((confByte, d) => new GroupConfiguration(output, (byte)(d + groupOffset), confByte)))
+                OutputsInternal[output].UpdateGroupConfiguration(groupConfiguration);
         }
 
         public void SetDevicesConfiguredAsEmergencyInEts(byte output, IEnumerable<byte> rawData)
