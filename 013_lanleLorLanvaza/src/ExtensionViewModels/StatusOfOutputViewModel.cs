@@ -1,93 +1,45 @@
 using System.Windows;
-using System.Windows.Input;
 using lanleLor.Base;
-using lanleLor.Base.Interfaces;
 using lanleLor.Base.ViewModels;
-using lanleLor.Lanvaza.Communication;
-using lanleLor.Lanvaza.Interfaces;
 using lanleLor.Lanvaza.Model;
 
 namespace lanleLor.Lanvaza.ExtensionViewModels;
 
-internal abstract class StatusOfOutputBase : ViewModelBase
+internal class StatusOfOutputViewModel : StatusOfOutputBase
 {
-    public ChannelStatus ChannelStatus { get; private set; }
-
-    public string OperatingMode => Localization.LocalizableStrings.Messages[((byte)ChannelStatus.OperatingMode).ToString()].ToString();
-
-    protected StatusOfOutputBase(byte channel, SupportedFeatures supportedFeatures)
+    internal StatusOfOutputViewModel(byte channel, SupportedFeatures supportedFeatures) : base(channel, supportedFeatures)
     {
-        ChannelStatus = new ChannelStatus(channel);
-        ManualOperationStatusVisiblity = supportedFeatures.HasManualStatus
+        MotorErrorVisibility = supportedFeatures.HasMotorError
             ? Visibility.Visible
             : Visibility.Collapsed;
     }
 
-    public Status WeatherSafetyStatus =>
-        ChannelStatus.AnyAlarmActive
-            ? Status.ErrorOccured
-            : Status.NotReached;
-
-    public Status ManualOperationStatus =>
-        ChannelStatus.ManualOperationActive
+    public Status AutomaticSunProtection =>
+        ChannelStatus.AutomaticSunProtection
             ? Status.Reached
             : Status.NotReached;
 
-    public Visibility ManualOperationStatusVisiblity { get; }
-
-    public virtual void Update(ChannelStatus channelStatus)
-    {
-        ChannelStatus = channelStatus;
-        OnPropertyChanged(nameof(ManualOperationStatus));
-        OnPropertyChanged(nameof(WeatherSafetyStatus));
-    }
-}
-
-internal class VentilationFlapsStatusOfOutput : StatusOfOutputBase
-{
-    public Status InvertedSwitch =>
-        ChannelStatus.InvertedSwitch
+    public Status HeatingCoolingActive =>
+        ChannelStatus.HeatingCoolingActive
             ? Status.Reached
             : Status.NotReached;
 
-    public Status FlapOpen =>
-        SwitchStatus == 0x01
+    public Status MotorInMotion =>
+        ChannelStatus.MotorInMotion
             ? Status.Reached
             : Status.NotReached;
 
-    public int SwitchStatus =>
-        ChannelStatus.IsFlapOpen
-            ? 0x01
-            : 0x00;
+    public Status MotorError => ChannelStatus.MotorError ? Status.ErrorOccured : Status.NotReached;
 
-    public ICommand SwitchOutputOn { get; }
-
-    public ICommand SwitchOutputOff { get; }
-
-    internal VentilationFlapsStatusOfOutput(byte channel, ICommunicationController communicationController, IOperationCreator operationCreator, SupportedFeatures supportedFeatures) : base(channel, supportedFeatures)
-    {
-        SwitchOutputOn = new DelegateBasedCommand(() =>
-        {
-            communicationController.ScheduleOperationForSingleExecution(
-                operationCreator.CreateChannelSpecificOperation(channel, 0x01, LanvazaOperation.Operation1,
-                    (ObjectIndex)10),
-                Priority.OperationCalledByUser);
-        });
-        SwitchOutputOff = new DelegateBasedCommand(() =>
-        {
-            communicationController.ScheduleOperationForSingleExecution(
-                operationCreator.CreateChannelSpecificOperation(channel, 0x00, LanvazaOperation.Operation1,
-                    (ObjectIndex)10),
-                Priority.OperationCalledByUser);
-        });
-    }
+    public Visibility MotorErrorVisibility { get; }
 
     public override void Update(ChannelStatus channelStatus)
     {
         base.Update(channelStatus);
-        OnPropertyChanged(nameof(InvertedSwitch));
-        OnPropertyChanged(nameof(SwitchStatus));
-        OnPropertyChanged(nameof(FlapOpen));
         OnPropertyChanged(nameof(OperatingMode));
+        OnPropertyChanged(nameof(AutomaticSunProtection));
+        OnPropertyChanged(nameof(HeatingCoolingActive));
+        OnPropertyChanged(nameof(MotorInMotion));
+        OnPropertyChanged(nameof(MotorError));
     }
 }
