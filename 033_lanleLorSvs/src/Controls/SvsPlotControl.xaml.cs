@@ -93,7 +93,7 @@ namespace lanleLor.Svs.Controls
             }
 
             // The highlight needs a valid index and a selected series that already has points.
-            if (selected < series.Count && selected >= 0 && ((DataPointSeries) series[selected]).Points.Any())
+            if (selected < series.Count && selected >= 0 && series[selected].Points.Any())
             {
                 OxyColor color = series[selected].Color;
 
@@ -109,7 +109,7 @@ namespace lanleLor.Svs.Controls
 
                 // The overlay gets the selected series' points, so it draws the same points thicker
                 // and fully opaque on top.
-                selectedSeries.Points.AddRange(((DataPointSeries) series[selected]).Points);
+                selectedSeries.Points.AddRange(series[selected].Points);
                 series.Add(selectedSeries);
                 // The series under the overlay is set to alpha 175, slightly stronger than the 159
                 // of the others.
@@ -131,7 +131,7 @@ namespace lanleLor.Svs.Controls
             // First() throws if there is no DateTimeAxis; InitializeModel adds one.
             var axis = ctrl.plot.Model.Axes.OfType<DateTimeAxis>().First();
 
-            LineSeries firstSeriesWithValues = series.FirstOrDefault(i => ((DataPointSeries) i).Points.Any());
+            LineSeries firstSeriesWithValues = series.FirstOrDefault(i => i.Points.Any());
             if (firstSeriesWithValues == null)
             {
                 return;
