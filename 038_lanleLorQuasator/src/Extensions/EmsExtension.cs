@@ -15,7 +15,7 @@ namespace lanleLor.Quasator.Extensions
             : base(branding, DeviceType, new System.Version("1.0"))
         {
             DeviceBrandingData.IsJaegerSupported = true;
-            DeviceBrandingData.ApplicationName = (string)LocalizableStrings.Messages["EmsApplicationName"];
+            DeviceBrandingData.ApplicationName = LocalizableStrings.Messages["EmsApplicationName"];
         }
 
         public override string GetProductRange(BrandingMode brandingMode)

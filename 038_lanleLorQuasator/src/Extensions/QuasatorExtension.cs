@@ -34,7 +34,7 @@ namespace lanleLor.Quasator.Extensions
             : base(branding, DeviceType, new System.Version("1.2"))
         {
             DeviceBrandingData.IsJaegerSupported = true;
-            DeviceBrandingData.ApplicationName = (string)LocalizableStrings.Messages["ApplicationName"];
+            DeviceBrandingData.ApplicationName = LocalizableStrings.Messages["ApplicationName"];
         }
 
         private const string BjeDeviceName = "6194/19";
