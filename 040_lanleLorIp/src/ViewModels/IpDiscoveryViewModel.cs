@@ -764,7 +764,7 @@ namespace lanleLor.Ip.ViewModels
             {
                 return;
             }
-            IEnumerable<IpDeviceViewModel> ips = from IpDeviceViewModel ip in (IEnumerable)View
+            IEnumerable<IpDeviceViewModel> ips = from IpDeviceViewModel ip in View
                                                  where ip.IsSelected && ip.IpDevice.MAC != null
                                                  select ip;
             string content = string.Join("," + Environment.NewLine,
