@@ -399,8 +399,8 @@ namespace lanleLor.Quasator.Devices
                         {
                             return;
                         }
-                        var tmp = DataPointTypesConverter.DecodeF32(data.ToArray(), true);
-                        ActivePowerTotalRead?.Invoke(this, tmp);
+                        var activePowerTotal = DataPointTypesConverter.DecodeF32(data.ToArray(), true);
+                        ActivePowerTotalRead?.Invoke(this, activePowerTotal);
                     });
 
             _communicationController.Schedule(operationActivePowerTotal, Priority.Normal, ExecutionMode.OnceInPeriod);
