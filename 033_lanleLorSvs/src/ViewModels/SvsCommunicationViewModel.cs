@@ -305,15 +305,15 @@ namespace lanleLor.Svs.ViewModels
         /// </summary>
         public double GetTimeToDouble(DateTime now, int i)
         {
-            var s2 = new DateTime(now.Year,
+            var wholeMinute = new DateTime(now.Year,
                 now.Month,
                 now.Day,
                 now.Hour,
                 now.Minute,
                 0,
                 0);
-            var s1 = s2 - TimeSpan.FromMinutes(i);
-            return DateTimeAxis.ToDouble(s1);
+            var pointTime = wholeMinute - TimeSpan.FromMinutes(i);
+            return DateTimeAxis.ToDouble(pointTime);
         }
 
         public void SetCounterTotal(int offset, int value)
