@@ -190,7 +190,7 @@ namespace lanleLor.Svs.ViewModels
                     // Takes one byte per row from index i - 1 of its LastMinutesBuffer, in the
                     // device byte order that SetLastMinutes reads back, and reads the eight bytes as
                     // a double; this needs exactly eight rows and buffers with at least i entries.
-                    var v = BitConverter.ToDouble(new[]
+                    var storageValue = BitConverter.ToDouble(new[]
                     {
                         SvsConsts.SvsTelegramTypes.InAck,
                         SvsConsts.SvsTelegramTypes.Busy,
@@ -205,11 +205,11 @@ namespace lanleLor.Svs.ViewModels
                     // would throw for an existing key.
                     if (!slave.ContainsKey(propertyName))
                     {
-                        slave.Add(propertyName, v);
+                        slave.Add(propertyName, storageValue);
                     }
                     else
                     {
-                        slave[propertyName] = v;
+                        slave[propertyName] = storageValue;
                     }
                 }
             }
