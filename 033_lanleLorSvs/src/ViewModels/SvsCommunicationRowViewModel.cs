@@ -171,12 +171,12 @@ namespace lanleLor.Svs.ViewModels
             Parent = parent;
             TelegramType = telegramType;
             _commandsManager = parent.CommandsManager;
-            var c = OxyColor.FromUInt32(SvsConsts.PlotColors[id]);
-            c = OxyColor.FromAColor(255, c);
+            var color = OxyColor.FromUInt32(SvsConsts.PlotColors[id]);
+            color = OxyColor.FromAColor(255, color);
             _lineSeries = new LineSeries
             {
-                Color = c,
-                MarkerFill = c
+                Color = color,
+                MarkerFill = color
             };
             // Must follow the Parent assignment, because the buffer reads Parent.SimulationMode.
             InitializeMinutesBuffer();
