@@ -217,17 +217,17 @@ namespace lanleLor.Svs.Communication
 
         private static void DoAction<T>(string propertyName, Action<T> action, IDictionary<string, object> read)
         {
-            var to = read[propertyName];
+            var value = read[propertyName];
             // A value of the wrong type is written to the console and dropped rather than thrown;
-            // to is non-null here because OnReadChanged filters out nulls.
-            if (!(to is T))
+            // value is non-null here because OnReadChanged filters out nulls.
+            if (!(value is T))
             {
                 Console.WriteLine("{0} was expected to be {1} but is {2}", propertyName, typeof(T).Name,
-                    to.GetType().Name);
+                    value.GetType().Name);
                 return;
             }
 
-            action((T)to);
+            action((T)value);
         }
 
         public void Start()
