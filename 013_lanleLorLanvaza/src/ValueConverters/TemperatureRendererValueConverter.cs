@@ -31,9 +31,9 @@ namespace lanleLor.Lanvaza.ValueConverters
         {
             try
             {
-                var temp = System.Convert.ToDouble(EIS5ValueConverter.Convert(value, typeof (int?), parameter, culture));
+                var temperature = System.Convert.ToDouble(EIS5ValueConverter.Convert(value, typeof (int?), parameter, culture));
 
-                return $"{Math.Round(temp)}{CelsiusDegreeCharacter}";
+                return $"{Math.Round(temperature)}{CelsiusDegreeCharacter}";
             }
             catch (Exception)
             {
