@@ -50,10 +50,10 @@ namespace lanleLor.Lanvaza.ValueConverters
         /// <param name="value">The value that is produced by the binding target.</param><param name="targetType">The type to convert to.</param><param name="parameter">The converter parameter to use.</param><param name="culture">The culture to use in the converter.</param>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var temp = (string) value;
+            var text = (string) value;
 
             return EIS5ValueConverter.ConvertBack(
-                int.Parse(temp.Replace(CelsiusDegreeCharacter, string.Empty)),
+                int.Parse(text.Replace(CelsiusDegreeCharacter, string.Empty)),
                 targetType, parameter, culture);
         }
 
