@@ -52,7 +52,7 @@ namespace lanleLor.Lanvaza
 
         protected const string CallScenePropertyName = "CallScene";
         protected const string SetScenePropertyName = "SetScene";
-        protected const string WindAlaram1Active = "WindAlarm1Active";
+        protected const string WindAlarm1Active = "WindAlarm1Active";
         protected const string WindAlarm2Active = "WindAlarm2Active";
         protected const string WindAlarm3Active = "WindAlarm3Active";
         protected const string RainAlarmActive = "RainAlarmActive";
