@@ -64,7 +64,7 @@ namespace lanleLor.Quasator.Devices
                 { Meter.Total, new MeterValueLocation(0x05, 0x24) }
             };
 
-        private static readonly IDictionary<Meter, MeterIntermediateValueAndStatusLocations> MeterIntemMeterIntermediateValueAndStatusLocations =
+        private static readonly IDictionary<Meter, MeterIntermediateValueAndStatusLocations> MetersIntermediateValueAndStatusLocations =
             new Dictionary<Meter, MeterIntermediateValueAndStatusLocations>
             {
                 { Meter.A, new MeterIntermediateValueAndStatusLocations(0x07, 0x10, 0x11) },
@@ -113,7 +113,7 @@ namespace lanleLor.Quasator.Devices
 
         private void ScheduleSubMeterStatusAndValuesReading()
         {
-            var operations = MeterIntemMeterIntermediateValueAndStatusLocations.Select(kvp => 
+            var operations = MetersIntermediateValueAndStatusLocations.Select(kvp => 
                 _builder
                 .ReadProperty(MetersOperationsPropId, kvp.Value.ObjectIdx, 0x01, PropertyDataType.NE_FL, kvp.Value.OffsetForIntermediateValue)
                 .ReadProperty(MetersOperationsPropId, kvp.Value.ObjectIdx, 0x01, PropertyDataType.NE_FL, kvp.Value.OffsetForIntermediateStatus)
