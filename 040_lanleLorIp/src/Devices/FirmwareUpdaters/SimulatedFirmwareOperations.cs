@@ -87,7 +87,7 @@ namespace lanleLor.Ip.Devices.FirmwareUpdaters
         /// <summary>
         /// The data is discarded and every chunk is accepted with 0.
         /// </summary>
-        public int TransferFile(int sessiondId, bool endOfTransfer, int seqCount, byte[] data)
+        public int TransferFile(int sessionId, bool endOfTransfer, int seqCount, byte[] data)
         {
             return 0;
         }

@@ -11,7 +11,7 @@ namespace lanleLor.Ip.IPRS30.Interfaces
     {
         int StartUpdate(int sessionId, string ipAddress, int port);
 
-        int TransferFile(int sessiondId, bool endOfTransfer, int seqCount, byte[] data);
+        int TransferFile(int sessionId, bool endOfTransfer, int seqCount, byte[] data);
 
         int CancelUpdate();
 
