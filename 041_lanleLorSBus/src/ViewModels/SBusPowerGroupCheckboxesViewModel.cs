@@ -37,11 +37,11 @@ namespace lanleLor.SBus.ViewModels
             }
         }
 
-        private void EnableNonZeroItems(bool _isEnable)
+        private void EnableNonZeroItems(bool isEnabled)
         {
             foreach (var e in EntriesCheckeable.Where(e => e != ZeroItem))
             {
-                e.IsEnabled = _isEnable;
+                e.IsEnabled = isEnabled;
             }
         }
 
