@@ -29,9 +29,9 @@ namespace lanleLor.Ip.Devices.FirmwareUpdaters
         private IFirmwareUpdateNotificationReceiverHttpHost _notificationReceiver;
         private volatile bool _cancelRequested;
 
-        public XmlRpcFirmwareUpdater(IIprs3xxOperationsFactory xxOperationsFactory, IFirmwareUpdateNotificationReceiverHttpHostFactory firmwareUpdateNotificationReceiverHttpHostFactory, ISleepService sleepService)
+        public XmlRpcFirmwareUpdater(IIprs3xxOperationsFactory operationsFactory, IFirmwareUpdateNotificationReceiverHttpHostFactory firmwareUpdateNotificationReceiverHttpHostFactory, ISleepService sleepService)
         {
-            _operationsFactory = xxOperationsFactory;
+            _operationsFactory = operationsFactory;
             _notificationReceiverHttpHostFactory = firmwareUpdateNotificationReceiverHttpHostFactory;
             SleepService = sleepService;
         }

@@ -34,7 +34,7 @@ namespace lanleLor.Ip.Devices.FirmwareUpdaters
         private const int MaxTimeBetweenUpdateSteps = 180*1000;
         private Timer _timeoutTimer;
 
-        public XmlRpcFirmwareUpdaterWithNotification(IIprs3xxOperationsFactory xxOperationsFactory, IFirmwareUpdateNotificationReceiverHttpHostFactory firmwareUpdateNotificationReceiverHttpHostFactory, ISleepService sleepService) : base(xxOperationsFactory, firmwareUpdateNotificationReceiverHttpHostFactory, sleepService)
+        public XmlRpcFirmwareUpdaterWithNotification(IIprs3xxOperationsFactory operationsFactory, IFirmwareUpdateNotificationReceiverHttpHostFactory firmwareUpdateNotificationReceiverHttpHostFactory, ISleepService sleepService) : base(operationsFactory, firmwareUpdateNotificationReceiverHttpHostFactory, sleepService)
         {
         }
 

@@ -17,8 +17,8 @@ namespace lanleLor.Ip.Devices.FirmwareUpdaters
     {
         private const int MaxPolls = 600;
 
-        public XmlRpcFirmwareUpdaterWithPooling(IIprs3xxOperationsFactory xxOperationsFactory, IFirmwareUpdateNotificationReceiverHttpHostFactory firmwareUpdateNotificationReceiverHttpHostFactory, ISleepService sleepService)
-            : base(xxOperationsFactory, firmwareUpdateNotificationReceiverHttpHostFactory, sleepService)
+        public XmlRpcFirmwareUpdaterWithPooling(IIprs3xxOperationsFactory operationsFactory, IFirmwareUpdateNotificationReceiverHttpHostFactory firmwareUpdateNotificationReceiverHttpHostFactory, ISleepService sleepService)
+            : base(operationsFactory, firmwareUpdateNotificationReceiverHttpHostFactory, sleepService)
         {
         }
 
