@@ -96,7 +96,7 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
             TogglePresence = new DelegateBasedCommand(() =>
             {
                 communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel,
-                        (byte)(AutomaticStatus.PresenceActive ? 0x00 : 0x01), LanvazaOperation.Operation1, (ObjectIndex)25),
+                        (byte)(AutomaticStatus.PresenceActive ? 0x00 : 0x01), LanvazaOperation.Operation1, ObjectIndex.Presence),
                     Priority.OperationCalledByUser,
                     ExecutionMode.SingleExecutionFirst);
             });
@@ -104,7 +104,7 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
             ToggleHeating = new DelegateBasedCommand(() =>
             {
                 communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel,
-                        (byte)(AutomaticStatus.HeatingActive ? 0x00 : 0x01), LanvazaOperation.Operation1, (ObjectIndex)26),
+                        (byte)(AutomaticStatus.HeatingActive ? 0x00 : 0x01), LanvazaOperation.Operation1, ObjectIndex.Heating),
                     Priority.OperationCalledByUser,
                     ExecutionMode.SingleExecutionFirst);
             });
@@ -112,7 +112,7 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
             ToggleCooling = new DelegateBasedCommand(() =>
             {
                 communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel,
-                        (byte)(AutomaticStatus.CoolingActive ? 0x00 : 0x01), LanvazaOperation.Operation1, (ObjectIndex)27),
+                        (byte)(AutomaticStatus.CoolingActive ? 0x00 : 0x01), LanvazaOperation.Operation1, ObjectIndex.Cooling),
                     Priority.OperationCalledByUser,
                     ExecutionMode.SingleExecutionFirst);
             });
@@ -121,7 +121,7 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
             {
                 communicationController.Schedule(
                     operationCreator.CreateChannelSpecificOperation(channel, NewRoomTemperature, LanvazaOperation.Operation1,
-                        (ObjectIndex)28), Priority.OperationCalledByUser,
+                        ObjectIndex.SetRoomTemperature), Priority.OperationCalledByUser,
                     ExecutionMode.SingleExecutionFirst);
             });
         }
