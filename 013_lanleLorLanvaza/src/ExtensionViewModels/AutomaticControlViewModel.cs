@@ -121,14 +121,14 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
             {
                 communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel,
                         (byte)(AutomaticStatus.AutomaticActive ? 0x00 : 0x01), LanvazaOperation.Operation1,
-                        (ObjectIndex)21), Priority.OperationCalledByUser,
+                        ObjectIndex.AutomaticMode), Priority.OperationCalledByUser,
                     ExecutionMode.SingleExecutionFirst);
             });
 
             ToggleSun = new DelegateBasedCommand(() =>
             {
                 communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel,
-                        (byte)(AutomaticStatus.SunActive ? 0x00 : 0x01), LanvazaOperation.Operation1, (ObjectIndex)22),
+                        (byte)(AutomaticStatus.SunActive ? 0x00 : 0x01), LanvazaOperation.Operation1, ObjectIndex.Sun),
                     Priority.OperationCalledByUser,
                     ExecutionMode.SingleExecutionFirst);
             });
@@ -137,7 +137,7 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
             {
                 var targetPosition = (byte)(NewPositionHeightAutomatic / 100.0 * 255.0);
                 communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel,
-                    targetPosition, LanvazaOperation.Operation1, (ObjectIndex)23), Priority.OperationCalledByUser,
+                    targetPosition, LanvazaOperation.Operation1, ObjectIndex.PositionHeightForSun), Priority.OperationCalledByUser,
                     ExecutionMode.SingleExecutionFirst);
             });
 
@@ -145,7 +145,7 @@ namespace lanleLor.Lanvaza.ExtensionViewModels
             {
                 var targetPositionSlat = (byte)(NewPositionSlatAutomatic / 100.0 * 255.0);
                 communicationController.Schedule(operationCreator.CreateChannelSpecificOperation(channel,
-                    targetPositionSlat, LanvazaOperation.Operation1, (ObjectIndex)24), Priority.OperationCalledByUser,
+                    targetPositionSlat, LanvazaOperation.Operation1, ObjectIndex.PositionSlatForSun), Priority.OperationCalledByUser,
                     ExecutionMode.SingleExecutionFirst);
             });
         }
