@@ -70,14 +70,14 @@ internal class VentilationFlapsStatusOfOutput : StatusOfOutputBase
         {
             communicationController.ScheduleOperationForSingleExecution(
                 operationCreator.CreateChannelSpecificOperation(channel, 0x01, LanvazaOperation.Operation1,
-                    (ObjectIndex)10),
+                    ObjectIndex.VentilationFlapsControl),
                 Priority.OperationCalledByUser);
         });
         SwitchOutputOff = new DelegateBasedCommand(() =>
         {
             communicationController.ScheduleOperationForSingleExecution(
                 operationCreator.CreateChannelSpecificOperation(channel, 0x00, LanvazaOperation.Operation1,
-                    (ObjectIndex)10),
+                    ObjectIndex.VentilationFlapsControl),
                 Priority.OperationCalledByUser);
         });
     }
