@@ -74,7 +74,7 @@ namespace lanleLor.Lanvaza.Communication
 
 		public IOperation CreateReadDeviceStatusOperation(byte channel, Action<ChannelStatus> channelStatusReceivedAction)
 		{
-			var payload = new byte[] { 80, channel, 0, 0, 0, 0, 0, 0, 0, 0 };
+			var payload = new byte[] { (byte)LanvazaOperation.DeviceStatus0, channel, 0, 0, 0, 0, 0, 0, 0, 0 };
 
 			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload, PropertyDataType.UnsignedChar, 0x01).ReadProperty(PropertyIdx, ObjectIdx, (byte)payload.Length, PropertyDataType.UnsignedChar, result =>
 				channelStatusReceivedAction(new ChannelStatus(channel, result.ToArray())), 0x01).BuildOperation($"Read.Channel{channel}.Status");
@@ -82,7 +82,7 @@ namespace lanleLor.Lanvaza.Communication
 
 		public IOperation CreateReadDeviceAutomaticStatusOperation(byte channel, Action<AutomaticStatus> channelStatusReceivedAction)
 		{
-			var payload = new byte[] { 81, channel, 0, 0, 0, 0, 0, 0 };
+			var payload = new byte[] { (byte)LanvazaOperation.DeviceStatus1, channel, 0, 0, 0, 0, 0, 0 };
 
 			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload, PropertyDataType.UnsignedChar, 0x01).ReadProperty(PropertyIdx, ObjectIdx, (byte)payload.Length, PropertyDataType.UnsignedChar, result =>
 				channelStatusReceivedAction(new AutomaticStatus(channel, result.ToArray())), 0x01).BuildOperation($"Read.Channel{channel}.AutomaticStatus");
@@ -90,7 +90,7 @@ namespace lanleLor.Lanvaza.Communication
 
 		public IOperation CreateReadTimesOperation(byte channel, Action<TimesResult> timesResultAction)
 		{
-			var payload = new byte[] { 82, channel, 0, 0, 0, 0, 0, 0, 0, 0 };
+			var payload = new byte[] { (byte)LanvazaOperation.Operation3, channel, 0, 0, 0, 0, 0, 0, 0, 0 };
 
 			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload, PropertyDataType.UnsignedChar, 0x01).ReadProperty(PropertyIdx, ObjectIdx, (byte)payload.Length, PropertyDataType.UnsignedChar, result =>
 				timesResultAction(new TimesResult(channel, result.ToArray())), 0x01).BuildOperation($"Read.Channel{channel}.Times");
@@ -98,9 +98,9 @@ namespace lanleLor.Lanvaza.Communication
 
 		public IOperation CreateReadScenesConfigurationOperation(byte channel, Action<ScenesConfiguration> resultHandler)
 		{
-			var payload1 = new byte[] { 83, channel, 0, 0, 0, 0, 0, 0 };
+			var payload1 = new byte[] { (byte)LanvazaOperation.Operation4, channel, 0, 0, 0, 0, 0, 0 };
 
-			var payload2 = new byte[] { 83, channel, 0, 0x01, 0, 0, 0, 0 };
+			var payload2 = new byte[] { (byte)LanvazaOperation.Operation4, channel, 0, 0x01, 0, 0, 0, 0 };
 			var localResultStorage = new System.Collections.Generic.List<byte>();
 
 			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload1, PropertyDataType.UnsignedChar, 0x01).ReadProperty(PropertyIdx, ObjectIdx, (byte)payload1.Length, PropertyDataType.UnsignedChar, bytes =>
@@ -117,7 +117,7 @@ namespace lanleLor.Lanvaza.Communication
 		{
 			var statusByte = Convert.ToByte(statusToAchieve);
 
-			var payload1 = new byte[] { 11, (byte)alarmCode, 0, statusByte, 0, 0, 0 };
+			var payload1 = new byte[] { (byte)LanvazaOperation.Operation2, (byte)alarmCode, 0, statusByte, 0, 0, 0 };
 
 			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload1, PropertyDataType.UnsignedChar, 0x01).ReadProperty(PropertyIdx, ObjectIdx, (byte)payload1.Length, PropertyDataType.UnsignedChar, r =>
 			{
@@ -128,7 +128,7 @@ namespace lanleLor.Lanvaza.Communication
 		{
 			var payload = new byte[7];
 
-			payload[0] = 10;
+			payload[0] = (byte)LanvazaOperation.Operation1;
 			Array.Copy(BitConverter.GetBytes((ushort)(20 + channel * ChannelOffset)), 0, payload, 1, 2);
 			payload[3] = (byte)(sceneNumber - 1);
 			if (isSetSceneOperation)
