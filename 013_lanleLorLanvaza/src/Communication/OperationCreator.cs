@@ -117,9 +117,9 @@ namespace lanleLor.Lanvaza.Communication
 		{
 			var statusByte = Convert.ToByte(statusToAchieve);
 
-			var payload1 = new byte[] { (byte)LanvazaOperation.Operation2, (byte)alarmCode, 0, statusByte, 0, 0, 0 };
+			var payload = new byte[] { (byte)LanvazaOperation.Operation2, (byte)alarmCode, 0, statusByte, 0, 0, 0 };
 
-			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload1, PropertyDataType.UnsignedChar, 0x01).ReadProperty(PropertyIdx, ObjectIdx, (byte)payload1.Length, PropertyDataType.UnsignedChar, r =>
+			return _builder.WriteProperty(PropertyIdx, ObjectIdx, payload, PropertyDataType.UnsignedChar, 0x01).ReadProperty(PropertyIdx, ObjectIdx, (byte)payload.Length, PropertyDataType.UnsignedChar, r =>
 			{
 			}, 0x01).BuildOperation($"{alarmCode}->{statusToAchieve}");
 		}
