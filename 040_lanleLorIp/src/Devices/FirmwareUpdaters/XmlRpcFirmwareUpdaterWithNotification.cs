@@ -47,7 +47,7 @@ namespace lanleLor.Ip.Devices.FirmwareUpdaters
             var status = statusCode==0 ? FirmwareUpdateActionResult.Succeeded : FirmwareUpdateActionResult.Failed;
             if (status == FirmwareUpdateActionResult.Failed)
             {
-                if (action == 4 || action == 14) // Download APS or Restore APS may fail sometimes, if ETS configuration in device is broken
+                if (action == (int)FirmwareUpdateStep.DownloadAps || action == (int)FirmwareUpdateStep.RestoreAps) // Download APS or Restore APS may fail sometimes, if ETS configuration in device is broken
                 {
                     AddMessage(new MessageWithLevel { MessageLevel = lanleLor.Utils.MessageLevel.Warning, Message = "Warning: ETS Parameters in the device could not be restored. Please use the ETS and download the application program into the device." });
                     Logger.LogWarning("Warning reported during action {0}. Warning: {1}", action, UpdateStepsMetadata.GetMessage(step, statusCode));
