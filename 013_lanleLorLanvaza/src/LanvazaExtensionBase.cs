@@ -191,10 +191,10 @@ namespace lanleLor.Lanvaza
         /// Builds one string per version as "&lt;message&gt;/1.&lt;i&gt;": with 4 versions and
         /// message M it yields M/1.0, M/1.1, M/1.2 and M/1.3.
         /// </summary>
-        private static IEnumerable<string> GetFirmwares(int noVersions, object message)
+        private static IEnumerable<string> GetFirmwares(int numberOfVersions, object message)
         {
             return new List<string>(
-                Enumerable.Range(0, noVersions).ToList().Select(
+                Enumerable.Range(0, numberOfVersions).ToList().Select(
                 i => string.Format("{0}/1.{1}", message, i)));
         }
 
