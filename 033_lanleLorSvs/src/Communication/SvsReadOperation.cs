@@ -71,10 +71,10 @@ namespace lanleLor.Svs.Communication
                 // never count as busy here.
                 result = BitConverter.GetBytes(obj is double ? (double)obj : 0d).All(i => i == 255);
             }
-            var arr = obj as int[];
-            if (DeviceInfoProperty.PropertyName == "PID_SUM" && arr != null)
+            var sums = obj as int[];
+            if (DeviceInfoProperty.PropertyName == "PID_SUM" && sums != null)
             {
-                result = arr.Any(i => i == 65535);
+                result = sums.Any(i => i == 65535);
             }
             return result;
         }
