@@ -283,7 +283,7 @@ namespace lanleLor.Talmevio.ViewModels.LightController
         {
             // set the data model to be sent
             IDictionary<string, object> writeData = _dataExtension.Data.Write;
-            writeData[parameter] = position ? (int)1 : (int)0;
+            writeData[parameter] = position ? 1 : 0;
 
             // sent the command
             ConnectionController.Write.Execute(parameter);
