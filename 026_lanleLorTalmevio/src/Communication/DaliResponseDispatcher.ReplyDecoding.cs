@@ -411,7 +411,7 @@ namespace lanleLor.Talmevio.Communication
             return rawValue.Skip(3)
                 .Select((rawByte, iterator) =>
                 {
-                    return Status.CreateStatusForNewDaliDevice((byte) channel, (byte) (offset + iterator), (GroupOrDevice) groupOrDevice, rawByte);
+                    return Status.CreateStatusForNewDaliDevice(channel, (byte) (offset + iterator), (GroupOrDevice) groupOrDevice, rawByte);
                 })
                 .ToList();
         }
@@ -990,7 +990,7 @@ namespace lanleLor.Talmevio.Communication
             // The group id is the high nibble of byte 1, so it ranges from 0 to 15. For example,
             // 0x52 gives group 5.
             var groupId = (rawResponse[1] & 0b11110000) >> 4;
-            _statuesReceivers.ForEach(sr => sr?.OnSlavesInGroup(decodedResponse, (int) groupId));
+            _statuesReceivers.ForEach(sr => sr?.OnSlavesInGroup(decodedResponse, groupId));
 
             // The data manager is updated only when ids were decoded; the configuration store
             // receives the list either way.
