@@ -233,7 +233,7 @@ namespace lanleLor.Talmevio.Communication.Filter
             // SelectMany flattens the several refreshable properties produced per device into one
             // list, in device order.
             propertiesNumberForRead.AddRange(emergencyCapableSlaves.SelectMany(
-                index => _propertiesGenerator.CreateReadAllEmergencyDeviceDataOperations(channel, (byte)index)));
+                index => _propertiesGenerator.CreateReadAllEmergencyDeviceDataOperations(channel, index)));
 
             var communicationController = _communicationControllerService.ControllerInstance;
             communicationController.RemoveAllWithSpecifiedOrSmallerPriority(Priority.Low);
