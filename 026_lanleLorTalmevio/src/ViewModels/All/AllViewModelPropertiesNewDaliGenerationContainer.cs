@@ -41,7 +41,7 @@ namespace lanleLor.Talmevio.ViewModels.All
             // localized "Output" text followed by 'A' offset by i.
             for (var i = 0; i < description.DaliParams.NumberOfOutputs; i++)
             {
-                OutputsViewModels.Items.Add(new OutputContainerItem($"{LocalizableStrings.Messages["Output"]} {((char)'A').Offset(i)}",
+                OutputsViewModels.Items.Add(new OutputContainerItem($"{LocalizableStrings.Messages["Output"]} {'A'.Offset(i)}",
                     new AllViewModelPropertiesNewDaliGeneration((byte)i, configurationProvider, communicationControllerService,
                         daliItemsDataManager, communicationFilter, dispatcherService, description)));
             }
