@@ -214,7 +214,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.AddressesAndGroups
         {
             base.Dispose();
             OutputsViewModel.SelectedIndexChangedEvent -= OutputsViewModelSelectedIndexChangedEvent;
-            ((ViewModelBase)OutputsViewModel).Dispose();
+            OutputsViewModel.Dispose();
         }
     }
 
