@@ -24,7 +24,7 @@ namespace lanleLor.Talmevio.ViewModels.Dali.Export
 		{
 			_groupExport.Append("<Paragraph><Line Stretch=\"Fill\" Stroke=\"Black\" X2=\"1\"/></Paragraph>");
 
-			((List<DaliGroupViewModel>)_data.Groups).ForEach(
+			_data.Groups.ForEach(
 				i => GetGroupsInfo(i, infoGroupTableWidth, groupGroupTableWidth));
 
 			return _groupExport;
