@@ -481,7 +481,7 @@ namespace lanleLor.Talmevio.ViewModels
         /// </summary>
         public void Dispose()
         {
-            ((IDisposable)_daliItemsDataManager).Dispose();
+            _daliItemsDataManager.Dispose();
         }
         #endregion
     }
