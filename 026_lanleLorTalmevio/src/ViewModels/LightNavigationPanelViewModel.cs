@@ -73,16 +73,16 @@ namespace lanleLor.Talmevio.ViewModels
             // before Reverse reorders this list in place; a deferred Select would otherwise see
             // the reversed order.
             var PercentValues = new List<string> { "100 %", "50 %", "25 %", "12 %", "6 %", "3 %", "1 %" };
-            var tmp = PercentValues.Select(percent => String.Format(up, percent)).ToList();
-            tmp.Add(String.Format(up, stop));
-            tmp.Add(String.Format(down, stop));
+            var labels = PercentValues.Select(percent => String.Format(up, percent)).ToList();
+            labels.Add(String.Format(up, stop));
+            labels.Add(String.Format(down, stop));
             
             PercentValues.Reverse();
             // The result has 16 entries: up 100 % down to up 1 %, then up stop and down stop, then
             // down 1 % up to down 100 %, so the two halves mirror each other around the stop pair.
-            tmp.AddRange(PercentValues.Select(percent => String.Format(down, percent)));
+            labels.AddRange(PercentValues.Select(percent => String.Format(down, percent)));
 
-            return tmp;
+            return labels;
         }
     }
 }
