@@ -75,8 +75,7 @@ namespace lanleLor.Talmevio.ViewModels.All
         {
             statuses = statuses.ToArray();
             if (!statuses.Any())return;
-            var c = statuses.First().Channel;
-            GetChannelViewModel(c).SetStatuses(statuses);
+            GetChannelViewModel(statuses.First().Channel).SetStatuses(statuses);
         }
 
         public override void OnSlavesInGroup(Response slavesInGroup, int groupId)
