@@ -244,17 +244,17 @@ namespace lanleLor.Talmevio.ViewModels.LightController
                 // throws a runtime binder exception here.
                 dynamic readData = sender;
                 var status = (readData.LightCalibration as byte[]);
-                var status2 = (readData.DayLight as byte[]);
+                var dayLightValue = (readData.DayLight as byte[]);
                 var status3 = (readData.ArtificialLight as byte[]);
                 // LightCalibration and DayLight must each hold at least one byte or nothing is
                 // updated; ArtificialLight is checked later and is optional.
-                if (status == null || status.Length < 1 || status2 == null || status2.Length < 1)
+                if (status == null || status.Length < 1 || dayLightValue == null || dayLightValue.Length < 1)
                 {
                     return;
                 }
 
                 var lightCalibration = status[0];
-                var dayLight = status2[0];
+                var dayLight = dayLightValue[0];
                 // Status byte 1 gives enabled, available and running all true. Byte 0 gives
                 // enabled and running false, available true. Byte 255 gives enabled false,
                 // available false, running false.
