@@ -245,7 +245,7 @@ namespace lanleLor.Talmevio.ViewModels.LightController
                 dynamic readData = sender;
                 var status = (readData.LightCalibration as byte[]);
                 var dayLightValue = (readData.DayLight as byte[]);
-                var status3 = (readData.ArtificialLight as byte[]);
+                var artificialLightValue = (readData.ArtificialLight as byte[]);
                 // LightCalibration and DayLight must each hold at least one byte or nothing is
                 // updated; ArtificialLight is checked later and is optional.
                 if (status == null || status.Length < 1 || dayLightValue == null || dayLightValue.Length < 1)
@@ -266,11 +266,11 @@ namespace lanleLor.Talmevio.ViewModels.LightController
                 CalibrationIsRunning = lightCalibration != 0 && lightCalibration != LightCalibrationUnavailableFlag;
                 // The properties above are already set when a missing ArtificialLight value ends
                 // the handler, so ArtificialLightStatus keeps its previous value.
-                if (status3 == null || status3.Length < 1)
+                if (artificialLightValue == null || artificialLightValue.Length < 1)
                 {
                     return;
                 }
-                var artificialLight = status3[0];
+                var artificialLight = artificialLightValue[0];
                 ArtificialLightStatus = artificialLight;
             }
         }
