@@ -293,8 +293,8 @@ namespace lanleLor.Talmevio.ViewModels.All
                 _additionalFunction = value;
                 // Looks up a localized text by the enum member's name; when the lookup yields null
                 // the bare name is shown instead, for example "X" for a member X with no entry.
-                var t = LocalizableStrings.Messages[value.ToString()];
-                AdditionalFunctionRendered = t?.ToString() ?? value.ToString();
+                var localizedText = LocalizableStrings.Messages[value.ToString()];
+                AdditionalFunctionRendered = localizedText?.ToString() ?? value.ToString();
                 OnPropertyChanged(() => AdditionalFunction);
             }
         }
