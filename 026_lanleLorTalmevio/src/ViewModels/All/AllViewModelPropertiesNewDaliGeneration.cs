@@ -143,8 +143,8 @@ namespace lanleLor.Talmevio.ViewModels.All
                     var localIndex = i;
                     // The result is compared with zero only to learn whether a row was removed, so
                     // an unused address that had no row does not set the rebuild flag.
-                    var n = Items.Remove(row => row.Type.IsDevice() && row.Number == localIndex);
-                    if (n > 0)
+                    var removedCount = Items.Remove(row => row.Type.IsDevice() && row.Number == localIndex);
+                    if (removedCount > 0)
                     {
                         rebuildProperties = true;
                     }
