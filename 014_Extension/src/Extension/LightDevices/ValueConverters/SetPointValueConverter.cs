@@ -28,10 +28,10 @@ namespace Extension.LightDevices.ValueConverters
                 }
 
                 int number;
-                var hexification = value as byte[];
-                if (hexification != null)
+                var bytes = value as byte[];
+                if (bytes != null)
                 {
-                    var rows = hexification;
+                    var rows = bytes;
                     number = rows[0];
                 }
                 else
