@@ -31,8 +31,7 @@ namespace Extension.LightDevices.ValueConverters
                 var bytes = value as byte[];
                 if (bytes != null)
                 {
-                    var rows = bytes;
-                    number = rows[0];
+                    number = bytes[0];
                 }
                 else
                 {
