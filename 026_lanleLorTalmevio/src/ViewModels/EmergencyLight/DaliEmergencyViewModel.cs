@@ -34,7 +34,7 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
         /// <summary>
         /// Localized Yes/No texts, cached once for the auto-test column.
         /// </summary>
-        private readonly string _true;
+        private readonly string _yes;
         private readonly string _false;
         private DaliEmergencyRowViewModel _selectedValue;
         private CollectionViewSource _collectionViewSource;
@@ -66,7 +66,7 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
             // after the view is refreshed.
             CollectionViewSource = new CollectionViewSource { Source = Items };
             CollectionViewSource.SortDescriptions.Add(new SortDescription("Id", ListSortDirection.Ascending));
-            _true = (string)LocalizableStrings.Messages["Yes"];
+            _yes = (string)LocalizableStrings.Messages["Yes"];
             _false = (string)LocalizableStrings.Messages["No"];
             _eventAggregator.GetEvent<SwitchToReadWriteEvent>().Subscribe(SetConfigurationMode);
             // The swap handler is kept by token and marshalled to the UI thread, because ChangeId
@@ -142,7 +142,7 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
             bool autoTest;
             if (_autoTestCapability.TryGetValue(index, out autoTest))
             {
-                return autoTest ? _true : _false;
+                return autoTest ? _yes : _false;
             }
             // Ids with no recorded capability show as No.
             return _false;
