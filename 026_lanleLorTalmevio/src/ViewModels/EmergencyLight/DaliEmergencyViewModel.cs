@@ -35,7 +35,7 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
         /// Localized Yes/No texts, cached once for the auto-test column.
         /// </summary>
         private readonly string _yes;
-        private readonly string _false;
+        private readonly string _no;
         private DaliEmergencyRowViewModel _selectedValue;
         private CollectionViewSource _collectionViewSource;
         /// <summary>
@@ -67,7 +67,7 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
             CollectionViewSource = new CollectionViewSource { Source = Items };
             CollectionViewSource.SortDescriptions.Add(new SortDescription("Id", ListSortDirection.Ascending));
             _yes = (string)LocalizableStrings.Messages["Yes"];
-            _false = (string)LocalizableStrings.Messages["No"];
+            _no = (string)LocalizableStrings.Messages["No"];
             _eventAggregator.GetEvent<SwitchToReadWriteEvent>().Subscribe(SetConfigurationMode);
             // The swap handler is kept by token and marshalled to the UI thread, because ChangeId
             // edits bound rows and refreshes the view.
@@ -142,10 +142,10 @@ namespace lanleLor.Talmevio.ViewModels.EmergencyLight
             bool autoTest;
             if (_autoTestCapability.TryGetValue(index, out autoTest))
             {
-                return autoTest ? _yes : _false;
+                return autoTest ? _yes : _no;
             }
             // Ids with no recorded capability show as No.
-            return _false;
+            return _no;
         }
         
         /// <summary>
