@@ -12,8 +12,7 @@ using lanleLor.Base.Interfaces.Communication;
 using lanleLor.Communication;
 using Microsoft.Practices.Prism.Events;
 
-namespace lanleLor.Talmevio
-.Communication.Operations
+namespace lanleLor.Talmevio.Communication.Operations
 {
     public class DaliWriteCommandOperation : DaliOperationBase
     {

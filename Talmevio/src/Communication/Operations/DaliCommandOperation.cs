@@ -13,8 +13,7 @@ using lanleLor.Communication;
 using Microsoft.Practices.Prism.Events;
 using Extension.DALI;
 
-namespace lanleLor.Talmevio
-.Communication.Operations
+namespace lanleLor.Talmevio.Communication.Operations
 {
     public class DaliCommandOperation : DaliOperationBase
     {

@@ -4,8 +4,7 @@
 using Microsoft.Practices.Prism.Events;
 using System;
 
-namespace lanleLor.Talmevio
-.Communication.Events
+namespace lanleLor.Talmevio.Communication.Events
 {
     public class DaliSwapBallastsEvent : CompositePresentationEvent<Tuple<byte, byte>>
     {
