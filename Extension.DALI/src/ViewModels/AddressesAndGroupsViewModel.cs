@@ -103,12 +103,12 @@ namespace Extension.DALI.ViewModels
         {
             if (Channel != e.Channel)
                 return;
-            foreach (var a in Addresses.Where(
+            foreach (var address in Addresses.Where(
                          ad => ad.LampStatus != LampStatus.None))
-                a.MonitoringDemand = e.Flag;
+                address.MonitoringDemand = e.Flag;
 
-            foreach (var t in Addresses.Where(ad => ad.LampStatus == LampStatus.None))
-                t.MonitoringDemand = false;
+            foreach (var address in Addresses.Where(ad => ad.LampStatus == LampStatus.None))
+                address.MonitoringDemand = false;
         }
 
         private void DaliDeviceColorControlCapableRead(object sender, CommunicationEvent e)
