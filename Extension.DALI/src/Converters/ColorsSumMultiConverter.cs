@@ -43,18 +43,18 @@ namespace Extension.DALI.Converters
 
             // Each value is unboxed to bool, so an unset or non-bool binding value throws instead
             // of being ignored.
-            var val = values.Select(i => (bool)i).ToList();
+            var flags = values.Select(i => (bool)i).ToList();
 
             // With fewer than five values the cell stays fully transparent, and any values beyond
             // the fifth are ignored.
-            if (val.Count < 5)
+            if (flags.Count < 5)
                 return backgroung;
 
-            var isInHighlightGroup = val[0];
-            var toBeOverlappedInGroup = val[1];
-            var error = val[2];
-            var warning = val[3];
-            var isAddressInSelectedGroup = val[4];
+            var isInHighlightGroup = flags[0];
+            var toBeOverlappedInGroup = flags[1];
+            var error = flags[2];
+            var warning = flags[3];
+            var isAddressInSelectedGroup = flags[4];
 
             // Colours are summed with Color's + operator, so the tints stack. A highlighted,
             // selected address without an error gets the highlight plus the full selection tint,
