@@ -168,7 +168,7 @@ namespace lanleLor.AnalogDevice
         KTY83110_83120_83150,
         KTY83121,
         KTY83122,
-        KTY83151 = 22,
+        KTY83151,
         UserDefined = 255
     };
 
