@@ -356,7 +356,7 @@ namespace lanleLor.Talmevio.Communication
         {
             // This and the parameterless wrappers below obtain a byte array through DaliTools and
             // pass it to the CommandHandler overload, so both paths share one decoder.
-            OnEmergencyCapable(DaliTools.GetByteArray(nameof(Command.EmergencyCapable)));
+            OnEmergencyCapable(DaliTools.GetByteArray(Read[DlrsConsts.EmergencyCapable]));
         }
 
         public void OnSlaveConflict()
