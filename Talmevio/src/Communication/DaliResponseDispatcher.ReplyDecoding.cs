@@ -418,22 +418,22 @@ namespace lanleLor.Talmevio.Communication
 
         public void OnSlaveCompare()
         {
-            OnSlaveCompare(DaliTools.GetByteArray(nameof(Command.SlaveCompareResponse)));
+            OnSlaveCompare(DaliTools.GetByteArray(Read[DlrsConsts.SlaveCompare]));
         }
 
         public void OnLampFailures()
         {
-            OnLampFailures(DaliTools.GetByteArray(nameof(Command.LampFailures)));
+            OnLampFailures(DaliTools.GetByteArray(Read[DlrsConsts.LampFailures]));
         }
 
         public void OnSlaveFailures()
         {
-            OnSlaveFailures(DaliTools.GetByteArray(nameof(Command.DeviceFailures)));
+            OnSlaveFailures(DaliTools.GetByteArray(Read[DlrsConsts.SlaveFailures]));
         }
 
         public void OnSlavesOnOff()
         {
-            OnSlavesOnOff(DaliTools.GetByteArray(nameof(Command.SlavesOnOff)));
+            OnSlavesOnOff(DaliTools.GetByteArray(Read[DlrsConsts.SlaveOnOff]));
         }
 
         public void OnGroupName(string propertyName, int group)
