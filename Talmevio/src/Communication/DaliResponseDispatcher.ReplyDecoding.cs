@@ -361,10 +361,10 @@ namespace lanleLor.Talmevio.Communication
 
         public void OnSlaveConflict()
         {
-            // Old-generation path: both lookups use the plain command names, and a missing key
+            // Old-generation path: both lookups use the plain property names, and a missing key
             // gives null, which makes HandleSlaveConflicts return early.
-            var addressesWithConflict = GetUsedDeviceIds(nameof(Command.SlaveConflicts));
-            var usedAddresses = GetUsedDeviceIds(nameof(Command.UsedAddresses));
+            var addressesWithConflict = GetUsedDeviceIds(DlrsConsts.SlaveConflict);
+            var usedAddresses = GetUsedDeviceIds(DlrsConsts.UsedAddress);
 
             HandleSlaveConflicts(addressesWithConflict, usedAddresses);
         }
@@ -470,13 +470,13 @@ namespace lanleLor.Talmevio.Communication
                 return;
             }
 
-            var slaveFailures = GetUsedDevices(nameof(Command.DeviceFailures));
+            var slaveFailures = GetUsedDevices(DlrsConsts.SlaveFailures);
             if (slaveFailures == null)
             {
                 return;
             }
 
-            var usedAddresses = GetUsedDevices(nameof(Command.UsedAddresses));
+            var usedAddresses = GetUsedDevices(DlrsConsts.UsedAddress);
             if (usedAddresses == null)
             {
                 return;
@@ -496,7 +496,7 @@ namespace lanleLor.Talmevio.Communication
 
             // The compare result is sent only after the used-address notification, and only if its
             // entry exists.
-            var slaveCompare = GetUsedDevices(nameof(Command.SlaveCompareResponse));
+            var slaveCompare = GetUsedDevices(DlrsConsts.SlaveCompare);
             if (slaveCompare == null)
             {
                 return;
@@ -874,7 +874,7 @@ namespace lanleLor.Talmevio.Communication
 
 
             // Old-generation devices ignore the bytes and rebuild from Read under the plain
-            // command names.
+            // property names.
             if (!_deviceDescription.IsDaliNewGeneration)
             {
                 OnUsedAddresses();
