@@ -98,6 +98,20 @@ namespace Tests.Talmevio
         }
 
         [Fact]
+        public void Details_SwitchingTheStaircaseOfAGroup_IsSentAsStaircaseControl()
+        {
+            using (var fixture = new DaliPagesFixture(newGeneration: true))
+            {
+                var sender = fixture.Container.Resolve<ICommandSender>();
+                sender.Initialize(fixture.Description);
+
+                sender.SwitchStaircase(1, 2, GroupOrDevice.Group, true);
+
+                fixture.WaitForWritten("ActivateCh1Group2Staircase", Gateway, (byte)Command.StairControl, 1, 0x82, 1, 0, 0, 0, 0, 0);
+            }
+        }
+
+        [Fact]
         public void AddressesAndGroups_AddingAndRemovingABallast_IsSentAndKeptInTheGroupsOfTheOutput()
         {
             using (var fixture = new DaliPagesFixture(newGeneration: false))

@@ -44,7 +44,7 @@ namespace lanleLor.Talmevio.Services
         }
 
         private void SwitchFunction(byte channel, byte number, GroupOrDevice groupOrDevice, bool value, 
-                                    string functionName)
+                                    string functionName, byte functionCommand)
         {
             IBuilder builder = new PropertyBasedBuilder();
 
@@ -61,9 +61,9 @@ namespace lanleLor.Talmevio.Services
                 // numbers are sent unchanged.
                 number = (byte) (number | 0x80);
             }
-            // The message is 10 bytes: Command, a fixed function byte, channel, item with its
+            // The message is 10 bytes: Command, the function's command byte, channel, item with its
             // group flag, 1 or 0 for on or off, then six zero bytes.
-            var message = new byte[] {Command, 0xb4, channel, number, value ? (byte) 1 : (byte) 0, 0, 0, 0, 0, 0};
+            var message = new byte[] {Command, functionCommand, channel, number, value ? (byte) 1 : (byte) 0, 0, 0, 0, 0, 0};
 
             var deviceInfoProperty = builder
                 .WriteProperty(PropertyNumber,ObjectNumber,message)
@@ -74,14 +74,14 @@ namespace lanleLor.Talmevio.Services
 
         public void SwitchSlaveFunction(byte channel, byte number, GroupOrDevice groupOrDevice, bool value)
         {
-            // Slave and staircase switching send identical bytes; only functionName, and so only
-            // the readable name, differs.
-            SwitchFunction(channel, number, groupOrDevice, value, "Slave");
+            // Slave switching sends the function control command (0xb4) and staircase switching
+            // the staircase control command (0xb5); the rest of the message is the same.
+            SwitchFunction(channel, number, groupOrDevice, value, "Slave", 0xb4);
         }
 
         public void SwitchStaircase(byte channel, byte number, GroupOrDevice groupOrDevice, bool value)
         {
-            SwitchFunction(channel,number,groupOrDevice,value,"Staircase");
+            SwitchFunction(channel,number,groupOrDevice,value,"Staircase", 0xb5);
         }
 
         public void SetBrightness(byte channel, byte itemNumber, byte brightness, ItemType itemType)
