@@ -64,6 +64,26 @@ namespace Tests.SBus
         }
 
         [Fact]
+        public void TenChildren_StayNumberedBelowTheNextComponent_WhichKeepsItsOwnCurrent()
+        {
+            var program = new SBusProgram();
+            var controller = Component("Controller", 5, 40);
+            program.Manager.AddComponent(controller);
+            for (var i = 0; i < 10; i++)
+            {
+                program.Manager.AddComponent(Component("Room unit", 2, 1, controller));
+            }
+            program.Manager.AddComponent(Component("Sensor module", 10, 4));
+
+            var rows = program.SelectedStrand.ComponentsRows;
+            var numbers = rows.Select(r => r.NumberOfRow).ToArray();
+            Assert.Equal(numbers.OrderBy(n => n).Distinct(), numbers);
+            Assert.Equal(2, rows[11].NumberOfRow);
+            Assert.Equal(4, rows[11].BeginingPowerConsumption);
+            Assert.Equal(1, rows[10].BeginingPowerConsumption);
+        }
+
+        [Fact]
         public void Overview_IsRecalculated_WhenACableLengthChanges()
         {
             var program = new SBusProgram();

@@ -204,6 +204,7 @@ namespace lanleLor.SBus.ViewModels
         {
             var currentNumberIndex = 0;
             double currentDecimalNumberIndex = 0;
+            var decimalStep = 0.1;
             foreach (var sBusStrandRowViewModel in ComponentsRows)
             {
                 if (sBusStrandRowViewModel.Component.Parent != null)
@@ -214,9 +215,13 @@ namespace lanleLor.SBus.ViewModels
                 {
                     currentDecimalNumberIndex = 0;
                     currentNumberIndex += 1;
+                    // One decimal place per digit of the children count (steps of 0.01 for ten to
+                    // 99 children), so no child reaches the next whole number.
+                    var childrenCount = ComponentsRows.Count(row => ReferenceEquals(row.Component.Parent, sBusStrandRowViewModel.Component));
+                    decimalStep = 1 / System.Math.Pow(10, childrenCount.ToString().Length);
                 }
 
-                sBusStrandRowViewModel.NumberOfRow = currentNumberIndex + 0.1 * currentDecimalNumberIndex;
+                sBusStrandRowViewModel.NumberOfRow = currentNumberIndex + decimalStep * currentDecimalNumberIndex;
             }
         }
 
