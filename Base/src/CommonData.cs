@@ -2,7 +2,7 @@
  * Keeps one device's read and write values in expando objects, so fields can be added by name at
  * run time and read back through a dictionary view of the read side. Reset swaps in fresh objects
  * and seeds the read side with empty identity strings and a false programming flag. Handlers added
- * through ReadPropertyChanged are attached to whichever read object is current at that moment.
+ * through ReadPropertyChanged are kept, and attached to each read object Reset swaps in.
  */
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -13,6 +13,8 @@ namespace lanleLor.Base
 {
     public class CommonData : IData
     {
+        private PropertyChangedEventHandler _readPropertyChanged;
+
         /// <summary>
         /// Forwards each subscription to the expando's own change notification, and
         /// EventHandlerCounter rises on add and falls on remove.
@@ -21,11 +23,13 @@ namespace lanleLor.Base
         {
             add
             {
+                _readPropertyChanged += value;
                 ((INotifyPropertyChanged)Read).PropertyChanged += value;
                 EventHandlerCounter++;
             }
             remove
             {
+                _readPropertyChanged -= value;
                 ((INotifyPropertyChanged)Read).PropertyChanged -= value;
                 EventHandlerCounter--;
             }
@@ -55,6 +59,7 @@ namespace lanleLor.Base
             ((dynamic) Read).ApplicationVersion = string.Empty;
             ((dynamic) Read).ApplicationName = string.Empty;
             ((dynamic) Read).ProgrammingMode = false;
+            ((INotifyPropertyChanged)Read).PropertyChanged += _readPropertyChanged;
         }
     }
 }

@@ -59,6 +59,24 @@ namespace Tests.Communication
         }
 
         [Fact]
+        public void ReadChangeHandlers_OutlastAReset_AndARemoveAfterItDetachesThem()
+        {
+            var data = new CommonData();
+            var changed = new List<string>();
+            System.ComponentModel.PropertyChangedEventHandler handler = (sender, args) => changed.Add(args.PropertyName);
+            data.ReadPropertyChanged += handler;
+
+            data.Reset();
+            data.Read.Counter = 1;
+            data.ReadPropertyChanged -= handler;
+            data.Reset();
+            data.Read.Counter = 2;
+
+            Assert.Equal(new[] { "Counter" }, changed);
+            Assert.Equal(0, data.EventHandlerCounter);
+        }
+
+        [Fact]
         public void CommunicationService_RunsTheOperationRightAway_AndReturnsItsResults()
         {
             using (var fixture = new CommunicationFixture())
