@@ -80,7 +80,10 @@ namespace lanleLor.Fca.ViewModels.Inputs
 		}
 		private void BinaryInputChannelDataUpdatedEvent(object sender, EventArgs<FcaBinaryInputData> e)
 		{
-			ApplyData(e.Data);
+			if (e.Data.Channel == ChannelConfiguration.ChannelNumber)
+			{
+				ApplyData(e.Data);
+			}
 		}
 		public override void OnEnter()
 		{
