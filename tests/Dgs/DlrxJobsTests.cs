@@ -1,7 +1,8 @@
 /*
  * The DLR/x light controllers connected from the simulation list (GatewayFixture): one extension per
  * device type, the after-connect reads of its DALI and light-controller parts, the DALI outputs tab's cyclic
- * reads and the light-controller pages' status reads, and the pages' outputs named after the DALI groups.
+ * reads and the light-controller pages' status reads (among them the light control's, switched on at an
+ * output), and the pages' outputs named after the DALI groups.
  */
 using System.Linq;
 using Extension.Dlrx.Interfaces;
@@ -75,6 +76,25 @@ namespace Tests.Dgs
                 light.ScheduleAllOutputsStatusRefresh();
 
                 GatewayFixture.WaitUntil(() => read);
+            }
+        }
+
+        [Fact]
+        public void LightControllerPages_ReadTheLightControlStatusOfAllOutputs()
+        {
+            using (var fixture = new GatewayFixture(0xA058))
+            {
+                var light = (XLrsxDevice)((IDlrxDevice)fixture.Device).TalmevioDevice;
+                var written = false;
+                fixture.Controller.OperationExecuted += (sender, e) => written |= e.Operation.Name == "Write.LightControl.Ch0.Val1";
+                light.ActivateFunction(ControlFunction.CntrlFunction, 0);
+                GatewayFixture.WaitUntil(() => written);
+                byte[] status = null;
+                light.LightControlStatusReceivedForAllChannels += (sender, values) => status = values;
+
+                light.ScheduleAllOutputsStatusRefresh();
+
+                GatewayFixture.WaitUntil(() => status?.FirstOrDefault() == 1);
             }
         }
 

@@ -67,7 +67,7 @@ namespace Extension.Dlrx.Devices
         private IOperation CreateLightControlStatusRefreshOperation()
         {
             return OperationBuilder
-                .ReadProperty(20, 8, NumberOfOutputs, PropertyDataType.UnsignedChar, OnLightControlReceivedForAllChannels, 1)
+                .ReadProperty(20, 9, NumberOfOutputs, PropertyDataType.UnsignedChar, OnLightControlReceivedForAllChannels, 1)
                 .BuildOperation("Read.LightControlStatus.All");
         }
     }
