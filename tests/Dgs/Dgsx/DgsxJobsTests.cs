@@ -2,8 +2,9 @@
  * The DGS/x gateways connected from the simulation list (GatewayFixture): one extension per device type
  * and its after-connect reads, the detail, staircase, slave, operating hours, burn-in, colour and emergency
  * commands as the execute frames they write to the gateway's function property (object 7, property 201),
- * the reads of an overview row's refresh and of the details tab, the colour of the item picked there, and the
- * names of the groups and ballasts the report reads.
+ * the emergency row's test commands following the read/write switch, the reads of an overview row's refresh
+ * and of the details tab, the colour of the item picked there, and the names of the groups and ballasts the
+ * report reads.
  */
 using System;
 using System.Collections.Concurrent;
@@ -95,6 +96,29 @@ namespace Tests.Dgsx
 
                 Assert.False(viewModel.ActivateStaircase.CanExecute(null));
                 Assert.False(viewModel.DeactivateSlave.CanExecute(null));
+            }
+        }
+
+        /// <summary>
+        /// An emergency ballast's row, made while the program reads only, offers its test once the user switches to
+        /// read/write (its last test allows one), and no more when switching back.
+        /// </summary>
+        [Fact]
+        public void EmergencyRow_TestCommand_FollowsTheReadWriteSwitch()
+        {
+            using (var fixture = new Dgs.GatewayFixture(0xA09A))
+            {
+                var scope = ((ExtensionBase)fixture.Extension).LifetimeScope;
+                var eventAggregator = scope.Resolve<IEventAggregator>();
+                var row = new EmergencyDeviceRowViewModel(0, 3, (IDgsxDevice)fixture.Device, eventAggregator, scope.Resolve<IDispatcherService>(), false)
+                {
+                    LastTestStatus = EmergencyTestStatus.PerformPossible
+                };
+
+                eventAggregator.GetEvent<SwitchToReadWriteEvent>().Publish(false);
+                Assert.True(row.TriggerTestCommand.CanExecute(EmergencyTestType.FunctionTest));
+                eventAggregator.GetEvent<SwitchToReadWriteEvent>().Publish(true);
+                Assert.False(row.TriggerTestCommand.CanExecute(EmergencyTestType.FunctionTest));
             }
         }
 

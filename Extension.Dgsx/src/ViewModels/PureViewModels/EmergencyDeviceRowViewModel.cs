@@ -281,12 +281,12 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
 
 		private void UpdateButtons(bool isEnabled)
 		{
+			IsEnabled = isEnabled;
 			_dispatcherService.Invoke(() =>
 			  {
 				  ((DelegateBasedCommand)StopTestCommand).CanExecuteFlag = StoppingTestsIsPossible;
 				  ((DelegateBasedCommand<EmergencyTestType>)TriggerTestCommand).CanExecuteFlag = StartingTestsIsPossible;
 			  }, System.Windows.Threading.DispatcherPriority.Normal);
-			IsEnabled = isEnabled;
 			OnPropertyChanged(() => StoppingTestsIsPossible);
 			OnPropertyChanged(() => StartingTestsIsPossible);
 		}
