@@ -12,13 +12,11 @@ namespace Extension.Hvac.ViewModels.Valves
     /// </summary>
     public class Valve010ViewModel : ValveViewModelBase
     {
-        public Valve10VType ValveType { get; }
+        // Read from the configuration, as the base constructor renders it into the caption before this constructor runs.
+        public Valve10VType ValveType => ((Valve10VConfiguration)Device.DeviceConfiguration.ChannelsConfigurations.ElementAt(Channel).ValvesConfigurations.ValvesConfigurations.ElementAt(ValveIndex)).ValveType;
 
         public Valve010ViewModel(byte channel, byte valveIndex, IHvacDevice device, IEnumerable<byte> outputs) : base(device, channel, valveIndex, outputs.ToArray())
         {
-            var valveConfiguration = device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).ValvesConfigurations.ValvesConfigurations.ElementAt(valveIndex);
-            var valve10VConfiguration = (Valve10VConfiguration)valveConfiguration;
-            ValveType = valve10VConfiguration.ValveType;
         }
 
         protected override string RenderValveType()

@@ -15,13 +15,11 @@ namespace Extension.Hvac.ViewModels.Valves
     {
         public System.Windows.Visibility LimitsVisibility { get; } = Visibility.Collapsed;
 
-        public ValvePwmType ValvePwmType { get; }
+        // Read from the configuration, as the base constructor renders it into the caption before this constructor runs.
+        public ValvePwmType ValvePwmType => ((ValvePwmConfiguration)Device.DeviceConfiguration.ChannelsConfigurations.ElementAt(Channel).ValvesConfigurations.ValvesConfigurations.ElementAt(ValveIndex)).ValvePwmType;
         
         public ValvePwmViewModel(byte channel, byte valveIndex, IHvacDevice device, IEnumerable<byte> outputs) : base(device, channel, valveIndex, outputs.ToArray())
         {
-            var valveConfiguration = device.DeviceConfiguration.ChannelsConfigurations.ElementAt(channel).ValvesConfigurations.ValvesConfigurations.ElementAt(valveIndex);
-            var valvesPwmConfiguration = (ValvePwmConfiguration)valveConfiguration;
-            ValvePwmType = valvesPwmConfiguration.ValvePwmType;
         }
 
         protected override string RenderValveType()
