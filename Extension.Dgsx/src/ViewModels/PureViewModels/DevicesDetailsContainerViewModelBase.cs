@@ -139,7 +139,7 @@ namespace Extension.Dgsx.ViewModels.PureViewModels
             {
                 if (item.Name == null)
                 {
-                    var groupOrDevice = item.Type == Extension.DALI.Model.ItemType.Slave ? Extension.DALI.Model.GroupOrDevice.Slave : Extension.DALI.Model.GroupOrDevice.Group;
+                    var groupOrDevice = item.Type == Extension.DALI.Model.ItemType.Slave || item.Type == Extension.DALI.Model.ItemType.Emergency ? Extension.DALI.Model.GroupOrDevice.Slave : Extension.DALI.Model.GroupOrDevice.Group;
                     item.Name = _daliDevice.GetName(
                         selectedChannel,
                         item.Number,
