@@ -101,7 +101,10 @@ namespace lanleLor.Fca.ViewModels.Valves
 
         private void FcaModelChannelPrioritiesUpdatedEvent(object sender, EventArgs<ChannelPriorities> e)
         {
-            ApplyData(e.Data);
+            if (e.Data.Channel == ChannelConfiguration.ChannelNumber)
+            {
+                ApplyData(e.Data);
+            }
         }
 
         private void FcaModelValveChannelDataUpdatedEvent(object sender, EventArgs<FcaValveData> e)
