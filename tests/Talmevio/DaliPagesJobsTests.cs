@@ -16,6 +16,7 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using Extension.DALI.Communication;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
+using Extension.DALI.Model.Configuration;
 using lanleLor.Base;
 using lanleLor.Communication.Operations;
 using lanleLor.Talmevio.Communication.Events;
@@ -158,6 +159,27 @@ namespace Tests.Talmevio
 
                 fixture.Communication.WaitUntil(() => fixture.Communication.Extension.SimulatedDevice.Read("Obj7.Prop201") is byte[] frame
                     && frame[0] == Gateway && frame[1] == (byte)Command.SearchSlaves && frame[2] == 1 && frame.Last(b => b != 0) == 1);
+            }
+        }
+
+        /// <summary>
+        /// The gateway's list of enabled ballasts (DaliResponseDispatcher.OnEnabledSlaves, whose navigation needs
+        /// WPF) is stored in the configuration provider: an enabled ballast is addressed as a slave, a disabled one
+        /// by its groups, and a ballast whose configuration is not read yet is passed over.
+        /// </summary>
+        [Fact]
+        public void EnabledSlaves_SetTheAddressingOfTheReadBallasts_AndPassOverTheOthers()
+        {
+            using (var fixture = new DaliPagesFixture(newGeneration: true))
+            {
+                var configurations = fixture.Container.Resolve<IConfigurationProvider>();
+                configurations.AddSlaveConfiguration(new SlaveConfiguration(1, 5, 0));
+
+                configurations.SetSlaveEnabled(1, 5, false);
+                Assert.Equal(SlaveMode.GroupAddressing, configurations.GetSlaveConfiguration(1, 5).SlaveModeConfiguration);
+                configurations.SetSlaveEnabled(1, 5, true);
+                Assert.Equal(SlaveMode.SlaveAddressing, configurations.GetSlaveConfiguration(1, 5).SlaveModeConfiguration);
+                configurations.SetSlaveEnabled(1, 6, true);
             }
         }
 

@@ -203,8 +203,12 @@ namespace Extension.DALI.Services
         {
             lock (_slaveConfigurations)
             {
-                GetConfiguration(channel, slaveNumber, _slaveConfigurations).SlaveModeConfiguration =
-                    SlaveMode.SlaveAddressing;
+                SlaveConfiguration configuration = GetConfiguration(channel, slaveNumber, _slaveConfigurations);
+                if (configuration != null)
+                {
+                    configuration.SlaveModeConfiguration =
+                        isEnabled ? SlaveMode.SlaveAddressing : SlaveMode.GroupAddressing;
+                }
             }
         }
 
