@@ -119,6 +119,11 @@ namespace Extension.LightDevices.ViewModels
 
         private void DaliDeviceDeviceStatusRead(object sender, StatusesEventArgs e)
         {
+            if (e.Channel != Channel)
+            {
+                return;
+            }
+
             foreach (var item in e.Statuses)
             {
                 var groupOrBallast = item.GroupOrDevice == GroupOrDevice.Device
