@@ -238,7 +238,7 @@ namespace Extension.LightDevices.ViewModels
 
         private void DaliDeviceOnGroupStatusRead(object sender, StatusesEventArgs e)
         {
-            if (e == null || e.Statuses == null)
+            if (e == null || e.Statuses == null || e.Channel != Channel)
             {
                 return;
             }
