@@ -8,6 +8,7 @@
 using System.IO;
 using System.Linq;
 using Extension.DALI.Communication;
+using Extension.DALI.ExtensionMethods;
 using Extension.DALI.Interfaces;
 using Extension.DALI.Model;
 using Extension.DALI.ViewModels;
@@ -16,6 +17,9 @@ using Extension.Dlrx.Interfaces;
 using lanleLor.Base;
 using lanleLor.Base.Interfaces;
 using lanleLor.Base.Interfaces.Communication;
+using lanleLor.Configuration;
+using Microsoft.Practices.Prism.Events;
+using Tests.Application;
 using Xunit;
 
 namespace Tests.Dgs
@@ -44,6 +48,26 @@ namespace Tests.Dgs
 
                 dali.SetCentralValue(120);
                 Expect(fixture, Execute, (byte)Command.SetCentralValue, 0, 0, 120);
+            }
+        }
+
+        /// <summary>
+        /// The selection level panel builds its dimming and flashing panels from the stored settings and applies the
+        /// stored dimming mode (dimming, fade time 2) to the gateway.
+        /// </summary>
+        [Fact]
+        public void SelectionLevel_AppliesTheStoredDimmingMode()
+        {
+            using (var files = new ApplicationTestFiles())
+            using (var fixture = new GatewayFixture(0xA071))
+            {
+                var dali = ((IDlrxDevice)fixture.Device).DaliDevice;
+                var settings = new LightDeviceSettings(new SettingsManager(files.ConfigurationFile)) { DimmingMode = DimmingMode.Dimming, FadeTime = 2 };
+
+                var selectionLevel = new DaliSelectionLevelViewModel(dali, null, new EventAggregator(), settings);
+
+                Assert.Equal(DimmingMode.Dimming, selectionLevel.CurrentDimmingMode);
+                Expect(fixture, new DaliRequestCreator().CreateSetDimmingModeRequest(255, 26, DaliConverters.GetDimmingMode(2, DimmingMode.Dimming, 0), 0));
             }
         }
 

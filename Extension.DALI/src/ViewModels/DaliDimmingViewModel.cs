@@ -1,17 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Extension.DALI.ViewModels.DaliBallastSelection;
+using Extension.DALI.Interfaces;
 using lanleLor.Base.ViewModels;
 
 namespace Extension.DALI.ViewModels
 {
     public class DaliDimmingViewModel : ViewModelBase
     {
-        private readonly DaliBallastSelectionViewModelBase _parent;
+        private readonly IDimmingReceiver _parent;
         private byte _fadeTimeKey;
 
-        public DaliDimmingViewModel(DaliBallastSelectionViewModelBase parent, byte persistedFadeKey,
+        public DaliDimmingViewModel(IDimmingReceiver parent, byte persistedFadeKey,
             List<Tuple<byte, double>> fadeTimesMapping)
         {
             _parent = parent;

@@ -1,16 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
-using Extension.DALI.ViewModels.DaliBallastSelection;
+using Extension.DALI.Interfaces;
 using lanleLor.Base.ViewModels;
 
 namespace Extension.DALI.ViewModels
 {
     public class DaliFlashingViewModel : ViewModelBase
     {
-        private readonly DaliBallastSelectionViewModelBase _parent;
+        private readonly IDimmingReceiver _parent;
         private byte _flashingPeriodKey;
 
-        public DaliFlashingViewModel(DaliBallastSelectionViewModelBase parent, byte persistedFlashingPeriodKey,
+        public DaliFlashingViewModel(IDimmingReceiver parent, byte persistedFlashingPeriodKey,
             List<double> availableFlashingPeriods)
         {
             _parent = parent;

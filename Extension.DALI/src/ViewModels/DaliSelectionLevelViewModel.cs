@@ -15,7 +15,7 @@ using Environment = System.Environment;
 
 namespace Extension.DALI.ViewModels
 {
-    public class DaliSelectionLevelViewModel : ViewModelBase
+    public class DaliSelectionLevelViewModel : ViewModelBase, IDimmingReceiver
     {
         private readonly IEventAggregator _eventAggregator;
         private DimmingMode _currentDimmingMode;
@@ -217,6 +217,14 @@ namespace Extension.DALI.ViewModels
 
         private void Initialize()
         {
+            DimmingViewModel = new DaliDimmingViewModel(this, _lightDeviceSettings.FadeTime, new List<System.Tuple<byte, double>>
+            {
+                new System.Tuple<byte, double>(0, 0.0),
+                new System.Tuple<byte, double>(2, 1.0),
+                new System.Tuple<byte, double>(4, 2.0),
+                new System.Tuple<byte, double>(6, 4.0)
+            });
+            FlashingViewModel = new DaliFlashingViewModel(this, _lightDeviceSettings.FlashingPeriod, new List<double> { 1.0, 2.0, 4.0, 8.0 });
             _daliDevice.FadeTime = System.Math.Max((byte) 1, _lightDeviceSettings.FadeTime);
             _daliDevice.FlashingPeriod = _lightDeviceSettings.FlashingPeriod;
             _brightnessLevelSelectedRaw = 255;

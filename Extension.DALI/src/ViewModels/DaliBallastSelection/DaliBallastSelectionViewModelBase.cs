@@ -12,7 +12,7 @@ using Microsoft.Practices.Prism.Events;
 
 namespace Extension.DALI.ViewModels.DaliBallastSelection
 {
-    public abstract class DaliBallastSelectionViewModelBase : ViewModelBase
+    public abstract class DaliBallastSelectionViewModelBase : ViewModelBase, IDimmingReceiver
     {
         private readonly IEventAggregator _eventAggregator;
         private ViewModelBase _currentDimmingViewModel;

@@ -1,0 +1,7 @@
+namespace Extension.DALI.Interfaces
+{
+    public interface IDimmingReceiver
+    {
+        void OnDimmingChanged();
+    }
+}
