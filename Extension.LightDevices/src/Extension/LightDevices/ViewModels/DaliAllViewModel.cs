@@ -195,10 +195,11 @@ namespace Extension.LightDevices.ViewModels
                         if (channel?.SlaveTypeConfiguration == null)
                         {
                             lanleLor.Base.Logger.Logger.GetLogger().LogError($"No slave configuration for ballast {ballast} on channel {e.Channel}");
-                            return;
                         }
-
-                        itemVm.SupportedSlaveDeviceTypes = channel.SlaveTypeConfiguration.RawSlaveTypes.GetIndexesOfSetBits();
+                        else
+                        {
+                            itemVm.SupportedSlaveDeviceTypes = channel.SlaveTypeConfiguration.RawSlaveTypes.GetIndexesOfSetBits();
+                        }
                     }
                 }
                 else
