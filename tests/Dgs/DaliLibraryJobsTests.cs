@@ -93,6 +93,24 @@ namespace Tests.Dgs
             }
         }
 
+        /// <summary>
+        /// "Use ballast values" and "Use gateway values" solve the address conflicts in the modes the gateway knows:
+        /// the ballasts' values (1) or the gateway's (0).
+        /// </summary>
+        [Fact]
+        public void OutputsTab_SolvingConflicts_SendsTheBallastOrGatewayMode()
+        {
+            using (var fixture = new GatewayFixture(0xA071))
+            {
+                var dali = ((IDlrxDevice)fixture.Device).DaliDevice;
+
+                dali.ResolveConflicts(0, SolutionMode.RemanufactureDevices);
+                Expect(fixture, Execute, (byte)Command.SolveAddressConflicts, 0, 0, 1);
+                dali.ResolveConflicts(0, SolutionMode.AssignNewShortAddresses);
+                Expect(fixture, Execute, (byte)Command.SolveAddressConflicts, 0, 0, 0);
+            }
+        }
+
         [Fact]
         public void EmergencyTab_TriggersATestAndSetsTheEmergencyLevelOfOneConverter()
         {

@@ -4,8 +4,8 @@ namespace Extension.DALI.Model
     {
         AcceptGatewayValues,
         AcceptDeviceValues,
-        AssignNewShortAddresses,
-        RemanufactureDevices,
+        AssignNewShortAddresses = AcceptGatewayValues,
+        RemanufactureDevices = AcceptDeviceValues,
         GatewayValues = AcceptGatewayValues,
         BallastValues = AcceptDeviceValues
     }
